@@ -1,0 +1,351 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using AppBase;
+using ASAP2Demo.Properties;
+using bravelia.ASAP2;
+using bravelia.ASAP2.CCP;
+using bravelia.ASAP2.Helpers;
+using bravelia.Comm;
+using bravelia.VaMEditor;
+
+internal sealed partial class MemoryChecksumDialog : DiagnoseDialogBase
+{
+  private AppBase.VirtualDataGridViewOwnerDraw<MemoryChecksumDialog.SegmentRow> dataGridView;
+  private readonly List<MemoryChecksumDialog.SegmentRow> compareCellDatas = new List<MemoryChecksumDialog.SegmentRow>();
+  private readonly A2LCCP_TP_BLOB blobTransferer;
+  private IContainer components;
+  private Panel panelLogTab;
+
+  /// <summary>
+  /// MinimumWidth 32 is the base that ScaleControl scales.
+  /// </summary>
+  internal static DataGridViewTextBoxColumn CreateTextColumn(string headerText) => new DataGridViewTextBoxColumn()
+  {
+    HeaderText = headerText,
+    AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill,
+    MinimumWidth = 32 /*0x20*/
+  };
+
+  private MemoryChecksumDialog()
+    : base(DialogForm.ButtonsType.BUTTON_NONE, false)
+  {
+    this.InitializeComponent();
+  }
+
+  public MemoryChecksumDialog(
+    A2LMODULE module,
+    CommMaster commMaster,
+    ChecksumType checksumEDCType,
+    A2LCCP_TP_BLOB blobTransferer = null)
+    : base(DialogForm.ButtonsType.BUTTON_CLOSE, module, commMaster, true)
+  {
+    this.InitializeComponent();
+    this.Icon = Icon.FromHandle(Resources.CompareData.GetHicon());
+    this.blobTransferer = blobTransferer;
+    // The grid must exist before createData, which suspends its layout and fills the list the grid
+    // is bound to. setupDataGridView needs panelLogTab from InitializeComponent.
+    this.setupDataGridView();
+    this.createData(module, checksumEDCType);
+    // In virtual mode the row count is set only after the list is complete.
+    this.dataGridView.RowCount = this.compareCellDatas.Count;
+    this.dataGridView.AutoResizeColumns();
+  }
+
+  private void createData(A2LMODULE module, ChecksumType checksumEDCType)
+  {
+    byte checksumError = 0;
+    try
+    {
+      this.dataGridView.SuspendLayout();
+      List<A2LMEMORY_SEGMENT> nodeList = ((A2LNODE) module.RefModPar).getNodeList<A2LMEMORY_SEGMENT>(false);
+      List<IDataFile> dataFiles = ((ProjectTag) (object) ((A2LNODE) module).Parent.Tag).DataFiles;
+      for (int index1 = 0; index1 < dataFiles.Count; ++index1)
+      {
+        IDataFile dataFile = dataFiles[index1];
+        // The file name is prefixed only when several files are loaded, e.g. "a.hex - SEG1"; with
+        // one file the name is just "SEG1".
+        string empty = dataFiles.Count > 1 ? Path.GetFileName(dataFile.SourceFilename) : string.Empty;
+        foreach (MemorySegment segment in (List<MemorySegment>) dataFile.SegmentList)
+        {
+          // Empty and non-data segments get no row at all.
+          if (segment.Size != 0 && segment.IsDataSegment)
+          {
+            string str1 = empty;
+            A2LMEMORY_SEGMENT a2LmemorySegment1 = nodeList.FirstOrDefault<A2LMEMORY_SEGMENT>(n => segment.checkNode((A2LNODE) n));
+            if (a2LmemorySegment1 != null)
+            {
+              string str2;
+              if (str1.Length <= 0)
+                str2 = ((A2LNODE) a2LmemorySegment1).Name;
+              else
+                str2 = " - " + ((A2LNODE) a2LmemorySegment1).Name;
+              str1 = str2;
+            }
+            // Device rows come only from the first data file, two per segment (RAM, then Flash),
+            // each placed just before that file's own row. Later files add only their file rows.
+            if (index1 == 0)
+            {
+              for (int index2 = 0; index2 < 2; ++index2)
+                this.compareCellDatas.Add(new MemoryChecksumDialog.SegmentRow(str1, string.Empty, checksumEDCType, (byte) 0, (uint) segment.Address, (uint) segment.Size, uint.MaxValue, index2 == 0 ? ECUPage.RAM : ECUPage.Flash));
+            }
+            uint ecuValue = Checksum.buildChecksum(checksumEDCType, segment.Data, 0, segment.Size, ref checksumError);
+            this.compareCellDatas.Add(new MemoryChecksumDialog.SegmentRow(str1, EnumDescConverter.GetDescription<MEMORYPRG_TYPE>(segment.PrgType), checksumEDCType, (byte) 0, (uint) segment.Address, (uint) segment.Size, ecuValue, ECUPage.None));
+          }
+        }
+      }
+    }
+    finally
+    {
+      this.dataGridView.ResumeLayout();
+    }
+  }
+
+  private void setupDataGridView()
+  {
+    DataGridViewTextBoxColumn addTextBox1 = MemoryChecksumDialog.CreateTextColumn(Resources.strName);
+    DataGridViewTextBoxColumn addTextBox2 = MemoryChecksumDialog.CreateTextColumn(Resources.strType);
+    DataGridViewTextBoxColumn addTextBox3 = MemoryChecksumDialog.CreateTextColumn(Resources.strTypeToCompare);
+    DataGridViewTextBoxColumn addTextBox4 = MemoryChecksumDialog.CreateTextColumn(Resources.strSize);
+    DataGridViewTextBoxColumn addTextBox5 = MemoryChecksumDialog.CreateTextColumn(Resources.strAddress);
+    DataGridViewTextBoxColumn addTextBox6 = MemoryChecksumDialog.CreateTextColumn(bravelia.VaMEditor.Properties.Resources.strValue);
+    DataGridViewTextBoxColumn addTextBox7 = MemoryChecksumDialog.CreateTextColumn(Resources.strValueToCompare);
+    this.dataGridView = new AppBase.VirtualDataGridViewOwnerDraw<MemoryChecksumDialog.SegmentRow>(this.compareCellDatas);
+    this.dataGridView.AllowUserToOrderColumns = true;
+    this.dataGridView.BackgroundColor = SystemColors.Window;
+    this.dataGridView.BorderStyle = BorderStyle.None;
+    this.dataGridView.CellBorderStyle = DataGridViewCellBorderStyle.None;
+    this.dataGridView.ColumnHeadersDefaultCellStyle = new DataGridViewCellStyle()
+    {
+      WrapMode = DataGridViewTriState.False
+    };
+    this.dataGridView.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+    this.dataGridView.Columns.AddRange(addTextBox1, addTextBox2, addTextBox3, addTextBox4, addTextBox5, addTextBox6, addTextBox7);
+    this.dataGridView.Dock = DockStyle.Fill;
+    this.dataGridView.ReadOnly = true;
+    this.dataGridView.RowHeadersVisible = this.dataGridView.AllowUserToAddRows = this.dataGridView.AllowUserToDeleteRows = this.dataGridView.AllowUserToResizeColumns = this.dataGridView.AllowUserToResizeRows = this.dataGridView.MultiSelect = this.dataGridView.ShowCellErrors = this.dataGridView.ShowCellToolTips = this.dataGridView.ShowEditingIcon = this.dataGridView.ShowRowErrors = false;
+    this.dataGridView.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
+    this.dataGridView.TabIndex = 0;
+    this.dataGridView.VirtualMode = true;
+    this.dataGridView.StandardTab = this.dataGridView.StandardEnter = true;
+    this.panelLogTab.Controls.Add(this.dataGridView);
+  }
+
+  protected override void ScaleControl(SizeF factor, BoundsSpecified specified)
+  {
+    if (this.dataGridView != null && factor.Width != 1.0)
+    {
+      foreach (DataGridViewColumn column in this.dataGridView.Columns)
+      {
+        DataGridViewColumn dataGridViewColumn = column;
+        // Both widths come from the unscaled minimum times AutoScaleFactor. For example, 32 at a
+        // factor of 1.5 gives 48.
+        int val1 = (int) Math.Round((double) (dataGridViewColumn.MinimumWidth * this.AutoScaleFactor.Width));
+        dataGridViewColumn.Width = val1;
+        column.MinimumWidth = val1;
+      }
+      this.dataGridView.AutoResizeColumns(DataGridViewAutoSizeColumnsMode.AllCells);
+    }
+    base.ScaleControl(factor, specified);
+  }
+
+  protected override void OnShown(EventArgs e)
+  {
+    base.OnShown(e);
+    this.dataGridView.AutoResizeColumns(DataGridViewAutoSizeColumnsMode.AllCells);
+    this.DescriptionText = Resources.strPleaseWait;
+    // Reading starts only once the form is shown, so the grid is visible with its "please wait"
+    // text first.
+    this.downloadTask?.Dispose();
+    this.downloadTask = Task.Factory.StartNew(new Action(this.workerTaskAction));
+  }
+
+  private void workerTaskActionFinished()
+  {
+    // The worker runs on a pool thread, so grid and control updates must be marshalled to the UI
+    // thread.
+    this.BeginInvoke(new Action(this.setControlsFinished));
+  }
+
+  protected override void Dispose(bool disposing)
+  {
+    if (disposing && this.components != null)
+      this.components.Dispose();
+    base.Dispose(disposing);
+  }
+
+  private void InitializeComponent()
+  {
+    this.panelLogTab = new Panel();
+    this.SuspendLayout();
+    this.panelLogTab.BackColor = SystemColors.Window;
+    this.panelLogTab.Dock = DockStyle.Fill;
+    this.panelLogTab.Location = new Point(0, 48 /*0x30*/);
+    this.panelLogTab.Name = "panelLogTab";
+    this.panelLogTab.Padding = new Padding(10);
+    this.panelLogTab.Size = new Size(784, 290);
+    this.panelLogTab.TabIndex = 257;
+    this.ClientSize = new Size(784, 381);
+    this.Controls.Add(this.panelLogTab);
+    this.HeaderText = "compare";
+    this.Name = nameof (MemoryChecksumDialog);
+    this.Controls.SetChildIndex(this.panelLogTab, 0);
+    this.ResumeLayout(false);
+    this.PerformLayout();
+  }
+
+  private void workerTaskAction()
+  {
+    // Saved before any setPage call so the finally block can switch back.
+    ECUPage pageIndex = this.commMaster.ActivePage;
+    try
+    {
+      foreach (MemoryChecksumDialog.SegmentRow compareCellData in this.compareCellDatas)
+      {
+        // Only device rows still holding the uint.MaxValue sentinel are read. When setPage fails
+        // the row is skipped and keeps the sentinel, so it is drawn as offline.
+        if (compareCellData.Page != ECUPage.None && compareCellData.Checksum == uint.MaxValue && this.commMaster.setPage(compareCellData.Page))
+        {
+          uint address = compareCellData.Address;
+          // The address is translated per page only when a BLOB transferer was given and the CCP
+          // translation setting is on; otherwise the file address is used as is.
+          if (this.blobTransferer != null && bravelia.ASAP2.Properties.Settings.Default.CCPAddressTranslation)
+            address = this.blobTransferer.computeAddress(compareCellData.AddressExtension, compareCellData.Address, compareCellData.Page);
+          this.commMaster.getChecksum(compareCellData.AddressExtension, address, compareCellData.Size, ref compareCellData.Checksum);
+          if (compareCellData.Page == 0)
+            compareCellData.IsOnline = true;
+          // This is called after every row that is read, not once at the end. Comparison, repaint
+          // and enabling Close therefore happen after each read.
+          this.workerTaskActionFinished();
+        }
+      }
+    }
+    catch
+    {
+    }
+    finally
+    {
+      // Restores the page that was active before the reads, but only when the link is still up and
+      // the page actually changed.
+      if (this.commMaster != null && this.commMaster.Connected && pageIndex != this.commMaster.ActivePage)
+        this.commMaster.setPage(pageIndex);
+    }
+  }
+
+  private void setControlsFinished()
+  {
+    this.DescriptionText = Resources.strAnalysisComplete;
+    foreach (MemoryChecksumDialog.SegmentRow compareCellData1 in this.compareCellDatas)
+    {
+      MemoryChecksumDialog.SegmentRow check = compareCellData1;
+      // Finds the first row that checkSegment accepts for this row. When that is the row itself,
+      // IsOnline keeps its earlier value; otherwise it becomes whether both checksums are equal.
+      MemoryChecksumDialog.SegmentRow compareCellData2 = this.compareCellDatas.FirstOrDefault<MemoryChecksumDialog.SegmentRow>(n => n.checkSegment(check));
+      if (compareCellData2 != null && compareCellData2 != check)
+        check.IsOnline = compareCellData2.Checksum == check.Checksum;
+    }
+    this.dataGridView.Invalidate();
+    this.dataGridView.AutoResizeColumns(DataGridViewAutoSizeColumnsMode.AllCells);
+    this.SetButtonState(DialogForm.ButtonsType.BUTTON_CLOSE, true);
+  }
+
+  private sealed partial class SegmentRow : IDataGridViewRowData
+  {
+    public string Name;
+    public string PageLabel;
+    public ChecksumType ChecksumMethod;
+    public byte AddressExtension;
+    public uint Address;
+    public uint Size;
+    /// <summary>
+    /// uint.MaxValue means "not read yet". A computed file checksum that equals it is shown the
+    /// same way.
+    /// </summary>
+    public uint Checksum;
+    public ECUPage Page;
+    public bool IsOnline;
+
+    public SegmentRow(
+      string name,
+      string type,
+      ChecksumType checksumEDCType,
+      byte addressExtension,
+      uint address,
+      uint size,
+      uint ecuValue,
+      ECUPage page = ECUPage.None)
+    {
+      this.Name = name;
+      this.PageLabel = type;
+      this.ChecksumMethod = checksumEDCType;
+      this.AddressExtension = addressExtension;
+      this.Address = address;
+      this.Size = size;
+      this.Checksum = ecuValue;
+      this.Page = page;
+    }
+
+    public void getCellPaintData(
+      int columnIndex,
+      out string text,
+      out System.Drawing.Image rImage,
+      out System.Drawing.Color rForeColor,
+      out System.Drawing.Color rBackColor)
+    {
+      rForeColor = SystemColors.WindowText;
+      rBackColor = SystemColors.Window;
+      text = null;
+      this.getText(columnIndex, ref text);
+      rImage = null;
+      switch (columnIndex)
+      {
+        case 0:
+          // The app icon marks device rows; the database icon marks file rows.
+          rImage = this.Page != ECUPage.None ? Resources.app.ToBitmap() : Resources.database;
+          break;
+        case 6:
+          // Status icon: offline while unread, online when the compare matched, orange otherwise.
+          rImage = this.Checksum == uint.MaxValue ? AppBase.Properties.Resources.offline : (this.IsOnline ? AppBase.Properties.Resources.online : AppBase.Properties.Resources.onlineOrange);
+          break;
+      }
+    }
+
+    public void getText(int columnIndex, ref string rText)
+    {
+      switch (columnIndex)
+      {
+        case 0:
+          rText = this.Name;
+          break;
+        case 1:
+          // Device rows have an empty label and show the page name instead.
+          rText = string.IsNullOrEmpty(this.PageLabel) ? EnumDescConverter.GetDescription<ECUPage>(this.Page) : this.PageLabel;
+          break;
+        case 2:
+          rText = EnumDescConverter.GetDescription<ChecksumType>(this.ChecksumMethod);
+          break;
+        case 3:
+          rText = string.Format("0x{0:X08}", (object) this.Address);
+          break;
+        case 4:
+          // For example, 2048 gives "2048 byte (2.00 Kb)".
+          rText = string.Format("{0} byte ({1:0.00} Kb)", (object) this.Size, (object) (this.Size / 1024.0));
+          break;
+        case 5:
+          rText = this.Checksum != uint.MaxValue ? string.Format("0x{0:X08}", (object) this.Checksum) : Resources.strCompareHasNotBeenPerformed;
+          break;
+        case 6:
+          // This column shows only the status image.
+          rText = string.Empty;
+          break;
+        default:
+          break;
+      }
+    }
+  }
+}

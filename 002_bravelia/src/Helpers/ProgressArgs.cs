@@ -1,0 +1,21 @@
+using System;
+
+namespace bravelia.Helpers
+{
+    /// <summary>
+    /// Used for Progess events
+    /// </summary>
+    public sealed class ProgressArgs : EventArgs
+    {
+        public readonly int Percent;
+        /// <summary>
+        /// The handler may set this to ask the sender to stop; Percent is fixed at construction.
+        /// </summary>
+        public bool Cancel;
+
+        public ProgressArgs(int percent)
+        {
+            Percent = percent;
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using System;
+
+namespace bravelia.Logging
+{
+    /// <summary>
+    /// Wrapper to Log4Net interface
+    /// </summary>
+    public interface ILog
+    {
+        /// <summary>
+        /// Mirrors the log4net ILog members so callers do not depend on log4net directly.
+        /// </summary>
+        void Debug(object message);
+        void Debug(object message, Exception exception);
+        void DebugFormat(string format, params object[] args);
+
+        void Info(object message);
+        void Info(object message, Exception exception);
+        void InfoFormat(string format, params object[] args);
+
+        void Warn(object message);
+        void Warn(object message, Exception exception);
+        void WarnFormat(string format, params object[] args);
+
+        void Error(object message);
+        void Error(object message, Exception exception);
+        void ErrorFormat(string format, params object[] args);
+
+        void Fatal(object message);
+        void Fatal(object message, Exception exception);
+        void FatalFormat(string format, params object[] args);
+
+        bool IsFatalEnabled { get; }
+        bool IsWarnEnabled { get; }
+        bool IsInfoEnabled { get; }
+        bool IsDebugEnabled { get; }
+        bool IsErrorEnabled { get; }
+    }
+}

@@ -1,0 +1,967 @@
+using System;
+using System.Linq;
+using System.Runtime.InteropServices;
+using bravelia.ASAP2;
+using bravelia.ASAP2.CCP;
+using bravelia.ASAP2.Helpers;
+using bravelia.Comm.CCP;
+using bravelia.Comm.XCP;
+using bravelia.Logging;
+
+namespace bravelia.Comm.ECUSimulator
+{
+    public partial class Program
+    {
+        /// <summary>
+        /// CCP Simulator
+        /// </summary>
+        public static partial class CCPSim
+        {
+            /// <summary>
+            /// The handler
+            /// </summary>
+            internal delegate bool CommandCallback(byte[] cmdData);
+            
+            #region Internals
+
+            #region Class CommandEntry
+
+            /// <summary>
+            /// Dispatch entry for one command code: its handler, the resource it needs, and whether
+            /// it is optional.
+            /// </summary>
+            internal sealed class CommandEntry
+            {
+                internal CommandCallback Handler;
+                internal ResourceType RequiredResource;
+                internal bool IsOptional;
+
+                internal CommandEntry(CommandCallback aHandler, ResourceType p, bool requiresExpansion = true)
+                {
+                    Handler = aHandler;
+                    RequiredResource = p;
+                    // When true, the command is only answered if its code is listed in the
+                    // optional commands of the description. This is the default.
+                    IsOptional = requiresExpansion;
+                }
+            }
+            #endregion //CommandEntry
+
+            #region Class DaqSizeContext
+            /// <summary>
+            /// Holds a parsed GET_DAQ_SIZE request.
+            /// </summary>
+            internal sealed class DaqSizeContext
+            {
+                public CmdGetDAQSize Request;
+            }
+
+            #endregion //DaqSizeContext
+
+            #region Class StartStopContext
+            /// <summary>
+            /// Holds a parsed START_STOP request.
+            /// </summary>
+            internal sealed class StartStopContext
+            {
+                public CmdStartStop Request;
+            } 
+            #endregion //StartStopContext
+
+            #region Class SetDaqPtrContext
+            /// <summary>
+            /// Holds a parsed SET_DAQ_PTR request.
+            /// </summary>
+            internal sealed class SetDaqPtrContext
+            {
+                public CmdSetDAQPtr Request;
+            }
+            #endregion //SetDaqPtrContext
+            #endregion //Internals            
+
+            #region Handler
+            /// <summary>
+            /// Responds the get active calpage.
+            /// </summary>
+            /// <param name="cmdData">The command data.</param>
+            /// <returns>true|false</returns>
+            public static bool respGetActiveCALPage(byte[] cmdData)
+            {
+                // Without an active calibration page, the request is answered as out of range.
+                if (ActiveCalPage == null)
+                {
+                    return sendResponse(CmdResult.OutOfRange, cmdData[1]);
+                }
+
+                RespGetActiveCALPage getActiveCALPageResp = new RespGetActiveCALPage(cmdData[1], ActiveCalPage.AddressExt, ActiveCalPage.Address);
+                if (swapEndianness)
+                {
+                    getActiveCALPageResp.changeEndianness();
+                }
+
+                return SendResponse(CCPFrame.toByteArray(getActiveCALPageResp));
+            }
+
+            /// <summary>
+            /// Responds the set MTA.
+            /// </summary>
+            /// <param name="cmdData">The command data.</param>
+            /// <returns></returns>
+            public static bool respSetMTA(byte[] cmdData)
+            {
+                // A frame that cannot be parsed as the command structure is answered with a syntax
+                // error. The same applies to every handler below.
+                if (!CCPFrame.convertToReference(cmdData, out CmdSetMTA cmd))
+                {
+                    return sendResponse(CmdResult.CmdSyntax, cmdData[1]);
+                }
+
+                if (swapEndianness)
+                {
+                    cmd.changeEndianness();
+                }
+
+                #region optimize
+
+                // Only MTA0 and MTA1 exist. A larger number would index past MemoryPointers.
+                if (cmd.Number > 1)
+                {
+                    return sendResponse(CmdResult.OutOfRange, cmdData[1]);
+                }
+
+                #endregion
+
+                uint addr = MapAddress(cmd.Address, false);
+                MemoryPointers[(int)cmd.Number] = addr;
+
+                if (Logger.IsDebugEnabled)
+                    Logger.Debug(string.Format("SetMTA({0}) with Address: {1} for {2}", cmd.Number, addr, ActiveCalPage));
+
+                return sendResponse(CmdResult.Acknowledge, cmdData[1]);
+            }
+
+            // returns memory segment and full qualified address of the given MTA
+            //
+            private static bool TryGetSegment(int number, byte ctr, out uint mta0addr, out MemorySegment ms)
+            {
+                ms = null; // ms is null if returned false
+                mta0addr = uint.MaxValue;
+
+                // Without an active calibration page there is no address extension to build an
+                // address from.
+                if (ActiveCalPage == null)
+                {
+                    return sendResponse(CmdResult.OutOfRange, ctr);
+                }
+
+                // The address is built from the address extension of the active calibration page
+                // and the chosen memory transfer address.
+                mta0addr = ccpTpBlob.computeAddress(ActiveCalPage.AddressExt, MemoryPointers[number], ECUPage.ECUP_NO); // muss vor findMemSeg aufgerufen werden
+
+                // Which data file is used depends on the page type of the active calibration page.
+                int calpage = (int)ActiveCalPage.PageType & 4 | 2;
+                IDataFile df = (calpage > 0) ? dataFile : clonedDataFile;
+
+                if (df == null)
+                {
+                    return sendResponse(CmdResult.OutOfRange, ctr);
+                }
+
+                ms = df.findMemSeg(mta0addr);
+                if (ms == null)
+                {
+                    return sendResponse(CmdResult.OutOfRange, ctr);
+                }
+
+                return true;
+            }
+
+            /// <summary>
+            /// Like TryGetSegment, but for an address given in the command. The memory transfer
+            /// addresses are neither read nor changed.
+            /// </summary>
+            private static bool TryGetSegmentAt(uint addr, int number, byte ctr, out uint mta0addr, out MemorySegment ms)
+            {
+                ms = null; // ms is null if returned false
+                mta0addr = uint.MaxValue;
+
+                if (ActiveCalPage == null)
+                {
+                    return sendResponse(CmdResult.OutOfRange, ctr);
+                }
+
+                mta0addr = ccpTpBlob.computeAddress(ActiveCalPage.AddressExt, addr, ECUPage.ECUP_NO);
+
+                // The page type bits select the data file to search.
+                int resourcePage = (int)ActiveCalPage.PageType & 6;
+
+                IDataFile df = (resourcePage > 0) ? dataFile : clonedDataFile;
+
+                if (df == null)
+                {
+                    return sendResponse(CmdResult.OutOfRange, ctr);
+                }
+
+                ms = df.findMemSeg(mta0addr);
+                if (ms == null) return sendResponse(CmdResult.OutOfRange, ctr);
+
+                return true;
+            }
+
+            // checks that the range [addr, addr + size) lies within the data of the segment
+            private static bool FitsInSegment(MemorySegment ms, uint addr, uint size)
+            {
+                // A missing segment, a segment without data, or an address below the segment start
+                // never fits.
+                if (ms == null || ms.Data == null || addr < ms.Address)
+                {
+                    return false;
+                }
+
+                // The sum is done in 64 bits so a large offset plus size cannot wrap around.
+                // Example: segment at 0x1000 with 0x100 bytes, addr 0x10FC: size 4 gives end 0x100
+                // and fits, size 5 gives 0x101 and is rejected.
+                ulong end = (ulong)(addr - ms.Address) + size;
+                return end <= (ulong)ms.Data.Length;
+            }
+
+            /// <summary>
+            /// Responds the upload.
+            /// </summary>
+            /// <param name="cmdData">The command data.</param>
+            /// <returns></returns>
+            public static bool respUpload(byte[] cmdData)
+            {
+                if (!CCPFrame.convertToReference(cmdData, out CmdUpload cmd))
+                {
+                    return sendResponse(CmdResult.CmdSyntax, cmdData[1]);
+                }
+
+                #region optimize
+
+                // The reply carries at most five data bytes after its header within the 8-byte
+                // frame.
+                if (cmd.Size > 5)
+                {
+                    return sendResponse(CmdResult.OutOfRange, cmdData[1]);
+                }
+
+                #endregion
+
+                uint mta0addr;
+                MemorySegment ms;
+
+                bool done = TryGetSegment(0, cmdData[1], out mta0addr, out ms);
+                if (!done) return done;
+
+                // The range is checked before copying, so BlockCopy never reads past the segment
+                // data.
+                if (!FitsInSegment(ms, mta0addr, cmd.Size))
+                {
+                    return sendResponse(CmdResult.OutOfRange, cmdData[1]);
+                }
+
+                byte[] data = new byte[cmd.Size];
+                if (Logger.IsDebugEnabled)
+                    Logger.Debug(string.Format("Uploading 0x{0:X} Bytes from Address {1:X}", cmd.Size, mta0addr));
+
+                Buffer.BlockCopy(ms.Data, (int)(mta0addr - ms.Address), data, 0, data.Length);
+
+                // add size to mta0 automatically
+                MemoryPointers[0] += cmd.Size;              
+
+                return sendResponse(CmdResult.Acknowledge, data, cmdData[1]);
+            }
+
+            /// <summary>
+            /// Responds the short upload.
+            /// </summary>
+            /// <param name="cmdData">The command data.</param>
+            /// <returns></returns>
+            public static bool respShortUp(byte[] cmdData)
+            {
+                if (!CCPFrame.convertToReference(cmdData, out CmdShortUp cmdShortUp))
+                {
+                    return sendResponse(CmdResult.CmdSyntax, cmdData[1]);
+                }
+
+                if (swapEndianness)
+                {
+                    cmdShortUp.changeEndianness();
+                }
+
+                #region optimize
+
+                // Same five-byte limit as for UPLOAD.
+                if (cmdShortUp.Size > 5)
+                {
+                    return sendResponse(CmdResult.OutOfRange, cmdData[1]);
+                }
+                #endregion
+
+                // SHORT_UP carries its own address and leaves MTA0 unchanged.
+                uint addr = MapAddress(cmdShortUp.Address, false);
+                uint mta0addr;
+                MemorySegment ms;
+
+                bool done = TryGetSegmentAt(addr, 0, cmdData[1], out mta0addr, out ms);
+                if (!done) return done;
+
+                if (!FitsInSegment(ms, mta0addr, cmdShortUp.Size))
+                {
+                    return sendResponse(CmdResult.OutOfRange, cmdData[1]);
+                }
+
+                byte[] data = new byte[cmdShortUp.Size];
+                if (Logger.IsDebugEnabled)
+                    Logger.Debug(string.Format("Uploading 0x{0:X} Bytes from Address {1:X}", cmdShortUp.Size, addr));
+
+                Buffer.BlockCopy(ms.Data, (int)(mta0addr - ms.Address), data, 0, data.Length);                
+
+                return sendResponse(CmdResult.Acknowledge, data, cmdData[1]);
+            }
+
+            /// <summary>
+            /// Responds the download.
+            /// </summary>
+            /// <param name="cmdData">The command data.</param>
+            /// <returns></returns>
+            public static bool respDownload(byte[] cmdData)
+            {
+                if (!CCPFrame.convertToReference(cmdData, out CmdDownload cmdDownload))
+                {
+                    return sendResponse(CmdResult.CmdSyntax, cmdData[1]);
+                }
+
+                #region optimize
+
+                // The command header leaves room for at most five data bytes in the frame.
+                if (cmdDownload.Size > 5)
+                {
+                    return sendResponse(CmdResult.OutOfRange, cmdData[1]);
+                }
+
+                #endregion
+
+                uint mta0addr;
+                MemorySegment ms;
+
+                bool done = TryGetSegment(0, cmdData[1], out mta0addr, out ms);
+                if (!done) return done;
+
+                if (!FitsInSegment(ms, mta0addr, cmdDownload.Size))
+                {
+                    return sendResponse(CmdResult.OutOfRange, cmdData[1]);
+                }
+
+                byte[] data = new byte[cmdDownload.Size];
+                // The payload follows directly after the CmdDownload header.
+                Buffer.BlockCopy(cmdData, Marshal.SizeOf(typeof(CmdDownload)), data, 0, (int)cmdDownload.Size);
+
+                // Memory is written before MTA0 moves, because mta0addr was taken from the old
+                // MTA0.
+                ms.setDataBytes(data, mta0addr);
+
+                if (Logger.IsDebugEnabled)
+                    Logger.Debug(string.Format("Downloading 0x{0:X} Bytes to MTA0 {1:X}", cmdDownload.Size, MemoryPointers[0]));
+
+                // Must happen before SendDownloadResponse, which reports the advanced MTA0 to the
+                // master.
+                MemoryPointers[0] += cmdDownload.Size;  // auto increment
+
+                return SendDownloadResponse(cmdData[1]);
+            }
+
+            /// <summary>
+            /// Responds the download6.
+            /// </summary>
+            /// <param name="cmdData">The command data.</param>
+            /// <returns></returns>
+            public static bool respDownload6(byte[] cmdData)
+            {
+                if (!CCPFrame.convertToReference(cmdData, out CmdBase cmdDownload6))
+                {
+                    return sendResponse(CmdResult.CmdSyntax, cmdData[1]);
+                }
+
+                #region optimize
+
+                // The six data bytes follow the CmdBase header, so the frame must be exactly 8
+                // bytes long.
+                if (cmdData.Length != 8)
+                {
+                    return sendResponse(CmdResult.LengthExceeded, cmdData[1]);
+                }
+
+                #endregion
+
+                uint mta0addr;
+                MemorySegment ms;
+
+                bool done = TryGetSegment(0, cmdData[1], out mta0addr, out ms);
+                if (!done) return done;
+
+                byte[] data = new byte[6];
+                // The payload is copied before the range check so its length can be used for that
+                // check.
+                Buffer.BlockCopy(cmdData, Marshal.SizeOf(typeof(CmdBase)), data, 0, data.Length);
+
+                if (!FitsInSegment(ms, mta0addr, (uint)data.Length))
+                {
+                    return sendResponse(CmdResult.OutOfRange, cmdData[1]);
+                }
+
+                ms.setDataBytes(data, mta0addr);
+                if (Logger.IsDebugEnabled)
+                    Logger.Debug(string.Format("Downloading 0x{0:X} Bytes to MTA0 {1:X}", data.Length, MemoryPointers[0]));
+
+                // Advances by exactly six, the fixed payload of DOWNLOAD_6.
+                MemoryPointers[0] += (uint)data.Length;	 // auto increment
+
+                return SendDownloadResponse(cmdData[1]);
+            }
+
+            /// <summary>
+            /// Responds the move.
+            /// </summary>
+            /// <param name="cmdData">The command data.</param>
+            /// <returns></returns>
+            public static bool respMove(byte[] cmdData)
+            {
+                if (!CCPFrame.convertToReference(cmdData, out CmdMoveClearBC cmd))
+                {
+                    return sendResponse(CmdResult.CmdSyntax, cmdData[1]);
+                }
+
+                if (swapEndianness)
+                {
+                    cmd.changeEndianness();
+                }
+
+                uint mta0addr;
+                MemorySegment ms0;
+
+                // Both memory transfer addresses are resolved: MTA0 is the source and MTA1 the
+                // destination. Neither one is advanced by a move.
+                bool done = TryGetSegment(0, cmdData[1], out mta0addr, out ms0);
+                if (!done) return done;
+
+                uint mta1addr;
+                MemorySegment ms1;
+                done = TryGetSegment(1, cmdData[1], out mta1addr, out ms1);
+                if (!done) return done;
+
+                if (Logger.IsDebugEnabled)
+                    Logger.Debug(string.Format("Moving 0x{2:X} Bytes from MTA0 {0:x} to MTA1 {1:x}", MemoryPointers[0], MemoryPointers[1], cmd.Size));
+
+                // Source and destination ranges must both lie inside their segments. Otherwise
+                // nothing is copied.
+                if (!FitsInSegment(ms0, mta0addr, cmd.Size) || !FitsInSegment(ms1, mta1addr, cmd.Size))
+                {
+                    return sendResponse(CmdResult.OutOfRange, cmdData[1]);
+                }
+
+                byte[] data = ms0.getDataBytes(mta0addr, cmd.Size);
+                ms1.setDataBytes(data, mta1addr);
+
+                return sendResponse(CmdResult.Acknowledge, cmdData[1]);
+            }
+
+            /// <summary>
+            /// Responds the clear memory.
+            /// </summary>
+            /// <param name="cmdData">The command data.</param>
+            /// <returns></returns>
+            public static bool respClearMemory(byte[] cmdData)
+            {
+                if (!CCPFrame.convertToReference(cmdData, out CmdMoveClearBC cmd))
+                {
+                    return sendResponse(CmdResult.CmdSyntax, cmdData[1]);
+                }
+
+                if (swapEndianness)
+                {
+                    cmd.changeEndianness();
+                }
+
+                return sendResponse(CmdResult.Acknowledge, cmdData[1]);
+            }
+
+            /// <summary>
+            /// Responds the program.
+            /// </summary>
+            /// <param name="cmdData">The command data.</param>
+            /// <returns></returns>
+            public static bool respProgram(byte[] cmdData)
+            {
+                if (!CCPFrame.convertToReference(cmdData, out CmdDownload cmd))
+                {
+                    return sendResponse(CmdResult.CmdSyntax, cmdData[1]);
+                }
+
+                #region optimize
+
+                if (cmd.Size > 5)
+                {
+                    return sendResponse(CmdResult.OutOfRange, cmdData[1]);
+                }
+
+                #endregion
+
+                byte[] data = new byte[cmd.Size];
+                Buffer.BlockCopy(cmdData, Marshal.SizeOf(typeof(CmdDownload)), data, 0, (int)cmd.Size);
+
+                MemoryPointers[0] += cmd.Size;  // auto increment
+
+                return SendDownloadResponse(cmdData[1]);
+            }
+
+            /// <summary>
+            /// Responds the program6.
+            /// </summary>
+            /// <param name="cmdData">The command data.</param>
+            /// <returns></returns>
+            public static bool respProgram6(byte[] cmdData)
+            {
+                if (!CCPFrame.convertToReference(cmdData, out CmdBase cmd))
+                {
+                    return sendResponse(CmdResult.CmdSyntax, cmdData[1]);
+                }
+
+                #region optimize
+
+                if (cmdData.Length != 8)
+                {
+                    return sendResponse(CmdResult.LengthExceeded, cmdData[1]);
+                }
+
+                #endregion
+
+                byte[] data = new byte[6];
+                Buffer.BlockCopy(cmdData, Marshal.SizeOf(typeof(CmdBase)), data, 0, data.Length);
+
+                MemoryPointers[0] += (uint)data.Length;	 // auto increment
+
+                return SendDownloadResponse(cmdData[1]);
+            }
+
+            /// <summary>
+            /// Responds the diag service.
+            /// </summary>
+            /// <param name="cmdData">The command data.</param>
+            /// <returns></returns>
+            public static bool respDiagService(byte[] cmdData)
+            {
+                if (!CCPFrame.convertToReference(cmdData, out CmdActionDiagService cmdBase, out var _))
+                {
+                    return sendResponse(CmdResult.CmdSyntax, cmdData[1]);
+                }
+
+                if (swapEndianness)
+                {
+                    cmdBase.changeEndianness();
+                }
+
+                return sendResponse(CmdResult.Acknowledge, cmdData[1]);
+            }
+
+            /// <summary>
+            /// Responds the action service.
+            /// </summary>
+            /// <param name="cmdData">The command data.</param>
+            /// <returns></returns>
+            public static bool respActionService(byte[] cmdData)
+            {
+                if (!CCPFrame.convertToReference(cmdData, out CmdActionDiagService cmdBase, out var _))
+                {
+                    return sendResponse(CmdResult.CmdSyntax, cmdData[1]);
+                }
+
+                if (swapEndianness)
+                {
+                    cmdBase.changeEndianness();
+                }
+
+                return sendResponse(CmdResult.Acknowledge, cmdData[1]);
+            }
+
+            /// <summary>
+            /// Responds the get daq size.
+            /// </summary>
+            /// <param name="cmdData">The command data.</param>
+            /// <returns></returns>
+            public static bool respGetDAQSize(byte[] cmdData)
+            {
+                #region Conversion & Check
+
+                // The request sits in a class field so it can be filled through the out argument
+                // and read inside the lookup lambda below.
+                DaqSizeContext anonymousType = new DaqSizeContext();
+                if (!CCPFrame.convertToReference(cmdData, out anonymousType.Request))
+                {
+                    return sendResponse(CmdResult.CmdSyntax, cmdData[1]);
+                }
+
+                if (swapEndianness)
+                {
+                    anonymousType.Request.changeEndianness();
+                }
+
+                // The queue blob is looked up by the CAN identifier named in the request. An
+                // unknown identifier is out of range.
+                if (!qpBlobs.TryGetValue(anonymousType.Request.CANId, out A2LCCP_QP_BLOB blob))
+                {
+                    return sendResponse(CmdResult.OutOfRange, cmdData[1]);
+                }
+
+                DAQListXCP daqList = daqLists.FirstOrDefault(d => d.DAQNo == anonymousType.Request.DAQListNumber) as DAQListXCP;
+                if (daqList == null)
+                {
+                    return sendResponse(CmdResult.OutOfRange, cmdData[1]);
+                }
+                #endregion
+
+                // GET_DAQ_SIZE resets the list: every ODT configured earlier for this DAQ list is
+                // dropped. A new SET_DAQ_PTR must create them again.
+                daqList.ODTDict.Clear();
+
+                // The reply gives the number of ODTs from the blob and the first PID of the list.
+                RespGetDAQSize getDaqRes = new RespGetDAQSize(cmdData[1], (byte)blob.Length, blob.FirstPID);
+                return SendResponse(CCPFrame.toByteArray(getDaqRes));
+            }
+
+            /// <summary>
+            /// Responds the build chksum.
+            /// </summary>
+            /// <param name="cmdData">The command data.</param>
+            /// <returns></returns>
+            public static bool respBuildChksum(byte[] cmdData)
+            {
+                if (!CCPFrame.convertToReference(cmdData, out CmdMoveClearBC cmdBuildChksum))
+                {
+                    return sendResponse(CmdResult.CmdSyntax, cmdData[1]);
+                }
+
+                if (swapEndianness)
+                {
+                    cmdBuildChksum.changeEndianness();
+                }
+
+                // Without a checksum parameter node in the description, the function is reported
+                // as not available.
+                A2LCCP_CHECKSUM_PARAM checksumParam = ((A2LNODE)ccpTpBlob).getNode<A2LCCP_CHECKSUM_PARAM>(false);
+                if (checksumParam == null)
+                {
+                    return sendResponse(CmdResult.FunctionNotAvailable, cmdData[1]);
+                }
+
+                uint addr;
+                MemorySegment ms;
+
+                if (!TryGetSegment(0, cmdData[1], out addr, out ms))
+                {
+                    return sendResponse(CmdResult.OutOfRange, cmdData[1]);
+                }
+
+                if (!FitsInSegment(ms, MemoryPointers[0], cmdBuildChksum.Size))
+                {
+                    return sendResponse(CmdResult.OutOfRange, cmdData[1]);
+                }
+
+                uint chksum;
+                byte chksumSize;
+                // The checksum covers Size bytes starting at MTA0's offset within the segment.
+                // chksumSize receives the width of the result.
+                chksum = Checksum.buildChecksum(checksumParam.ChecksumType, ms.Data, (int)(MemoryPointers[0] - ms.Address),
+                    (int)cmdBuildChksum.Size, out chksumSize);
+
+                RespBuildChecksum resp = new RespBuildChecksum(cmdData[1], chksumSize, chksum);
+                if (swapEndianness)
+                {
+                    resp.changeEndianness();
+                }
+
+                // MTA0 is advanced past the summed block after the checksum is built.
+                MemoryPointers[0] += cmdBuildChksum.Size;
+
+                return SendResponse(CCPFrame.toByteArray(resp));
+            }
+
+            /// <summary>
+            /// Responds the set daq ptr.
+            /// </summary>
+            /// <param name="cmdData">The command data.</param>
+            /// <returns></returns>
+            public static bool respSetDAQPtr(byte[] cmdData)
+            {
+                #region Conversion & check
+
+                // See DaqSizeContext: the field is needed for the out argument and the lambda.
+                SetDaqPtrContext anonymousType = new SetDaqPtrContext();
+                if (!CCPFrame.convertToReference(cmdData, out anonymousType.Request))
+                {
+                    return sendResponse(CmdResult.CmdSyntax, cmdData[1]);
+                }
+
+                DAQListXCP daqList = daqLists.FirstOrDefault(d => d.DAQNo == anonymousType.Request.DAQListNumber) as DAQListXCP;
+                if (daqList == null)
+                {
+                    return sendResponse(CmdResult.OutOfRange, cmdData[1]);
+                }
+
+                // currentOdt stays set after this call. Every following WRITE_DAQ adds its entry
+                // to this ODT.
+                if (!daqList.ODTDict.TryGetValue(anonymousType.Request.ODTNo, out currentOdt))
+                {
+                    SourceAndRaster sr;
+                    // if DAQ idx is out of range or ODT count exceeds the count from A2L
+                    if (!ccpTpBlob.SourceAndRasterMap.TryGetValue(daqList.DAQNo, out sr) ||
+                        sr.Source.getNode<A2LCCP_QP_BLOB>(false).Length <= anonymousType.Request.ODTNo)
+                    {
+                        return sendResponse(CmdResult.OutOfRange, cmdData[1]);
+                    }
+
+                    // The ODT is created on first use and stored, so a repeated SET_DAQ_PTR reuses
+                    // it.
+                    currentOdt = daqList.ODTDict[anonymousType.Request.ODTNo] = 
+                        new ODT(daqList, anonymousType.Request.ODTNo, anonymousType.Request.ODTNo == 0);
+                }
+                #endregion
+                return sendResponse(CmdResult.Acknowledge, cmdData[1]);
+            }
+
+            /// <summary>
+            /// Responds the write daq.
+            /// </summary>
+            /// <param name="cmdData">The command data.</param>
+            /// <returns></returns>
+            public static bool respWriteDAQ(byte[] cmdData)
+            {
+                if (!CCPFrame.convertToReference(cmdData, out CmdWriteDAQ cmd))
+                {
+                    return sendResponse(CmdResult.CmdSyntax, cmdData[1]);
+                }
+
+                if (swapEndianness)
+                {
+                    cmd.changeEndianness();
+                }
+
+                // WRITE_DAQ is only valid after a successful SET_DAQ_PTR.
+                if (currentOdt == null)
+                {
+                    return sendResponse(CmdResult.OutOfRange, cmdData[1]);
+                }
+
+                int offset;
+                A2LMEASUREMENT mVar = FindMeasurement(cmd.Address, out offset);
+                if (mVar == null)
+                {
+                    return sendResponse(CmdResult.OutOfRange, cmdData[1]);
+                }
+
+                if (Logger.IsInfoEnabled)
+                    Logger.Info(string.Format("WRITE_DAQ Address {0:X} points to Measurement {1}", cmd.Address, mVar.Name));
+
+                // Offset of the address inside the measurement, with the offset found by
+                // FindMeasurement removed. Example: Address 0x2014, offset 4, measurement at
+                // 0x2000 gives 0x10.
+                int elemOffset = (int)(cmd.Address - (uint)offset - mVar.Address);
+
+                currentOdt.addMeasurement(mVar, elemOffset, cmd.Size, offset);
+                return sendResponse(CmdResult.Acknowledge, cmdData[1]);
+            }
+
+            /// <summary>
+            /// Responds the start stop.
+            /// </summary>
+            /// <param name="cmdData">The command data.</param>
+            /// <returns></returns>
+            public static bool respStartStop(byte[] cmdData)
+            {
+                #region Conversion & check
+                StartStopContext anonymousType = new StartStopContext();
+                if (!CCPFrame.convertToReference(cmdData, out anonymousType.Request))
+                {
+                    return sendResponse(CmdResult.CmdSyntax, cmdData[1]);
+                }
+
+                if (swapEndianness)
+                {
+                    anonymousType.Request.changeEndianness();
+                }
+
+                DAQListXCP daqList = daqLists.FirstOrDefault(d => d.DAQNo == anonymousType.Request.DAQListNumber) as DAQListXCP;
+                if (daqList == null)
+                {
+                    return sendResponse(CmdResult.OutOfRange, cmdData[1]);
+                }
+
+                // The mode from the request is stored as the list state as given.
+                daqList.State = anonymousType.Request.Mode;
+                #endregion
+
+                // The acknowledgement is sent before the active DAQ state is updated, so it goes
+                // out ahead of that change.
+                bool done = sendResponse(CmdResult.Acknowledge, cmdData[1]);
+                UpdateDaqActiveState();
+                return done;
+            }
+
+            /// <summary>
+            /// Responds the start stop all.
+            /// </summary>
+            /// <param name="cmdData">The command data.</param>
+            /// <returns></returns>
+            public static bool respStartStopAll(byte[] cmdData)
+            {
+                if (!CCPFrame.convertToReference(cmdData, out CmdStartStopAll cmd))
+                {
+                    return sendResponse(CmdResult.CmdSyntax, cmdData[1]);
+                }
+
+                foreach (DAQListXCP daqList in daqLists)
+                {
+                    // Any mode other than start-selected stops every list.
+                    daqList.State = cmd.Mode == StartStopMode.daqList_start_selected ? // started
+                                        StartStopMode.daqList_start_selected : StartStopMode.daqList_stop; // stopped
+                }
+
+                bool done = sendResponse(CmdResult.Acknowledge, cmdData[1]);
+                UpdateDaqActiveState();
+                return done;
+            }
+
+            /// <summary>
+            /// Sends the event.
+            /// </summary>
+            /// <param name="result">The result.</param>
+            /// <returns>true|false</returns>
+            public static bool sendEvent(CmdResult result)
+            {
+                // Events carry no command counter, so 0 is sent.
+                return sendResponse(PIDSlaveMaster.EventPacket, result, 0, null);
+            }
+
+            /// <summary>
+            /// Sends the response. Overloaded.
+            /// </summary>
+            /// <param name="result">The result.</param>
+            /// <param name="ctr">The CTR.</param>
+            /// <returns></returns>
+            public static bool sendResponse(CmdResult result, byte ctr)
+            {
+                return sendResponse(PIDSlaveMaster.ResponsePacket, result, ctr, null);
+            }
+
+            public static bool sendResponse(CmdResult result, byte[] additionalData, byte ctr)
+            {
+                return sendResponse(PIDSlaveMaster.ResponsePacket, result, ctr, additionalData);
+            }
+
+            /// <summary>
+            /// Responds the download.
+            /// Sends DTO
+            /// </summary>
+            /// <param name="ctr">The CTR.</param>
+            /// <returns>true|false</returns>
+            private static bool SendDownloadResponse(byte ctr)
+            {
+                // The reply reports MTA0 as it is at call time. Callers advance MTA0 first.
+                RespDownload downloadRespBase = new RespDownload(ctr, 0, MemoryPointers[0]);
+                if (swapEndianness)
+                    downloadRespBase.changeEndianness();
+
+                return SendResponse(CCPFrame.toByteArray(downloadRespBase));
+            }
+
+            /// <summary>
+            /// Sends the response. Overloaded.
+            /// </summary>
+            /// <param name="resp">The packet.</param>
+            /// <param name="result">The result.</param>
+            /// <param name="ctr">The CTR.</param>
+            /// <param name="additionalData">The additional data.</param>
+            /// <returns></returns>
+            public static bool sendResponse(PIDSlaveMaster resp, CmdResult result, byte ctr, byte[] additionalData)
+            {
+                return SendResponse(CCPFrame.toByteArray(new RespBase(resp, result, ctr), additionalData));
+            }
+            #endregion
+
+            #region Resource Protection
+            private static bool IsResourceEnabled(ResourceType p)
+            {
+                // Every bit of the required resource must be enabled. A resource of zero is
+                // therefore always enabled.
+                return ((EnabledResources & p) == p);
+            }
+
+            private static bool IsResourceBusy(ResourceType p)
+            {
+                // Any overlapping bit counts as busy. A resource of zero is never busy.
+                return (BusyResources & p) > 0;
+            }
+
+            /// <summary>
+            /// Invokes the specified frame.
+            /// </summary>
+            /// <param name="a"></param>
+            /// <returns></returns>
+            internal static bool DispatchCommand(CCPFrame a)
+            {
+                try
+                {
+                    var cmdCode = (CommandCode)(a.Data[0]);
+
+                    // Until connected, only CONNECT and TEST are handled. Every other command is
+                    // dropped with no reply, and true is returned.
+                    if (!connected && cmdCode != CommandCode.Connect && cmdCode != CommandCode.TestSlaveAvailability)
+                    {
+                        return true;
+                    }
+
+                    bool done = false;
+                    CommandEntry resultHandlerStruct;
+                    if (CommandHandlers.TryGetValue(cmdCode, out resultHandlerStruct))
+                    {
+                        // The checks run in a fixed order: an optional command missing from the
+                        // description, then a locked resource, then a busy resource. The first
+                        // that matches decides the error code.
+                        if (resultHandlerStruct.IsOptional && !ccpTpBlob.OptionalCmds.Contains((byte)cmdCode))
+                        {
+                            done = sendResponse(CmdResult.FunctionNotAvailable, a.Data[1]);
+                        }
+                        else if (!IsResourceEnabled(resultHandlerStruct.RequiredResource))
+                        {
+                            done = sendResponse(CmdResult.AccessLocked, a.Data[1]);
+                        }
+                        else if (IsResourceBusy(resultHandlerStruct.RequiredResource))
+                        {
+                            done = sendResponse(CmdResult.ResourceTemporaryNotAvailble, a.Data[1]);
+                        }
+                        else
+                        {
+                            done = resultHandlerStruct.Handler(a.Data);
+                        }
+                    }
+                    else
+                    {
+                        // A code without a handler is answered with an unknown-command error.
+                        done = sendResponse(CmdResult.CmdUnknown, a.Data[1]);
+                    }
+
+                    return done;
+                }
+                catch (FormatException exc)
+                {
+                    if (Logger.IsErrorEnabled)
+                        Logger.Error(string.Format("Command Code {0:X} is not supported.", a.Data[0]), exc);
+
+                    return false;
+                }
+            }
+            #endregion
+        }
+    }
+}

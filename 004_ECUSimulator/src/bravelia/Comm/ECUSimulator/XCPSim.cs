@@ -1,0 +1,739 @@
+using System;
+
+using bravelia.ASAP2;
+using bravelia.ASAP2.Helpers;
+using bravelia.ASAP2.XCP;
+using bravelia.Comm;
+using bravelia.Comm.XCP;
+using bravelia.Helpers;
+using bravelia.Logging;
+using System.Linq;
+
+
+
+namespace bravelia.Comm.ECUSimulator
+{
+	public partial class Program
+	{
+
+
+		#region XCP
+
+		#region Stati
+
+		public static partial class XCPSim
+		{
+			#region Response handler ring-buffer
+
+			#region Standard handlers (SOV_STD)
+
+			#endregion
+			#region Standard handlers (XMSG)
+
+			/// <summary>
+			/// Stores the address in epkAddressBuffer[0], the MTA that Upload, Download,
+			/// DownloadMax, BuildChecksum and ModifyBits read and advance.
+			/// </summary>
+			public static bool respSetMTA(byte[] cmdData, ushort ctr)
+			{
+				cmdData.convertToReference(out CmdSetMTA cmd);
+
+				if ( swapEndianness ) { cmd.changeEndianness(); }
+				var addr = (UInt32)MapAddress(cmd.Address, true);
+
+				if ( !TryGetData(addr, 0, out var data) )
+				{
+					if ( log.IsErrorEnabled ) log.Error(string.Format(Strings.ct(249447601), addr));
+					return sendError(CmdResult.ERR_SEGMENT_NOT_VALID);
+				}
+
+				epkAddressBuffer[0] = addr;
+				if ( log.IsDebugEnabled ) log.Debug(string.Format(Strings.ct(249447661), epkAddressBuffer[0]));
+
+				return sendResponse();
+			}
+
+			public static bool respBuildChecksum(byte[] cmdData, ushort ctr)
+			{
+				if ( xcpChecksum == null )
+					return sendError(CmdResult.ERR_GENERIC);
+
+				cmdData.convertToReference(out CmdBuildChecksum cmd);
+				if ( swapEndianness ) { cmd.changeEndianness(); }
+
+				// SetMTA accepts measurement addresses too, but a checksum needs a calibration
+				// segment, so such an MTA fails at the findMemSeg check below.
+				if ( !TryGetData(epkAddressBuffer[0], 0, out var data) )
+					return sendError(CmdResult.ERR_SEGMENT_NOT_VALID);
+
+				var ms = GetActiveDataFile()?.findMemSeg(epkAddressBuffer[0]);
+				if ( ms == null )
+					return sendError(CmdResult.ERR_SEGMENT_NOT_VALID);
+
+				if ( !IsInSegment(ms.Data, (long)epkAddressBuffer[0] - (long)ms.Address, (long)cmd.BlockSize) )
+					return sendError(CmdResult.ERR_OUT_OF_RANGE);
+
+				// Starts at 0 on every call, so each checksum covers only this block.
+				byte checksumState = 0;
+				var checksum = Checksum.buildChecksum(xcpChecksum.CheckSum, ms.Data, (Int32)(epkAddressBuffer[0] - ms.Address), (Int32)cmd.BlockSize, ref checksumState);
+
+				var respData = new RespBuildChecksum(xcpChecksum.CheckSum, checksum);
+				if ( swapEndianness ) { respData.changeEndianness(); }
+
+				// Advances the MTA past the checked block, so consecutive BuildChecksum commands
+				// cover adjacent blocks.
+				epkAddressBuffer[0] += cmd.BlockSize;
+
+				return SendResponse(XCPFrame.toByteArray(headerLength, frameCounter++, respData));
+			}
+
+			public static bool respDownload(byte[] cmdData, ushort ctr)
+			{
+				cmdData.convertToReference(out CmdDownload download);
+
+				var ms = GetActiveDataFile()?.findMemSeg(epkAddressBuffer[0]);
+				if ( ms == null )
+				{
+					return sendError(CmdResult.ERR_SEGMENT_NOT_VALID);
+				}
+
+				var typeSize = download.NumberOfElements / unusedCounter;
+
+				var maxData = (protocolLayer.MaxCTO - 2) / unusedCounter;
+				// In master block mode one DOWNLOAD may be followed by up to MaxBS frames, with
+				// MaxBS clamped to 1..255.
+				if ( ((int)protocolLayer.CommModesSupported.CommMode & (int)XCPCommModes.XCP_MASTER_BLOCK_MODE) > 0 )
+					maxData *= Math.Min(255, Math.Max(1, protocolLayer.CommModesSupported.MaxBS));
+
+				if ( typeSize > maxData )
+				{
+					log.Warn(string.Format(Strings.ct(249447667), typeSize, maxData));
+					return sendError(CmdResult.ERR_MEMORY_OVERFLOW);
+				}
+
+
+				int padCnt = XCPMasterBase.getPaddingSize(unusedCounter);
+				// Any padding wider than one byte is treated as 2 bytes that sit between the
+				// header and the data.
+				padCnt = padCnt > 1 ? 2 : 0;
+
+				// Only what this frame carries is written. Example with unusedCounter 1,
+				// NumberOfElements 10, an 8-byte frame, a 2-byte header and no padding: 6 bytes
+				// are written and pendingBytes becomes 4.
+				int numOfBytes = Math.Min(download.NumberOfElements * unusedCounter, cmdData.Length - downloadHeaderLength) - padCnt;
+				if ( numOfBytes < 0 )
+				{
+					return sendError(CmdResult.ERR_OUT_OF_RANGE);
+				}
+				if ( !IsInSegment(ms.Data, (long)epkAddressBuffer[0] - (long)ms.Address, numOfBytes) )
+				{
+					return sendError(CmdResult.ERR_MEMORY_OVERFLOW);
+				}
+				var data = new byte[numOfBytes];
+				Buffer.BlockCopy(cmdData, downloadHeaderLength + padCnt, data, 0, numOfBytes);
+
+				ms.setDataBytes(data, epkAddressBuffer[0]);
+				if ( log.IsDebugEnabled ) log.Debug(string.Format(Strings.ct(249447639), numOfBytes, epkAddressBuffer[0]));
+
+				epkAddressBuffer[0] += (uint)numOfBytes;
+
+				// The first frame sets the remaining count. Each NEXT frame must announce exactly
+				// that count, otherwise ERR_SEQUENCE returns the remaining count cut to its low
+				// byte.
+				switch ( download.CmdCode )
+				{
+					case CommandCode.CODE_DOWNLOAD:
+					case CommandCode.CODE_PROGRAM:
+						pendingBytes = (download.NumberOfElements - numOfBytes);
+						break;
+					case CommandCode.CODE_DOWNLOAD_NEXT:
+					case CommandCode.CODE_PROGRAM_NEXT:
+						if ( download.NumberOfElements != pendingBytes )
+						{
+							return sendError(CmdResult.ERR_SEQUENCE, new byte[] { (byte)pendingBytes });
+						}
+						pendingBytes = (download.NumberOfElements - numOfBytes);
+						break;
+				}
+
+
+				// No response is sent while bytes are still pending, so the master goes on sending
+				// NEXT frames.
+				if ( pendingBytes > 0 )
+				{
+					ctr++;
+					return true;
+				}
+
+				return sendResponse();
+			}
+
+			/// <summary>
+			/// DOWNLOAD_MAX has no element count: everything after the base command and the padding
+			/// is data.
+			/// </summary>
+			public static bool respDownloadMax(byte[] cmdData, ushort ctr)
+			{
+				cmdData.convertToReference(out CmdBase downloadMax);
+
+				var ms = GetActiveDataFile()?.findMemSeg(epkAddressBuffer[0]);
+				if ( ms == null )
+				{
+					return sendError(CmdResult.ERR_SEGMENT_NOT_VALID);
+				}
+
+				int padCnt = XCPMasterBase.getPaddingSize(unusedCounter);
+				padCnt = padCnt > 1 ? 2 : 0;
+
+				int numOfBytes = cmdData.Length - commandBaseSize - padCnt;
+				if ( numOfBytes < 0 )
+				{
+					return sendError(CmdResult.ERR_OUT_OF_RANGE);
+				}
+				if ( !IsInSegment(ms.Data, (long)epkAddressBuffer[0] - (long)ms.Address, numOfBytes) )
+				{
+					return sendError(CmdResult.ERR_MEMORY_OVERFLOW);
+				}
+				var data = new byte[numOfBytes];
+				Buffer.BlockCopy(cmdData, commandBaseSize + padCnt, data, 0, numOfBytes);
+
+				ms.setDataBytes(data, epkAddressBuffer[0]);
+				if ( log.IsDebugEnabled ) log.Debug(string.Format(Strings.ct(249447433), numOfBytes, epkAddressBuffer[0]));
+
+				epkAddressBuffer[0] += (uint)numOfBytes;
+
+				return sendResponse();
+			}
+
+			/// <summary>
+			/// Uses its own address and leaves the MTA untouched.
+			/// </summary>
+			public static bool respShortDownload(byte[] cmdData, ushort ctr)
+			{
+				cmdData.convertToReference(out CmdShortDownload shortDownload);
+				if ( swapEndianness ) { shortDownload.changeEndianness(); }
+
+				var addr = (uint)MapAddress(shortDownload.Address, true);
+
+				var ms = GetActiveDataFile()?.findMemSeg(addr);
+				if ( ms == null )
+				{
+					return sendError(CmdResult.ERR_SEGMENT_NOT_VALID);
+				}
+
+				var data = new byte[shortDownload.NumberOfElements];
+
+				int padCnt = XCPMasterBase.getPaddingSize(unusedCounter);
+				padCnt = padCnt > 1 ? 2 : 0;
+
+				// Checked before the copy so a short frame gets an error instead of a copy past
+				// its end.
+				if ( cmdData.Length < shortDownloadHeaderLength + padCnt + shortDownload.NumberOfElements )
+				{
+					return sendError(CmdResult.ERR_OUT_OF_RANGE);
+				}
+				if ( !IsInSegment(ms.Data, (long)addr - (long)ms.Address, shortDownload.NumberOfElements) )
+				{
+					return sendError(CmdResult.ERR_MEMORY_OVERFLOW);
+				}
+
+				Buffer.BlockCopy(cmdData, shortDownloadHeaderLength + padCnt, data, 0, shortDownload.NumberOfElements);
+
+				ms.setDataBytes(data, addr);
+				if ( log.IsDebugEnabled ) log.Debug(string.Format(Strings.ct(249447013), shortDownload.NumberOfElements, shortDownload.Address));
+
+				return sendResponse();
+			}
+
+			public static bool respModifyBits(byte[] cmdData, ushort ctr)
+			{
+				cmdData.convertToReference(out CmdModifyBits modBits);
+				if ( swapEndianness ) { modBits.changeEndianness(); }
+
+				var addr = epkAddressBuffer[0];
+
+				var ms = GetActiveDataFile()?.findMemSeg(addr);
+				if ( ms == null )
+				{
+					return sendError(CmdResult.ERR_SEGMENT_NOT_VALID);
+				}
+
+				// ModifyBits always reads and writes a full 4-byte word at the MTA in BitConverter
+				// byte order, so 4 bytes must lie inside the segment whatever the shift. The MTA
+				// is not advanced.
+				if ( !IsInSegment(ms.Data, (long)addr - (long)ms.Address, 4) )
+				{
+					return sendError(CmdResult.ERR_MEMORY_OVERFLOW);
+				}
+
+				UInt32 value = BitConverter.ToUInt32(ms.getDataBytes(addr, 4), 0);
+				// The UInt16 cast keeps the inverted AND mask to 16 bits, so after the shift only
+				// bits inside that 16-bit window can be cleared. With ANDMask 0xFFFE, XORMask
+				// 0x0001 and ShiftValue 4, the mask becomes 0x0010: bit 4 is cleared, then the XOR
+				// sets it again.
+				value = (value & ~((UInt32)(UInt16)~modBits.ANDMask << modBits.ShiftValue))
+						 ^ ((UInt32)modBits.XORMask << modBits.ShiftValue);
+
+				ms.setDataBytes(BitConverter.GetBytes(value), addr);
+       
+				return sendResponse();
+			}
+
+			/// <summary>
+			/// The sum is done in long so offset plus length cannot wrap. An address below the
+			/// segment base gives a negative offset and fails. Example: a 0x100-byte segment,
+			/// offset 0xF0, length 0x20 gives 0x110, which is out of range.
+			/// </summary>
+			private static bool IsInSegment(byte[] segData, long offset, long length)
+			{
+				return segData != null && offset >= 0 && length >= 0 && offset + length <= segData.Length;
+			}
+
+			/// <summary>
+			/// Returns true with data left null when numOfElements is 0, so callers can use it just
+			/// to test that an address exists. Otherwise data is the padding-size prefix, left
+			/// zero, followed by numOfElements * unusedCounter bytes. Calibration segments are
+			/// searched first, then measurement memory.
+			/// </summary>
+			internal static bool TryGetData(UInt32 addr, int numOfElements, out byte[] data)
+			{
+				data = null;
+
+				bool found = false;
+				int offset = XCPMasterBase.getPaddingSize(unusedCounter);
+				int specLen = numOfElements * unusedCounter;
+
+				var seg = GetActiveDataFile()?.findMemSeg(addr);
+				if ( seg != null )
+				{
+					found = true;
+					if ( numOfElements > 0 )
+					{
+						if ( !IsInSegment(seg.Data, (long)addr - (long)seg.Address, specLen) )
+							return false;
+						data = new byte[offset + specLen];
+						System.Buffer.BlockCopy(seg.Data, (int)(addr - seg.Address), data, offset, specLen);
+					}
+				}
+				else
+				{
+					var memory = measurementAccess.getData(addr, numOfElements);
+					if ( memory != null )
+					{
+						found = true;
+						if ( numOfElements > 0 )
+						{
+							data = new byte[offset + specLen];
+							// Measurement memory shorter than requested leaves the tail of data
+							// zero.
+							System.Buffer.BlockCopy(memory, 0, data, offset, Math.Min(specLen, memory.Length));
+						}
+					}
+				}
+
+				if ( log.IsDebugEnabled && data != null ) log.Debug(string.Format(Strings.ct(249446918), numOfElements, addr));
+				return found;
+			}
+
+			/// <summary>
+			/// Without slave block mode the request must fit in one response. With it, data is sent
+			/// as several responses of at most maxData bytes each, e.g. 20 bytes with maxData 7 go
+			/// out as 7, 7 and 6.
+			/// </summary>
+			public static bool respUpload(byte[] cmdData, ushort ctr)
+			{
+				cmdData.convertToReference(out CmdUpload upload);
+				var maxData = (protocolLayer.MaxCTO - 1) / unusedCounter;
+
+				if ( ((int)protocolLayer.CommModesSupported.CommMode & (int)XCPCommModes.XCP_SLAVE_BLOCK_MODE) == 0 && (upload.NumberOfElements > maxData) )
+				{
+					return sendError(CmdResult.ERR_MEMORY_OVERFLOW);
+				}
+
+				if ( !TryGetData(epkAddressBuffer[0], upload.NumberOfElements, out var data) )
+				{
+					return sendError(CmdResult.ERR_SEGMENT_NOT_VALID);
+				}
+
+				int index = 0;
+				while ( index < data.Length )
+				{
+					var size = (((data.Length - index) > maxData) ? maxData : (data.Length - index));
+					var buffer = new byte[size];
+					Buffer.BlockCopy(data, index, buffer, 0, size);
+					if ( !sendResponse(buffer) )
+						return false;
+
+					index += size;
+				}
+
+				epkAddressBuffer[0] += (uint)data.Length;
+
+				return true;
+			}
+
+			/// <summary>
+			/// Reads from its own address and leaves the MTA unchanged.
+			/// </summary>
+			public static bool respShortUpload(byte[] cmdData, ushort ctr)
+			{
+				cmdData.convertToReference(out CmdShortUpload upload);
+				if ( swapEndianness ) { upload.changeEndianness(); }
+
+				var addr = (uint)MapAddress(upload.Address, true);
+
+				if ( !TryGetData(addr, upload.NumberOfElements, out var data) )
+				{
+					return sendError(CmdResult.ERR_SEGMENT_NOT_VALID);
+				}
+
+				return sendResponse(data);
+			}
+
+			/// <summary>
+			/// Accepted with no effect on any segment.
+			/// </summary>
+			public static bool respSetSegmentMode(byte[] cmdData, ushort ctr)
+			{
+				return sendResponse();
+			}
+			#endregion
+			#region Paging handlers (SOV_PAG)
+
+			/// <summary>
+			/// STORE_CAL_REQ copies every DATA segment of clonedDataFile into dataFile by list
+			/// index, which relies on both lists holding segments in the same order.
+			/// </summary>
+			public static bool respSetRequest(byte[] cmdData, ushort ctr)
+			{
+				cmdData.convertToReference(out CmdSetRequest cmd);
+				if ( swapEndianness ) { cmd.changeEndianness(); }
+
+				if ( ((byte)cmd.Mode & (int)SETREQUEST.ModeType.STORE_CAL_REQ) > 0 )
+				{
+					var refPage = clonedDataFile.SegmentList;
+					var workPage = dataFile.SegmentList;
+					for (int i = 0; i < refPage.Count; i++)
+					{
+						var refSeg = refPage[i];
+						if ( refSeg.PrgType==MEMORYPRG_TYPE.DATA )
+						{
+							workPage[i].setDataBytes(refSeg.Data, refSeg.Size);
+						}
+					}
+				}
+
+				// The session id is kept in nextSequence whatever the mode bits are.
+				nextSequence = cmd.SessionId;
+
+				return sendResponse();
+			}
+
+			public static bool respCopyCALPage(byte[] cmdData, ushort ctr)
+			{
+				cmdData.convertToReference(out CmdCopyCalPage cmd);
+				if ( (clonedDataFile?.SegmentList.Count == 0) || (dataFile?.SegmentList.Count == 0) )
+				{
+					return sendError(CmdResult.ERR_SEGMENT_NOT_VALID);
+				}
+
+				// Only two pages exist, so page numbers above 1 are rejected.
+				if ( (cmd.SrcPageNo > 1) || (cmd.DstPageNo > 1) )
+				{
+					return sendError(CmdResult.ERR_PAGE_NOT_VALID);
+				}
+
+				var srcPage = (ECUPage)cmd.SrcPageNo;
+				var dstPage = (ECUPage)cmd.DstPageNo;
+
+
+				// check if destination write is valid: see also a2l-entry:READ_ONLY in CHARACTERISTIC
+				if ( dstPage == ECUPage.CAL_PAGE && !calPageWriteAllowed )
+				{
+					return sendError(CmdResult.ERR_MODE_NOT_VALID);
+				}
+				if ( dstPage == ECUPage.REFERENCE_PAGE && !calPageCopyAllowed )
+				{
+					return sendError(CmdResult.ERR_MODE_NOT_VALID);
+				}
+
+				// CAL_PAGE is held in clonedDataFile and the other page in dataFile. Segments are
+				// matched by index and the source count drives the loop.
+				var srcSegments = (srcPage == ECUPage.CAL_PAGE) ? clonedDataFile.SegmentList : dataFile.SegmentList;
+				var dstSegments = (dstPage == ECUPage.CAL_PAGE) ? clonedDataFile.SegmentList : dataFile.SegmentList;
+
+				// copy all DATA sections src to dest
+				for (int i = 0; i < srcSegments.Count; i++)
+				{
+					var srcSeg = srcSegments[i];
+					if ( srcSeg.PrgType == MEMORYPRG_TYPE.DATA )
+					{
+						dstSegments[i].setDataBytes(srcSeg.Data, srcSeg.Size);
+					}
+				}
+
+				return sendResponse();
+			}
+
+			/// <summary>
+			/// Reports a fixed single segment with the FREEZE property.
+			/// </summary>
+			public static bool respGetPAGProcessorInfo(byte[] cmdData, ushort ctr)
+			{
+				var respGetPAGProcessor = new RespGetPAGProcessorInfo(1, PAGProperties.FREEZE);
+				return SendResponse(XCPFrame.toByteArray(headerLength, frameCounter++, respGetPAGProcessor));
+			}
+			
+			public static bool respGetCalPage(byte[] cmdData, ushort ctr)
+			{
+				var resp = new RespGetCALPage((byte)activePage);
+				return SendResponse(XCPFrame.toByteArray(headerLength, frameCounter++, resp));
+			}
+
+			public static bool respSetCalPage(byte[] cmdData, ushort ctr)
+			{
+				cmdData.convertToReference(out CmdSetCALPage cmd);
+				activePage = (cmd.PageNo == 0) ? ECUPage.REFERENCE_PAGE : ECUPage.CAL_PAGE;
+				if ( log.IsDebugEnabled ) log.Debug(string.Format(Strings.ct(249447542), activePage));
+				return sendResponse();
+			}
+
+			public static bool respGetPageInfo(byte[] cmdData, ushort ctr)
+			{
+				cmdData.convertToReference(out CmdGetPageInfo cmd);
+
+                // Only segment 0 with pages 0 and 1 is described.
+                if (cmd.SegmentNo > 0 || cmd.PageNo > 1)
+                {
+                    return sendError(CmdResult.ERR_OUT_OF_RANGE);
+				}
+
+                //  response
+                PageProperties pageProperties;
+				switch ((ECUPage)cmd.PageNo)
+				{
+					case ECUPage.REFERENCE_PAGE:
+						pageProperties = PageProperties.READ_ACCESS_CALPAGE | PageProperties.ACCESS_BY_COORDINATION;
+						break;
+					case ECUPage.CAL_PAGE:                        
+						pageProperties = PageProperties.WRITE_ACCESS_CALPAGE | PageProperties.READ_ACCESS_CALPAGE |
+							PageProperties.ACCESS_BY_COORDINATION;
+						break;
+					default:
+						return sendError(CmdResult.ERR_OUT_OF_RANGE);
+				}
+
+				return SendResponse(XCPFrame.toByteArray(headerLength, frameCounter, new RespGetPageInfo(pageProperties, 0)));
+			}
+
+			public static bool respGetSegmentInfo(byte[] cmdData, ushort ctr)
+			{
+				cmdData.convertToReference(out CmdGetSegmentInfo cmd);
+
+				if ( (dataFile == null) || (cmd.SegmentNo >= dataFile.SegmentList.Count) )
+				{
+					return sendError(CmdResult.ERR_SEGMENT_NOT_VALID);
+				}
+
+				RespGetSegmentInfo resp = null;
+
+				switch ( cmd.Mode )
+				{
+					case GetSegmentModeType.SEGMENT_HAS_BASIC_ADDRESS_INFO:
+						// The first argument is a fixed count of 2. All other fields are zero.
+						resp = new RespGetSegmentInfo(2, 0, 0, 0, 0);
+						return SendResponse(XCPFrame.toByteArray(headerLength, frameCounter++, resp));
+
+					case GetSegmentModeType.SEGMENT_VALID_NOT_BASIC:
+						UInt32 info = 0;
+						switch ( cmd.SegmentInfo )
+						{
+							// SegmentInfo 0 asks for the segment address and 1 for its size.
+							// Anything else is out of range.
+							case 0x00: info = (UInt32)(dataFile.SegmentList[cmd.SegmentNo].Address); break;
+							case 0x01: info = (UInt32)(dataFile.SegmentList[cmd.SegmentNo].Size); break;
+							default: return sendError(CmdResult.ERR_OUT_OF_RANGE);
+						}
+						var respSegInfo = new RespGetSegmentInfoAddress(info);
+						if ( swapEndianness ) { respSegInfo.changeEndianness(); }
+						return SendResponse(XCPFrame.toByteArray(headerLength, frameCounter++, respSegInfo));
+
+					case GetSegmentModeType.SEGMENT_ADAPTER_MAPPING_NOT_VALID:
+						// = line ~1024 in "XCP_Protocol_and_Foundation_Layer_Specification R16_http://www.asam.net,
+						//                  XCP 1.2 - Part 2.pdf
+						info = 0;
+						// In this mode SegmentInfo 0 to 2 all answer 0.
+						switch ( cmd.SegmentInfo )
+						{
+							case 0x00:
+							case 0x01:
+							case 0x02:
+								var respSegInfoAdr = new RespGetSegmentInfoAddress(info);
+								if ( swapEndianness ) { respSegInfoAdr.changeEndianness(); }
+								return SendResponse(XCPFrame.toByteArray(headerLength, frameCounter++, respSegInfoAdr));
+							default:
+								return sendError(CmdResult.ERR_OUT_OF_RANGE);
+						}
+
+					default:
+						return sendError(CmdResult.ERR_SEGMENT_NOT_VALID);
+				}
+			}
+			#endregion
+			#region DAQ handlers
+
+			public static bool respGetDAQProcessorInfo(byte[] cmdData, ushort ctr)
+			{
+				DAQProperties daqProperties = 0x00;
+				// The timestamp flag is set only when a timestamp configuration is present.
+				if ( timestampSupported != null )
+				{
+					daqProperties |= DAQProperties.DAQ_EVENT_LIST_TIMESTAMP_SUPPORTED;
+				}
+				if ( xcpDaq.Mode == XCP_DAQ_MODE.DYNAMIC )
+				{
+					daqProperties |= DAQProperties.DAQ_CONFIG_TYPE;
+				}
+				DAQKeyByte daqKeyByte = 0x00;
+				switch ( xcpDaq.IDField )
+				{
+					case XCP_ID_FIELD_TYPE.RELATIVE_BYTE:
+						daqKeyByte |= DAQKeyByte.IDENTIFICATION_FIELD_TYPE_RELATIVE_BYTE;
+						break;
+					case XCP_ID_FIELD_TYPE.RELATIVE_WORD:
+						daqKeyByte |= DAQKeyByte.IDENTIFICATION_FIELD_TYPE_RELATIVE_WORD;
+						break;
+					case XCP_ID_FIELD_TYPE.RELATIVE_WORD_ALIGNED:
+						daqKeyByte |= DAQKeyByte.IDENTIFICATION_FIELD_TYPE_RELATIVE_WORD_ALIGNED;
+						break;
+					// ABSOLUTE leaves the identification field bits at zero.
+					case XCP_ID_FIELD_TYPE.ABSOLUTE:
+						// no type
+						break;
+				}
+
+				var respGetDAQProcessorInfo = new RespGetDAQProcessorInfo(daqProperties, xcpDaq.MaxDAQ,
+					xcpDaq.MaxEvtChn, xcpDaq.MinDAQ, daqKeyByte);
+
+				if ( swapEndianness ) { respGetDAQProcessorInfo.changeEndianness(); }
+				return SendResponse(XCPFrame.toByteArray(headerLength, frameCounter++, respGetDAQProcessorInfo));
+			}
+
+			public static bool respGetDAQResolutionInfo(byte[] cmdData, ushort ctr)
+			{
+				DAQTimestampMode daqTimestampMode = 0x00;
+				if ( timestampSupported != null )
+				{
+					if ( timestampSupported.IsFixed ) daqTimestampMode |= DAQTimestampMode.TIMESTAMP_FIXED;
+					switch ( timestampSupported.Size )
+					{
+						case XCP_TIMESTAMP_SIZE.SIZE_BYTE: daqTimestampMode |= DAQTimestampMode.TIMESTAMP_SIZE_BYTE; break;
+						case XCP_TIMESTAMP_SIZE.SIZE_WORD: daqTimestampMode |= DAQTimestampMode.TIMESTAMP_SIZE_WORD; break;
+						case XCP_TIMESTAMP_SIZE.SIZE_DWORD: daqTimestampMode |= DAQTimestampMode.TIMESTAMP_SIZE_DWORD; break;
+					}
+					// The resolution goes in the upper nibble: Resolution 3 adds 0x30 to the size
+					// and fixed bits.
+					daqTimestampMode |= (DAQTimestampMode)((byte)timestampSupported.Resolution << 4);
+
+				}
+
+				var respGetDAQResolutionInfo = new RespGetDAQResolutionInfo(xcpDaq.ODTEntrySize,
+					xcpDaq.MaxODTEntrySize, xcpDaq.ODTEntrySize, xcpDaq.MaxODTEntrySize, daqTimestampMode, timestampSupported?.Ticks ?? 0);
+
+				if ( swapEndianness ) { respGetDAQResolutionInfo.changeEndianness(); }
+				return SendResponse(XCPFrame.toByteArray(headerLength, frameCounter++, respGetDAQResolutionInfo));
+			}
+
+			public static bool respGetDAQListInfo(byte[] cmdData, ushort ctr)
+			{
+				cmdData.convertToReference(out CmdList cmdResDaqListInfo);
+				if ( swapEndianness ) { cmdResDaqListInfo.changeEndianness(); }
+
+				if ( !xcpDaq.DAQAndEvtMap.TryGetValue(cmdResDaqListInfo.ListNo, out var daqAndEvt) )
+				{
+					return sendError(CmdResult.ERR_OUT_OF_RANGE);
+				}
+
+				var a2lProps = daqAndEvt.DAQList;
+
+				DAQListProperties properties = 0x00;
+				// Lists numbered below MinDAQ are reported as predefined.
+				if ( cmdResDaqListInfo.ListNo < xcpDaq.MinDAQ )
+				{
+					properties |= DAQListProperties.PREDEFINED;
+				}
+
+				switch ( a2lProps.DAQListType )
+				{
+					case XCP_DAQ_LIST_TYPE.DAQ_STIM:
+						properties |= DAQListProperties.SUPPORTED_DIRECTION_STIM | DAQListProperties.SUPPORTED_DIRECTION_DAQ;
+						break;
+					case XCP_DAQ_LIST_TYPE.DAQ:
+						properties |= DAQListProperties.SUPPORTED_DIRECTION_DAQ;
+						break;
+					case XCP_DAQ_LIST_TYPE.STIM:
+						properties |= DAQListProperties.SUPPORTED_DIRECTION_STIM;
+						break;
+				}
+
+				// 0xFFFF means no fixed event channel, and the response then reports event 0.
+				if ( a2lProps.EventFixed != 0xffff ) // = NO_EVENT_CHANNEL = max
+				{
+					properties |= DAQListProperties.EVENT_FIXED;
+				}
+
+				var respGetDAQListInfo = new RespGetDAQListInfo(properties, a2lProps.MaxODT, a2lProps.MaxODTEntries, (a2lProps.EventFixed == 0xffff) ? (ushort)0 : a2lProps.EventFixed);
+				if ( swapEndianness ) { respGetDAQListInfo.changeEndianness(); }
+				return SendResponse(XCPFrame.toByteArray(headerLength, frameCounter++, respGetDAQListInfo));
+			}
+
+			public static bool respGetDAQEventInfo(byte[] cmdData, ushort ctr)
+			{
+				cmdData.convertToReference(out CmdList daqEventInfo);
+				if ( swapEndianness ) { daqEventInfo.changeEndianness(); }
+
+				// Events are looked up by the ListNo field of the command.
+				if ( !Events.TryGetValue(daqEventInfo.ListNo, out var evt) )
+				{
+					return sendError(CmdResult.ERR_OUT_OF_RANGE);
+				}
+				
+				DAQEventProperties eventProperties = 0x00;
+				switch ( evt.DAQListType )
+				{
+					case XCP_DAQ_LIST_TYPE.DAQ_STIM:
+						eventProperties |= DAQEventProperties.SUPPORTED_DIRECTION_STIM | DAQEventProperties.SUPPORTED_DIRECTION_DAQ;
+						break;
+					case XCP_DAQ_LIST_TYPE.DAQ:
+						eventProperties |= DAQEventProperties.SUPPORTED_DIRECTION_DAQ;
+						break;
+					case XCP_DAQ_LIST_TYPE.STIM:
+						eventProperties |= DAQEventProperties.SUPPORTED_DIRECTION_STIM;
+						break;
+				}
+
+				var respDaqEventInfo = new RespGetDAQEventInfo(eventProperties, evt.MaxDAQList, 0x00, evt.TimeCycle, evt.TimeUnit, evt.Priority);
+				return SendResponse(XCPFrame.toByteArray(headerLength, frameCounter++, respDaqEventInfo));
+			}
+
+			#endregion
+			#region DAQ dispatcher
+
+			public static bool respFreeDAQ(byte[] cmdData, ushort ctr)
+			{
+				// The response goes out before the lists are reset, and the reset happens even if
+				// sending failed.
+				var result = sendResponse();
+
+                // de-configure
+                ResetDaqLists(true, true);
+				return result;
+			}
+			#endregion
+			#endregion
+		}
+
+		#endregion
+		#endregion
+	}
+}
