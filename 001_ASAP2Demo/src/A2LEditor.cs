@@ -462,7 +462,7 @@ sealed partial class SyncPage : TabPage {
                 ASAP2Demo.Properties.Resources.strELFSyncTasks, true,
                 AppBase.TaskDialog.eIcons.Information, AppBase.TaskDialog.eIcons.Information)) {
                 case 0:
-                    AppState.Instance.projectOpen(dlg.FileName);
+                    AppState.GetMainView().projectOpen(dlg.FileName);
                     break;
                 case 1:
                     Extensions.executeProcess(Path.GetDirectoryName(dlg.FileName));

@@ -1632,7 +1632,7 @@ sealed partial class CalibrationView : UserControl, IDataProviderCtrl
             {
                 if (save)
                 {
-                    _main_view.SetBusy(string.Format(Resources.strMDFFileSaveMsg, _file_path), true);
+                    _main_view.privateStatusProgress(string.Format(Resources.strMDFFileSaveMsg, _file_path), true);
                     _main_view.Cursor = Cursors.WaitCursor;
                 }
                 if (m_MeasureRecorder.save(_file_path))

@@ -31,10 +31,62 @@ internal static class AppState
 
 	#endregion
 
+	/// <summary>
+	/// Parses the command line, sets up logging and the handlers of unhandled exceptions, then
+	/// runs the main window until it closes.
+	/// </summary>
+	internal static void Run()
+	{
+		string[] args = Environment.GetCommandLineArgs();
+		for (int i = 1; i < args.Length; i++)
+			argList.add(args[i]);
+
+		LogManager.configureLogOutput(Path.Combine(Application.StartupPath, "log4net.config"),
+			Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), Application.ProductName, Application.ProductName + ".log"));
+
+		GlobalEventHandlers.UnhandledExceptionHandler = (sender, e) => onException(e.ExceptionObject as Exception);
+		GlobalEventHandlers.ThreadExceptionHandler = (sender, e) => onException(e.Exception);
+		AppDomain.CurrentDomain.UnhandledException += GlobalEventHandlers.UnhandledExceptionHandler;
+		Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
+		Application.ThreadException += GlobalEventHandlers.ThreadExceptionHandler;
+
+		Application.EnableVisualStyles();
+		Application.SetCompatibleTextRenderingDefault(false);
+		log.Info("Starting " + Application.ProductName);
+		mainForm = new MainView();
+		Application.Run(mainForm);
+	}
+
+	/// <summary>
+	/// The main window, null before Run creates it.
+	/// </summary>
+	internal static MainView GetMainView() => mainForm;
+
+	/// <summary>
+	/// Logs an exception nobody caught and tells the user.
+	/// </summary>
+	private static void onException(Exception ex)
+	{
+		log.Fatal("Unhandled exception", ex);
+		if (mainForm != null && !mainForm.IsDisposed)
+			mainForm.addLogEntry(LogCtrl.LogLevel.Error, ex?.Message, ex);
+		MessageBox.Show(mainForm, ex?.Message, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+	}
+
 	#region class KeyValueDictionary
 	private sealed class KeyValueDictionary : Dictionary<string, string>
 	{
 		private static readonly char[] separators = new char[] { ':', '=' };
+
+		/// <summary>
+		/// Adds an argument "-key:value", "/key=value" or "key"; a key without value gets an empty
+		/// one.
+		/// </summary>
+		internal void add(string arg)
+		{
+			string[] parts = arg.TrimStart('-', '/').Split(separators, 2);
+			this[parts[0]] = parts.Length > 1 ? parts[1] : string.Empty;
+		}
 	}
 	#endregion
 
@@ -72,5 +124,10 @@ internal sealed class CostTable : Dictionary<string, decimal>
 			{ StringTable.aho(-1570952826), 50m },
 		};
 	}
+
+	/// <summary>
+	/// The cost of each licensed feature.
+	/// </summary>
+	internal static CostTable jf() => defaultCosts;
 }
 #endregion

@@ -94,7 +94,7 @@ namespace bravelia.Helpers
         /// </summary>
         static NativeSKDLL()
         {
-            Extensions.Init(typeof(NativeSKDLL));
+            Extensions._(typeof(NativeSKDLL));
         }
 
         /// <summary>

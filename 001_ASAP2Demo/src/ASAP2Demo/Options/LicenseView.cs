@@ -400,7 +400,7 @@ namespace ASAP2Demo.Options {
 			// locked.
 			if (ret == false) { return; }
 
-			AppState.jc().dcu();
+			AppState.GetMainView().dcu();
 			this.initGrid();
 		}
 

@@ -1,0 +1,159 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using AppBase;
+using WeifenLuo.WinFormsUI.Docking;
+
+namespace ASAP2Demo
+{
+    /// <summary>
+    /// The main window: a dock panel for the project views and tool windows, with menu, tool bar,
+    /// status bar and the application log docked at the bottom.
+    /// </summary>
+    internal sealed class MainView : Form, IBaseForm
+    {
+        private DockPanel dockPanel;
+        private MenuStrip menuStrip;
+        private ToolStripMenuItem fileMenu;
+        private ToolStripMenuItem exitMenuItem;
+        private ToolStripMenuItem viewMenu;
+        private ToolStripMenuItem logMenuItem;
+        private ToolStrip toolStrip;
+        private ToolStripButton btnLog;
+        private StatusStrip statusStrip;
+        private ToolStripStatusLabel StBarText;
+        private ToolStripProgressBar StBarProgress;
+        private LogDockContent logDock;
+
+        internal MainView()
+        {
+            InitializeComponent();
+            Icon = Properties.Resources.app;
+            Text = Application.ProductName;
+            logDock = new LogDockContent();
+            logDock.VisibleChanged += (sender, e) => logMenuItem.Checked = btnLog.Checked = logDock.Visible;
+        }
+
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            logDock.Show(dockPanel, DockState.DockBottom);
+        }
+
+        /// <summary>
+        /// Shows a text in the status bar, with a running progress bar while busy.
+        /// </summary>
+        internal void privateStatusProgress(string text, bool busy)
+        {
+            StBarText.Text = text;
+            StBarProgress.Visible = busy;
+        }
+
+        /// <summary>
+        /// Writes a message to the application log.
+        /// </summary>
+        internal void showOutput(string message)
+        {
+            addLogEntry(LogCtrl.LogLevel.Info, message, null);
+        }
+
+        /// <summary>
+        /// Writes an error to the application log and brings the log to front.
+        /// </summary>
+        internal void showError(string message)
+        {
+            addLogEntry(LogCtrl.LogLevel.Error, message, null);
+            if (logDock.DockPanel != null)
+                logDock.Activate();
+        }
+
+        public void addLogEntry(LogCtrl.LogLevel level, string message, object context)
+        {
+            logDock.LogControl.addEntry(DateTime.Now, level, message, null, context);
+        }
+
+        private void OnToggleLog(object sender, EventArgs e)
+        {
+            if (logDock.IsHidden)
+                logDock.Show(dockPanel);
+            else
+                logDock.Hide();
+        }
+
+        private void InitializeComponent()
+        {
+            this.dockPanel = new DockPanel();
+            this.menuStrip = new MenuStrip();
+            this.fileMenu = new ToolStripMenuItem();
+            this.exitMenuItem = new ToolStripMenuItem();
+            this.viewMenu = new ToolStripMenuItem();
+            this.logMenuItem = new ToolStripMenuItem();
+            this.toolStrip = new ToolStrip();
+            this.btnLog = new ToolStripButton();
+            this.statusStrip = new StatusStrip();
+            this.StBarText = new ToolStripStatusLabel();
+            this.StBarProgress = new ToolStripProgressBar();
+            this.menuStrip.SuspendLayout();
+            this.toolStrip.SuspendLayout();
+            this.statusStrip.SuspendLayout();
+            this.SuspendLayout();
+            // 
+            // dockPanel
+            // 
+            this.dockPanel.Dock = DockStyle.Fill;
+            this.dockPanel.DocumentStyle = DocumentStyle.DockingWindow;
+            this.dockPanel.Theme = new Stubs.DockTheme();
+            this.dockPanel.Name = "dockPanel";
+            // 
+            // menuStrip
+            // 
+            this.menuStrip.Items.AddRange(new ToolStripItem[] { this.fileMenu, this.viewMenu });
+            this.menuStrip.Name = "menuStrip";
+            this.fileMenu.DropDownItems.Add(this.exitMenuItem);
+            this.fileMenu.Text = "&File";
+            this.exitMenuItem.Text = "E&xit";
+            this.exitMenuItem.Click += (sender, e) => Close();
+            this.viewMenu.DropDownItems.Add(this.logMenuItem);
+            this.viewMenu.Text = "&View";
+            this.logMenuItem.Text = "&Log";
+            this.logMenuItem.Click += OnToggleLog;
+            // 
+            // toolStrip
+            // 
+            this.toolStrip.Items.Add(this.btnLog);
+            this.toolStrip.Name = "toolStrip";
+            this.btnLog.Image = Properties.Resources.Annotation;
+            this.btnLog.ToolTipText = "Log";
+            this.btnLog.Click += OnToggleLog;
+            // 
+            // statusStrip
+            // 
+            this.statusStrip.Items.AddRange(new ToolStripItem[] { this.StBarText, this.StBarProgress });
+            this.statusStrip.Name = "statusStrip";
+            this.StBarText.Spring = true;
+            this.StBarText.TextAlign = ContentAlignment.MiddleLeft;
+            this.StBarProgress.Style = ProgressBarStyle.Marquee;
+            this.StBarProgress.Visible = false;
+            // 
+            // MainView
+            // 
+            this.AutoScaleDimensions = new SizeF(6f, 13f);
+            this.AutoScaleMode = AutoScaleMode.Font;
+            this.ClientSize = new Size(1024, 700);
+            this.Controls.Add(this.dockPanel);
+            this.Controls.Add(this.toolStrip);
+            this.Controls.Add(this.menuStrip);
+            this.Controls.Add(this.statusStrip);
+            this.MainMenuStrip = this.menuStrip;
+            this.Name = "MainView";
+            this.menuStrip.ResumeLayout(false);
+            this.menuStrip.PerformLayout();
+            this.toolStrip.ResumeLayout(false);
+            this.toolStrip.PerformLayout();
+            this.statusStrip.ResumeLayout(false);
+            this.statusStrip.PerformLayout();
+            this.ResumeLayout(false);
+            this.PerformLayout();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace bravelia.Comm.LIN
+{
+    /// <summary>
+    /// Settings an ILINProvider is opened with.
+    /// </summary>
+    public sealed class LINConfiguration
+    {
+    }
+}

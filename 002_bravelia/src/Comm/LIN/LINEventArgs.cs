@@ -1,0 +1,11 @@
+using System;
+
+namespace bravelia.Comm.LIN
+{
+    /// <summary>
+    /// Data of the FrameReceived event of an ILINProvider.
+    /// </summary>
+    public sealed class LINEventArgs : EventArgs
+    {
+    }
+}

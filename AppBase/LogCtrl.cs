@@ -1,0 +1,61 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace AppBase
+{
+    /// <summary>
+    /// A list of log entries, newest last: time, level, name and message. Entries may be added from
+    /// any thread.
+    /// </summary>
+    public class LogCtrl : ListView
+    {
+        public enum LogLevel
+        {
+            Info,
+            Warning,
+            Error,
+            Success
+        }
+
+        /// <summary>
+        /// One entry; Tag is the object the entry tells of, if any.
+        /// </summary>
+        public sealed class LogEntry
+        {
+            public DateTime TimeStamp;
+            public LogLevel Level;
+            public string Name;
+            public string Message;
+            public object Tag;
+        }
+
+        public LogCtrl()
+        {
+            View = View.Details;
+            FullRowSelect = true;
+            HideSelection = false;
+            Columns.Add("Time", 90);
+            Columns.Add("Type", 70);
+            Columns.Add("Name", 120);
+            Columns.Add("Message", 600);
+        }
+
+        public void addEntry(DateTime timeStamp, LogLevel level, string message, string name, object tag)
+        {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new Action(() => addEntry(timeStamp, level, message, name, tag)));
+                return;
+            }
+            var entry = new LogEntry { TimeStamp = timeStamp, Level = level, Name = name, Message = message, Tag = tag };
+            var item = new ListViewItem(new[] { timeStamp.ToString("HH:mm:ss.fff"), level.ToString(), name ?? string.Empty, message })
+            {
+                Tag = entry,
+                ForeColor = level == LogLevel.Error ? Color.Red : level == LogLevel.Warning ? Color.DarkOrange : level == LogLevel.Success ? Color.Green : ForeColor
+            };
+            Items.Add(item);
+            item.EnsureVisible();
+        }
+    }
+}
