@@ -1073,9 +1073,9 @@ namespace ASAP2Demo.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        public global::CANProviderConfigurationList CANProviders {
+        public global::ASAP2Demo.CANProviderConfigurationList CANProviders {
             get {
-                return ((global::CANProviderConfigurationList)(this[StringTable.aho(-1570913804)]));
+                return ((global::ASAP2Demo.CANProviderConfigurationList)(this[StringTable.aho(-1570913804)]));
             }
             set {
                 this[StringTable.aho(-1570913804)] = value;
@@ -1096,9 +1096,9 @@ namespace ASAP2Demo.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        public global::LINProviderConfigurationList LINProviders {
+        public global::ASAP2Demo.LINProviderConfigurationList LINProviders {
             get {
-                return ((global::LINProviderConfigurationList)(this[StringTable.aho(-1570914022)]));
+                return ((global::ASAP2Demo.LINProviderConfigurationList)(this[StringTable.aho(-1570914022)]));
             }
             set {
                 this[StringTable.aho(-1570914022)] = value;
