@@ -1,6 +1,8 @@
 // Stand-in for a DockPanelSuite theme (the served DockPanelSuite package holds none, and a DockPanel
 // needs one): plain tab strips, captions, splitters and dock indicators drawn with system colours.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
@@ -170,7 +172,8 @@ namespace Stubs
                 }
             }
 
-            protected override Rectangle GetTabBounds(Tab tab)
+            /// <summary>Each auto-hidden tab with its bounds, edge by edge.</summary>
+            private IEnumerable<KeyValuePair<Tab, Rectangle>> AllTabs()
             {
                 foreach (var state in new[] { DockState.DockLeftAutoHide, DockState.DockRightAutoHide, DockState.DockTopAutoHide, DockState.DockBottomAutoHide })
                 {
@@ -181,40 +184,34 @@ namespace Stubs
                         foreach (Tab t in pane.AutoHideTabs)
                         {
                             int len = TextRenderer.MeasureText(t.Content.DockHandler.TabText ?? string.Empty, Font).Width + 12;
-                            if (t == tab)
-                                return vertical ? new Rectangle(edge.X, edge.Y + pos, edge.Width, len) : new Rectangle(edge.X + pos, edge.Y, len, edge.Height);
+                            yield return new KeyValuePair<Tab, Rectangle>(t, vertical ? new Rectangle(edge.X, edge.Y + pos, edge.Width, len) : new Rectangle(edge.X + pos, edge.Y, len, edge.Height));
                             pos += len;
                         }
                 }
-                return Rectangle.Empty;
             }
 
-            protected override IDockContent HitTest(Point point)
-            {
-                foreach (var state in new[] { DockState.DockLeftAutoHide, DockState.DockRightAutoHide, DockState.DockTopAutoHide, DockState.DockBottomAutoHide })
-                    foreach (Pane pane in GetPanes(state))
-                        foreach (Tab t in pane.AutoHideTabs)
-                            if (GetTabBounds(t).Contains(point))
-                                return t.Content;
-                return null;
-            }
+            protected override Rectangle GetTabBounds(Tab tab) => AllTabs().FirstOrDefault(t => t.Key == tab).Value;
+
+            protected override IDockContent HitTest(Point point) => AllTabs().FirstOrDefault(t => t.Value.Contains(point)).Key?.Content;
 
             protected override void OnPaint(PaintEventArgs e)
             {
                 e.Graphics.Clear(SystemColors.Control);
-                foreach (var state in new[] { DockState.DockLeftAutoHide, DockState.DockRightAutoHide, DockState.DockTopAutoHide, DockState.DockBottomAutoHide })
-                    foreach (Pane pane in GetPanes(state))
-                        foreach (Tab t in pane.AutoHideTabs)
-                        {
-                            var r = GetTabBounds(t);
-                            e.Graphics.DrawRectangle(SystemPens.ControlDark, r.X, r.Y, r.Width - 1, r.Height - 1);
-                            using (var format = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center })
-                            {
-                                if (r.Height > r.Width)
-                                    format.FormatFlags = StringFormatFlags.DirectionVertical;
-                                e.Graphics.DrawString(t.Content.DockHandler.TabText, Font, SystemBrushes.ControlText, r, format);
-                            }
-                        }
+                foreach (var t in AllTabs())
+                {
+                    var r = t.Value;
+                    e.Graphics.DrawRectangle(SystemPens.ControlDark, r.X, r.Y, r.Width - 1, r.Height - 1);
+                    var state = e.Graphics.Save();
+                    if (r.Height > r.Width)
+                    {
+                        // Vertical tabs: the text runs top down.
+                        e.Graphics.TranslateTransform(r.Right, r.Top);
+                        e.Graphics.RotateTransform(90);
+                        r = new Rectangle(0, 0, r.Height, r.Width);
+                    }
+                    TextRenderer.DrawText(e.Graphics, t.Key.Content.DockHandler.TabText, Font, r, SystemColors.ControlText);
+                    e.Graphics.Restore(state);
+                }
             }
         }
 
