@@ -1,0 +1,50 @@
+using System;
+using System.ComponentModel;
+using System.Reflection;
+
+namespace AppBase
+{
+    /// <summary>
+    /// Converts enum values to the texts of their Description attributes and back. A value without
+    /// a description is shown by its name.
+    /// </summary>
+    public static class EnumDescConverter
+    {
+        public static string GetDescription(Enum value) => GetDescription<Enum>(value);
+
+        public static string GetDescription<T>(T value)
+        {
+            if (value == null)
+                return string.Empty;
+            var field = value.GetType().IsEnum ? value.GetType().GetField(value.ToString()) : null;
+            var attr = field?.GetCustomAttribute<DescriptionAttribute>();
+            return attr != null ? attr.Description : value.ToString();
+        }
+
+        /// <summary>
+        /// The descriptions of all values of T in declaration order.
+        /// </summary>
+        public static string[] GetDescriptions<T>()
+        {
+            var fields = typeof(T).GetFields(BindingFlags.Public | BindingFlags.Static);
+            var result = new string[fields.Length];
+            for (int i = 0; i < fields.Length; i++)
+                result[i] = GetDescription((T)fields[i].GetValue(null));
+            return result;
+        }
+
+        /// <summary>
+        /// The value whose description (or name) is the given text.
+        /// </summary>
+        public static T GetValue<T>(string description)
+        {
+            foreach (var field in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Static))
+            {
+                var value = (T)field.GetValue(null);
+                if (GetDescription(value) == description || field.Name == description)
+                    return value;
+            }
+            throw new ArgumentException(description, nameof(description));
+        }
+    }
+}

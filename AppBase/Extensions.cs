@@ -1,0 +1,204 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Net.Mail;
+using System.Net.NetworkInformation;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+
+namespace AppBase
+{
+    /// <summary>
+    /// Helpers of the screens: starting processes and documents, fonts, search patterns, property
+    /// attributes, and what a licence request needs from the machine.
+    /// </summary>
+    public static class Extensions
+    {
+        /// <summary>
+        /// Opens a program, document, folder or web address.
+        /// </summary>
+        public static Process executeProcess(string file) => executeProcess(null, file, null, ProcessWindowStyle.Normal);
+
+        public static Process executeProcess(string file, string arguments) => executeProcess(null, file, arguments, ProcessWindowStyle.Normal);
+
+        public static Process executeProcess(this IWin32Window owner, string file) => executeProcess(owner, file, null, ProcessWindowStyle.Normal);
+
+        public static Process executeProcess(this IWin32Window owner, string file, string arguments) => executeProcess(owner, file, arguments, ProcessWindowStyle.Normal);
+
+        /// <summary>
+        /// Starts file through the shell; a failure is shown to the owner (if any) and gives null.
+        /// </summary>
+        public static Process executeProcess(this IWin32Window owner, string file, string arguments, ProcessWindowStyle style)
+        {
+            if (string.IsNullOrEmpty(file))
+                return null;
+            try
+            {
+                var info = new ProcessStartInfo(file, arguments ?? string.Empty) { UseShellExecute = true, WindowStyle = style };
+                return Process.Start(info);
+            }
+            catch (Exception ex)
+            {
+                if (owner != null)
+                    MessageBox.Show(owner, file + Environment.NewLine + ex.Message, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return null;
+            }
+        }
+
+        public static Font getUIFont(float size) => getUIFont(size, FontStyle.Regular);
+
+        public static Font getUIFont(float size, FontStyle style) => new Font(SystemFonts.MessageBoxFont.FontFamily, size, style);
+
+        public static Font getMonospcedFont(float size) => new Font(FontFamily.GenericMonospace, size);
+
+        /// <summary>
+        /// A user's search text as a regular expression that matches the text literally.
+        /// </summary>
+        public static string escapeRegExSearchString(string text) => Regex.Escape(text ?? string.Empty);
+
+        public static T getAttribute<T>(this MemberInfo member) where T : Attribute => member.GetCustomAttribute<T>(true);
+
+        public static string getDisplayName(this PropertyInfo prop) => prop.getAttribute<System.ComponentModel.DisplayNameAttribute>()?.DisplayName ?? prop.Name;
+
+        public static string getDescription(this PropertyInfo prop) => prop.getAttribute<System.ComponentModel.DescriptionAttribute>()?.Description ?? string.Empty;
+
+        /// <summary>
+        /// True when the process runs in a virtual machine; licences are bound to real hardware.
+        /// Only Windows reports its hardware model here, elsewhere this is false.
+        /// </summary>
+        public static bool IsProcessInVM => false;
+
+        /// <summary>
+        /// An id of this machine for a licence request: a hash over the machine id (or the
+        /// network adapters' addresses where there is none).
+        /// </summary>
+        public static string getHardwareID()
+        {
+            string source = null;
+            foreach (var path in new[] { "/etc/machine-id", "/var/lib/dbus/machine-id" })
+                if (File.Exists(path))
+                {
+                    source = File.ReadAllText(path).Trim();
+                    break;
+                }
+            if (string.IsNullOrEmpty(source))
+                source = string.Join(":", NetworkInterface.GetAllNetworkInterfaces()
+                    .Where(n => n.NetworkInterfaceType != NetworkInterfaceType.Loopback)
+                    .Select(n => n.GetPhysicalAddress().ToString()).OrderBy(s => s)) + Environment.MachineName;
+            using (var sha = SHA1.Create())
+                return BitConverter.ToString(sha.ComputeHash(Encoding.UTF8.GetBytes(source))).Replace("-", string.Empty);
+        }
+
+        /// <summary>
+        /// Now, as invariant text.
+        /// </summary>
+        public static string date() => DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+
+        /// <summary>
+        /// Mails a licence request to the licence address through the SMTP server the application
+        /// configuration names (system.net/mailSettings).
+        /// </summary>
+        public static bool sendLicenseRequest(string body)
+        {
+            var to = new MailAddress(Properties.Resources.strSmtpAddress);
+            using (var client = new SmtpClient())
+            using (var msg = new MailMessage(to, to) { Subject = Application.ProductName + " " + Application.ProductVersion, Body = body })
+                client.Send(msg);
+            return true;
+        }
+
+        [DllImport("user32.dll", EntryPoint = "AddClipboardFormatListener", SetLastError = true)]
+        private static extern bool nativeAddClipboardFormatListener(IntPtr hwnd);
+
+        [DllImport("user32.dll", EntryPoint = "RemoveClipboardFormatListener", SetLastError = true)]
+        private static extern bool nativeRemoveClipboardFormatListener(IntPtr hwnd);
+
+        /// <summary>
+        /// Has WM_CLIPBOARDUPDATE sent to the window on each clipboard change. Where there is no
+        /// user32 (Mono on Linux) the window is not told.
+        /// </summary>
+        public static bool AddClipboardFormatListener(this IntPtr hwnd)
+        {
+            try { return nativeAddClipboardFormatListener(hwnd); }
+            catch (Exception ex) when (ex is DllNotFoundException || ex is EntryPointNotFoundException) { return false; }
+        }
+
+        public static bool RemoveClipboardFormatListener(this IntPtr hwnd)
+        {
+            try { return nativeRemoveClipboardFormatListener(hwnd); }
+            catch (Exception ex) when (ex is DllNotFoundException || ex is EntryPointNotFoundException) { return false; }
+        }
+
+        /// <summary>
+        /// Finds the node with the given name in root and below.
+        /// </summary>
+        public static TreeNode getNodeFromName(this TreeView tree, TreeNode root, string name, StringComparison comparison)
+        {
+            if (string.Equals(root.Name, name, comparison) || string.Equals(root.Text, name, comparison))
+                return root;
+            foreach (TreeNode child in root.Nodes)
+            {
+                var found = tree.getNodeFromName(child, name, comparison);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The first child control of type T, searched depth first.
+        /// </summary>
+        public static T getChild<T>(this Control parent) where T : Control
+        {
+            foreach (Control c in parent.Controls)
+            {
+                if (c is T t)
+                    return t;
+                var found = c.getChild<T>();
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        public static System.Collections.Generic.List<T> getChilds<T>(this Control parent) where T : Control
+        {
+            var list = new System.Collections.Generic.List<T>();
+            foreach (Control c in parent.Controls)
+            {
+                if (c is T t)
+                    list.Add(t);
+                list.AddRange(c.getChilds<T>());
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// The nearest parent control of type T.
+        /// </summary>
+        public static T getParent<T>(this Control ctrl) where T : class
+        {
+            for (var p = ctrl?.Parent; p != null; p = p.Parent)
+                if (p is T t)
+                    return t;
+            return null;
+        }
+
+        /// <summary>
+        /// Stops (false) or resumes (true) drawing of the control while it is changed.
+        /// </summary>
+        public static void setRedrawState(this Control ctrl, bool redraw)
+        {
+            if (ctrl is ListBox lb) { if (redraw) lb.EndUpdate(); else lb.BeginUpdate(); return; }
+            if (ctrl is TreeView tv) { if (redraw) tv.EndUpdate(); else tv.BeginUpdate(); return; }
+            if (redraw) { ctrl.ResumeLayout(); ctrl.Invalidate(true); } else ctrl.SuspendLayout();
+        }
+    }
+}
