@@ -160,6 +160,16 @@ SIG_VALTYPE_ 256 Speed : 1;
         }
 
         [Fact]
+        public void OpenGivesNullForBrokenFile()
+        {
+            // CANSimulatorForm tells the user and drops the file when open gives null
+            string path = Path.Combine(dir, "broken.dbc");
+            File.WriteAllText(path, DBC.Replace("0|16@1+", "0|16@1"));
+            Assert.Null(DBCFile.open(path));
+            Assert.Null(DBCFile.open(Path.Combine(dir, "missing.dbc")));
+        }
+
+        [Fact]
         public void ChecksIdentifiers()
         {
             DBCFile dbc = OpenTestDbc();

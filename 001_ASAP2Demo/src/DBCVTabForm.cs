@@ -5,6 +5,7 @@ using System.Collections.Generic;
 
 using AppBase;
 using bravelia.DBC;
+using ASAP2Demo;
 
 sealed class ValueTableDialog : DialogForm
 {

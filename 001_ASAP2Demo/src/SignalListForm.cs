@@ -657,7 +657,7 @@ sealed partial class SignalListForm : DockContent
                 case 4:
                     // The unit is only meaningful next to a converted value, so other formats show
                     // no unit.
-                    res = (bravelia.VaMEditor.Properties.Settings.Default.ValueFormat == ValueFormatType.Value ? this.Signal.Unit : string.Empty);
+                    res = (bravelia.VaMEditor.Properties.Settings.Default.ValueFormat == bravelia.Helpers.ValueObjectFormat.Physical ? this.Signal.Unit : string.Empty);
                     break;
                 case 5:
                     DateTime dt = this.Signal.LastUpdate;

@@ -58,18 +58,25 @@ namespace bravelia.DBC
 
         public DBCFile() { }
 
+        static readonly Logging.ILog mLog = Logging.LogManager.GetLogger(typeof(DBCFile));
+
         /// <summary>
         /// Reads a DBC file.
         /// </summary>
-        /// <returns>null if the file does not exist</returns>
-        /// <exception cref="FormatException">on a syntax error, naming the line</exception>
+        /// <returns>null if the file can't be read or has a syntax error (which is logged)</returns>
         public static DBCFile open(string path)
         {
-            if (!File.Exists(path))
-                return null;
             DBCFile dbc = new DBCFile { SourceFile = path };
-            dbc.parse(File.ReadAllText(path, Encoding.Default));
-            return dbc;
+            try
+            {
+                dbc.parse(File.ReadAllText(path, Encoding.Default));
+                return dbc;
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException || ex is FormatException || ex is OverflowException)
+            {
+                mLog.Error(path, ex);
+                return null;
+            }
         }
 
         /// <summary>

@@ -154,7 +154,7 @@ namespace ASAP2Demo.CAN
                     DBCFile.SignalType sig = (DBCFile.SignalType)e.Node.Tag;
                     this.llblSignalInfo.Text = string.Format(L.strDBCSimSigText
                         , EnumDescConverter.GetDescription<DATA_TYPE>(sig.DataType)
-                        , sig.DataType== DATA_TYPE.DATATYPE_BINARY ? string.Format(L.strDBCSimSigfText, sig.Len) : string.Empty
+                        , sig.DataType== DATA_TYPE.BITFIELD ? string.Format(L.strDBCSimSigfText, sig.Len) : string.Empty
                         , sig.Min
                         , sig.Max
                         , string.IsNullOrEmpty(sig.Unit) ? string.Empty : L.strDBCSimUnText + sig.Unit + "]"
@@ -250,52 +250,52 @@ namespace ASAP2Demo.CAN
             ulong u;
             switch (sig.DataType)
             {
-                case DATA_TYPE.DATATYPE_BINARY: // BINARY  
-                    u = (ulong)(1 << sig.Len);
+                case DATA_TYPE.BITFIELD: // BINARY  
+                    u = 1UL << sig.Len;
                     v = v_dec % u;
                     break;
-                case DATA_TYPE.DATATYPE_BYTE:    // 1-Byte         
+                case DATA_TYPE.UBYTE:    // 1-Byte         
                     // The counter wraps to the type's width. For example, round 300 becomes 300 %
                     // 256 = 44.
                     v = v_dec % (1 << 8);
                     break;
-                case DATA_TYPE.DATATYPE_SBYTE:    // 1-Byte         
+                case DATA_TYPE.SBYTE:    // 1-Byte         
                     // Signed types are shifted into offset form by subtracting MinValue. For
                     // example, counter 0 gives 0x80 and counter 200 gives (sbyte)-56 + 128 = 72.
                     v = (ulong)((sbyte)(v_dec % (1 << 8)) - sbyte.MinValue) & byte.MaxValue;
                     break;
-                case DATA_TYPE.DATATYPE_WORD:    // 2-Byte unsigned
+                case DATA_TYPE.UWORD:    // 2-Byte unsigned
                     v = v_dec % (1 << 16);
                     // Bytes are swapped when the host byte order differs from the signal's byte
                     // order.
                     if (isWrongByteOrder) v = ((ushort)v).changeEndianess();
                     break;
-                case DATA_TYPE.DATATYPE_SWORD:    // 2-Byte signed     
+                case DATA_TYPE.SWORD:    // 2-Byte signed     
                     v = (ulong)((short)(v_dec % (1 << 16)) - short.MinValue) & ushort.MaxValue;
                     if (isWrongByteOrder) v = ((ushort)v).changeEndianess();
                     break;
-                case DATA_TYPE.DATATYPE_LONG:    // 4-Byte unsigned        
+                case DATA_TYPE.ULONG:    // 4-Byte unsigned        
                     v = v_dec % (1L << 32);
                     if (isWrongByteOrder) v = ((uint)v).changeEndianess();
                     break;
-                case DATA_TYPE.DATATYPE_SLONG:    // 4-Byte signed          
+                case DATA_TYPE.SLONG:    // 4-Byte signed          
                     v = (ulong)((int)(v_dec % (1L << 32)) - int.MinValue) & uint.MaxValue;
                     if (isWrongByteOrder) v = ((uint)v).changeEndianess();
                     break;
-                case DATA_TYPE.DATATYPE_AINT64:
+                case DATA_TYPE.A_UINT64:
                     v = v_dec % ulong.MaxValue;
                     if (isWrongByteOrder) v = v.changeEndianess();
                     break;
-                case DATA_TYPE.DATATYPE_AINT64S:    // 8-Byte signed
+                case DATA_TYPE.A_INT64:    // 8-Byte signed
                     v = (v_dec % ulong.MaxValue - long.MaxValue - 1) & ulong.MaxValue;
                     if (isWrongByteOrder) v = v.changeEndianess();
                     break;
-                case DATA_TYPE.DATATYPE_FLOAT32_IEEE:
+                case DATA_TYPE.FLOAT32_IEEE:
                     byte[] by = BitConverter.GetBytes(Convert.ToSingle(v_dec));
                     if (isWrongByteOrder) by = by.changeEndianess(0, by.Length);
                     v = BitConverter.ToUInt32(by, 0);
                     break;
-                case DATA_TYPE.DATATYPE_FLOAT64_IEEE:
+                case DATA_TYPE.FLOAT64_IEEE:
                     by = BitConverter.GetBytes(Convert.ToDouble(v_dec));
                     if (isWrongByteOrder) by = by.changeEndianess(0, by.Length);
                     v = BitConverter.ToUInt64(by, 0);
