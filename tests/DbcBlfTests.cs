@@ -160,10 +160,12 @@ SIG_VALTYPE_ 256 Speed : 1;
         }
 
         [Fact]
-        public void OpenGivesNullForBrokenFile()
+        public void ReadsWithoutNodesAndGivesNullForBrokenFile()
         {
+            string path = Path.Combine(dir, "plain.dbc");
+            File.WriteAllText(path, "VERSION \"\"\nBU_:\nBO_ 513 DATA: 3 XXX\n SG_ S : 7|6@0+ (1,0) [0|63] \"\" XXX\n");
+            Assert.Equal("S", DBCFile.open(path).getMessage(513).Signals.Single().Name);
             // CANSimulatorForm tells the user and drops the file when open gives null
-            string path = Path.Combine(dir, "broken.dbc");
             File.WriteAllText(path, DBC.Replace("0|16@1+", "0|16@1"));
             Assert.Null(DBCFile.open(path));
             Assert.Null(DBCFile.open(Path.Combine(dir, "missing.dbc")));

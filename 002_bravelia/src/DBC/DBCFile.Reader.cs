@@ -138,8 +138,10 @@ namespace bravelia.DBC
                         lx.skip(";");
                         break;
                     case "BU_":
+                        // The nodes are listed on the line of BU_.
+                        int line = lx.Line;
                         lx.symbol(":");
-                        for (int line = lx.Line; lx.Kind == TokenKind.Ident && lx.Line == line;)
+                        while (lx.Kind == TokenKind.Ident && lx.Line == line)
                             getSource(lx.ident()).IsNode = true;
                         break;
                     case "VAL_TABLE_":

@@ -20,7 +20,9 @@ namespace bravelia.DBC
         /// </summary>
         public void save(string path)
         {
-            using (StreamWriter w = new StreamWriter(path, false, Encoding.Default))
+            // the system's code page; UTF-8 (Mono) without a byte order mark
+            Encoding enc = Encoding.Default.CodePage == Encoding.UTF8.CodePage ? new UTF8Encoding(false) : Encoding.Default;
+            using (StreamWriter w = new StreamWriter(path, false, enc))
                 write(w);
             SourceFile = path;
             HasChanges = false;
