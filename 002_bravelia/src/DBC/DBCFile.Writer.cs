@@ -69,7 +69,7 @@ namespace bravelia.DBC
                 }
             }
             w.WriteLine();
-            foreach (string s in mOtherStatements)
+            foreach (string s in mOtherStatements.Where(s => s.StartsWith("BO_TX_BU_")))
                 w.WriteLine(s);
             foreach (EnvironmentType env in Environments.Values)
                 w.WriteLine("EV_ {0}: {1} [{2}|{3}] {4} {5} {6} {7}{8:X} {9};", env.Name, env.VarType, num(env.Min), num(env.Max), quote(env.Unit)
@@ -130,6 +130,8 @@ namespace bravelia.DBC
             foreach (MsgType msg in Messages)
                 foreach (SignalType sig in msg.Signals.Where(s => s.ValueType != SignalValueType.Integer))
                     w.WriteLine("SIG_VALTYPE_ {0} {1} : {2};", msg.ID, sig.Name, (int)sig.ValueType);
+            foreach (string s in mOtherStatements.Where(s => !s.StartsWith("BO_TX_BU_")))
+                w.WriteLine(s);
         }
 
         static void writeAttributes(TextWriter w, Dictionary<string, object> attribs, string obj)
