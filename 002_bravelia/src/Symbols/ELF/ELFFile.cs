@@ -228,6 +228,7 @@ namespace bravelia.Symbols.ELF
         public ELFReader Reader { get; private set; }
         /// <summary>The DWARF information; null if the file holds none or it was not wanted.</summary>
         public DWARFInfo Dwarf { get; private set; }
+        Dictionary<string, ELFSymbol> dataObjects;
 
         /// <summary>
         /// Reads the file; with useDwarf the DWARF debug information is read too.
@@ -352,8 +353,15 @@ namespace bravelia.Symbols.ELF
         /// </summary>
         public override bool tryGetSymbol(string name, out ulong address, out ulong size)
         {
-            var symbol = Symbols.Find(s => s.Name == name && s.SectionIndex != 0 && (s.Type == ELFSymbolType.Object || s.Type == ELFSymbolType.NoType));
-            if (symbol != null)
+            if (dataObjects == null)
+            {
+                dataObjects = new Dictionary<string, ELFSymbol>();
+                foreach (var s in Symbols)
+                    if (s.SectionIndex != 0 && (s.Type == ELFSymbolType.Object || s.Type == ELFSymbolType.NoType) && !dataObjects.ContainsKey(s.Name))
+                        dataObjects.Add(s.Name, s);
+            }
+            ELFSymbol symbol;
+            if (dataObjects.TryGetValue(name, out symbol))
             {
                 address = symbol.Value;
                 size = symbol.Size;

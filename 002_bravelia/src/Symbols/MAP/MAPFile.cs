@@ -24,6 +24,7 @@ namespace bravelia.Symbols.MAP
         const string MemoryMapStart = "Linker script and memory map";
 
         public List<MAPSymbol> Symbols { get; private set; }
+        Dictionary<string, MAPSymbol> byName;
 
         public MAPFile(string fileName)
         {
@@ -51,7 +52,15 @@ namespace bravelia.Symbols.MAP
 
         public override bool tryGetSymbol(string name, out ulong address, out ulong size)
         {
-            var symbol = Symbols.Find(s => s.Name == name);
+            if (byName == null)
+            {
+                byName = new Dictionary<string, MAPSymbol>();
+                foreach (var s in Symbols)
+                    if (!byName.ContainsKey(s.Name))
+                        byName.Add(s.Name, s);
+            }
+            MAPSymbol symbol;
+            byName.TryGetValue(name, out symbol);
             address = symbol == null ? 0 : symbol.Address;
             size = 0;
             return symbol != null;
