@@ -92,10 +92,10 @@ internal sealed partial class MemoryChecksumDialog : DiagnoseDialogBase
             if (index1 == 0)
             {
               for (int index2 = 0; index2 < 2; ++index2)
-                this.compareCellDatas.Add(new MemoryChecksumDialog.SegmentRow(str1, string.Empty, checksumEDCType, (byte) 0, (uint) segment.Address, (uint) segment.Size, uint.MaxValue, index2 == 0 ? ECUPage.RAM : ECUPage.Flash));
+                this.compareCellDatas.Add(new MemoryChecksumDialog.SegmentRow(str1, string.Empty, checksumEDCType, (byte) 0, (uint) segment.Address, (uint) segment.Size, uint.MaxValue, index2 == 0 ? ECUPage.RAM : ECUPage.FLASH));
             }
             uint ecuValue = Checksum.buildChecksum(checksumEDCType, segment.Data, 0, segment.Size, ref checksumError);
-            this.compareCellDatas.Add(new MemoryChecksumDialog.SegmentRow(str1, EnumDescConverter.GetDescription<MEMORYPRG_TYPE>(segment.PrgType), checksumEDCType, (byte) 0, (uint) segment.Address, (uint) segment.Size, ecuValue, ECUPage.None));
+            this.compareCellDatas.Add(new MemoryChecksumDialog.SegmentRow(str1, EnumDescConverter.GetDescription<MEMORYPRG_TYPE>(segment.PrgType), checksumEDCType, (byte) 0, (uint) segment.Address, (uint) segment.Size, ecuValue, ECUPage.NotSet));
           }
         }
       }
@@ -209,7 +209,7 @@ internal sealed partial class MemoryChecksumDialog : DiagnoseDialogBase
       {
         // Only device rows still holding the uint.MaxValue sentinel are read. When setPage fails
         // the row is skipped and keeps the sentinel, so it is drawn as offline.
-        if (compareCellData.Page != ECUPage.None && compareCellData.Checksum == uint.MaxValue && this.commMaster.setPage(compareCellData.Page))
+        if (compareCellData.Page != ECUPage.NotSet && compareCellData.Checksum == uint.MaxValue && this.commMaster.setPage(compareCellData.Page))
         {
           uint address = compareCellData.Address;
           // The address is translated per page only when a BLOB transferer was given and the CCP
@@ -278,7 +278,7 @@ internal sealed partial class MemoryChecksumDialog : DiagnoseDialogBase
       uint address,
       uint size,
       uint ecuValue,
-      ECUPage page = ECUPage.None)
+      ECUPage page = ECUPage.NotSet)
     {
       this.Name = name;
       this.PageLabel = type;
@@ -306,7 +306,7 @@ internal sealed partial class MemoryChecksumDialog : DiagnoseDialogBase
       {
         case 0:
           // The app icon marks device rows; the database icon marks file rows.
-          rImage = this.Page != ECUPage.None ? Resources.app.ToBitmap() : Resources.database;
+          rImage = this.Page != ECUPage.NotSet ? Resources.app.ToBitmap() : Resources.database;
           break;
         case 6:
           // Status icon: offline while unread, online when the compare matched, orange otherwise.

@@ -156,7 +156,7 @@ namespace bravelia.Comm.ECUSimulator
 
                 // The address is built from the address extension of the active calibration page
                 // and the chosen memory transfer address.
-                mta0addr = ccpTpBlob.computeAddress(ActiveCalPage.AddressExt, MemoryPointers[number], ECUPage.ECUP_NO); // muss vor findMemSeg aufgerufen werden
+                mta0addr = ccpTpBlob.computeAddress(ActiveCalPage.AddressExt, MemoryPointers[number], ECUPage.NotSet); // muss vor findMemSeg aufgerufen werden
 
                 // Which data file is used depends on the page type of the active calibration page.
                 int calpage = (int)ActiveCalPage.PageType & 4 | 2;
@@ -190,7 +190,7 @@ namespace bravelia.Comm.ECUSimulator
                     return sendResponse(CmdResult.OutOfRange, ctr);
                 }
 
-                mta0addr = ccpTpBlob.computeAddress(ActiveCalPage.AddressExt, addr, ECUPage.ECUP_NO);
+                mta0addr = ccpTpBlob.computeAddress(ActiveCalPage.AddressExt, addr, ECUPage.NotSet);
 
                 // The page type bits select the data file to search.
                 int resourcePage = (int)ActiveCalPage.PageType & 6;
@@ -669,11 +669,11 @@ namespace bravelia.Comm.ECUSimulator
                 }
 
                 uint chksum;
-                byte chksumSize;
+                byte chksumSize = 0;
                 // The checksum covers Size bytes starting at MTA0's offset within the segment.
                 // chksumSize receives the width of the result.
                 chksum = Checksum.buildChecksum(checksumParam.ChecksumType, ms.Data, (int)(MemoryPointers[0] - ms.Address),
-                    (int)cmdBuildChksum.Size, out chksumSize);
+                    (int)cmdBuildChksum.Size, ref chksumSize);
 
                 RespBuildChecksum resp = new RespBuildChecksum(cmdData[1], chksumSize, chksum);
                 if (swapEndianness)
