@@ -1,0 +1,60 @@
+using System.Configuration;
+
+namespace bravelia.ASAP2.Properties
+{
+    /// <summary>
+    /// User settings of the A2L library and its connections.
+    /// </summary>
+    public sealed class Settings : ApplicationSettingsBase
+    {
+        public static Settings Default { get; } = (Settings)Synchronized(new Settings());
+
+        /// <summary>
+        /// CCP: translate data file addresses to the page addresses of the TP_BLOB.
+        /// </summary>
+        [UserScopedSetting, DefaultSettingValue("True")]
+        public bool CCPAddressTranslation
+        {
+            get { return (bool)this[nameof(CCPAddressTranslation)]; }
+            set { this[nameof(CCPAddressTranslation)] = value; }
+        }
+
+        [UserScopedSetting, DefaultSettingValue("255.255.255.255")]
+        public string DoIPV4BroadcastMask
+        {
+            get { return (string)this[nameof(DoIPV4BroadcastMask)]; }
+            set { this[nameof(DoIPV4BroadcastMask)] = value; }
+        }
+
+        [UserScopedSetting, DefaultSettingValue("False")]
+        public bool RefreshCharacteristics
+        {
+            get { return (bool)this[nameof(RefreshCharacteristics)]; }
+            set { this[nameof(RefreshCharacteristics)] = value; }
+        }
+
+        [UserScopedSetting, DefaultSettingValue("True")]
+        public bool RespectOptionalCmds
+        {
+            get { return (bool)this[nameof(RespectOptionalCmds)]; }
+            set { this[nameof(RespectOptionalCmds)] = value; }
+        }
+
+        /// <summary>
+        /// Time to live of the IP packets.
+        /// </summary>
+        [UserScopedSetting, DefaultSettingValue("64")]
+        public short TTL
+        {
+            get { return (short)this[nameof(TTL)]; }
+            set { this[nameof(TTL)] = value; }
+        }
+
+        [UserScopedSetting, DefaultSettingValue("False")]
+        public bool XCPPreventBlockMode
+        {
+            get { return (bool)this[nameof(XCPPreventBlockMode)]; }
+            set { this[nameof(XCPPreventBlockMode)] = value; }
+        }
+    }
+}
