@@ -19,7 +19,7 @@ namespace bravelia.ASAP2
             { "PROJECT", 2 }, { "HEADER", 1 }, { "MODULE", 2 }, { "MOD_PAR", 1 }, { "MOD_COMMON", 1 },
             { "MEASUREMENT", 8 }, { "CHARACTERISTIC", 9 }, { "AXIS_PTS", 10 }, { "AXIS_DESCR", 6 },
             { "COMPU_METHOD", 5 }, { "RECORD_LAYOUT", 1 }, { "FUNCTION", 2 }, { "GROUP", 2 },
-            { "MEMORY_SEGMENT", 11 }, { "MEMORY_LAYOUT", 7 }, { "UNIT", 4 }, { "FORMULA", 1 },
+            { "MEMORY_SEGMENT", 12 }, { "MEMORY_LAYOUT", 8 }, { "UNIT", 4 }, { "FORMULA", 1 },
             { "INSTANCE", 4 }, { "BLOB", 4 }, { "TRANSFORMER", 7 }, { "FRAME", 4 },
             { "TYPEDEF_MEASUREMENT", 7 }, { "TYPEDEF_CHARACTERISTIC", 8 }, { "TYPEDEF_AXIS", 9 },
             { "TYPEDEF_STRUCTURE", 3 }, { "TYPEDEF_BLOB", 3 }, { "STRUCTURE_COMPONENT", 4 },

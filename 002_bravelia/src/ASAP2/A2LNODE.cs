@@ -45,6 +45,10 @@ namespace bravelia.ASAP2
     public class A2LNODE
     {
         internal string mKeyword;
+        /// <summary>
+        /// Written as a keyword line, not as a /begin block (a tag the model keeps as a node).
+        /// </summary>
+        internal bool mInline;
         internal List<string> mTokens = new List<string>();
         private A2LChangedType mChangedType;
 
@@ -316,6 +320,13 @@ namespace bravelia.ASAP2
             return false;
         }
         #endregion
+
+        /// <summary>
+        /// Called when the block's /end is read.
+        /// </summary>
+        internal virtual void onParsed()
+        {
+        }
 
         #region Tokens
         /// <summary>

@@ -31,7 +31,7 @@ namespace bravelia.ASAP2
                 return false;
             try
             {
-                using (var writer = new StreamWriter(fileName, false, Encoding.Default))
+                using (var writer = new StreamWriter(fileName, false, Encoding.Default is UTF8Encoding ? new UTF8Encoding(false) : Encoding.Default))
                     write(writer, sortMode, optimize, caseInsensitive, useOriginalVersion);
                 return true;
             }
@@ -57,6 +57,11 @@ namespace bravelia.ASAP2
             string indent = new string(' ', level * 2);
             string inner = new string(' ', level * 2 + 2);
             List<string> tokens = node.mTokens;
+            if (node.mInline)
+            {
+                writer.WriteLine(indent + node.mKeyword + (tokens.Count > 0 ? " " + string.Join(" ", tokens) : string.Empty));
+                return;
+            }
             var line = new StringBuilder(indent + "/begin " + node.mKeyword);
             if (node is A2LA2ML a2ml && a2ml.Text != null)
             {
@@ -81,9 +86,12 @@ namespace bravelia.ASAP2
             }
             writer.WriteLine(line);
             line.Clear();
+            int firstLine = i;
             for (; i < tokens.Count; i++)
             {
-                bool newLine = i < entryStart || (i < fixedCount ? (i - entryStart) % entryLength == 0 : keywords.Contains(tokens[i]))
+                // The other fixed parameters share a line, table entries take one each, and
+                // each keyword starts one.
+                bool newLine = i == firstLine || (i < fixedCount ? i >= entryStart && (i - entryStart) % entryLength == 0 : i == fixedCount || keywords.Contains(tokens[i]))
                     || node is A2LREFERENCE || node is A2LANNOTATION_TEXT;
                 if (newLine && line.Length > 0)
                 {
@@ -162,6 +170,8 @@ namespace bravelia.ASAP2
         private static void writeXmlNode(XmlWriter xml, A2LNODE node, WriterSortMode sortMode, HashSet<A2LNODE> skip)
         {
             xml.WriteStartElement(XmlConvert.EncodeLocalName(node.mKeyword));
+            if (node.mInline)
+                xml.WriteAttributeString("inline", "1");
             foreach (string token in node.mTokens)
                 xml.WriteElementString("T", token);
             if (node is A2LA2ML a2ml && a2ml.Text != null)
@@ -243,6 +253,7 @@ namespace bravelia.ASAP2
             A2LNODE node = A2LKeywords.createNode(XmlConvert.DecodeName(element.Name.LocalName), parent?.getIfData());
             node.mTokens.Clear();
             node.Parent = parent;
+            node.mInline = (string)element.Attribute("inline") == "1";
             foreach (XElement child in element.Elements())
             {
                 if (child.Name.LocalName == "T")

@@ -46,7 +46,7 @@ namespace bravelia.ASAP2.CCP
 
         private static readonly Dictionary<string, int> FixedCounts = new Dictionary<string, int>
         {
-            { "TP_BLOB", 6 }, { "SOURCE", 3 }, { "QP_BLOB", 1 }, { "RASTER", 5 }, { "DEFINED_PAGES", 6 },
+            { "TP_BLOB", 6 }, { "SOURCE", 3 }, { "QP_BLOB", 1 }, { "RASTER", 5 },
         };
 
         internal A2LCCP_NODE(string keyword) : base(keyword) { }
@@ -98,6 +98,20 @@ namespace bravelia.ASAP2.CCP
     {
         internal A2LCCP_TP_BLOB() : base("TP_BLOB") { }
         public A2LCCP_TP_BLOB(A2LNODE src, A2LNODE parent) : base(src, parent) { }
+
+        /// <summary>
+        /// The CHECKSUM_PARAM keyword becomes a child node (written back as a keyword).
+        /// </summary>
+        internal override void onParsed()
+        {
+            List<string> args = getKw("CHECKSUM_PARAM");
+            if (args == null)
+                return;
+            setKw("CHECKSUM_PARAM", null);
+            var param = new A2LCCP_CHECKSUM_PARAM { mInline = true, StartLine = StartLine, EndLine = EndLine };
+            param.mTokens.AddRange(args);
+            addChild(param, false);
+        }
 
         [Category("CCP"), TypeConverter(typeof(TCHexType))]
         public uint CANIDCmd => (uint)toLong(getPar(2));
@@ -326,15 +340,15 @@ namespace bravelia.ASAP2.CCP
         internal override int FixedCount => -1;
 
         /// <summary>
-        /// An XCP checksum code (1..9) in the low byte of the procedure id gives that type; any
-        /// other procedure is the CCP add of bytes into a word.
+        /// A procedure id 1..9 is that XCP checksum type; any other procedure is the CCP add of
+        /// bytes into a word.
         /// </summary>
         [Category("Checksum")]
         public ChecksumType ChecksumType
         {
             get
             {
-                long code = toLong(getPar(0)) & 0xFF;
+                long code = toLong(getPar(0));
                 return code >= 1 && code <= 9 ? (ChecksumType)code : ChecksumType.CCP_ADD_12;
             }
         }
