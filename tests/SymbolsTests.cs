@@ -2,7 +2,9 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using bravelia.ASAP2;
 using bravelia.Helpers;
+using bravelia.Symbols;
 using bravelia.Symbols.ELF;
 using bravelia.Symbols.ELF.DWARF;
 using bravelia.Symbols.MAP;
@@ -122,6 +124,46 @@ int main(void) { return g_arr[0][0] + g_color + g_bss; }
                     Assert.Equal(pointAddress, map.Symbols.Single(s => s.Name == "g_point").Address);
                     Assert.True(map.tryGetSymbol("g_arr", out address, out size));
                     Assert.Equal(arrAddress, address);
+                }
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        /// <summary>
+        /// The A2L address update lists the objects whose symbol moved (by name or designator),
+        /// whose symbol is gone, and those found at their address without SYMBOL_LINK; an object
+        /// linked with an offset at its symbol's address needs nothing.
+        /// </summary>
+        [Fact]
+        public void A2LObjectsAreComparedWithTheirSymbols()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "symbolstest" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                using (var elf = new ELFFile(Build(dir, "-gdwarf-4"), true))
+                using (var parser = new A2LParser())
+                {
+                    ulong point = elf.Dwarf.Symbols["g_point"].Address, color = elf.Dwarf.Symbols["g_color"].Address;
+                    string a2l = Path.Combine(dir, "t.a2l");
+                    File.WriteAllText(a2l, "ASAP2_VERSION 1 71\n/begin PROJECT P \"\"\n /begin MODULE M \"\"\n"
+                        + "  /begin MEASUREMENT g_point.y \"\" SWORD NO_COMPU_METHOD 0 0 0 1 ECU_ADDRESS 0x1 /end MEASUREMENT\n"
+                        + string.Format("  /begin MEASUREMENT yLinked \"\" SWORD NO_COMPU_METHOD 0 0 0 1 ECU_ADDRESS 0x{0:X} SYMBOL_LINK \"g_point\" 4 /end MEASUREMENT\n", point + 4)
+                        + "  /begin MEASUREMENT gone \"\" UBYTE NO_COMPU_METHOD 0 0 0 1 ECU_ADDRESS 0x10 /end MEASUREMENT\n"
+                        + string.Format("  /begin CHARACTERISTIC g_color \"\" VALUE 0x{0:X} RL 0 NO_COMPU_METHOD 0 9 /end CHARACTERISTIC\n", color)
+                        + "  /begin RECORD_LAYOUT RL FNC_VALUES 1 ULONG ROW_DIR DIRECT /end RECORD_LAYOUT\n /end MODULE\n/end PROJECT\n");
+                    Assert.True(parser.parse(a2l, false));
+                    ulong memStart, memEnd;
+                    var updates = elf.getValuesToSynchronize(parser, out memStart, out memEnd, 1).ToDictionary(u => u.AddressRef.Name);
+                    Assert.Equal(3, updates.Count);
+                    Assert.Equal(UpdateType.Change, updates["g_point.y"].Type);
+                    Assert.Equal(point + 4, updates["g_point.y"].Address);
+                    Assert.False(updates["g_point.y"].SizeChanged);
+                    Assert.Equal(UpdateType.Delete, updates["gone"].Type);
+                    Assert.Equal(UpdateType.Create, updates["g_color"].Type);
                 }
             }
             finally
