@@ -169,9 +169,14 @@ namespace bravelia.Symbols.ELF.DWARF
             return null;
         }
 
+        /// <summary>
+        /// The constant value of attribute at; defaultValue if there is none (or a reference or
+        /// expression instead).
+        /// </summary>
         internal ulong getUnsigned(DW_AT at, ulong defaultValue)
         {
-            var value = getAttribute(at)?.Value;
+            var attr = getAttribute(at);
+            var value = attr == null || attr.IsReference ? null : attr.Value;
             if (value is ulong)
                 return (ulong)value;
             if (value is long)

@@ -394,9 +394,9 @@ namespace bravelia.Symbols.ELF.DWARF
                 ulong count = sub.getUnsigned(DW_AT.Count, ulong.MaxValue);
                 if (count == ulong.MaxValue)
                 {
-                    var upper = sub.getAttribute(DW_AT.UpperBound);
-                    count = upper == null || !(upper.Value is ulong || upper.Value is long) ? 0
-                        : sub.getUnsigned(DW_AT.UpperBound, 0) - sub.getUnsigned(DW_AT.LowerBound, 0) + 1;
+                    // No (constant) upper bound, or -1: an array of unknown or no size.
+                    ulong upper = sub.getUnsigned(DW_AT.UpperBound, ulong.MaxValue);
+                    count = upper == ulong.MaxValue ? 0 : upper - sub.getUnsigned(DW_AT.LowerBound, 0) + 1;
                 }
                 dims.Add((uint)count);
             }
