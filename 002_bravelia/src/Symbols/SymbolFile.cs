@@ -23,25 +23,22 @@ namespace bravelia.Symbols
     }
 
     /// <summary>
-    /// One A2L object to update, with the address (SYMBOL_LINK offset included) and the size its
-    /// symbol has in the symbol file.
+    /// One A2L object to update, with the address its symbol has in the symbol file (SYMBOL_LINK
+    /// offset included).
     /// </summary>
     public sealed class UpdateData
     {
         public UpdateType Type { get; private set; }
         public A2LADDRESS AddressRef { get; private set; }
         public ulong Address { get; private set; }
-        /// <summary>Size of the symbol in bytes (0 if the file gives none).</summary>
-        public ulong Size { get; private set; }
         /// <summary>The symbol's size (times the size multiplier) differs from the object's memory size.</summary>
         public bool SizeChanged { get; private set; }
 
-        internal UpdateData(UpdateType type, A2LADDRESS addressRef, ulong address, ulong size, bool sizeChanged)
+        internal UpdateData(UpdateType type, A2LADDRESS addressRef, ulong address, bool sizeChanged)
         {
             Type = type;
             AddressRef = addressRef;
             Address = address;
-            Size = size;
             SizeChanged = sizeChanged;
         }
     }
@@ -77,7 +74,7 @@ namespace bravelia.Symbols
                 ulong address, size;
                 if (!tryGetSymbol(linked ? node.SymbolLink : node.Name, out address, out size))
                 {
-                    updates.Add(new UpdateData(UpdateType.Delete, node, 0, 0, false));
+                    updates.Add(new UpdateData(UpdateType.Delete, node, 0, false));
                     continue;
                 }
                 if (linked)
@@ -87,9 +84,9 @@ namespace bravelia.Symbols
                 // A symbol linked with an offset holds more than the object.
                 bool sizeChanged = size != 0 && (!linked || node.SymbolOffset == 0) && node.getMemorySize() > 0 && size * (ulong)multiply != (ulong)node.getMemorySize();
                 if (address != node.Address || sizeChanged)
-                    updates.Add(new UpdateData(UpdateType.Change, node, address, size, sizeChanged));
+                    updates.Add(new UpdateData(UpdateType.Change, node, address, sizeChanged));
                 else if (!linked)
-                    updates.Add(new UpdateData(UpdateType.Create, node, address, size, false));
+                    updates.Add(new UpdateData(UpdateType.Create, node, address, false));
             }
             if (memStart > memEnd)
                 memStart = 0;

@@ -88,7 +88,6 @@ namespace bravelia.Symbols.ELF
         public BYTEORDER_TYPE Endianness { get; internal set; }
         public ELFType Type { get; internal set; }
         public ELFMachine Machine { get; internal set; }
-        public ulong Entry { get; internal set; }
         internal ulong SectionHeaderOffset;
         internal ushort SectionHeaderSize, SectionCount, SectionNameIndex;
         public bool Is64 { get { return Format == ELFClass.ELF64; } }
@@ -270,7 +269,7 @@ namespace bravelia.Symbols.ELF
             Header.Type = (ELFType)Reader.ReadUInt16();
             Header.Machine = (ELFMachine)Reader.ReadUInt16();
             Reader.ReadUInt32(); // e_version
-            Header.Entry = readWord();
+            readWord(); // e_entry
             readWord(); // e_phoff
             Header.SectionHeaderOffset = readWord();
             Reader.ReadUInt32(); // e_flags
