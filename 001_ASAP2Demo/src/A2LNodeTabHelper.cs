@@ -44,7 +44,7 @@ internal sealed class A2LNodeTabHelper
                 mPage.ImageIndex = 2;
                 break;
             case EPKCheckResult.Equal:
-                ShowMessage(MessageType.Success, string.Format(ASAP2Demo.Properties.Resources.strEPKEquals, mod_par.EPK), null);
+                ShowMessage(MessageType.Info, string.Format(ASAP2Demo.Properties.Resources.strEPKEquals, mod_par.EPK), null);
                 mPage.ImageIndex = 0;
                 break;
             case EPKCheckResult.NotAvailable:
@@ -52,7 +52,7 @@ internal sealed class A2LNodeTabHelper
                 break;
             case EPKCheckResult.Differ:
                 mPage.ImageIndex = 1;
-                ShowMessage(MessageType.Failure, string.Format(ASAP2Demo.Properties.Resources.strEPKDiffers, mod_par.EPK, szEPK), null);
+                ShowMessage(MessageType.Error, string.Format(ASAP2Demo.Properties.Resources.strEPKDiffers, mod_par.EPK, szEPK), null);
                 break;
         }
         return szEPK;
@@ -88,7 +88,7 @@ internal sealed class A2LNodeTabHelper
             // A cancelled dialog logs nothing.
             if (DialogResult.OK != dlgDataDownload.ShowDialog(owner))
                 return;
-            ShowMessage(MessageType.Success, string.Format(ASAP2Demo.Properties.Resources.strMsgWrittenData, System.IO.Path.GetFileName(dlgDataDownload.GetSelectedSourceFile())), null);
+            ShowMessage(MessageType.Info, string.Format(ASAP2Demo.Properties.Resources.strMsgWrittenData, System.IO.Path.GetFileName(dlgDataDownload.GetSelectedSourceFile())), null);
         }
     }
     internal void UploadCalibData(IWin32Window owner, A2LMODULE module)
@@ -106,7 +106,7 @@ internal sealed class A2LNodeTabHelper
                 if (dlgDataUpload.GetSelectedDataFile() == szName)
                 {
                     df.setSegmentsData(dlgDataUpload.Segments);
-                    ShowMessage(MessageType.Success, string.Format(ASAP2Demo.Properties.Resources.strMsgReadData, System.IO.Path.GetFileName(df.SourceFilename)), null);
+                    ShowMessage(MessageType.Info, string.Format(ASAP2Demo.Properties.Resources.strMsgReadData, System.IO.Path.GetFileName(df.SourceFilename)), null);
                     mExtender.RefreshDataPages();
                     bFound = true;
                     break;
@@ -138,7 +138,7 @@ internal sealed class A2LNodeTabHelper
                         src.DataFile = file;
                     file.IsDirty = true;
                     mExtender.AddDataFile(module.getParent<A2LPROJECT>(), file, true);
-                    ShowMessage(MessageType.Success, string.Format(ASAP2Demo.Properties.Resources.strMsgReadData, System.IO.Path.GetFileName(file.SourceFilename)), null);
+                    ShowMessage(MessageType.Info, string.Format(ASAP2Demo.Properties.Resources.strMsgReadData, System.IO.Path.GetFileName(file.SourceFilename)), null);
                 }
             }
         }

@@ -384,7 +384,7 @@ sealed partial class CalibrationView : UserControl, IDataProviderCtrl
                         else
                         {
                             bool pending = _project_tag.Master.startMeasurements(Settings.Default.StartStopDAQInSync == true);
-                            AddLogMessage(Project.Master.Interface, pending ? MessageType.Information : MessageType.Error, Resources.strStartDAQMsg, pending ? Resources.strSuccess : Resources.strFailed);
+                            AddLogMessage(Project.Master.Interface, pending ? MessageType.Info : MessageType.Error, Resources.strStartDAQMsg, pending ? Resources.strSuccess : Resources.strFailed);
                         }
                     }
                 }
@@ -399,7 +399,7 @@ sealed partial class CalibrationView : UserControl, IDataProviderCtrl
                     if (_project_tag.Master?.Connected == true)
                     {
                         bool _pending = _project_tag.Master.stopMeasurements(Settings.Default.StartStopDAQInSync == true);
-                        AddLogMessage(Project.Master.Interface, _pending ? MessageType.Information : MessageType.Error, Resources.strStopDAQMsg, _pending ? Resources.strSuccess : Resources.strFailed);
+                        AddLogMessage(Project.Master.Interface, _pending ? MessageType.Info : MessageType.Error, Resources.strStopDAQMsg, _pending ? Resources.strSuccess : Resources.strFailed);
                     }
                 }
 
@@ -1064,7 +1064,7 @@ sealed partial class CalibrationView : UserControl, IDataProviderCtrl
             if (_measurements.Count == 0)
                 return;
 
-            AddLogMessage(Project.Master.Interface, MessageType.Information, Resources.strCfgDAQMsgTry, _measurements.Count);
+            AddLogMessage(Project.Master.Interface, MessageType.Info, Resources.strCfgDAQMsgTry, _measurements.Count);
             Cursor.Current = Cursors.WaitCursor;
             DAQEventType _eventType = Project.Master is CCPMaster ? DAQEventType.CCP : DAQEventType.XCP;
             IList<DAQMeasurement> _daqMeasurements = A2LMEASUREMENT.buildDAQMeasurements(_measurements, _eventType);
@@ -1078,12 +1078,12 @@ sealed partial class CalibrationView : UserControl, IDataProviderCtrl
                 string _index = _daqm.Measurement.getArraySize() > 1 ? string.Format(StringTable.Get(-1570958016), _daqm.Index) : string.Empty;
                 AddLogMessage(Project.Master.Interface, MessageType.Warning, string.Format(Resources.strCfgDAQFailedMsg, _daqm.Measurement.Name, _index), null);
             }
-            AddLogMessage(Project.Master.Interface, MessageType.Information, string.Format(Resources.strCfgDAQMsg, _count - _daqMeasurements.Count), null);
+            AddLogMessage(Project.Master.Interface, MessageType.Info, string.Format(Resources.strCfgDAQMsg, _count - _daqMeasurements.Count), null);
 
             if (Settings.Default.OnlineMeasuring)
             {
                 bool _started = Project.Master.startMeasurements(Settings.Default.StartStopDAQInSync);
-                AddLogMessage(Project.Master.Interface, _started ? MessageType.Information : MessageType.Error, Resources.strStartDAQMsg, _started ? Resources.strSuccess : Resources.strFailed);
+                AddLogMessage(Project.Master.Interface, _started ? MessageType.Info : MessageType.Error, Resources.strStartDAQMsg, _started ? Resources.strSuccess : Resources.strFailed);
             }
         }
         finally
@@ -1603,7 +1603,7 @@ sealed partial class CalibrationView : UserControl, IDataProviderCtrl
         Project.Master.OnValuesReceived += DaqEngine_OnValuesReceived;
         // Start time for the licence length check.
         m_LastKeyTickCount = Environment.TickCount;
-        AddLogMessage(Project.Master.Interface, MessageType.Information, Resources.strOnlineRecStarted, null);
+        AddLogMessage(Project.Master.Interface, MessageType.Info, Resources.strOnlineRecStarted, null);
     }
 
     /// <summary>
@@ -1637,7 +1637,7 @@ sealed partial class CalibrationView : UserControl, IDataProviderCtrl
                 }
                 if (m_MeasureRecorder.save(_file_path))
                 {
-                    AddLogMessage(Project.Master.Interface, MessageType.Information, string.Format(Resources.strRecSaved, _file_path), null);
+                    AddLogMessage(Project.Master.Interface, MessageType.Info, string.Format(Resources.strRecSaved, _file_path), null);
                     if (Settings.Default.MDFRecAskToOpen)
                         Settings.Default.MDFRecAskInit = CommonTaskDialog.ShowCommandBox(this, Application.ProductName, Resources.strMDFRecNewFileMsg, null, null, null, AppBase.Properties.Resources.strDontAskAgain, Resources.strMDFRecTasks, true);
                     // 0 opens the file, 1 opens its folder, 2 does nothing and 3 deletes the file.

@@ -154,7 +154,7 @@ internal sealed class CompuTabEditDialog : CreateAndEditBaseDlg
         else if ( modified )
         {
           // Existing nodes are flagged only when some field actually differed.
-          CompuTab.ChangedType = A2LChangedType.changed;
+          CompuTab.ChangedType = A2LChangedType.Changed;
         }
         break;
 

@@ -122,7 +122,7 @@ internal sealed class CompuVTabEditDialog : CreateAndEditBaseDlg
                 }
             case ButtonsType.wndHelp:
                 {
-                    using (var dlg = new SelectReferenceDlg(GetProject(), bravelia.ASAP2.A2LType.CompVtab, null))
+                    using (var dlg = new SelectReferenceDlg(GetProject(), bravelia.ASAP2.A2LType.COMPU_VTAB, null))
                     {
                         if (DialogResult.OK != dlg.ShowDialog(this))
                             return;

@@ -98,7 +98,7 @@ sealed partial class GroupEditDlg : CreateAndEditBaseDlg
         if ( isNewNode )
             GetProject().GroupDict[group.Name] = group;
         else if ( changed )
-            group.ChangedType = A2LChangedType.MODIFIED;
+            group.ChangedType = A2LChangedType.Changed;
     }
 
     private void textBox_Validated(object sender, EventArgs e)

@@ -55,8 +55,8 @@ namespace ASAP2Demo {
         cmbCAN.Items.Add("None");
         cmbCAN.Items.AddRange(Properties.Settings.Default.CANProviders.Where(x => x.State == ProviderState.Activated).ToArray());
         chkOnSim.Checked = Properties.Settings.Default.PRMonSim;
-        cmbByte.Items.AddRange(new string[]{EnumDescConverter.GetDescription(BYTEORDER_TYPE.LSB),
-                EnumDescConverter.GetDescription(BYTEORDER_TYPE.MSB)});
+        cmbByte.Items.AddRange(new string[]{EnumDescConverter.GetDescription(BYTEORDER_TYPE.MSB_LAST),
+                EnumDescConverter.GetDescription(BYTEORDER_TYPE.MSB_FIRST)});
         // Index 0 is LSB and 1 is MSB, matching the order the items are added above.
         cmbByte.SelectedIndex=(int)Properties.Settings.Default.PRMByteOrder;
         tbcArgs.Text = Properties.Settings.Default.PRMArgs;
@@ -292,7 +292,7 @@ namespace ASAP2Demo {
         progress1.Value = 0;
         _Canceled = false;
         btnCancel.Visible = !_Canceled;
-        BYTEORDER_TYPE byteOrder = cmbByte.SelectedIndex==0?BYTEORDER_TYPE.LSB:BYTEORDER_TYPE.MSB;
+        BYTEORDER_TYPE byteOrder = cmbByte.SelectedIndex==0?BYTEORDER_TYPE.MSB_LAST:BYTEORDER_TYPE.MSB_FIRST;
         // The task is kept in _CancelEvent until compileAndExecuteAsync clears it in its finally
         // block.
         _CancelEvent=Task.Factory.StartNew(()=>compileAndExecuteAsync(cnf,cnf?.Configuration.Args,tbcDataFolder.Text,byteOrder,chkOnSim.Checked));

@@ -1869,7 +1869,7 @@ namespace ASAP2Demo
             }
 
             // The node is flagged as changed and the tree is redrawn to show it.
-            a2l.ChangedType = A2LChangedType.ModelChanged;
+            a2l.ChangedType = A2LChangedType.Changed;
             A2LTree.Invalidate();
         }
         
@@ -2328,7 +2328,7 @@ namespace ASAP2Demo
                 // their CharType is ordered below ASCII in the enum.
                 this.deleteToolStripMenuItem.Visible = this.editToolStripMenuItem.Visible = this.toolStripSeparator6.Visible =
                     selectedNode is A2LREFBASE || selectedNode is A2LMEASUREMENT
-                    || ((ac = selectedNode as A2LCHARACTERISTIC) != null && ac.CharType < CHARACTERISTIC_TYPE.ASCII)
+                    || ((ac = selectedNode as A2LCHARACTERISTIC) != null && ac.CharType < CHAR_TYPE.ASCII)
                     || selectedNode is A2LCOMPU_TAB || selectedNode is A2LCOMPU_VTAB || selectedNode is A2LCOMPU_VTAB_RANGE
                     || selectedNode is A2LCOMPU_METHOD || selectedNode is A2LRECORD_LAYOUT || selectedNode is A2LMEMORY_SEGMENT;
                 this.copyToolStripMenuItem.Enabled = comp;

@@ -69,6 +69,21 @@ namespace bravelia.ASAP2
         }
 
         /// <summary>
+        /// One empty segment for each MEMORY_SEGMENT of the module (null if it has none),
+        /// the data segments first if asked.
+        /// </summary>
+        public MemorySegmentList createInitialMemorySegments(bool sortDataSegmentsToFront)
+        {
+            List<A2LMEMORY_SEGMENT> segments = RefModPar?.getNodeList<A2LMEMORY_SEGMENT>();
+            if (segments == null || segments.Count == 0)
+                return null;
+            var list = new MemorySegmentList(segments.Select(s => new MemorySegment(s.Address, (int)s.Size, s.PrgType)));
+            if (sortDataSegmentsToFront)
+                list.Sort(MemorySegmentList.sortDataSegsToFront);
+            return list;
+        }
+
+        /// <summary>
         /// The CCP transport layer of the module's IF_DATA, if any.
         /// </summary>
         public A2LCCP_TP_BLOB getCCPInterface()
@@ -173,7 +188,7 @@ namespace bravelia.ASAP2
         }
 
         [Category("General")]
-        public string Ecu
+        public string ECU
         {
             get { return getKwStr("ECU"); }
             set { setKwStr("ECU", value); }

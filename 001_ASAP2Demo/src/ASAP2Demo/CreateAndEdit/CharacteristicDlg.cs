@@ -124,7 +124,7 @@ namespace ASAP2Demo.CreateAndEdit
       mtxtBitmask.Text = mChar.Bitmask.ToString(StringTable.Get(-1570952398));
       mcbCharType.SelectedItem = EnumDescConverter.GetDescription(mChar.CharType);
       // Index 1 means MOTOROLA and anything else INTEL. The OK handler relies on the same mapping.
-      mcbByteOrder.SelectedIndex = mChar.ByteOrder == BYTEORDER_TYPE.MOTOROLA ? 1 : 0;
+      mcbByteOrder.SelectedIndex = mChar.ByteOrder == BYTEORDER_TYPE.MSB_FIRST ? 1 : 0;
       mcbFormat.Text = mChar.Format;
       mcbUnit.Text = mChar.Unit;
       mtxtMin.Text = mChar.LowerLimit.ToString(StringTable.Get(-1570924526), CultureInfo.InvariantCulture);
@@ -362,7 +362,7 @@ namespace ASAP2Demo.CreateAndEdit
               lModified |= lNewChange;
               mChar.Bitmask = lBitMask;
             }
-            BYTEORDER_TYPE lBO = mcbByteOrder.SelectedIndex == 1 ? BYTEORDER_TYPE.MOTOROLA : BYTEORDER_TYPE.INTEL;
+            BYTEORDER_TYPE lBO = mcbByteOrder.SelectedIndex == 1 ? BYTEORDER_TYPE.MSB_FIRST : BYTEORDER_TYPE.MSB_LAST;
             lModified |= mChar.ByteOrder != lBO;
             mChar.ByteOrder = lBO;
             //
@@ -412,7 +412,7 @@ namespace ASAP2Demo.CreateAndEdit
             if (isNewNode)
               GetProject().CharDict[mChar.Name] = mChar;
             else if (lModified)
-              mChar.ChangedType = A2LChangedType.AttrChanged;
+              mChar.ChangedType = A2LChangedType.Changed;
           }
           break;
         case ButtonsType.Copy:

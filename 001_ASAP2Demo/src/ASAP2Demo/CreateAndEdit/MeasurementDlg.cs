@@ -62,8 +62,8 @@ namespace ASAP2Demo.CreateAndEdit
             types.RemoveRange(types.Count - 2, 2);
             mDataTypeChooser.Items.AddRange(types.ToArray());
             var bos = new string[] {
-                AppBase.EnumDescConverter.GetDescription(BYTEORDER_TYPE.Intel),
-                AppBase.EnumDescConverter.GetDescription(BYTEORDER_TYPE.Motorola)
+                AppBase.EnumDescConverter.GetDescription(BYTEORDER_TYPE.MSB_LAST),
+                AppBase.EnumDescConverter.GetDescription(BYTEORDER_TYPE.MSB_FIRST)
             };
             mByteOrderChooser.Items.AddRange(bos);
             // Matches the Math.Min clamp in FillInfos. NumericUpDown.Value throws when assigned a
@@ -106,7 +106,7 @@ namespace ASAP2Demo.CreateAndEdit
             mBitMask.Text = mMeasurement.BitMask.ToString("X");
             mErrorMask.Text = mMeasurement.ErrorMask.ToString("X");
             mDataTypeChooser.SelectedItem = AppBase.EnumDescConverter.GetDescription(mMeasurement.DataType);
-            mByteOrderChooser.SelectedIndex = mMeasurement.ByteOrder == BYTEORDER_TYPE.Motorola ? 1 : 0;
+            mByteOrderChooser.SelectedIndex = mMeasurement.ByteOrder == BYTEORDER_TYPE.MSB_FIRST ? 1 : 0;
             mFormatChooser.Text = mMeasurement.Format;
             mUnitChooser.Text = mMeasurement.Unit;
             // Invariant "E9" keeps a dot decimal separator on every locale, e.g. -3.4E+38 becomes
@@ -169,7 +169,7 @@ namespace ASAP2Demo.CreateAndEdit
                         var paramType = AppBase.EnumDescConverter.GetValue<DATA_TYPE>((string)mDataTypeChooser.SelectedItem);
                         valueChanged |= !(mMeasurement.DataType == paramType);
                         mMeasurement.DataType = paramType;
-                        var byteOrder = mByteOrderChooser.SelectedIndex == 1 ? BYTEORDER_TYPE.Motorola : BYTEORDER_TYPE.Intel;
+                        var byteOrder = mByteOrderChooser.SelectedIndex == 1 ? BYTEORDER_TYPE.MSB_FIRST : BYTEORDER_TYPE.MSB_LAST;
                         valueChanged |= !(mMeasurement.ByteOrder == byteOrder);
                         mMeasurement.ByteOrder = byteOrder;
                         var format = mFormatChooser.Text.Trim();

@@ -94,7 +94,7 @@ namespace ASAP2Demo.CreateAndEdit
                     else if (bChanged)
                     {
                         // Only existing layouts with an actual difference are marked as modified.
-                        EditedLayout.ChangedType = A2LChangedType.Modified;       // Wurde das Item verändert und verfügt über ein Änderungsattribut (/begin IF_DATA CANape ... ), so wird die Änderung entsprechend gekennzeichnet
+                        EditedLayout.ChangedType = A2LChangedType.Changed;       // Wurde das Item verändert und verfügt über ein Änderungsattribut (/begin IF_DATA CANape ... ), so wird die Änderung entsprechend gekennzeichnet
                     }
                     break;
 

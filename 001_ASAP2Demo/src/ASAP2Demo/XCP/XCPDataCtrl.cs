@@ -286,14 +286,14 @@ namespace ASAP2Demo.XCP
         }
         void onServiceRequest(System.Object inSender, XCPServiceRequestArgs inEventArgs)
         {
-            mBaseHandler?.logMessage(MessageType.Message, string.Format(Resources.strMsgServiceRequestReceived, EnumDescConverter.GetDescription(inEventArgs.ReceivedServiceRequest.ServiceRequestCode)));
+            mBaseHandler?.logMessage(MessageType.Info, string.Format(Resources.strMsgServiceRequestReceived, EnumDescConverter.GetDescription(inEventArgs.ReceivedServiceRequest.ServiceRequestCode)));
         }
         void onEvent(System.Object inSender, XCPEventArgs inEventArgs)
         {
             // DAQ overrun events are logged only when XCPLogMissingDAQ is set.
             if (inEventArgs.ReceivedEvent.EventCode == EventCodes.DAQ_STOP_OVERRUN && !Properties.Settings.Default.XCPLogMissingDAQ) return;
 
-            mBaseHandler?.logMessage(MessageType.Message, string.Format(Resources.strMsgEventReceived, EnumDescConverter.GetDescription(inEventArgs.ReceivedEvent.EventCode)));
+            mBaseHandler?.logMessage(MessageType.Info, string.Format(Resources.strMsgEventReceived, EnumDescConverter.GetDescription(inEventArgs.ReceivedEvent.EventCode)));
         }
         void onError(System.Object inSender, XCPErrorArgs inEventArgs)
         {
@@ -593,7 +593,7 @@ namespace ASAP2Demo.XCP
                 if(oldPage != ECUPage.RAM && !onSetPage(ECUPage.RAM)) return;
                 if (GetMaster().copyPage2Page(ECUPage.RAM, ECUPage.FLASH))
                 {
-                    mBaseHandler?.logMessage(MessageType.Message, Resources.strCopiedRamToFlash);
+                    mBaseHandler?.logMessage(MessageType.Info, Resources.strCopiedRamToFlash);
                 }
                 else
                 {
@@ -616,7 +616,7 @@ namespace ASAP2Demo.XCP
                 var control = (Control)inSender;
                 // Unlike the RAM to flash copy, this does not switch the active page first.
                 if (GetMaster().copyPage2Page(ECUPage.FLASH, ECUPage.RAM))
-                    mBaseHandler?.logMessage(MessageType.Message, Resources.strCopiedFlashToRam);
+                    mBaseHandler?.logMessage(MessageType.Info, Resources.strCopiedFlashToRam);
                 else
                     mBaseHandler?.logMessage(MessageType.Error, control.Text + ": " + EnumDescConverter.GetDescription(GetMaster().LastErrorEnum) + " ");
             }
@@ -707,7 +707,7 @@ namespace ASAP2Demo.XCP
                 }
                 GetMaster().SeedAndKeyDLL = converter;
                 this.mPutSeed.ForeColor = System.Drawing.Color.Green;
-                mBaseHandler?.logMessage(MessageType.Message, string.Format(Resources.strMsgSetSeeKeyDLL, loadFileDlg.FileName));
+                mBaseHandler?.logMessage(MessageType.Info, string.Format(Resources.strMsgSetSeeKeyDLL, loadFileDlg.FileName));
                 // restart master if connected
                 if (mStart.Text != Resources.strPaused)
                 {
@@ -777,7 +777,7 @@ namespace ASAP2Demo.XCP
                     return;
                 }
 
-                mBaseHandler?.logMessage(MessageType.Message, Resources.strTelnetResetSucc);
+                mBaseHandler?.logMessage(MessageType.Info, Resources.strTelnetResetSucc);
             }
         }
 
@@ -787,7 +787,7 @@ namespace ASAP2Demo.XCP
         bool onSetPage(ECUPage inPage)
         {
             bool success = GetMaster().setPage(inPage);
-            if (success) mBaseHandler?.logMessage(MessageType.Message, String.Format(Resources.strMsgSetActivePage, EnumDescConverter.GetDescription(inPage)));
+            if (success) mBaseHandler?.logMessage(MessageType.Info, String.Format(Resources.strMsgSetActivePage, EnumDescConverter.GetDescription(inPage)));
             else mBaseHandler?.logMessage(MessageType.Error, String.Format(Resources.strMsgFailedToSetActivePage, EnumDescConverter.GetDescription(inPage)));
             return success;
         }
@@ -907,14 +907,14 @@ namespace ASAP2Demo.XCP
                 // Image index 2 then makes the CAL_PAG path below report an invalid connection.
                 if (GetMaster()?.Connected == false)
                 {
-                    mBaseHandler?.logMessage(MessageType.Message, Resources.strMsgDisconnected);
+                    mBaseHandler?.logMessage(MessageType.Info, Resources.strMsgDisconnected);
                     mCopyRAM2Flash.Enabled = mCopyFlash2RAM.Enabled = mSetPage.Enabled = mCompare.Enabled = mUpload.Enabled = mDownload.Enabled = mFlashProgram.Enabled = false;
                     mConnectionValid = false;
                     mStrDevice = mStrId = null;
                     mTabPage.ImageIndex = 2;
                     return;
                 }
-                mBaseHandler?.logMessage(MessageType.Message, Resources.strMsgConnected);
+                mBaseHandler?.logMessage(MessageType.Info, Resources.strMsgConnected);
                 RespConnect connectInfo = GetMaster().ConnectResponse;
                 if (connectInfo != null)
                 {
@@ -955,9 +955,9 @@ namespace ASAP2Demo.XCP
                     if ((connectInfo.Resource & ResourceType.CAL_PAG) > 0)
                     {
                         if (statusInfo != null && (statusInfo.ResourceProtectionState & ResourceType.CAL_PAG) == 0)
-                            mBaseHandler?.logMessage(MessageType.Message, string.Format(Resources.strResourceUnlockedMsg, ResourceType.CAL_PAG));
+                            mBaseHandler?.logMessage(MessageType.Info, string.Format(Resources.strResourceUnlockedMsg, ResourceType.CAL_PAG));
                         mStrDevice = mBaseHandler?.getDeviceInfo(mModule.RefModPar);
-                        mBaseHandler?.logMessage(MessageType.Message, string.Format(Resources.strMsgActivePage, EnumDescConverter.GetDescription(GetMaster().ActivePage)));
+                        mBaseHandler?.logMessage(MessageType.Info, string.Format(Resources.strMsgActivePage, EnumDescConverter.GetDescription(GetMaster().ActivePage)));
                         // The connection counts as valid only while the tab image index is below
                         // 2. The disconnect branch sets it to 2.
                         mConnectionValid = mTabPage.ImageIndex < 2;
@@ -989,7 +989,7 @@ namespace ASAP2Demo.XCP
                     if (mConnectionValid && (connectInfo.Resource & ResourceType.DAQ) > 0)
                     {
                         if (statusInfo != null && (statusInfo.ResourceProtectionState & ResourceType.DAQ) == 0)
-                            mBaseHandler?.logMessage(MessageType.Message, string.Format(Resources.strResourceUnlockedMsg, ResourceType.DAQ));
+                            mBaseHandler?.logMessage(MessageType.Info, string.Format(Resources.strResourceUnlockedMsg, ResourceType.DAQ));
                         if (Properties.Settings.Default.OnlineMeasuring)
                             mBaseHandler?.startMeasurement(true);
                     }
@@ -998,11 +998,11 @@ namespace ASAP2Demo.XCP
                     if (mConnectionValid && (connectInfo.Resource & ResourceType.PGM) > 0 && statusInfo != null && (statusInfo.ResourceProtectionState & ResourceType.PGM) == 0)
                     {
                         mFlashProgram.Enabled = mConnectionValid;
-                        mBaseHandler?.logMessage(MessageType.Message, string.Format(Resources.strResourceUnlockedMsg, ResourceType.PGM));
+                        mBaseHandler?.logMessage(MessageType.Info, string.Format(Resources.strResourceUnlockedMsg, ResourceType.PGM));
                     }
                     if (mConnectionValid && (connectInfo.Resource & ResourceType.STIM) > 0 && statusInfo != null && (statusInfo.ResourceProtectionState & ResourceType.STIM) == 0)
                     {
-                        mBaseHandler?.logMessage(MessageType.Message, string.Format(Resources.strResourceUnlockedMsg, ResourceType.STIM));
+                        mBaseHandler?.logMessage(MessageType.Info, string.Format(Resources.strResourceUnlockedMsg, ResourceType.STIM));
                     }
                 }
             }

@@ -182,12 +182,15 @@ namespace bravelia.ASAP2.XCP
                         }
                         break;
                     case "INTERLEAVED":
-                        result.CommMode |= (result.CommMode & CommMode.Master_Block_Mode) != 0 ? CommMode.Master_Block_Mode_Interleaved_Mode : CommMode.Slave_Interleaved_Mode;
+                        result.CommMode |= CommMode.Slave_Interleaved_Mode;
                         if (i + 1 < args.Count && isNumber(args[i + 1]))
                             result.QueueSize = (byte)toLong(args[++i]);
                         break;
                 }
             }
+            // Master block mode and interleaved mode together.
+            if ((result.CommMode & (CommMode.Master_Block_Mode | CommMode.Slave_Interleaved_Mode)) == (CommMode.Master_Block_Mode | CommMode.Slave_Interleaved_Mode))
+                result.CommMode |= CommMode.Master_Block_Mode_Interleaved_Mode;
             return result;
         }
     }
@@ -617,13 +620,21 @@ namespace bravelia.ASAP2.XCP
         /// CAN_ID_MASTER: the ID of the commands.
         /// </summary>
         [Category("CAN"), TypeConverter(typeof(TCHexType))]
-        public uint CANIDCmd => kwUInt("CAN_ID_MASTER", uint.MaxValue);
+        public uint CANIDCmd
+        {
+            get { return kwUInt("CAN_ID_MASTER", uint.MaxValue); }
+            set { setKw("CAN_ID_MASTER", toHex(value)); }
+        }
 
         /// <summary>
         /// CAN_ID_SLAVE: the ID of the responses.
         /// </summary>
         [Category("CAN"), TypeConverter(typeof(TCHexType))]
-        public uint CANIDResp => kwUInt("CAN_ID_SLAVE", uint.MaxValue);
+        public uint CANIDResp
+        {
+            get { return kwUInt("CAN_ID_SLAVE", uint.MaxValue); }
+            set { setKw("CAN_ID_SLAVE", toHex(value)); }
+        }
 
         [Category("CAN")]
         public uint Baudrate => kwUInt("BAUDRATE", 0);

@@ -435,11 +435,11 @@ public partial class Program
 			if (xcpPgm is not null)
 			{
 				CommModeProgram prog = 0;
-				if ((xcpPgm.CommModesSupported.CommMode & CommModePGM.INTERLEAVED) > 0)
+				if ((xcpPgm.CommModesSupported.CommMode & XCP.CommMode.Slave_Interleaved_Mode) > 0)
 					prog |= CommModeProgram.Interlaved;
-				if ((xcpPgm.CommModesSupported.CommMode & CommModePGM.MASTER_BLOCK_MODE) > 0)
+				if ((xcpPgm.CommModesSupported.CommMode & XCP.CommMode.Master_Block_Mode) > 0)
 					prog |= CommModeProgram.Master;
-				if ((xcpPgm.CommModesSupported.CommMode & CommModePGM.SLAVE_BLOCK_MODE) > 0)
+				if ((xcpPgm.CommModesSupported.CommMode & XCP.CommMode.Slave_Block_Mode) > 0)
 					prog |= CommModeProgram.Slave;
 				// PREPARE, VERIFY and RESET require the connection set here.
 				isConnected = true;

@@ -64,11 +64,11 @@ namespace bravelia.Comm.ECUSimulator
                         break;
                 }
 
-                media.getSettings(ref protocolLayer,
-                                  ref xcpChecksum,
-                                  ref xcpPag,
-                                  ref xcpDaq,
-                                  ref xcpPgm
+                media.getSettings(out protocolLayer,
+                                  out xcpChecksum,
+                                  out xcpPag,
+                                  out xcpDaq,
+                                  out xcpPgm
                 );
 
                 if (xcpOnCan != null)
@@ -78,8 +78,8 @@ namespace bravelia.Comm.ECUSimulator
                     protocolLayer.MaxDTO = protocolLayer.MaxCTO = (byte)(xcpCanFd == null ? 8 : xcpCanFd.MaxDLC);
                 }
 
-                swapEndianness = (!BitConverter.IsLittleEndian && protocolLayer.ByteOrder == BYTEORDER_TYPE.INTEL) ||
-                                        BitConverter.IsLittleEndian && protocolLayer.ByteOrder == BYTEORDER_TYPE.MOTOROLA;
+                swapEndianness = (!BitConverter.IsLittleEndian && protocolLayer.ByteOrder == BYTEORDER_TYPE.MSB_LAST) ||
+                                        BitConverter.IsLittleEndian && protocolLayer.ByteOrder == BYTEORDER_TYPE.MSB_FIRST;
                 if (xcpPgm != null)
                 {
                     resources |= XCP.ResourceType.PGM;

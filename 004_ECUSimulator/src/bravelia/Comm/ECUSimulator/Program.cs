@@ -191,15 +191,15 @@ namespace bravelia.Comm.ECUSimulator
             {
                 // Only the low byte of the DAQ number fits in this ID field. ABS_ODT_NUMBER adds
                 // nothing here, because the PID alone identifies the ODT.
-                case XCP_ID_FIELD_TYPE.XCP_IDF_ABS_ODT_DAQ:
+                case XCP_ID_FIELD_TYPE.RELATIVE_BYTE:
                     listBytes.Add((byte)daqNo);
                     break;
-                case XCP_ID_FIELD_TYPE.XCP_IDF_ABS_ODT_DAQBYTE:
+                case XCP_ID_FIELD_TYPE.RELATIVE_WORD:
                     // BitConverter uses machine byte order. swapEndianness reverses it for a
                     // master that expects the other order.
                     listBytes.AddRange(BitConverter.GetBytes(swapEndianness ? daqNo.changeEndianess() : daqNo));
                     break;
-                case XCP_ID_FIELD_TYPE.XCP_IDF_REL_ODT_DAQBYTE:
+                case XCP_ID_FIELD_TYPE.RELATIVE_WORD_ALIGNED:
                     listBytes.Add(0);
                     listBytes.AddRange(BitConverter.GetBytes(swapEndianness ? daqNo.changeEndianess() : daqNo));
                     break;
@@ -208,13 +208,13 @@ namespace bravelia.Comm.ECUSimulator
             {
                 switch (timestampSupported.Size)
                 {
-                    case XCP_TIMESTAMP_SIZE.XCP_TIMESTAMP_SIZE_1_BYTE:
+                    case XCP_TIMESTAMP_SIZE.SIZE_BYTE:
                         listBytes.Add((byte)timestamp);
                         break;
-                    case XCP_TIMESTAMP_SIZE.XCP_TIMESTAMP_SIZE_2_BYTE:
+                    case XCP_TIMESTAMP_SIZE.SIZE_WORD:
                         listBytes.AddRange(BitConverter.GetBytes(swapEndianness ? ((ushort)timestamp).changeEndianess() : (ushort)timestamp));
                         break;
-                    case XCP_TIMESTAMP_SIZE.XCP_TIMESTAMP_SIZE_4_BYTE:
+                    case XCP_TIMESTAMP_SIZE.SIZE_DWORD:
                         listBytes.AddRange(BitConverter.GetBytes(swapEndianness ? timestamp.changeEndianess() : timestamp));
                         break;
                 }
@@ -373,7 +373,7 @@ namespace bravelia.Comm.ECUSimulator
                                     {
                                         ushort counter = frameCounter++;
                                         byte pid;
-                                        if (xcpDaq.IDField != XCP_ID_FIELD_TYPE.XCP_IDF_ABS_ODT_NUMBER)
+                                        if (xcpDaq.IDField != XCP_ID_FIELD_TYPE.ABSOLUTE)
                                         {
                                             pid = odt.PID;
                                         }

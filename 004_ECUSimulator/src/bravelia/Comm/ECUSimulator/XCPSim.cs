@@ -102,7 +102,7 @@ namespace bravelia.Comm.ECUSimulator
 				var maxData = (protocolLayer.MaxCTO - 2) / unusedCounter;
 				// In master block mode one DOWNLOAD may be followed by up to MaxBS frames, with
 				// MaxBS clamped to 1..255.
-				if ( ((int)protocolLayer.CommModesSupported.CommMode & (int)XCPCommModes.XCP_MASTER_BLOCK_MODE) > 0 )
+				if ( ((int)protocolLayer.CommModesSupported.CommMode & (int)XCP.CommMode.Master_Block_Mode) > 0 )
 					maxData *= Math.Min(255, Math.Max(1, protocolLayer.CommModesSupported.MaxBS));
 
 				if ( typeSize > maxData )
@@ -345,7 +345,7 @@ namespace bravelia.Comm.ECUSimulator
 				cmdData.convertToReference(out CmdUpload upload);
 				var maxData = (protocolLayer.MaxCTO - 1) / unusedCounter;
 
-				if ( ((int)protocolLayer.CommModesSupported.CommMode & (int)XCPCommModes.XCP_SLAVE_BLOCK_MODE) == 0 && (upload.NumberOfElements > maxData) )
+				if ( ((int)protocolLayer.CommModesSupported.CommMode & (int)XCP.CommMode.Slave_Block_Mode) == 0 && (upload.NumberOfElements > maxData) )
 				{
 					return sendError(CmdResult.ERR_MEMORY_OVERFLOW);
 				}
