@@ -45,7 +45,11 @@ namespace Tests
                 A2LPROJECT project = parser.Project;
                 A2LMODULE mod = module(parser);
                 Assert.Equal("Engine", mod.Name);
-                Assert.Equal(4, project.MeasDict.Count);
+                Assert.Equal(6, project.MeasDict.Count);
+                A2LMEASUREMENT instanced = project.MeasDict["sInlet.filtered"];
+                Assert.True(instanced.IsInstanced);
+                Assert.Equal(0xD0003004u, instanced.Address);
+                Assert.Equal("%5.1", instanced.Format);
                 Assert.Equal(6, project.CharDict.Count);
                 Assert.Equal("1/min", project.UnitDict["U_rpm"].Display);
                 Assert.Contains("\"XCP\" struct", mod.getNode<A2LA2ML>().Text);

@@ -21,9 +21,9 @@ namespace bravelia.ASAP2
             { "COMPU_METHOD", 5 }, { "RECORD_LAYOUT", 1 }, { "FUNCTION", 2 }, { "GROUP", 2 },
             { "MEMORY_SEGMENT", 12 }, { "MEMORY_LAYOUT", 8 }, { "UNIT", 4 }, { "FORMULA", 1 },
             { "INSTANCE", 4 }, { "BLOB", 4 }, { "TRANSFORMER", 7 }, { "FRAME", 4 },
-            { "TYPEDEF_MEASUREMENT", 7 }, { "TYPEDEF_CHARACTERISTIC", 8 }, { "TYPEDEF_AXIS", 9 },
-            { "TYPEDEF_STRUCTURE", 3 }, { "TYPEDEF_BLOB", 3 }, { "STRUCTURE_COMPONENT", 4 },
-            { "CALIBRATION_METHOD", 2 }, { "USER_RIGHTS", 1 }, { "VAR_CRITERION", 2 }, { "OVERWRITE", 2 },
+            { "TYPEDEF_MEASUREMENT", 8 }, { "TYPEDEF_CHARACTERISTIC", 8 }, { "TYPEDEF_AXIS", 9 },
+            { "TYPEDEF_STRUCTURE", 3 }, { "TYPEDEF_BLOB", 3 }, { "STRUCTURE_COMPONENT", 3 },
+            { "CALIBRATION_METHOD", 2 }, { "USER_RIGHTS", 1 }, { "OVERWRITE", 2 },
             { "VARIANT_CODING", 0 }, { "ANNOTATION", 0 }, { "BIT_OPERATION", 0 }, { "CALIBRATION_HANDLE", 0 },
         };
 

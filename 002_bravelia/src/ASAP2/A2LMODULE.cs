@@ -301,7 +301,11 @@ namespace bravelia.ASAP2
         public class ItemLayoutDesc
         {
             internal A2LRECORD_LAYOUT Owner;
-            internal string Keyword;
+
+            /// <summary>
+            /// The entry's keyword (FNC_VALUES, AXIS_PTS_X, NO_AXIS_PTS_X, ...).
+            /// </summary>
+            public string Keyword { get; internal set; }
             private int mPosition;
             private DATA_TYPE mDataType;
 
@@ -621,6 +625,65 @@ namespace bravelia.ASAP2
         internal override bool refersTo(string name, A2LNODE target)
         {
             return target is A2LTYPEDEF && TypedefName == name;
+        }
+
+        /// <summary>
+        /// Builds the objects the instance stands for as its children (IsInstanced; not written
+        /// back): a MEASUREMENT, CHARACTERISTIC or AXIS_PTS from its typedef at its address, and
+        /// for a structure one object per component, named "instance.component".
+        /// </summary>
+        internal void expand(A2LPROJECT project)
+        {
+            A2LTYPEDEF typedef;
+            if (project.TypeDefDict.TryGetValue(TypedefName ?? string.Empty, out typedef))
+                expand(project, typedef, Name, Address, 0);
+        }
+
+        private void expand(A2LPROJECT project, A2LTYPEDEF typedef, string name, uint address, int depth)
+        {
+            List<string> t = typedef.mTokens;
+            int fixedCount = typedef.FixedCount;
+            if (t.Count < fixedCount || depth > 16)
+                return;
+            A2LNODE node;
+            var tokens = new List<string> { name, t[1] };
+            switch (typedef.Type)
+            {
+                case A2LType.TYPEDEF_MEASUREMENT:
+                    node = new A2LMEASUREMENT();
+                    tokens.AddRange(t.GetRange(2, 6));
+                    tokens.AddRange(new[] { "ECU_ADDRESS", toHex(address) });
+                    break;
+                case A2LType.TYPEDEF_CHARACTERISTIC:
+                    node = new A2LCHARACTERISTIC();
+                    tokens.AddRange(new[] { t[2], toHex(address) });
+                    tokens.AddRange(t.GetRange(3, 5));
+                    break;
+                case A2LType.TYPEDEF_AXIS:
+                    node = new A2LAXIS_PTS();
+                    tokens.Add(toHex(address));
+                    tokens.AddRange(t.GetRange(2, 7));
+                    break;
+                case A2LType.TYPEDEF_STRUCTURE:
+                    foreach (A2LNODE component in typedef.Childs?.Where(c => c.Type == A2LType.STRUCTURE_COMPONENT && c.mTokens.Count >= 3) ?? Enumerable.Empty<A2LNODE>())
+                    {
+                        A2LTYPEDEF sub;
+                        if (project.TypeDefDict.TryGetValue(component.mTokens[1], out sub))
+                            expand(project, sub, name + "." + component.mTokens[0], address + (uint)toLong(component.mTokens[2]), depth + 1);
+                    }
+                    return;
+                default:
+                    return;
+            }
+            node.mTokens.Clear();
+            node.mTokens.AddRange(tokens);
+            node.mTokens.AddRange(t.Skip(fixedCount));
+            node.IsInstanced = true;
+            node.StartLine = StartLine;
+            node.EndLine = EndLine;
+            if (typedef.Childs != null)
+                node.Childs = typedef.Childs.Select(c => A2LParser.copyNode(c, node)).ToList();
+            addChild(node, false);
         }
     }
 

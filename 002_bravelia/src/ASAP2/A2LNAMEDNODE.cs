@@ -24,12 +24,11 @@ namespace bravelia.ASAP2
                 string old = getPar(0);
                 if (old == value)
                     return;
-                A2LPROJECT project = Project;
-                if (project != null && Parent != null)
-                    project.unregister(this);
+                // Only a node in the model is in the project's dictionaries (a copy being edited is not).
+                A2LPROJECT project = Parent?.Childs?.Contains(this) == true ? Project : null;
+                project?.unregister(this);
                 setPar(0, value);
-                if (project != null && Parent != null)
-                    project.register(this);
+                project?.register(this);
             }
         }
 

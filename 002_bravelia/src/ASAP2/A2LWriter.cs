@@ -115,7 +115,7 @@ namespace bravelia.ASAP2
                 }
                 foreach (A2LNODE child in childs)
                 {
-                    if (!skip.Contains(child))
+                    if (!skip.Contains(child) && !child.IsInstanced)
                         writeNode(writer, child, level + 1, sortMode, skip);
                 }
             }
@@ -183,7 +183,7 @@ namespace bravelia.ASAP2
                     childs.Sort(sortMode == WriterSortMode.ByName ? A2LNODE.sortByName : A2LNODE.sortByTypeAndName);
                 foreach (A2LNODE child in childs)
                 {
-                    if (!skip.Contains(child))
+                    if (!skip.Contains(child) && !child.IsInstanced)
                         writeXmlNode(xml, child, sortMode, skip);
                 }
             }
@@ -234,7 +234,7 @@ namespace bravelia.ASAP2
                 logMessage(null, MessageType.Error, "No PROJECT found in {0}", fileName);
                 return false;
             }
-            Project.register(Project);
+            finishProject();
             return true;
         }
 
