@@ -31,7 +31,8 @@ namespace bravelia.ASAP2
                 return false;
             try
             {
-                using (var writer = new StreamWriter(fileName, false, Encoding.Default is UTF8Encoding ? new UTF8Encoding(false) : Encoding.Default))
+                Encoding encoding = mEncoding ?? Encoding.Default;
+                using (var writer = new StreamWriter(fileName, false, encoding is UTF8Encoding ? new UTF8Encoding(false) : encoding))
                     write(writer, sortMode, optimize, caseInsensitive, useOriginalVersion);
                 return true;
             }
