@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using bravelia.ASAP2;
+using bravelia.Helpers;
 using bravelia.ASAP2.Helpers;
 using bravelia.ASAP2.Values;
 using Xunit;
@@ -89,6 +90,145 @@ namespace Tests
         {
             Assert.Throws<InvalidDataException>(() => DataFile.open(write("bad.hex", ":0400000001020304F3", ":00000001FF"), null));
             Assert.Throws<InvalidDataException>(() => DataFile.open(write("bad.s19", "S2080100001122334449"), null));
+        }
+
+        const string A2L = @"ASAP2_VERSION 1 71
+/begin PROJECT P """"
+ /begin MODULE M """"
+  /begin MOD_COMMON """" BYTE_ORDER MSB_LAST /end MOD_COMMON
+  /begin MOD_PAR """"
+   /begin MEMORY_SEGMENT Cal """" DATA FLASH INTERN 0x1000 0x100 -1 -1 -1 -1 -1 /end MEMORY_SEGMENT
+  /end MOD_PAR
+  /begin COMPU_METHOD CM_LIN """" LINEAR ""%6.2"" """" COEFFS_LINEAR 0.5 1 /end COMPU_METHOD
+  /begin RECORD_LAYOUT RL_UWORD FNC_VALUES 1 UWORD COLUMN_DIR DIRECT /end RECORD_LAYOUT
+  /begin RECORD_LAYOUT RL_UBYTE FNC_VALUES 1 UBYTE COLUMN_DIR DIRECT /end RECORD_LAYOUT
+  /begin RECORD_LAYOUT RL_CURVE NO_AXIS_PTS_X 1 UBYTE AXIS_PTS_X 2 UWORD INDEX_INCR DIRECT FNC_VALUES 3 SWORD COLUMN_DIR DIRECT /end RECORD_LAYOUT
+  /begin RECORD_LAYOUT RL_MAP NO_AXIS_PTS_X 1 UBYTE NO_AXIS_PTS_Y 2 UBYTE AXIS_PTS_X 3 UBYTE INDEX_INCR DIRECT AXIS_PTS_Y 4 UBYTE INDEX_INCR DIRECT FNC_VALUES 5 UBYTE ROW_DIR DIRECT /end RECORD_LAYOUT
+  /begin CHARACTERISTIC Val """" VALUE 0x1000 RL_UWORD 0 CM_LIN 0 1000 /end CHARACTERISTIC
+  /begin CHARACTERISTIC Flag """" VALUE 0x1002 RL_UBYTE 0 NO_COMPU_METHOD 0 3 BIT_MASK 0x0C /end CHARACTERISTIC
+  /begin CHARACTERISTIC Cur """" CURVE 0x1010 RL_CURVE 0 NO_COMPU_METHOD -100 100
+   /begin AXIS_DESCR STD_AXIS NO_INPUT_QUANTITY NO_COMPU_METHOD 3 0 100 /end AXIS_DESCR
+  /end CHARACTERISTIC
+  /begin CHARACTERISTIC Map """" MAP 0x1030 RL_MAP 0 NO_COMPU_METHOD 0 255
+   /begin AXIS_DESCR STD_AXIS NO_INPUT_QUANTITY NO_COMPU_METHOD 2 0 255 /end AXIS_DESCR
+   /begin AXIS_DESCR STD_AXIS NO_INPUT_QUANTITY NO_COMPU_METHOD 3 0 255 /end AXIS_DESCR
+  /end CHARACTERISTIC
+ /end MODULE
+/end PROJECT
+";
+
+        /// <summary>
+        /// The description above over a hex file holding: Val raw 100 (UWORD, Intel), Flag 0xF3
+        /// (bits 0x0C), Cur 3 points 10,20,30 with -1,0,1 (after a fill byte for the UWORD
+        /// alignment), Map 2x3 points with values stored row by row (x fastest).
+        /// </summary>
+        A2LMODULE load(out IDataFile df, A2LParser parser)
+        {
+            string a2l = write("cal.a2l", A2L);
+            Assert.True(parser.parse(a2l, false));
+            A2LMODULE module = parser.Project.getNode<A2LMODULE>();
+            var image = new MemorySegment(0x1000, 0x40, MEMORYPRG_TYPE.DATA);
+            image.setDataBytes(0);
+            image.setDataBytes(new byte[] { 100, 0, 0xF3 }, 0x1000u);
+            image.setDataBytes(new byte[] { 3, 0, 10, 0, 20, 0, 30, 0, 0xFF, 0xFF, 0, 0, 1, 0 }, 0x1010u);
+            image.setDataBytes(new byte[] { 2, 3, 1, 2, 10, 20, 30, 11, 12, 21, 22, 31, 32 }, 0x1030u);
+            string hex = Path.Combine(mDir, "cal.hex");
+            new DataFileHex(hex, new MemorySegmentList { image }).save(hex, true, 32);
+            df = DataFile.open(hex, module.createInitialMemorySegments(true));
+            return module;
+        }
+
+        static A2LCHARACTERISTIC get(A2LMODULE module, string name) => (A2LCHARACTERISTIC)module.Project.CharDict[name];
+
+        static byte[] bytes(IDataFile df, uint address, uint len) => df.findMemSeg(address).getDataBytes(address, len);
+
+        /// <summary>
+        /// A VALUE is read through its layout and conversion (0.5 * raw + 1), written back raw,
+        /// and stepped; a masked VALUE changes only its bits.
+        /// </summary>
+        [Fact]
+        public void ValueIsReadAndWrittenThroughLayoutConversionAndBitmask()
+        {
+            using (var parser = new A2LParser())
+            {
+                A2LMODULE module = load(out IDataFile df, parser);
+                ICharValue value = CharacteristicValue.createValue(df, get(module, "Val"), ValueObjectFormat.Physical);
+                Assert.Equal(51.0, (double)value.Value);
+                value.Value = 101.0;
+                Assert.True(CharacteristicValue.setValue(df, value, null));
+                Assert.Equal(new byte[] { 200, 0 }, bytes(df, 0x1000, 2));
+                Assert.True(df.IsDirty);
+                Assert.Contains(get(module, "Val"), df.ChangedValues);
+                Assert.True(CharacteristicValue.getValue<SingleValue>(df, get(module, "Val"), ValueObjectFormat.Raw).increment(df, 3));
+                Assert.Equal(new byte[] { 203, 0 }, bytes(df, 0x1000, 2));
+
+                ICharValue flag = CharacteristicValue.createValue(df, get(module, "Flag"), ValueObjectFormat.Raw);
+                Assert.Equal(0.0, (double)flag.Value);
+                flag.Value = 2.0;
+                Assert.True(CharacteristicValue.setValue(df, flag, null));
+                Assert.Equal(new byte[] { 0xFB }, bytes(df, 0x1002, 1));
+            }
+        }
+
+        /// <summary>
+        /// A CURVE's axis and values are read after its point count and alignment fill; a MAP
+        /// stored row by row is read [x, y]; changed values land on the right bytes.
+        /// </summary>
+        [Fact]
+        public void CurveAndMapAreReadAndWrittenThroughTheirLayouts()
+        {
+            using (var parser = new A2LParser())
+            {
+                A2LMODULE module = load(out IDataFile df, parser);
+                var curve = (CurveValue)CharacteristicValue.createValue(df, get(module, "Cur"), ValueObjectFormat.Physical);
+                Assert.Equal(new[] { 10.0, 20, 30 }, curve.Axes[0]);
+                Assert.Equal(new[] { -1.0, 0, 1 }, (double[])curve.Value);
+                curve.Value = new[] { -2.0, 0, 2 };
+                curve.Axes[0][2] = 40;
+                Assert.True(CharacteristicValue.setValue(df, curve, null));
+                Assert.Equal(new byte[] { 3, 0, 10, 0, 20, 0, 40, 0, 0xFE, 0xFF, 0, 0, 2, 0 }, bytes(df, 0x1010, 14));
+
+                var map = (MapValue)CharacteristicValue.createValue(df, get(module, "Map"), ValueObjectFormat.Physical);
+                var values = (double[,])map.Value;
+                Assert.Equal(new[] { 1.0, 2 }, map.Axes[0]);
+                Assert.Equal(new[] { 10.0, 20, 30 }, map.Axes[1]);
+                Assert.Equal(12.0, values[1, 0]);
+                Assert.Equal(21.0, values[0, 1]);
+                values[1, 2] = 99;
+                map.Value = values;
+                Assert.True(CharacteristicValue.setValue(df, map, null));
+                Assert.Equal(new byte[] { 11, 12, 21, 22, 31, 99 }, bytes(df, 0x1037, 6));
+            }
+        }
+
+        /// <summary>
+        /// Values exported to DCM are read back for the same characteristics and imported into
+        /// another data file; a name the description lacks is skipped.
+        /// </summary>
+        [Fact]
+        public void DcmExportIsReadBackAndImported()
+        {
+            using (var parser = new A2LParser())
+            {
+                A2LMODULE module = load(out IDataFile df, parser);
+                IDataFile copy = (IDataFile)df.Clone();
+                var chars = new[] { get(module, "Val"), get(module, "Cur"), get(module, "Map") };
+                foreach (A2LCHARACTERISTIC c in chars)
+                {
+                    var v = (CharacteristicValue)CharacteristicValue.createValue(df, c, ValueObjectFormat.Raw);
+                    v.getValues()[0] += 1;
+                    Assert.True(CharacteristicValue.setValue(df, v, null));
+                }
+                string dcm = Path.Combine(mDir, "cal.dcm");
+                Assert.True(DCMFile.save(df, module, dcm, "test", chars, false, null, true) > 0);
+                File.AppendAllText(dcm, "FESTWERT Unknown\n   WERT 1\nEND\n");
+
+                DataConservation read = DCMFile.open(dcm, module);
+                Assert.Equal(3, read.Values.Count);
+                Assert.Equal("Unknown", read.SkippedValues.Single().Item1);
+                copy.import(read.Values);
+                Assert.Equal(bytes(df, 0x1000, 0x40), bytes(copy, 0x1000, 0x40));
+            }
         }
 
         /// <summary>

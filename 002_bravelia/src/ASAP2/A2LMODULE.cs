@@ -69,6 +69,18 @@ namespace bravelia.ASAP2
         }
 
         /// <summary>
+        /// One empty memory segment for each MEMORY_SEGMENT of MOD_PAR (its address mapped
+        /// through the address mappings when useAddressMapping is set); null if there are none.
+        /// </summary>
+        public MemorySegmentList createInitialMemorySegments(bool useAddressMapping)
+        {
+            List<A2LMEMORY_SEGMENT> nodes = RefModPar?.getNodeList<A2LMEMORY_SEGMENT>();
+            if (nodes == null || nodes.Count == 0)
+                return null;
+            return new MemorySegmentList(nodes.Select(n => new MemorySegment(RefModPar.mapAddress(n.Address, false, useAddressMapping), (int)n.Size, n.PrgType)));
+        }
+
+        /// <summary>
         /// The CCP transport layer of the module's IF_DATA, if any.
         /// </summary>
         public A2LCCP_TP_BLOB getCCPInterface()

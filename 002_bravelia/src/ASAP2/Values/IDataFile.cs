@@ -15,6 +15,8 @@ namespace bravelia.ASAP2
         /// <summary>True when the data changed since it was loaded or saved.</summary>
         bool IsDirty { get; set; }
         MemorySegmentList SegmentList { get; }
+        /// <summary>The characteristics and axes changed since the file was loaded or saved.</summary>
+        ICollection<A2LRECORD_LAYOUT_REF> ChangedValues { get; }
 
         /// <summary>True if the file holds epk as ASCII text at address.</summary>
         bool checkEPK(uint address, string epk);
@@ -28,6 +30,8 @@ namespace bravelia.ASAP2
         void save(Stream stream, bool onlyInitialized, int bytesPerLine);
         /// <summary>Reads the file from SourceFilename again, dropping all changes.</summary>
         void reLoad();
+        /// <summary>Writes the values into the file's data.</summary>
+        void import(IEnumerable<ICharValue> values);
         /// <summary>Copies the data of segments (e.g. uploaded from the ECU) into this file's segments.</summary>
         void setSegmentsData(IEnumerable<MemorySegment> segments);
         /// <summary>The segment holding address, or null.</summary>

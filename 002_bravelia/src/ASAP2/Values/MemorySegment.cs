@@ -83,6 +83,16 @@ namespace bravelia.ASAP2
         }
 
         /// <summary>
+        /// True if node is the A2L MEMORY_SEGMENT this segment was created from (same address and
+        /// size).
+        /// </summary>
+        public bool checkNode(A2LNODE node)
+        {
+            var seg = node as A2LMEMORY_SEGMENT;
+            return seg != null && seg.Address == Address && seg.Size == Size;
+        }
+
+        /// <summary>
         /// Returns a copy of len bytes at address; bytes outside the initialized data are 0xFF.
         /// </summary>
         public byte[] getDataBytes(uint address, uint len)
