@@ -202,11 +202,16 @@ namespace Tests
         }
 
         /// <summary>
-        /// Values exported to DCM are read back for the same characteristics and imported into
-        /// another data file; a name the description lacks is skipped.
+        /// Values exported (DCM, CDF, PAR, MATLAB, as the A2L view calls them) are read back for
+        /// the same characteristics and imported into another data file; a name the description
+        /// lacks is skipped.
         /// </summary>
-        [Fact]
-        public void DcmExportIsReadBackAndImported()
+        [Theory]
+        [InlineData(".dcm", "FESTWERT Unknown\n   WERT 1\nEND\n")]
+        [InlineData(".cdf", null)]
+        [InlineData(".par", "Unknown [] 1\n")]
+        [InlineData(".m", "Unknown = 1;\n")]
+        public void ExportIsReadBackAndImported(string ext, string unknown)
         {
             using (var parser = new A2LParser())
             {
@@ -219,13 +224,20 @@ namespace Tests
                     v.getValues()[0] += 1;
                     Assert.True(CharacteristicValue.setValue(df, v, null));
                 }
-                string dcm = Path.Combine(mDir, "cal.dcm");
-                Assert.True(DCMFile.save(df, module, dcm, "test", chars, false, null, true) > 0);
-                File.AppendAllText(dcm, "FESTWERT Unknown\n   WERT 1\nEND\n");
+                string file = Path.Combine(mDir, "cal" + ext);
+                int size = ext == ".dcm" ? DCMFile.save(df, module, file, "test", chars, false, null, true)
+                         : ext == ".cdf" ? CDFFile.save("cal.a2l", df, module, file, "test", chars, true, true)
+                         : ext == ".par" ? PARFile.save("cal.a2l", df, module, file, "test", chars, null, PARFile.ParType.Export, true, false, "", "", "", "")
+                         : MatlabFile.save(df, module, file, "test", chars, true, true);
+                Assert.Equal(new FileInfo(file).Length, size);
+                if (unknown != null)
+                    File.AppendAllText(file, unknown);
 
-                DataConservation read = DCMFile.open(dcm, module);
+                DataConservation read = ext == ".dcm" ? DCMFile.open(file, module) : ext == ".cdf" ? CDFFile.open(file, module)
+                                      : ext == ".par" ? PARFile.open(file, module) : MatlabFile.open(file, module);
                 Assert.Equal(3, read.Values.Count);
-                Assert.Equal("Unknown", read.SkippedValues.Single().Item1);
+                if (unknown != null)
+                    Assert.Equal("Unknown", read.SkippedValues.Single().Item1);
                 copy.import(read.Values);
                 Assert.Equal(bytes(df, 0x1000, 0x40), bytes(copy, 0x1000, 0x40));
             }

@@ -15,7 +15,7 @@ namespace bravelia.ASAP2.Values
     /// </summary>
     public static class MatlabFile
     {
-        static readonly Regex mAssignment = new Regex(@"^\s*([A-Za-z_][\w\.\[\]]*?)(\.(x|y|z))?\s*=\s*(.*?)\s*;", RegexOptions.Compiled);
+        static readonly Regex mAssignment = new Regex(@"^\s*([A-Za-z_][\w\.\[\]]*?)(\.(x|y|z))?\s*=\s*(.*?)\s*;\s*(%.*)?$", RegexOptions.Compiled);
 
         /// <summary>
         /// Writes the physical values of characteristics (those dataFile holds data for) to path,
