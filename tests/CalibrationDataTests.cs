@@ -109,6 +109,11 @@ namespace Tests
   /begin CHARACTERISTIC Cur """" CURVE 0x1010 RL_CURVE 0 NO_COMPU_METHOD -100 100
    /begin AXIS_DESCR STD_AXIS NO_INPUT_QUANTITY NO_COMPU_METHOD 3 0 100 /end AXIS_DESCR
   /end CHARACTERISTIC
+  /begin RECORD_LAYOUT RL_AXIS NO_AXIS_PTS_X 1 UBYTE AXIS_PTS_X 2 UBYTE INDEX_INCR DIRECT /end RECORD_LAYOUT
+  /begin AXIS_PTS Ax """" 0x1020 NO_INPUT_QUANTITY RL_AXIS 0 NO_COMPU_METHOD 4 0 255 /end AXIS_PTS
+  /begin CHARACTERISTIC GCur """" CURVE 0x1028 RL_UBYTE 0 NO_COMPU_METHOD 0 255
+   /begin AXIS_DESCR COM_AXIS NO_INPUT_QUANTITY NO_COMPU_METHOD 4 0 255 AXIS_PTS_REF Ax /end AXIS_DESCR
+  /end CHARACTERISTIC
   /begin CHARACTERISTIC Map """" MAP 0x1030 RL_MAP 0 NO_COMPU_METHOD 0 255
    /begin AXIS_DESCR STD_AXIS NO_INPUT_QUANTITY NO_COMPU_METHOD 2 0 255 /end AXIS_DESCR
    /begin AXIS_DESCR STD_AXIS NO_INPUT_QUANTITY NO_COMPU_METHOD 3 0 255 /end AXIS_DESCR
@@ -120,7 +125,7 @@ namespace Tests
         /// <summary>
         /// The description above over a hex file holding: Val raw 100 (UWORD, Intel), Flag 0xF3
         /// (bits 0x0C), Cur 3 points 10,20,30 with -1,0,1 (after a fill byte for the UWORD
-        /// alignment), Map 2x3 points with values stored row by row (x fastest).
+        /// alignment), GCur 7,8 on the common axis Ax (2 points 5,6), Map 2x3 points with values stored row by row (x fastest).
         /// </summary>
         A2LMODULE load(out IDataFile df, A2LParser parser)
         {
@@ -131,6 +136,7 @@ namespace Tests
             image.setDataBytes(0);
             image.setDataBytes(new byte[] { 100, 0, 0xF3 }, 0x1000u);
             image.setDataBytes(new byte[] { 3, 0, 10, 0, 20, 0, 30, 0, 0xFF, 0xFF, 0, 0, 1, 0 }, 0x1010u);
+            image.setDataBytes(new byte[] { 2, 5, 6, 0, 0, 0, 0, 0, 7, 8 }, 0x1020u);
             image.setDataBytes(new byte[] { 2, 3, 1, 2, 10, 20, 30, 11, 12, 21, 22, 31, 32 }, 0x1030u);
             string hex = Path.Combine(mDir, "cal.hex");
             new DataFileHex(hex, new MemorySegmentList { image }).save(hex, true, 32);
@@ -171,7 +177,8 @@ namespace Tests
         }
 
         /// <summary>
-        /// A CURVE's axis and values are read after its point count and alignment fill; a MAP
+        /// A CURVE's axis and values are read after its point count and alignment fill, a curve on
+        /// a common axis takes the points of its AXIS_PTS; a MAP
         /// stored row by row is read [x, y]; changed values land on the right bytes.
         /// </summary>
         [Fact]
@@ -187,6 +194,9 @@ namespace Tests
                 curve.Axes[0][2] = 40;
                 Assert.True(CharacteristicValue.setValue(df, curve, null));
                 Assert.Equal(new byte[] { 3, 0, 10, 0, 20, 0, 40, 0, 0xFE, 0xFF, 0, 0, 2, 0 }, bytes(df, 0x1010, 14));
+                var group = (CurveValue)CharacteristicValue.createValue(df, get(module, "GCur"), ValueObjectFormat.Physical);
+                Assert.Equal(new[] { 5.0, 6 }, group.Axes[0]);
+                Assert.Equal(new[] { 7.0, 8 }, (double[])group.Value);
 
                 var map = (MapValue)CharacteristicValue.createValue(df, get(module, "Map"), ValueObjectFormat.Physical);
                 var values = (double[,])map.Value;

@@ -86,6 +86,9 @@ namespace bravelia.ASAP2.Values
                     }
                     access.Axes.Add(axis);
                 }
+                // a curve needs one axis, a map two, a cuboid three..
+                if (access.Axes.Count < Array.IndexOf(new[] { CHAR_TYPE.CURVE, CHAR_TYPE.MAP, CHAR_TYPE.CUBOID, CHAR_TYPE.CUBE_4, CHAR_TYPE.CUBE_5 }, characteristic.CharType) + 1)
+                    return null;
             }
             for (int k = 0; k < access.Axes.Count; ++k)
                 if (layout.getFixNoAxisPts(k) > 0)
