@@ -60,8 +60,16 @@ namespace bravelia.ASAP2
         /// <summary>Size in bytes.</summary>
         public int Size { get; set; }
         public MEMORYPRG_TYPE PrgType { get; set; }
-        /// <summary>The data bytes; empty until the segment is initialized.</summary>
-        public byte[] Data => mData;
+        /// <summary>The Size data bytes; erased (0xFF) where the segment got no data.</summary>
+        public byte[] Data
+        {
+            get
+            {
+                if (mData.Length < Size)
+                    resize(0xFF);
+                return mData;
+            }
+        }
         /// <summary>True when the segment got data from a file, an upload or a fill.</summary>
         public bool IsInitialized { get; private set; }
         /// <summary>The data file owning this segment.</summary>
