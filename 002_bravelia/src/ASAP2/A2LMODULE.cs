@@ -69,15 +69,18 @@ namespace bravelia.ASAP2
         }
 
         /// <summary>
-        /// One empty memory segment for each MEMORY_SEGMENT of MOD_PAR (its address mapped
-        /// through the address mappings when useAddressMapping is set); null if there are none.
+        /// One empty segment for each MEMORY_SEGMENT of the module (null if it has none),
+        /// the data segments first if asked.
         /// </summary>
-        public MemorySegmentList createInitialMemorySegments(bool useAddressMapping)
+        public MemorySegmentList createInitialMemorySegments(bool sortDataSegmentsToFront)
         {
-            List<A2LMEMORY_SEGMENT> nodes = RefModPar?.getNodeList<A2LMEMORY_SEGMENT>();
-            if (nodes == null || nodes.Count == 0)
+            List<A2LMEMORY_SEGMENT> segments = RefModPar?.getNodeList<A2LMEMORY_SEGMENT>();
+            if (segments == null || segments.Count == 0)
                 return null;
-            return new MemorySegmentList(nodes.Select(n => new MemorySegment(RefModPar.mapAddress(n.Address, false, useAddressMapping), (int)n.Size, n.PrgType)));
+            var list = new MemorySegmentList(segments.Select(s => new MemorySegment(s.Address, (int)s.Size, s.PrgType)));
+            if (sortDataSegmentsToFront)
+                list.Sort(MemorySegmentList.sortDataSegsToFront);
+            return list;
         }
 
         /// <summary>
@@ -185,7 +188,7 @@ namespace bravelia.ASAP2
         }
 
         [Category("General")]
-        public string Ecu
+        public string ECU
         {
             get { return getKwStr("ECU"); }
             set { setKwStr("ECU", value); }
