@@ -62,7 +62,8 @@ namespace bravelia.ASAP2
             A2LNODE found = null;
             foreach (A2LNODE node in enumChildNodes<A2LNODE>())
             {
-                if (node.StartLine <= line && line <= node.EndLine && (found == null || node.StartLine >= found.StartLine))
+                // Nodes with no lines of their own (created, instanced) are not found.
+                if (node.EndLine > 0 && !node.IsInstanced && node.StartLine <= line && line <= node.EndLine && (found == null || node.StartLine >= found.StartLine))
                     found = node;
             }
             return found;

@@ -108,7 +108,7 @@ namespace bravelia.ASAP2.CCP
             if (args == null)
                 return;
             setKw("CHECKSUM_PARAM", null);
-            var param = new A2LCCP_CHECKSUM_PARAM { mInline = true, StartLine = StartLine, EndLine = EndLine };
+            var param = new A2LCCP_CHECKSUM_PARAM { mInline = true };
             param.mTokens.AddRange(args);
             addChild(param, false);
         }

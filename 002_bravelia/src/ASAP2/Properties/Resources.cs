@@ -14,6 +14,6 @@ namespace bravelia.ASAP2.Properties
         public static string strName => "Name";
         public static string strType => "Type";
         public static string strStartAddress => "Start address";
-        public static string strODXHtml => "strODXHtml";
+        public static string strODXHtml => "<html><head><meta charset=\"utf-8\"></head><body>";
     }
 }
