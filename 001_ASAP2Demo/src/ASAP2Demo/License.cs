@@ -126,7 +126,7 @@ namespace ASAP2Demo
             NativeDLL = nativeDLL;
             TypeName = typeName;
             // Every new entry starts at 19200 baud.
-            Configuration = new bravelia.Comm.LIN.LINConfiguration(0, (ushort)19200, bravelia.Comm.LIN.LinVersion.Version22, 8, bravelia.Comm.LIN.ChecksumType.Unknown, 0);
+            Configuration = new bravelia.Comm.LIN.LINConfiguration(0, (ushort)19200, bravelia.Comm.LIN.LinVersion._2_2, 8, bravelia.Comm.LIN.ChecksumType.Unknown, 0);
             if (typeName == "PEAK")
             {
                 Configuration.HardwareType = 1;

@@ -7,5 +7,11 @@ namespace bravelia.Comm.CAN
     /// </summary>
     public sealed class CANEventArgs : EventArgs
     {
+        public readonly CANFrame Frame;
+
+        public CANEventArgs(CANFrame frame)
+        {
+            Frame = frame;
+        }
     }
 }

@@ -9,7 +9,8 @@ namespace bravelia.Comm.LIN
     {
         _1_3,
         _2_0,
-        _2_1
+        _2_1,
+        _2_2
     }
 
     /// <summary>
@@ -41,13 +42,17 @@ namespace bravelia.Comm.LIN
     public enum ChecksumType
     {
         /// <summary>
+        /// Not chosen yet
+        /// </summary>
+        Unknown = -1,
+        /// <summary>
         /// Classic checksum over data bytes only
         /// </summary>
-        CALC_CHECKSUM = 0,
+        Classic = 0,
         /// <summary>
         /// Enhanced checksum including protected identifier (default) 
         /// </summary>
-        CALC_CHECKSUM_ENHANCED = 1,
+        Enhanced = 1,
     }
 
     /// <summary>

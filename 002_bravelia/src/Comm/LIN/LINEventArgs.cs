@@ -7,5 +7,11 @@ namespace bravelia.Comm.LIN
     /// </summary>
     public sealed class LINEventArgs : EventArgs
     {
+        public readonly LINFrame Frame;
+
+        public LINEventArgs(LINFrame frame)
+        {
+            Frame = frame;
+        }
     }
 }
