@@ -80,16 +80,16 @@ namespace ASAP2Demo
 			string lower = assemblyName.ToLower();
 			if (lower == "ema.dll")
 			{
-				this.Configuration.HardwareType = CANHardware.ELM327;
+				this.Configuration.HardwareType = (int)CANHardware.ELM327;
 			}
 			else if (lower == Strings.strDllESD_CAN)
 			{
-				this.Configuration.HardwareType = CANHardware.CAN200_8Dev;
-				this.Configuration.Baudrate = CANBaudrate.CAN_1MBPS;
+				this.Configuration.HardwareType = (int)CANHardware.CAN200_8Dev;
+				this.Configuration.Baudrate = CANBaudrate._1MBit;
 			}
 			else if ((lower == "naneoipidll64.dll") || (lower == Strings.strDllIntrepid))
 			{
-				this.Configuration.Baudrate = CANBaudrate.CAN_1MBPS;
+				this.Configuration.Baudrate = CANBaudrate._1MBit;
 			}
 			this.AllowSimulator = allowSimulator;
 		}
@@ -102,7 +102,7 @@ namespace ASAP2Demo
 		{
 			this.UserName = this.AssemblyName = userName;
 			this.TypeName = typeName;
-			this.Configuration = new CANConfiguration(null, true, 200, ETASBitrate.BITRATE_1M);
+			this.Configuration = new CANConfiguration(null, true, 200, 0);
 		}
 
 		/// <summary>
@@ -140,7 +140,7 @@ namespace ASAP2Demo
 		{
 			bool item = false;
 			string lower = this.AssemblyName.ToLower();
-			if (lower == "peakcan.dll")
+			if (lower == "peakcan.dll" || lower == "simulator")
 			{
 				item = true;
 			}
@@ -156,7 +156,7 @@ namespace ASAP2Demo
 			{
 				item = Extensions.getAvailableCOMPorts(false).Count > 0;
 			}
-			else
+			else if (Environment.SystemDirectory.Length > 0)
 			{
 				// For example, NativeDLL "canlib32" looks for canlib32.dll.
 				string[] files = Directory.GetFiles(Environment.SystemDirectory, 

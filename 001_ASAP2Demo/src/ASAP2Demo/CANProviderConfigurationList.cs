@@ -26,16 +26,17 @@ namespace ASAP2Demo
 			new CANProviderConfiguration(Resources.strCANDescELM327, "EMA.dll"),
 			new CANProviderConfiguration(Resources.strCANDescETAS, "vxlapi64", "vxlapi", "bravelia.Comm.CAN.ETAS.ETASCAN", false, true),
 			new CANProviderConfiguration(Resources.strCANDescIMEActia, Strings.strDllIMEActia, string.Empty, "bravelia.Comm.CAN.IMEActia.IMEActiaCAN", false),
-			new CANProviderConfiguration(Resources.strCANDescIntrepid, "NeoVI", "icsneo40", "bravelia.Comm.CAN.IntrepidCS.IntrepidCS", false, true),
+			new CANProviderConfiguration(Resources.strCANDescIntrepid, "bravelia.Comm.Intrepid", "icsneo40", "bravelia.Comm.CAN.Intrepid.IntrepidCAN", false, true),
 			new CANProviderConfiguration(Resources.strCANDescIXXAT, "VCIXXAT", "vcinpl", "bravelia.Comm.CAN.IXXAT.IXXAT_VCI", false, true),
-			new CANProviderConfiguration(Resources.strCANDescKvaser, "CANLib64", "canlib32", "bravelia.Comm.CAN.Kvaser.KvaserCAN", true, true),
+			new CANProviderConfiguration(Resources.strCANDescKvaser, "bravelia.Comm.Kvaser", "canlib32", "bravelia.Comm.CAN.Kvaser.KvaserCAN", true, true),
 			new CANProviderConfiguration(Resources.strCANDescMHS, "MHSCAN", "mhscan", "bravelia.Comm.CAN.MHS.MHSCAN", false, true),
-			new CANProviderConfiguration(Resources.strCANDescLawicel, "CAN232", "cancus", "bravelia.Comm.CAN.Lawicel.Lawicel", false),
+			new CANProviderConfiguration(Resources.strCANDescLawicel, "bravelia.Comm.CAN.Lawicel", "cancus", "bravelia.Comm.CAN.Lawicel.LawicelCAN", false),
 			new CANProviderConfiguration(Resources.strCANDescNI, "ECAN", "nican", "bravelia.Comm.CAN.NI.NICAN", false),
-			new CANProviderConfiguration(Resources.strCANDescNIXNET, "NiECAN", "nixnet", "bravelia.Comm.CAN.NIXNET.NIXNET_CAN", false, true),
+			new CANProviderConfiguration(Resources.strCANDescNIXNET, "bravelia.Comm.CAN.NIXNET", "nixnet", "bravelia.Comm.CAN.NIXNET.NIXNET", false, true),
 			new CANProviderConfiguration(Resources.strCANDescPeak, "PeakCAN", "PCANBasic", "bravelia.Comm.CAN.PeakSystem.PeakCAN", false, true),
 			new CANProviderConfiguration(Resources.strCANDescSofting, Strings.strDllSofting, Strings.strDllSofting, "bravelia.Comm.CAN.Softing.SoftingCAN", false),
-			new CANProviderConfiguration(Resources.strCANDescVector, Strings.strDllVector, Strings.strDllVector, "bravelia.Comm.CAN.Vector.VectorCAN", true, true)
+			new CANProviderConfiguration(Resources.strCANDescVector, "bravelia.Comm.Vector", Strings.strDllVector, "bravelia.Comm.CAN.Vector.VectorCAN", true, true),
+			new CANProviderConfiguration("Simulator", "Simulator", string.Empty, "Stubs.Bus.SimulatorCAN", true, true)
 			};
 	}
 }

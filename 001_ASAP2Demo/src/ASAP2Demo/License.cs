@@ -142,7 +142,7 @@ namespace ASAP2Demo
         {
             // Only the top level of the Windows system directory is searched for NativeDLL plus
             // ".dll"; a driver placed anywhere else counts as not installed.
-            var result = System.IO.Directory.GetFiles(Environment.SystemDirectory, NativeDLL + ".dll", System.IO.SearchOption.TopDirectoryOnly).Length > 0;
+            var result = Environment.SystemDirectory.Length > 0 && System.IO.Directory.GetFiles(Environment.SystemDirectory, NativeDLL + ".dll", System.IO.SearchOption.TopDirectoryOnly).Length > 0;
             mLogger.Info(UserName + ": Provider with Type: " + TypeName + " is" + (result ? string.Empty : " NOT") + " installed.");
             return result;
         }
@@ -247,15 +247,15 @@ namespace ASAP2Demo
                 lc.Configuration.Baudrate = baudrate;
                 list.Add(lc);
             }
-            if (!knownPrv.TryGetValue("LINIXXATBasic", out lc))
+            if (!knownPrv.TryGetValue("bravelia.Comm.LIN.IXXAT", out lc))
             {
-                lc = new LINProviderConfiguration(Properties.Resources.strLINDescIXXAT, "LINIXXATBasic", "jnLINIXXATBasic", "IXXAT", false);
+                lc = new LINProviderConfiguration(Properties.Resources.strLINDescIXXAT, "bravelia.Comm.LIN.IXXAT", "jnLINIXXATBasic", "bravelia.Comm.LIN.IXXAT.IXXATLIN", false);
                 lc.Configuration.Baudrate = baudrate;
                 list.Add(lc);
             }
-            if (!knownPrv.TryGetValue("LINKvaserBasic", out lc))
+            if (!knownPrv.TryGetValue("bravelia.Comm.Kvaser", out lc))
             {
-                lc = new LINProviderConfiguration(Properties.Resources.strLINDescKvaser, "LINKvaserBasic", "jnLINKvaserBasic", "Kvaser", true);
+                lc = new LINProviderConfiguration(Properties.Resources.strLINDescKvaser, "bravelia.Comm.Kvaser", "jnLINKvaserBasic", "bravelia.Comm.LIN.Kvaser.KvaserLIN", true);
                 lc.Configuration.Baudrate = baudrate;
                 list.Add(lc);
             }
@@ -265,6 +265,12 @@ namespace ASAP2Demo
                 lc.Configuration.Baudrate = baudrate;
                 // This replaces the HardwareType that the constructor assigns for this type name.
                 lc.Configuration.HardwareType = 3;
+                list.Add(lc);
+            }
+            if (!knownPrv.TryGetValue("Simulator", out lc))
+            {
+                lc = new LINProviderConfiguration("Simulator", "Simulator", string.Empty, "Stubs.Bus.SimulatorLIN");
+                lc.Configuration.Baudrate = baudrate;
                 list.Add(lc);
             }
             return list;

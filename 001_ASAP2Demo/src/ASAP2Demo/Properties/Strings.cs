@@ -1,0 +1,15 @@
+namespace ASAP2Demo.Properties
+{
+    /// <summary>
+    /// The names of the native libraries some CAN providers need (the provider list and its
+    /// install checks use them); "ntcan", "icsneo40" and "vxlapi" are those libraries' own names.
+    /// </summary>
+    internal static class Strings
+    {
+        internal static string strDllESD_CAN { get { return "ntcan"; } }
+        internal static string strDllIMEActia { get { return "strDllIMEActia"; } }
+        internal static string strDllIntrepid { get { return "icsneo40"; } }
+        internal static string strDllSofting { get { return "strDllSofting"; } }
+        internal static string strDllVector { get { return "vxlapi"; } }
+    }
+}
