@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.InteropServices;
 using System.Threading;
 
 namespace Stubs.Bus
@@ -114,6 +115,9 @@ namespace Stubs.Bus
             private static readonly Dictionary<int, Relay> mRelays = new Dictionary<int, Relay>();
             private readonly List<NetworkStream> mEnds = new List<NetworkStream>();
 
+            [DllImport("libc")]
+            private static extern int setsockopt(IntPtr socket, int level, int name, ref int value, int length);
+
             internal static void tryStart(int port)
             {
                 lock (mRelays)
@@ -121,7 +125,14 @@ namespace Stubs.Bus
                     if (mRelays.ContainsKey(port))
                         return;
                     var listener = new TcpListener(IPAddress.Loopback, port);
-                    listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+                    // SO_REUSEADDR alone (Mono's ReuseAddress adds SO_REUSEPORT, which lets two
+                    // processes listen): the port can be bound again while the connections of a
+                    // relay that ended still linger.
+                    if (Environment.OSVersion.Platform == PlatformID.Unix)
+                    {
+                        int one = 1;
+                        setsockopt(listener.Server.Handle, 1, 2, ref one, sizeof(int));
+                    }
                     try
                     {
                         listener.Start();
