@@ -315,20 +315,20 @@ sealed partial class CanDriver : DLLWrapper
 
 		switch (baudrate)
 		{
-			case CANBaudrate.R250kbit: bitTimingConfiguration.prescaler = 7; break;
-			case CANBaudrate.R10kbit: bitTimingConfiguration.prescaler = 199; break;
-			case CANBaudrate.R20kbit: bitTimingConfiguration.prescaler = 99; break;
-			case CANBaudrate.R50kbit: bitTimingConfiguration.prescaler = 39; break;
-			case CANBaudrate.R800kbit:
+			case CANBaudrate._250kBit: bitTimingConfiguration.prescaler = 7; break;
+			case CANBaudrate._10kBit: bitTimingConfiguration.prescaler = 199; break;
+			case CANBaudrate._20kBit: bitTimingConfiguration.prescaler = 99; break;
+			case CANBaudrate._50kBit: bitTimingConfiguration.prescaler = 39; break;
+			case CANBaudrate._800kBit:
 				bitTimingConfiguration.prescaler = 4;
 				bitTimingConfiguration.propSeg = 0;
 				bitTimingConfiguration.phaseSeg1 = 1;
 				bitTimingConfiguration.phaseSeg2 = 0;
 				break;
-			case CANBaudrate.R1000kbit: bitTimingConfiguration.prescaler = 1; break;
-			case CANBaudrate.R100kbit: bitTimingConfiguration.prescaler = 19; break;
-			case CANBaudrate.R500kbit: bitTimingConfiguration.prescaler = 3; break;
-			case CANBaudrate.R125kbit: bitTimingConfiguration.prescaler = 15; break;
+			case CANBaudrate._1MBit: bitTimingConfiguration.prescaler = 1; break;
+			case CANBaudrate._100kBit: bitTimingConfiguration.prescaler = 19; break;
+			case CANBaudrate._500kBit: bitTimingConfiguration.prescaler = 3; break;
+			case CANBaudrate._125kBit: bitTimingConfiguration.prescaler = 15; break;
 		}
 	}
 

@@ -146,7 +146,7 @@ namespace bravelia.Comm.CAN.Vector
             this.driver.Close();
         }
 
-        public override int send(uint canID, byte[] data, FrameType type = FrameType.BOTH)
+        public override int send(uint canID, byte[] data, FrameType type = FrameType.FD | FrameType.BRS)
         {
             // A partial write, where the driver reports fewer bytes than given, counts as a
             // failure and is not recorded as sent.

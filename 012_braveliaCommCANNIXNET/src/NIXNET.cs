@@ -34,7 +34,7 @@ namespace bravelia.Comm.CAN.NIXNET {
             mReader.Shutdown();
         }
 
-        public override int send(UInt32 canID, Byte[] data, FrameType type = FrameType.Data) {
+        public override int send(UInt32 canID, Byte[] data, FrameType type = FrameType.CAN20B) {
             // A transmit that accepts fewer bytes than given counts as failure: returns 0 and
             // reports nothing as sent.
             if(!mConnected || data.Length != mReader.Transmit(canID, data, type))

@@ -636,10 +636,10 @@ namespace bravelia.Comm.ECUSimulator
                     case SimType.UDS:
                         // The nominal baud rate comes from the data file, or is 1 Mbit/s without
                         // one. A configured CAN FD rate forces the nominal rate to 1 Mbit/s.
-                        canConfiguration.Baudrate = odxFile?.ODX.PhysicalProtocol.Baudrate ?? CANBaudrate.BAUD_1M;
+                        canConfiguration.Baudrate = odxFile?.ODX.PhysicalProtocol.Baudrate ?? CANBaudrate._1MBit;
                         if (Settings.Default.UDSCANFDBaudrate > 0)
                         {
-                            canConfiguration.Baudrate = CANBaudrate.BAUD_1M;
+                            canConfiguration.Baudrate = CANBaudrate._1MBit;
                             canConfiguration.BaudrateFD = Settings.Default.UDSCANFDBaudrate;
                         }
                         break;
@@ -653,7 +653,7 @@ namespace bravelia.Comm.ECUSimulator
                     string hardware = connectionTarget.ToLower();
                     if (hardware == Strings.ct(249448297)) canConfiguration.HardwareType = 1;
                     else if (hardware == Strings.ct(249448314)) canConfiguration.HardwareType = 1793;
-                    else if (hardware == Strings.ct(249448305)) canConfiguration.Baudrate = CANBaudrate.BAUD_1M;
+                    else if (hardware == Strings.ct(249448305)) canConfiguration.Baudrate = CANBaudrate._1MBit;
                     canIDList = new List<uint>();
                     // Only the first available ID source registers IDs, in the order XCP on CAN,
                     // CCP, data file, command line.

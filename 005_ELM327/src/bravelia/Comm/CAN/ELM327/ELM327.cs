@@ -101,7 +101,7 @@ namespace bravelia.Comm.CAN.ELM327
         /// <param name="data">Up to 8 data bytes</param>
         /// <param name="type">The frame type</param>
         /// <returns>Returns the result of the interface, 0 if the device is not available.</returns>
-        public override int send(uint canID, byte[] data, FrameType type = FrameType.STD | FrameType.DATA)
+        public override int send(uint canID, byte[] data, FrameType type = FrameType.CAN20B)
         {
             // A closed or failed adapter reports 0 rather than throwing, matching the documented
             // return value.

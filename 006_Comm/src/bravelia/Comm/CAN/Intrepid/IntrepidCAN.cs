@@ -48,7 +48,7 @@ public sealed class IntrepidCAN : CANProvider
         bAvailable = false;
         m_impl.STNeoClose();
     }
-    public override int send(uint canID, byte[] data, FrameType type = FrameType.BOTH)
+    public override int send(uint canID, byte[] data, FrameType type = FrameType.FD | FrameType.BRS)
     {
         // A short or failed transmit, reported as a count different from the data length, returns
         // 0 and skips the sent notification.

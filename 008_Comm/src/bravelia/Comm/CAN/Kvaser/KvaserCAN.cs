@@ -47,7 +47,7 @@ namespace bravelia.Comm.CAN.Kvaser
                 CanOpenFlags flags = CanOpenFlags.CAN_OPEN_ACCEPT_VIRTUAL;
                 // FD mode is chosen either by an FD baudrate or by explicit FD timing, with
                 // explicit timing taking precedence below.
-                mFD = mConfig.BaudrateFD != CANFDBaudrate.Disabled || mConfig.FDBitRateConfig != null;
+                mFD = mConfig.BaudrateFD != CANFDBaudrate.NotUsed || mConfig.FDBitRateConfig != null;
                 if (mFD)
                     flags |= mConfig.FDBitRateConfig?.NonISO ?? false ? CanOpenFlags.CAN_OPEN_CAN_FD_NONISO : CanOpenFlags.CAN_OPEN_CAN_FD;
                 int handle = mNativeMethods.SetMode(mConfig.Channel, flags);
@@ -56,7 +56,7 @@ namespace bravelia.Comm.CAN.Kvaser
                 try
                 {
                     CanStatus status = CanStatus.OK;
-                    if (mConfig.Baudrate > CANBaudrate.Disabled)
+                    if (mConfig.Baudrate > CANBaudrate.NotSet)
                     {
                         string bitRateStr = mConfig.GetBitRateStr();
                         if (mFD)
@@ -145,18 +145,18 @@ namespace bravelia.Comm.CAN.Kvaser
             }
         }
 
-        public override int send(uint canID, byte[] data, FrameType type = FrameType.FD | FrameType.BitRateSwitch)
+        public override int send(uint canID, byte[] data, FrameType type = FrameType.FD | FrameType.BRS)
         {
             if (mHandle < 0)
                 return 0;
             BlockInfo flags = (canID & EXT_BIT) > 0 ? BlockInfo.EXT : BlockInfo.STD;
             // FD and BRS flags are applied only on an FD channel and only when the type carries
             // bits beyond DataLength. A classic channel always sends plain frames.
-            if (mFD && type > FrameType.DataLength)
+            if (mFD && type > FrameType.CAN20B)
             {
                 if ((type & FrameType.FD) > 0)
                     flags |= BlockInfo.FDF;
-                if ((type & FrameType.BitRateSwitch) > 0)
+                if ((type & FrameType.BRS) > 0)
                     flags |= BlockInfo.BRS;
             }
             // The extended marker bit is removed from the id, and the STD/EXT flag carries that
@@ -196,11 +196,11 @@ namespace bravelia.Comm.CAN.Kvaser
                                 continue;
                             if ((flags & BlockInfo.EXT) > 0)
                                 id |= EXT_BIT;
-                            FrameType type = FrameType.DataLength;
+                            FrameType type = FrameType.CAN20B;
                             if ((flags & BlockInfo.FDF) > 0)
                                 type |= FrameType.FD;
                             if ((flags & BlockInfo.BRS) > 0)
-                                type |= FrameType.BitRateSwitch;
+                                type |= FrameType.BRS;
                             num++;
                             lock (mRxQueue)
                             {

@@ -42,7 +42,7 @@ namespace bravelia.Comm.CAN.Lawicel
 			this.driver.ao();
 		}
 
-		public override int send(uint canID, byte[] data, FrameType type = (FrameType)(FrameType.RTR | FrameType.DATA))
+		public override int send(uint canID, byte[] data, FrameType type = FrameType.CAN20B)
 		{
 			// A frame counts as sent only if the driver reports the full data length; otherwise 0
 			// is returned.
@@ -50,7 +50,7 @@ namespace bravelia.Comm.CAN.Lawicel
 			{
 				return 0;
 			}
-			return base.hasSent(new CANFrame(ref this.mConfig.BusId, canID, data, true, FrameType.DATA));
+			return base.hasSent(new CANFrame(ref this.mConfig.BusId, canID, data, true, FrameType.CAN20B));
 		}
 
 		public override int onReceive(out CANFrame frame)
