@@ -179,6 +179,9 @@ namespace bravelia.Comm.ECUSimulator
                 case "imeactia":
                     canProvider = new Comm.CAN.IMEActia.IMEActiaCAN();
                     break;
+                case "simulator":
+                    canProvider = new Stubs.Bus.SimulatorCAN();
+                    break;
                 default:
                     return false;
             }
