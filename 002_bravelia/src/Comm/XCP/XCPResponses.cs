@@ -1,4 +1,5 @@
 using System.Runtime.InteropServices;
+using bravelia.ASAP2.Helpers;
 using bravelia.Helpers;
 
 namespace bravelia.Comm.XCP
@@ -302,5 +303,20 @@ namespace bravelia.Comm.XCP
         public byte MaxSector;
         public RespGetPGMProcessorInfo() { }
         public RespGetPGMProcessorInfo(ProgramProperties properties, byte maxSector) { Properties = properties; MaxSector = maxSector; }
+    }
+
+    /// <summary>
+    /// BUILD_CHECKSUM response: checksum type (the XCP code, the low byte of ChecksumType) and
+    /// the checksum.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public class RespBuildChecksum : RespBase
+    {
+        public byte Type;
+        public ushort Reserved;
+        public uint Checksum;
+        public RespBuildChecksum() { }
+        public RespBuildChecksum(ChecksumType type, uint checksum) { Type = (byte)type; Checksum = checksum; }
+        public override void changeEndianness() { Checksum = Extensions.changeEndianess(Checksum); }
     }
 }
