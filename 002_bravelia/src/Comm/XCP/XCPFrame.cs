@@ -15,35 +15,36 @@ namespace bravelia.Comm.XCP
     }
 
     /// <summary>
-    /// One XCP packet as received: the transport header is taken off, Ctr holds its counter (0
-    /// when the header has none) and Data the packet from its PID/command code on.
+    /// One XCP packet sent or received: the transport header is taken off, Ctr holds its counter
+    /// (0 when the header has none) and Data the packet from its PID/command code on.
     /// </summary>
-    public class XCPFrame
+    public class XCPFrame : Frame
     {
         public XCPType Type;
         public string Port;
         public ushort Ctr;
-        public byte[] Data;
 
-        public XCPFrame() { }
+        public XCPFrame() : base(null, false) { }
 
         /// <summary>
-        /// With hasHeader the data still starts with the transport header given by header.
+        /// data still starts with the transport header given by header (none on CAN).
         /// </summary>
-        public XCPFrame(XCPType type, string port, byte[] data, bool hasHeader, XCP_HEADER_LEN header)
+        public XCPFrame(XCPType type, string port, byte[] data, bool isTx, XCP_HEADER_LEN header) : base(data, isTx)
         {
             Type = type;
             Port = port;
-            if (!hasHeader || getHeaderSize(header) == 0)
-            {
-                Data = data;
+            int size = getHeaderSize(header);
+            if (size == 0 || data.Length < size)
                 return;
-            }
             int len = getPacketLength(header, XCP_ALIGNMENT.XCP_BYTEORDER_INTEL, data, 0);
             Ctr = getCounter(header, XCP_ALIGNMENT.XCP_BYTEORDER_INTEL, data, 0);
-            int size = getHeaderSize(header);
-            Data = new byte[Math.Min(len, data.Length - size)];
+            Data = new byte[Math.Max(0, Math.Min(len, data.Length - size))];
             Buffer.BlockCopy(data, size, Data, 0, Data.Length);
+        }
+
+        public override string ToString()
+        {
+            return string.Format("{0} {1} {2} {3} {4}", getTimeStr(), IsTx ? "Tx" : "Rx", Type, Ctr, getDataStr());
         }
 
         /// <summary>
@@ -162,7 +163,7 @@ namespace bravelia.Comm.XCP
                 {
                     if (mBuffer.Count == 0)
                         return false;
-                    frame = new XCPFrame { Type = type, Port = port, Data = mBuffer.ToArray() };
+                    frame = new XCPFrame(type, port, mBuffer.ToArray(), false, XCP_HEADER_LEN.NONE);
                     mBuffer.Clear();
                     return true;
                 }
@@ -172,12 +173,9 @@ namespace bravelia.Comm.XCP
                 int len = XCPFrame.getPacketLength(mHeader, mAlignment, head, 0);
                 if (mBuffer.Count < size + len)
                     return false;
-                frame = new XCPFrame
+                frame = new XCPFrame(type, port, mBuffer.GetRange(size, len).ToArray(), false, XCP_HEADER_LEN.NONE)
                 {
-                    Type = type,
-                    Port = port,
-                    Ctr = XCPFrame.getCounter(mHeader, mAlignment, head, 0),
-                    Data = mBuffer.GetRange(size, len).ToArray()
+                    Ctr = XCPFrame.getCounter(mHeader, mAlignment, head, 0)
                 };
                 mBuffer.RemoveRange(0, size + len);
                 return true;

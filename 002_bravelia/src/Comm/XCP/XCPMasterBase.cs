@@ -206,6 +206,7 @@ namespace bravelia.Comm.XCP
         {
             lock (mResponses)
                 mResponses.Clear();
+            mResponseSignal.Reset();
             countBytes(cmd.Length);
             Interlocked.Increment(ref FramesSent);
             return sendPacket(cmd, mCtr++);
