@@ -39,6 +39,10 @@ namespace Tests
 
             public void receive(byte[] packet) => onPacketReceived(packet);
 
+            public override void configureMeasurements(IList<DAQMeasurement> measurements) { }
+
+            protected override bool persistData() => true;
+
             public EventHandler<XCPErrorArgs> OnError { set { mOnError = value; } }
 
             public void setDAQInfo(DAQKeyByte key, DAQTimestampMode tsMode, ushort maxDTO, byte maxEntrySize = 0)

@@ -36,7 +36,7 @@ namespace bravelia.Comm
     /// One DAQ list: its ODTs (by relative ODT number), the event channel that triggers it and the
     /// first PID (absolute identification) the ECU gave it.
     /// </summary>
-    public class DAQList
+    public partial class DAQList
     {
         public ushort DAQNo;
         public ushort EventChannel;

@@ -162,7 +162,7 @@ namespace bravelia.Comm.XCP
         /// </summary>
         protected abstract bool sendPacket(byte[] packet, ushort ctr);
 
-        protected void setConnected(bool connected)
+        protected virtual void setConnected(bool connected)
         {
             if (mConnected == connected)
                 return;
