@@ -38,7 +38,7 @@ namespace Tests
             using (var tool = new SimulatorCAN())
             {
                 Assert.True(ecu.open(config));
-                Assert.True(tool.open(new CANConfiguration { Channel = 6, Baudrate = CANBaudrate._500kBit, BaudrateFD = CANFDBaudrate._2MBit }));
+                Assert.True(tool.open(new CANConfiguration { Channel = 7, Baudrate = CANBaudrate._500kBit, BaudrateFD = CANFDBaudrate._2MBit }));
                 Client std = new Client(), ext = new Client(), fd = new Client();
                 ecu.registerClient(0x7E0, std.OnFrame);
                 ecu.registerClient(new uint[] { 0x80001234, 0x80005678 }, ext.OnFrame);
@@ -100,6 +100,12 @@ namespace Tests
             {
                 cfg.Provider.Dispose();
             }
+
+            // A listed provider whose driver cannot be loaded stays configured, not activated.
+            var kvaser = new CANProviderConfiguration(CANProviderConfigurationList.Defaults.Single(c => c.TypeName.EndsWith(".KvaserCAN")));
+            kvaser.State = ProviderState.Configured;
+            Assert.False(kvaser.reConfigure(true, null));
+            Assert.Equal(ProviderState.Configured, kvaser.State);
         }
     }
 }

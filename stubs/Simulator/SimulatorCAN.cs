@@ -10,7 +10,8 @@ namespace Stubs.Bus
     public sealed class SimulatorCAN : CANProvider
     {
         /// <summary>
-        /// Channel n uses port BasePort + n.
+        /// Channels 2n and 2n+1 are wired together, as on a two-channel interface, on port
+        /// BasePort + n: the ECU simulator, started for channel 0, opens channel 1.
         /// </summary>
         public const int BasePort = 29500;
         private readonly Queue<CANFrame> mRxQueue = new Queue<CANFrame>();
@@ -28,7 +29,7 @@ namespace Stubs.Bus
             base.open(config);
             mConfig.BusId = "Simulator_Ch" + (config.Channel + 1);
             mFD = config.BaudrateFD != CANFDBaudrate.NotUsed || config.FDBitRateConfig != null;
-            mBus = new LoopbackBus(BasePort + config.Channel, onPacket);
+            mBus = new LoopbackBus(BasePort + config.Channel / 2, onPacket);
             start();
             return true;
         }

@@ -10,7 +10,8 @@ namespace Stubs.Bus
     public sealed class SimulatorLIN : LINProvider
     {
         /// <summary>
-        /// Channel n uses port BasePort + n.
+        /// Channels 2n and 2n+1 are wired together, as on a two-channel interface, on port
+        /// BasePort + n.
         /// </summary>
         public const int BasePort = 29600;
         private readonly Queue<LINFrame> mRxQueue = new Queue<LINFrame>();
@@ -26,7 +27,7 @@ namespace Stubs.Bus
             close();
             base.open(config);
             mConfig.BusId = "Simulator_LIN" + (config.Channel + 1);
-            mBus = new LoopbackBus(BasePort + config.Channel, onPacket);
+            mBus = new LoopbackBus(BasePort + config.Channel / 2, onPacket);
             start();
             return true;
         }
