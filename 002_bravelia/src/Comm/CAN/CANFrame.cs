@@ -60,12 +60,12 @@ namespace bravelia.Comm.CAN
 
     /// <summary>
     /// State of a configured provider; the order matters (Unused and Unavailable are not above 0,
-    /// Configured is below Activated).
+    /// Configured is below Activated). Unavailable is the default a stored entry is read with.
     /// </summary>
     public enum ProviderState
     {
-        Unavailable = -1,
-        Unused = 0,
+        Unused = -1,
+        Unavailable = 0,
         Configured = 1,
         Activated = 2,
     }
