@@ -7,7 +7,7 @@ using bravelia.Helpers;
 /// library's global initialize runs only for the first live instance and shutdown only when the
 /// last is disposed.
 /// </summary>
-internal sealed class PrimaryNativeLibrary : DLLWrapper {
+internal sealed partial class PrimaryNativeLibrary : DLLWrapper {
   public override void Dispose() {
     // Clamped at zero so an extra Dispose cannot push the count negative; once at zero, however,
     // each further Dispose calls shutdown again.
