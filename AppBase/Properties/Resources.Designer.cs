@@ -77,6 +77,7 @@ namespace AppBase.Properties {
         public static string strLicFeature => ResourceManager.GetString("strLicFeature", resourceCulture);
         public static string strLicFeatureCosts => ResourceManager.GetString("strLicFeatureCosts", resourceCulture);
         public static string strLicFeatureNotLicensed => ResourceManager.GetString("strLicFeatureNotLicensed", resourceCulture);
+        public static string strLicInvalid => ResourceManager.GetString("strLicInvalid", resourceCulture);
         public static string strLicReadMoreLink => ResourceManager.GetString("strLicReadMoreLink", resourceCulture);
         public static string strLicRequest => ResourceManager.GetString("strLicRequest", resourceCulture);
         public static string strLicRequestSendFailed => ResourceManager.GetString("strLicRequestSendFailed", resourceCulture);
