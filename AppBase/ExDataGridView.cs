@@ -43,6 +43,45 @@ namespace AppBase
         }
 
         /// <summary>
+        /// How a column is sized when the user double-clicks its divider.
+        /// </summary>
+        public DataGridViewAutoSizeColumnMode AutoSizeModeOnDividerClick { get; set; } = DataGridViewAutoSizeColumnMode.AllCells;
+
+        /// <summary>
+        /// True lets Enter go to the form (its accept button) instead of moving to the next row.
+        /// </summary>
+        public bool StandardEnter { get; set; }
+
+        protected override void OnColumnDividerDoubleClick(DataGridViewColumnDividerDoubleClickEventArgs e)
+        {
+            base.OnColumnDividerDoubleClick(e);
+            if (e.Handled || e.ColumnIndex < 0)
+                return;
+            AutoResizeColumn(e.ColumnIndex, AutoSizeModeOnDividerClick);
+            e.Handled = true;
+        }
+
+        protected override bool ProcessDialogKey(Keys keyData)
+        {
+            if (StandardEnter && keyData == Keys.Enter)
+            {
+                var accept = FindForm()?.AcceptButton;
+                if (accept == null)
+                    return false;
+                accept.PerformClick();
+                return true;
+            }
+            return base.ProcessDialogKey(keyData);
+        }
+
+        protected override bool ProcessDataGridViewKey(KeyEventArgs e)
+        {
+            if (StandardEnter && e.KeyData == Keys.Enter)
+                return ProcessDialogKey(e.KeyData);
+            return base.ProcessDataGridViewKey(e);
+        }
+
+        /// <summary>
         /// Sets width, position and visibility of col as conf keeps them; null leaves it alone.
         /// </summary>
         public static void setColConf(DataGridViewColumn col, DataGridViewColConf conf)

@@ -29,14 +29,14 @@ namespace AppBase.Licensing
         /// <summary>
         /// The valid installed licence, or an empty one (no feature) when there is none.
         /// </summary>
-        public static T getL<T>() where T : LicenseProperties, new()
+        public static T getL<T>() where T : LicenseProperties
         {
             lock (current)
             {
                 if (!current.TryGetValue(typeof(T), out var lic))
                 {
                     var found = File.Exists(licenseFile) ? LicenseProperties.deserialize<T>(File.ReadAllText(licenseFile)) : null;
-                    lic = found != null && isValid(found) ? found : new T();
+                    lic = found != null && isValid(found) ? found : Activator.CreateInstance<T>();
                     current[typeof(T)] = lic;
                 }
                 return (T)lic;
@@ -67,7 +67,7 @@ namespace AppBase.Licensing
         /// Installs the licence on the clipboard, or from a file the user picks. True when a valid
         /// licence was installed; a refused one is told to the user.
         /// </summary>
-        public static bool iL<T>(IWin32Window owner, string title) where T : LicenseProperties, new()
+        public static bool iL<T>(IWin32Window owner, string title) where T : LicenseProperties
         {
             var text = tL();
             if (text == null)
@@ -96,7 +96,7 @@ namespace AppBase.Licensing
         /// True if the feature (the name of a licence property) is licensed; else tells the user.
         /// rm may hold a text "strLic&lt;feature&gt;Needed" that says what the feature needs.
         /// </summary>
-        public static bool isL<T>(IWin32Window owner, ResourceManager rm, string feature) where T : LicenseProperties, new()
+        public static bool isL<T>(IWin32Window owner, ResourceManager rm, string feature) where T : LicenseProperties
         {
             var prop = typeof(T).GetProperty(feature);
             if (prop == null)

@@ -67,6 +67,16 @@ namespace ASAP2Demo
                 logDock.Activate();
         }
 
+        /// <summary>
+        /// Called after a licence was installed. The gated features ask the licence when used,
+        /// so the open windows are only redrawn to show the new state.
+        /// </summary>
+        internal void dcu()
+        {
+            foreach (var content in dockPanel.Contents)
+                content.DockHandler.Form.Refresh();
+        }
+
         public void addLogEntry(LogCtrl.LogLevel level, string message, object context)
         {
             logDock.LogControl.addEntry(DateTime.Now, level, message, null, context);
