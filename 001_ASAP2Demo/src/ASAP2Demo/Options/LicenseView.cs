@@ -289,8 +289,10 @@ namespace ASAP2Demo.Options {
 				var fIsChecked = ((bool)propLic.GetValue(lic, null));
 
 				// The cost is looked up by property name, while the row and its tooltip are keyed
-				// by display name.
-				m_data.Add(new(displayName, CostTable.jf()[propLic.Name], fIsChecked));
+				// by display name. The table names its features by hidden strings, so a property
+				// name may find no cost there; that feature is listed at 0.
+				CostTable.jf().TryGetValue(propLic.Name, out var cost);
+				m_data.Add(new(displayName, cost, fIsChecked));
 
 				var tooltip = propLic.getDescription();
 				m_dictTooltips[displayName] = tooltip;
