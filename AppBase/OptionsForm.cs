@@ -25,7 +25,7 @@ namespace AppBase
     }
 
     /// <summary>
-    /// An options dialog: a tree of pages on the left, the selected page on the right. Derived
+    /// An options dialog: a tree of pages on the left, the selected page beside it. Derived
     /// dialogs fill the tree and create a page when its node is first selected
     /// (<see cref="insertOrActivateView"/>); the page is kept in the node's Tag. OK and Apply apply
     /// every page created so far, Reset resets the shown page and builds it anew. The last shown
@@ -34,17 +34,17 @@ namespace AppBase
     public class OptionsForm : DialogForm
     {
         protected TreeView treeView;
-        private readonly SplitContainer splitContainer;
+        private readonly Panel pagePanel;
 
         public OptionsForm() : base(ButtonsType.OK | ButtonsType.Cancel | ButtonsType.Apply | ButtonsType.Reset, false, ButtonsType.Reset)
         {
             SuspendLayout();
-            splitContainer = new SplitContainer { Dock = DockStyle.Fill, FixedPanel = FixedPanel.Panel1, SplitterDistance = 200 };
-            treeView = new TreeView { Dock = DockStyle.Fill, HideSelection = false, Name = "treeView" };
-            splitContainer.Panel1.Controls.Add(treeView);
-            splitContainer.Panel2.AutoScroll = true;
-            Controls.Add(splitContainer);
-            Controls.SetChildIndex(splitContainer, 0);
+            pagePanel = new Panel { Dock = DockStyle.Fill, AutoScroll = true, Padding = new Padding(6, 3, 3, 3) };
+            treeView = new TreeView { Dock = DockStyle.Left, Width = 200, HideSelection = false, Name = "treeView" };
+            Controls.Add(pagePanel);
+            Controls.Add(treeView);
+            Controls.SetChildIndex(pagePanel, 0);
+            Controls.SetChildIndex(treeView, 1);
             MaximizeBox = true;
             ShowIcon = true;
             ButtonClicked += onButtonClicked;
@@ -62,9 +62,9 @@ namespace AppBase
                 node.Tag = view;
                 view.Dock = DockStyle.Fill;
                 view.Visible = false;
-                splitContainer.Panel2.Controls.Add(view);
+                pagePanel.Controls.Add(view);
             }
-            foreach (Control page in splitContainer.Panel2.Controls)
+            foreach (Control page in pagePanel.Controls)
                 if (page != node.Tag)
                     page.Visible = false;
             if (node.Tag is Control active)

@@ -79,6 +79,8 @@ internal sealed class OptionsDialog : OptionsForm
         tn3.Nodes.Add(tn2);
         tn2 = new TreeNode(ASAP2Demo.Properties.Resources.strOptXCPConf, 7, 7);
         tn3.Nodes.Add(tn2);
+        tn2 = new TreeNode(ASAP2Demo.Properties.Resources.strOptLINConf, 5, 5);
+        tn3.Nodes.Add(tn2);
         tn2 = new TreeNode(ASAP2Demo.Properties.Resources.strOptRecConf, 8, 8);
         tn3.Nodes.Add(tn2);
         tn2 = new TreeNode(ASAP2Demo.Properties.Resources.strOptLogConf, 13, 13);

@@ -10,7 +10,7 @@ namespace ASAP2Demo
     /// The main window: a dock panel for the project views and tool windows, with menu, tool bar,
     /// status bar and the application log docked at the bottom.
     /// </summary>
-    internal sealed class MainView : Form, IBaseForm
+    internal sealed partial class MainView : Form, IBaseForm
     {
         private DockPanel dockPanel;
         private MenuStrip menuStrip;
@@ -28,6 +28,7 @@ namespace ASAP2Demo
         internal MainView()
         {
             InitializeComponent();
+            addOptionsMenu();
             Icon = Properties.Resources.app;
             Text = Application.ProductName;
             logDock = new LogDockContent();
@@ -39,6 +40,12 @@ namespace ASAP2Demo
             base.OnLoad(e);
             logDock.Show(dockPanel, DockState.DockBottom);
         }
+
+        /// <summary>
+        /// Adds File > Options (MainView.Options.cs, built once the options dialog and its pages
+        /// compile).
+        /// </summary>
+        partial void addOptionsMenu();
 
         /// <summary>
         /// Shows a text in the status bar, with a running progress bar while busy.
