@@ -8,6 +8,7 @@ using System.Net.Mail;
 using System.Net.NetworkInformation;
 using System.Reflection;
 using System.Runtime.InteropServices;
+using System.Security;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -134,6 +135,50 @@ namespace AppBase
         {
             try { return nativeRemoveClipboardFormatListener(hwnd); }
             catch (Exception ex) when (ex is DllNotFoundException || ex is EntryPointNotFoundException) { return false; }
+        }
+
+        /// <summary>
+        /// The text as read-only secure string.
+        /// </summary>
+        public static SecureString ToSecureString(this string text)
+        {
+            var secure = new SecureString();
+            foreach (char c in text ?? string.Empty)
+                secure.AppendChar(c);
+            secure.MakeReadOnly();
+            return secure;
+        }
+
+        /// <summary>
+        /// The plain text of a secure string.
+        /// </summary>
+        public static string ToInsecureString(this SecureString secure)
+        {
+            IntPtr ptr = Marshal.SecureStringToBSTR(secure);
+            try { return Marshal.PtrToStringBSTR(ptr); }
+            finally { Marshal.ZeroFreeBSTR(ptr); }
+        }
+
+        /// <summary>
+        /// A secret (e.g. a password in the settings) encrypted for the current user, as base-64
+        /// text.
+        /// </summary>
+        public static string EncryptString(this SecureString secure) =>
+            Convert.ToBase64String(ProtectedData.Protect(Encoding.Unicode.GetBytes(secure.ToInsecureString()), null, DataProtectionScope.CurrentUser));
+
+        /// <summary>
+        /// The secret <see cref="EncryptString"/> made; empty for text that is none.
+        /// </summary>
+        public static SecureString DecryptString(this string encrypted)
+        {
+            try
+            {
+                return Encoding.Unicode.GetString(ProtectedData.Unprotect(Convert.FromBase64String(encrypted ?? string.Empty), null, DataProtectionScope.CurrentUser)).ToSecureString();
+            }
+            catch (Exception ex) when (ex is FormatException || ex is CryptographicException)
+            {
+                return new SecureString();
+            }
         }
 
         /// <summary>
