@@ -21,12 +21,10 @@ namespace AppBase
             OK = 2,
             Cancel = 4,
             Apply = 8,
-            Help = 16,
-            Reset = 32,
-            Copy = 64,
-            Generate = 128,
-            Select = 256,
-            Abort = 512,
+            Reset = 16,
+            Copy = 32,
+            Generate = 64,
+            Abort = 128,
             OKCancel = OK | Cancel,
         }
 
@@ -36,7 +34,7 @@ namespace AppBase
         private static readonly ButtonsType[] buttonOrder =
         {
             ButtonsType.Close, ButtonsType.Apply, ButtonsType.Cancel, ButtonsType.OK, ButtonsType.Abort,
-            ButtonsType.Generate, ButtonsType.Select, ButtonsType.Copy, ButtonsType.Reset, ButtonsType.Help,
+            ButtonsType.Generate, ButtonsType.Copy, ButtonsType.Reset,
         };
 
         private readonly Dictionary<ButtonsType, Button> buttons = new Dictionary<ButtonsType, Button>();

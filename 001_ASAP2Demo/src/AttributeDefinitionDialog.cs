@@ -90,7 +90,7 @@ internal sealed class AttributeDefinitionDialog : AppBase.DialogForm
         catch (ApplicationException)
         {
         }
-        getButton(ButtonsType.Ok).Enabled = enalbeOk;
+        getButton(ButtonsType.OK).Enabled = enalbeOk;
     }
 
     protected override void Dispose(bool disposing)

@@ -158,7 +158,7 @@ internal sealed class CompuTabEditDialog : CreateAndEditBaseDlg
         }
         break;
 
-      case ButtonsType.Ref:
+      case ButtonsType.Copy:
         using ( var dlg = new SelectReferenceDlg ( GetProject (), A2LType.COMPU_TAB, null ) )
         {
           if ( DialogResult.OK != dlg.ShowDialog ( this ) )

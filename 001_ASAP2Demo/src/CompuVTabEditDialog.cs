@@ -77,7 +77,7 @@ internal sealed class CompuVTabEditDialog : CreateAndEditBaseDlg
         bool bChanged = true;
         switch ((ButtonsType)((Button)sender).Tag)
         {
-            case ButtonsType.wndOk:
+            case ButtonsType.OK:
                 {
                     if (!CommitChanges())
                         return;
@@ -120,7 +120,7 @@ internal sealed class CompuVTabEditDialog : CreateAndEditBaseDlg
                         CompuVTab.ChangedType = bravelia.ASAP2.A2LChangedType.Changed;
                     break;
                 }
-            case ButtonsType.wndHelp:
+            case ButtonsType.Copy:
                 {
                     using (var dlg = new SelectReferenceDlg(GetProject(), bravelia.ASAP2.A2LType.CompVtab, null))
                     {
@@ -148,7 +148,7 @@ internal sealed class CompuVTabEditDialog : CreateAndEditBaseDlg
             return;
 
         base.onTextChanged(sender);
-        var btn_ok = getButton(ButtonsType.wndOk);
+        var btn_ok = getButton(ButtonsType.OK);
 
         // An empty table is an error, and it keeps OK disabled.
         if (m_SortedList == null || m_SortedList.Count == 0)

@@ -120,7 +120,7 @@ internal sealed partial class CompuVtabRangeDlg : CreateAndEditBaseDlg
                     VtabRange.ChangedType = A2LChangedType.Changed;
                 return;
 
-            case ButtonsType.SelectReferences:
+            case ButtonsType.Copy:
                 using (var referenceDlg = new SelectReferenceDlg(GetProject(), A2LType.COMPU_VTAB_RANGE, null))
                 {
                     if (System.Windows.Forms.DialogResult.OK != referenceDlg.ShowDialog(this))

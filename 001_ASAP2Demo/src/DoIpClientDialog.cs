@@ -89,7 +89,7 @@ internal sealed class DoIpClientDialog : DialogForm
     private void checkClick(object sender, EventArgs e)
     {
         // OK stays disabled until the latest check reports a successful activation.
-        getButton(ButtonsType.Ok).Enabled = false;
+        getButton(ButtonsType.OK).Enabled = false;
         _result_label.Text = null;
         ResponseState rc;
         RoutingActivationResponse response;
@@ -114,7 +114,7 @@ internal sealed class DoIpClientDialog : DialogForm
         else 
         {
             _result_label.Text = response.ActivationResult.ToString();
-            getButton(ButtonsType.Ok).Enabled = response.ActivationResult == ActivationCode.Success;
+            getButton(ButtonsType.OK).Enabled = response.ActivationResult == ActivationCode.Success;
         }
     }
 

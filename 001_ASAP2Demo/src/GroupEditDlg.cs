@@ -150,7 +150,7 @@ sealed partial class GroupEditDlg : CreateAndEditBaseDlg
         DialogForm.ButtonsType buttonType = (DialogForm.ButtonsType)((Button)sender).Tag;
         if ( buttonType == DialogForm.ButtonsType.OK )
             applyChanges();
-        else if ( buttonType == DialogForm.ButtonsType.Select )
+        else if ( buttonType == DialogForm.ButtonsType.Copy )
             selectExisting();
     }
 

@@ -33,7 +33,7 @@ internal sealed partial class MemoryChecksumDialog : DiagnoseDialogBase
   };
 
   private MemoryChecksumDialog()
-    : base(DialogForm.ButtonsType.BUTTON_NONE, false)
+    : base(DialogForm.ButtonsType.None, false)
   {
     this.InitializeComponent();
   }
@@ -43,7 +43,7 @@ internal sealed partial class MemoryChecksumDialog : DiagnoseDialogBase
     CommMaster commMaster,
     ChecksumType checksumEDCType,
     A2LCCP_TP_BLOB blobTransferer = null)
-    : base(DialogForm.ButtonsType.BUTTON_CLOSE, module, commMaster, true)
+    : base(DialogForm.ButtonsType.Close, module, commMaster, true)
   {
     this.InitializeComponent();
     this.Icon = Icon.FromHandle(Resources.CompareData.GetHicon());
@@ -251,7 +251,7 @@ internal sealed partial class MemoryChecksumDialog : DiagnoseDialogBase
     }
     this.dataGridView.Invalidate();
     this.dataGridView.AutoResizeColumns(DataGridViewAutoSizeColumnsMode.AllCells);
-    this.SetButtonState(DialogForm.ButtonsType.BUTTON_CLOSE, true);
+    this.SetButtonState(DialogForm.ButtonsType.Close, true);
   }
 
   private sealed partial class SegmentRow : IDataGridViewRowData

@@ -289,7 +289,7 @@ internal sealed partial class MemorySegmentsForm : DialogForm
 	#region Constructor
 	
 	private MemorySegmentsForm()
-		: base(ButtonsType.OKCANCEL, false, ButtonsType.NULL)
+		: base(ButtonsType.OKCancel, false, ButtonsType.None)
 	{
 		InitializeComponents();
 	}

@@ -46,7 +46,7 @@ internal sealed class SymbolViewerForm : DialogForm {
 
     #region Constructor
 
-    private SymbolViewerForm() : base(ButtonsType.Ok | ButtonsType.Generate, false, ButtonsType.None) {
+    private SymbolViewerForm() : base(ButtonsType.OK | ButtonsType.Generate, false, ButtonsType.None) {
         this.InitializeComponent();
         this.Icon = Icon.FromHandle( Properties.Resources.symbol.GetHicon() );
         this.images.Images.Add( Properties.Resources.Memory );
@@ -131,7 +131,7 @@ internal sealed class SymbolViewerForm : DialogForm {
     private void onButtonClick( object sender, System.EventArgs e ) {
         ButtonsType type = (ButtonsType)( (Button)sender ).Tag;
         switch (type) {
-            case  ButtonsType.Ok:
+            case  ButtonsType.OK:
             this.Close();
             break;
             case ButtonsType.Generate:

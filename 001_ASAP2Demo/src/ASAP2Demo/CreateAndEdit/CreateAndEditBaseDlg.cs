@@ -45,7 +45,7 @@ namespace ASAP2Demo.CreateAndEdit
 			InitializeComponent() ;			
 		}
         
-        public CreateAndEditBaseDlg ( A2LView view, A2LNAMEDNODE anc, HashSet<string> hashSet = null) : base(ButtonsType.OK|ButtonsType.Cancel|ButtonsType.Help, false, ButtonsType.Help)
+        public CreateAndEditBaseDlg ( A2LView view, A2LNAMEDNODE anc, HashSet<string> hashSet = null) : base(ButtonsType.OK|ButtonsType.Cancel|ButtonsType.Copy, false, ButtonsType.Copy)
         {
             //
             // The InitializeComponent() call is required for Windows Forms designer support.
@@ -59,7 +59,7 @@ namespace ASAP2Demo.CreateAndEdit
             isNewNode    = (anc.Parent == null) ;
             Text      = isNewNode ? string.Format (Resources.strCreateNode, anc.Type):string.Format (Resources.strEditNode, anc.Name) ;
 
-            var button_2    = getButton (ButtonsType.Help) ;
+            var button_2    = getButton (ButtonsType.Copy) ;
 
             if ( anc.Parent == null )
             {

@@ -209,7 +209,7 @@ namespace ASAP2Demo.CreateAndEdit
                     break;
                 // Copies from an existing measurement. A new node built from the selection
                 // replaces mMeasurement, and every control is refilled.
-                case ButtonsType.Custom3:
+                case ButtonsType.Copy:
                     using (var dlg = new SelectReferenceDlg(this.GetProject(), A2LType.MEASUREMENT, null))
                     {
                         if (DialogResult.OK != dlg.ShowDialog(this))

@@ -25,7 +25,7 @@ namespace ASAP2Demo.XCP
         Panel                                     panelTable;
         readonly List<TableEntry>                 gridContent = new List<TableEntry>();
 
-        private DlgCompareData() : base(ButtonsType.CANCEL, false)
+        private DlgCompareData() : base(ButtonsType.Cancel, false)
             { InitializeComponent(); }
 
         // init dialog
