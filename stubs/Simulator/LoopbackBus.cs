@@ -174,12 +174,13 @@ namespace Stubs.Bus
                                     {
                                         write(to, packet);
                                     }
-                                    catch (IOException)
+                                    catch (Exception)
                                     {
+                                        // That end has gone; its own loop removes it.
                                     }
                                 }
                 }
-                catch (IOException)
+                catch (Exception)
                 {
                 }
                 lock (mEnds)
