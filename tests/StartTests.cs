@@ -4,6 +4,9 @@ using System.Windows.Forms;
 using ASAP2Demo;
 using Xunit;
 
+// The tests share loopback ports and answer within fixed timeouts: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
     public class StartTests
