@@ -87,8 +87,17 @@ namespace bravelia.MDF
                     throw new InvalidDataException(string.Format("{0}: no MDF file", path));
                 if (ID.ByteOrder != 0)
                     throw new NotSupportedException(string.Format("{0}: big endian MDF 3 files are not supported", path));
-                TextEncoding = ID.CodePage != 0 ? Encoding.GetEncoding(ID.CodePage) : Samples.Latin1;
                 addEvent(ID, MessageType.Info, string.Format("MDF {0}, written by {1}", ID.FormatIdentifier, ID.ProgramIdentifier));
+                TextEncoding = Samples.Latin1;
+                try
+                {
+                    if (ID.CodePage != 0)
+                        TextEncoding = Encoding.GetEncoding(ID.CodePage);
+                }
+                catch (Exception ex) when (ex is ArgumentException || ex is NotSupportedException)
+                {
+                    addEvent(ID, MessageType.Warning, string.Format("code page {0} unknown, texts read as Latin-1", ID.CodePage));
+                }
                 if (ID.Version >= 400)
                 {
                     if (ID.StandardFlags != 0 || ID.FileIdentifier.StartsWith("UnFin"))
