@@ -146,7 +146,7 @@ namespace bravelia.MDF
 
         internal static string getString(byte[] rec, Layout l)
         {
-            int n = Math.Min(l.BitCount / 8, rec.Length - l.ByteOffset);
+            int n = Math.Max(0, Math.Min(l.BitCount / 8, rec.Length - l.ByteOffset));
             if (l.Type == SignalType.BYTE_ARRAY)
                 return BitConverter.ToString(rec, l.ByteOffset, n);
             string s = l.TextEncoding.GetString(rec, l.ByteOffset, n);

@@ -203,10 +203,14 @@ namespace bravelia.MDF.V3
 
         internal IList<byte[]> getRecords() => DG.getRecords(this);
 
+        private double[] times;
+
         public double[] getTimes()
         {
+            if (times != null)
+                return times;
             var master = CNBlocks.FirstOrDefault(c => c.ChannelType == ChannelType.MASTER);
-            return master?.getPhysValues() ?? Enumerable.Range(0, getRecords().Count).Select(i => (double)i).ToArray();
+            return times = master?.getPhysValues() ?? Enumerable.Range(0, getRecords().Count).Select(i => (double)i).ToArray();
         }
     }
 

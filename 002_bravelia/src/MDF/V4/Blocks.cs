@@ -296,10 +296,14 @@ namespace bravelia.MDF.V4
 
         internal IList<byte[]> getRecords() => DG.getRecords(this);
 
+        private double[] times;
+
         public double[] getTimes()
         {
+            if (times != null)
+                return times;
             var master = CNBlocks.FirstOrDefault(c => c.ChannelType == ChannelType.MASTER || c.ChannelType == ChannelType.VIRTUAL_MASTER);
-            return master?.getPhysValues() ?? Enumerable.Range(0, getRecords().Count).Select(i => (double)i).ToArray();
+            return times = master?.getPhysValues() ?? Enumerable.Range(0, getRecords().Count).Select(i => (double)i).ToArray();
         }
     }
 
