@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text;
+using bravelia.ASAP2;
 using bravelia.MDF;
 using Xunit;
 
@@ -9,32 +11,47 @@ namespace Tests
     public class MdfTests
     {
         /// <summary>
-        /// Two channels of one DAQ list: a signed big endian value with a linear conversion and a
-        /// byte with a value-to-text table.
+        /// Measurements as the recorder gets them: a big endian value with a linear conversion and
+        /// a masked byte with a verbal table of one DAQ list, a float with a rational function of
+        /// another.
         /// </summary>
-        private static MDFWriter.Channel[] channels() => new[]
+        private static A2LPROJECT project()
         {
-            new MDFWriter.Channel { Name = "speed", Unit = "km/h", Description = "vehicle speed", Type = SignalType.SIGNED, BitCount = 16, BigEndian = true,
-                Conversion = new Conversion { Type = ConversionType.LINEAR, P = new[] { 10d, 0.5 } } },
-            new MDFWriter.Channel { Name = "state", Type = SignalType.UNSIGNED, BitCount = 8,
-                Conversion = new Conversion { Type = ConversionType.TEXT_TAB, P = new[] { 0d, 1d }, Refs = new object[] { "off", "on" } } },
-        };
+            const string a2l = @"ASAP2_VERSION 1 71
+/begin PROJECT P """"
+/begin MODULE M """"
+/begin MOD_COMMON """" BYTE_ORDER MSB_LAST /end MOD_COMMON
+/begin MEASUREMENT speed ""vehicle speed"" SWORD CM.speed 0 0 -1000 1000 BYTE_ORDER MSB_FIRST ECU_ADDRESS 0x1000 /end MEASUREMENT
+/begin MEASUREMENT state """" UBYTE CM.state 0 0 0 255 BIT_MASK 0x0C ECU_ADDRESS 0x1002 /end MEASUREMENT
+/begin MEASUREMENT temp """" FLOAT32_IEEE CM.temp 0 0 -100 100 ECU_ADDRESS 0x1004 /end MEASUREMENT
+/begin COMPU_METHOD CM.speed """" LINEAR ""%6.2"" ""km/h"" COEFFS_LINEAR 0.5 10 /end COMPU_METHOD
+/begin COMPU_METHOD CM.state """" TAB_VERB ""%d"" """" COMPU_TAB_REF VT.state /end COMPU_METHOD
+/begin COMPU_VTAB VT.state """" TAB_VERB 2 0 ""off"" 1 ""on"" DEFAULT_VALUE ""?"" /end COMPU_VTAB
+/begin COMPU_METHOD CM.temp """" RAT_FUNC ""%6.2"" ""C"" COEFFS 0 2 -4 0 0 1 /end COMPU_METHOD
+/end MODULE
+/end PROJECT
+";
+            var parser = new A2LParser();
+            Assert.True(parser.parse(new MemoryStream(Encoding.ASCII.GetBytes(a2l)), false));
+            return parser.Project;
+        }
 
         private static string record(MDFType type, bool compress)
         {
+            var meas = project().MeasDict;
             string path = Path.Combine(Path.GetTempPath(), string.Format("mdftest-{0}-{1}.{2}", type, compress, type == MDFType.V3 ? MDFFileExtension.mdf : MDFFileExtension.mf4));
             using (var w = new MDFWriter("author", "organization", "project", "subject", "comment", type, compress))
             {
                 w.addAnnotation(0.5, "start");
-                w.addChannels(3, channels());
-                w.addChannels(4, new[] { new MDFWriter.Channel { Name = "temp", Unit = "C", Type = SignalType.REAL, BitCount = 32 } });
-                w.addDataEntry(3, 1.0, new byte[] { 0xFF, 0xFE, 1 });
+                w.addChannels(3, new[] { meas["speed"], meas["state"] }.Select(m => MDFWriter.channelOf(m, 0, 0)));
+                w.addChannels(4, new[] { MDFWriter.channelOf(meas["temp"], 0, 0) });
+                w.addDataEntry(3, 1.0, new byte[] { 0xFF, 0xFE, 0x04 });
                 w.addDataEntry(4, 1.5, BitConverter.GetBytes(21.5f));
-                w.addDataEntry(3, 2.0, new byte[] { 0x00, 0x64, 0 });
+                w.addDataEntry(3, 2.0, new byte[] { 0x00, 0x64, 0xF3 });
                 w.addDataEntry(4, 2.0, BitConverter.GetBytes(22.5f));
                 // A list without channels is not recorded.
                 w.addDataEntry(7, 2.5, new byte[] { 1, 2, 3 });
-                w.addDataEntry(3, 3.0, new byte[] { 0x01, 0x2C, 1 });
+                w.addDataEntry(3, 3.0, new byte[] { 0x01, 0x2C, 0x0C });
                 Assert.True(w.save(path));
             }
             return path;
@@ -66,11 +83,13 @@ namespace Tests
 
                 var state = r.OpenChannels.Single(c => c.Name == "state");
                 Assert.Same(speed.CGBlock, state.CGBlock);
-                Assert.Equal(new[] { "on", "off", "on" }, state.getTextValues());
+                Assert.Equal(new[] { 1.0, 0, 3 }, state.getRawValues());
+                Assert.Equal(new[] { "on", "off", "?" }, state.getTextValues());
 
                 var temp = r.OpenChannels.Single(c => c.Name == "temp");
                 Assert.Equal(new[] { 1.5, 2.0 }, temp.CGBlock.getTimes());
-                Assert.Equal(new[] { 21.5, 22.5 }, temp.getPhysValues());
+                Assert.Equal("C", temp.Unit);
+                Assert.Equal(new[] { 12.75, 13.25 }, temp.getPhysValues());
                 var ann = r.getAnnotations().Single();
                 Assert.Equal(0.5, ann.Seconds, 9);
                 Assert.Equal("start", ann.Text);
@@ -92,9 +111,9 @@ namespace Tests
                 {
                     "time [s];speed [km/h];state;temp [C]",
                     "1.00;9;on;",
-                    "1.50;;;21.5",
-                    "2.00;60;off;22.5",
-                    "3.00;160;on;",
+                    "1.50;;;12.75",
+                    "2.00;60;off;13.25",
+                    "3.00;160;?;",
                 }, File.ReadAllLines(csv));
 
                 r.ToCSV(csv, 0, r.OpenChannels.Where(c => c.Name == "speed"), null);

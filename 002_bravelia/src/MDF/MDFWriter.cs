@@ -24,6 +24,14 @@ namespace bravelia.MDF
             internal string Description;
             internal string Unit;
             internal SignalType Type;
+            /// <summary>
+            /// Bytes the value takes in the record (0: those of BitCount).
+            /// </summary>
+            internal int Size;
+            /// <summary>
+            /// Bits of the value used (a bit mask), counted from its least significant bit.
+            /// </summary>
+            internal int BitOffset;
             internal int BitCount;
             internal bool BigEndian;
             /// <summary>
@@ -31,6 +39,13 @@ namespace bravelia.MDF
             /// </summary>
             internal Conversion Conversion;
             internal int ByteOffset;
+
+            /// <summary>
+            /// First record byte holding used bits, and the bit of the value's least significant
+            /// one in it (big endian values keep their low bytes last).
+            /// </summary>
+            internal int FirstByte => BigEndian ? ByteOffset + Size - 1 - (BitOffset + BitCount - 1) / 8 : ByteOffset + BitOffset / 8;
+            internal int FirstBit => BitOffset % 8;
         }
 
         private sealed class Group
@@ -76,8 +91,10 @@ namespace bravelia.MDF
                     groups[daqNo] = g = new Group();
                 foreach (var c in channels)
                 {
+                    if (c.Size == 0)
+                        c.Size = (c.BitCount + 7) / 8;
                     c.ByteOffset = g.RecordSize;
-                    g.RecordSize += (c.BitCount + 7) / 8;
+                    g.RecordSize += c.Size;
                     g.Channels.Add(c);
                 }
             }
@@ -263,7 +280,7 @@ namespace bravelia.MDF
                 });
                 setLink(dg, 1, cg);
                 Block prevCN = null;
-                var time = new Channel { Name = "time", Unit = "s", Type = SignalType.REAL, BitCount = 64 };
+                var time = new Channel { Name = "time", Unit = "s", Type = SignalType.REAL, Size = 8, BitCount = 64 };
                 foreach (var c in new[] { time }.Concat(g.Channels))
                 {
                     Block cn = add("CN", b =>
@@ -274,7 +291,7 @@ namespace bravelia.MDF
                         b.chars(c.Name, 32);
                         b.chars(c.Description, 128);
                         // Start bit and, past 8 KB, an additional byte offset.
-                        b.W.Write((ushort)(c.ByteOffset % 8192 * 8));
+                        b.W.Write((ushort)(c.FirstByte % 8192 * 8 + c.FirstBit));
                         b.W.Write((ushort)c.BitCount);
                         // 0..3 little endian, 7 string, 9..12 big endian
                         int t = c.Type == SignalType.STRING ? 7 : c.Type == SignalType.REAL ? (c.BitCount == 32 ? 2 : 3) : (int)c.Type;
@@ -285,7 +302,7 @@ namespace bravelia.MDF
                         b.W.Write(0d);
                         b.link(null, 4);
                         b.link(null, 4);
-                        b.W.Write((ushort)(c.ByteOffset / 8192 * 8192));
+                        b.W.Write((ushort)(c.FirstByte / 8192 * 8192));
                     });
                     setLink(prevCN ?? cg, prevCN == null ? 1 : 0, cn);
                     prevCN = cn;
@@ -307,7 +324,7 @@ namespace bravelia.MDF
         {
             var g = new Group();
             int len = annotations.Max(a => Samples.Latin1.GetByteCount(a.Text ?? string.Empty)) + 1;
-            g.Channels.Add(new Channel { Name = "Annotations", Type = SignalType.STRING, BitCount = 8 * len, ByteOffset = 8 });
+            g.Channels.Add(new Channel { Name = "Annotations", Type = SignalType.STRING, Size = len, BitCount = 8 * len, ByteOffset = 8 });
             g.RecordSize += len;
             foreach (var a in annotations.OrderBy(a => a.Seconds))
             {
@@ -323,6 +340,9 @@ namespace bravelia.MDF
         private static Block ccV3(Channel c, Func<string, Action<Block>, Block> add, Func<string, Block> text)
         {
             var cv = c.Conversion ?? new Conversion();
+            // An MDF 3 text table has no default text, a range table has: one range per value.
+            if (cv.Type == ConversionType.TEXT_TAB && cv.Refs.ElementAtOrDefault(cv.P.Length) != null)
+                cv = new Conversion { Type = ConversionType.RANGE_TEXT_TAB, P = cv.P.SelectMany(x => new[] { x, x }).ToArray(), Refs = cv.Refs };
             Block cc = add("CC", b =>
             {
                 b.W.Write((ushort)0);
@@ -339,6 +359,21 @@ namespace bravelia.MDF
                         b.W.Write((ushort)(cv.Type == ConversionType.TAB_INTP || cv.Type == ConversionType.TAB ? cv.P.Length / 2 : cv.P.Length));
                         foreach (double p in cv.P)
                             b.W.Write(p);
+                        break;
+                    case ConversionType.RANGE_TAB:
+                        // MDF 3 has no ranges: each range's lower end and value.
+                        b.W.Write((ushort)2);
+                        b.W.Write((ushort)(cv.P.Length / 3));
+                        for (int i = 0; i + 2 < cv.P.Length; i += 3)
+                        {
+                            b.W.Write(cv.P[i]);
+                            b.W.Write(cv.P[i + 2]);
+                        }
+                        break;
+                    case ConversionType.ALGEBRAIC:
+                        b.W.Write((ushort)10);
+                        b.W.Write((ushort)0);
+                        b.chars(cv.Refs[0] as string, 256);
                         break;
                     case ConversionType.TEXT_TAB:
                         b.W.Write((ushort)11);
@@ -456,7 +491,7 @@ namespace bravelia.MDF
                 });
                 setLink(dg, 1, cg);
                 Block prevCN = null;
-                var time = new Channel { Name = "time", Unit = "s", Type = SignalType.REAL, BitCount = 64 };
+                var time = new Channel { Name = "time", Unit = "s", Type = SignalType.REAL, Size = 8, BitCount = 64 };
                 foreach (var c in new[] { time }.Concat(g.Channels))
                 {
                     Block cn = add("CN", 8, b =>
@@ -464,8 +499,8 @@ namespace bravelia.MDF
                         b.W.Write((byte)(c == time ? 2 : 0));
                         b.W.Write((byte)(c == time ? 1 : 0));
                         b.W.Write((byte)(2 * (int)c.Type + (c.BigEndian ? 1 : 0)));
-                        b.W.Write((byte)0);
-                        b.W.Write((uint)c.ByteOffset);
+                        b.W.Write((byte)c.FirstBit);
+                        b.W.Write((uint)c.FirstByte);
                         b.W.Write((uint)c.BitCount);
                         b.W.Write(new byte[12]);
                         for (int i = 0; i < 6; i++)

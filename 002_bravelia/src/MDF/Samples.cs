@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Text;
+using bravelia.ASAP2.Formulas;
 
 namespace bravelia.MDF
 {
@@ -20,13 +22,15 @@ namespace bravelia.MDF
 
     /// <summary>
     /// Conversion rule in the MDF 4 layout (MDF 3 parameters are brought into it when read):
-    /// P holds cc_val, Refs the texts (string) or nested conversions (ICCBLOCK) of cc_ref.
+    /// P holds cc_val, Refs the texts (string) or nested conversions (ICCBLOCK) of cc_ref; an
+    /// algebraic conversion has its formula (of X) in Refs[0].
     /// </summary>
     internal sealed class Conversion
     {
         internal ConversionType Type;
         internal double[] P = new double[0];
         internal object[] Refs = new object[0];
+        private FormulaEvaluator formula;
 
         internal double toPhys(double x)
         {
@@ -36,6 +40,10 @@ namespace bravelia.MDF
                     return P[0] + P[1] * x;
                 case ConversionType.RATIONAL:
                     return (P[0] * x * x + P[1] * x + P[2]) / (P[3] * x * x + P[4] * x + P[5]);
+                case ConversionType.ALGEBRAIC:
+                    if (formula == null)
+                        formula = new FormulaEvaluator(Refs.FirstOrDefault() as string);
+                    return formula.eval(x);
                 case ConversionType.TAB_INTP:
                 case ConversionType.TAB:
                     {
@@ -58,8 +66,9 @@ namespace bravelia.MDF
                     }
                 case ConversionType.RANGE_TAB:
                     {
+                        // Where ranges touch, the upper one takes the common end.
                         int n = P.Length / 3;
-                        for (int i = 0; i < n; i++)
+                        for (int i = n - 1; i >= 0; i--)
                             if (x >= P[3 * i] && x <= P[3 * i + 1])
                                 return P[3 * i + 2];
                         return P.Length > 3 * n ? P[3 * n] : x;

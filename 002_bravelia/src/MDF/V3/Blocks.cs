@@ -337,7 +337,7 @@ namespace bravelia.MDF.V3
                 case 10:
                     conv.Type = ConversionType.ALGEBRAIC;
                     Formula = chars(256);
-                    file.addEvent(this, MessageType.Warning, string.Format("formula {0} is not evaluated", Formula));
+                    conv.Refs = new object[] { Formula };
                     break;
                 case 11:
                     conv.Type = ConversionType.TEXT_TAB;

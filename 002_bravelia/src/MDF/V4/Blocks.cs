@@ -473,7 +473,7 @@ namespace bravelia.MDF.V4
             Unit = text(link(1));
             Comment = text(link(2));
             conv.Refs = Links.Skip(4).Take(refs).Select(l => peek(l) == "##CC" ? file.getBlock(l, p => new CCBLOCKV4(file, p)) : (object)text(l)).ToArray();
-            if (conv.Type == ConversionType.ALGEBRAIC || conv.Type >= ConversionType.TEXT_TO_VALUE)
+            if (conv.Type >= ConversionType.TEXT_TO_VALUE)
                 file.addEvent(this, MessageType.Warning, string.Format("{0} conversion is not evaluated", conv.Type));
         }
 
