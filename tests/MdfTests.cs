@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
 using bravelia.ASAP2;
+using bravelia.Comm;
 using bravelia.MDF;
 using Xunit;
 
@@ -43,8 +45,8 @@ namespace Tests
             using (var w = new MDFWriter("author", "organization", "project", "subject", "comment", type, compress))
             {
                 w.addAnnotation(0.5, "start");
-                w.addChannels(3, new[] { meas["speed"], meas["state"] }.Select(m => MDFWriter.channelOf(m, 0, 0)));
-                w.addChannels(4, new[] { MDFWriter.channelOf(meas["temp"], 0, 0) });
+                w.addMeasurements(3, new List<DAQMeasurement> { new DAQMeasurement(meas["speed"], 0), new DAQMeasurement(meas["state"], 0) }, 0);
+                w.addMeasurements(4, new List<DAQMeasurement> { new DAQMeasurement(meas["temp"], 0) }, 0);
                 w.addDataEntry(3, 1.0, new byte[] { 0xFF, 0xFE, 0x04 });
                 w.addDataEntry(4, 1.5, BitConverter.GetBytes(21.5f));
                 w.addDataEntry(3, 2.0, new byte[] { 0x00, 0x64, 0xF3 });

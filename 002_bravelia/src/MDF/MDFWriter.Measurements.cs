@@ -2,12 +2,21 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using bravelia.ASAP2;
+using bravelia.Comm;
 using bravelia.Helpers;
 
 namespace bravelia.MDF
 {
     public sealed partial class MDFWriter
     {
+        /// <summary>
+        /// Adds the measurements a DAQ list sends, in the order their values follow in its data.
+        /// </summary>
+        public void addMeasurements(int daqNo, List<DAQMeasurement> measurements, uint arrayIndexBase)
+        {
+            addChannels(daqNo, measurements.Select(m => channelOf(m.Measurement, m.Index, arrayIndexBase)).ToList());
+        }
+
         /// <summary>
         /// The channel of a measurement element: name (an array element's index counted from
         /// arrayIndexBase), unit, data type, byte order (the module's where the measurement sets
