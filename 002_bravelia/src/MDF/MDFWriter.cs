@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -194,13 +195,13 @@ namespace bravelia.MDF
             }
 
             /// <summary>
-            /// Text in a field of n bytes, cut to leave a terminating zero.
+            /// Text in a field of n bytes, cut to leave a terminating zero unless the field has none.
             /// </summary>
-            internal void chars(string s, int n)
+            internal void chars(string s, int n, bool zero = true)
             {
                 var b = new byte[n];
                 if (s != null)
-                    Samples.Latin1.GetBytes(s, 0, Math.Min(s.Length, n - 1), b, 0);
+                    Samples.Latin1.GetBytes(s, 0, Math.Min(s.Length, zero ? n - 1 : n), b, 0);
                 W.Write(b);
             }
         }
@@ -239,8 +240,8 @@ namespace bravelia.MDF
                 b.link(null, 4);
                 b.link(null, 4);
                 b.W.Write((ushort)all.Count);
-                b.chars(start.ToString("dd:MM:yyyy"), 10);
-                b.chars(start.ToString("HH:mm:ss"), 8);
+                b.chars(start.ToString("dd:MM:yyyy", CultureInfo.InvariantCulture), 10, false);
+                b.chars(start.ToString("HH:mm:ss", CultureInfo.InvariantCulture), 8, false);
                 b.chars(author, 32);
                 b.chars(organization, 32);
                 b.chars(project, 32);
