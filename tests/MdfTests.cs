@@ -70,7 +70,7 @@ namespace Tests
                 Assert.Equal(type == MDFType.V3 ? 330 : 410, r.ID.Version);
                 Assert.Equal("author", r.Header.Author);
                 Assert.Equal("comment", r.Header.Comment);
-                Assert.Equal(DateTime.Now.Date, r.Header.RecordingTime.Date);
+                Assert.InRange(r.Header.RecordingTime, DateTime.Now.AddMinutes(-1), DateTime.Now);
                 Assert.DoesNotContain(r.ParserEvents, e => e.Type != bravelia.Helpers.MessageType.Info);
 
                 var speed = r.OpenChannels.Single(c => c.Name == "speed");
