@@ -1,15 +1,13 @@
+// Stand-in for the IME Actia CAN driver, whose code and vendor library are not here: it lists no hardware
+// and does not open, so the program treats the interface as not installed.
 using System;
 using System.IO;
 
-namespace bravelia.Comm.CAN.ETAS
+namespace bravelia.Comm.CAN.IMEActia
 {
-    /// <summary>
-    /// CAN on ETAS hardware through the vendor's library at BasePath. Its binding to that library
-    /// is not here yet: it lists no hardware and does not open.
-    /// </summary>
-    public sealed class ETASCAN : CANProvider
+    public sealed class IMEActiaCAN : CANProvider
     {
-        public static readonly string BasePath = Path.Combine(Environment.SystemDirectory, "vxlapi.dll");
+        public static readonly string BasePath = Path.Combine(Environment.SystemDirectory, "IMEActia.dll");
 
         public override bool isAvailable()
         {
