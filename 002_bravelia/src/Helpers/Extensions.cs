@@ -75,12 +75,12 @@ namespace bravelia.Helpers
             return (((ulong)changeEndianess((uint)value)) << 32) | changeEndianess((uint)(value >> 32));
         }
 
-        public static uint changeEndianess(uint value)
+        public static uint changeEndianess(this uint value)
         {
             return (((uint)changeEndianess((ushort)value)) << 16) | changeEndianess((ushort)(value >> 16));
         }
 
-        public static ushort changeEndianess(ushort value)
+        public static ushort changeEndianess(this ushort value)
         {
             return (ushort)(((ushort)((byte)(value) << 8)) | ((byte)(value >> 8)));
         }
@@ -477,7 +477,7 @@ namespace bravelia.Helpers
             return resText.ToString().Trim();
         }
 
-        public static bool convertToReference<T>(byte[] data, out T result) where T : class
+        public static bool convertToReference<T>(this byte[] data, out T result) where T : class
         {
             return convertToReference(data, 0, out result);
         }

@@ -17,6 +17,11 @@ namespace ASAP2Demo.XCP
 
     public ushort DaqNumber => this.daqList.DAQNo;
 
+    /// <summary>
+    /// The DAQ list numbers the row stands for (the master's lists are matched against it).
+    /// </summary>
+    public System.Collections.Generic.IList<ushort> DAQNoList => new[] { this.daqList.DAQNo };
+
     public string Type => this.daqList.DAQListType.ToString();
 
     public byte OdtCount => this.daqList.MaxODT;

@@ -273,7 +273,7 @@ namespace bravelia.Comm.ECUSimulator
                     case XCPType.UDP:
                     case XCPType.TCP:
                         simType = SimType.XCP;
-                        headerLength = ASAP2.XCP.XCP_HEADER_LEN.XCP_HEADER_ODT;
+                        headerLength = ASAP2.XCP.XCP_HEADER_LEN.HEADER_LEN_CTR_WORD;
                         if (array.Length < 2)
                         {
                             return -1;
@@ -575,7 +575,7 @@ namespace bravelia.Comm.ECUSimulator
                 CCP.CmdTest cmdTest;
                 if (!CCP.CCPFrame.convertToReference(cmdData, out cmdTest))
                 {
-                    return sendResponse(CCP.CmdResult.CMD_SYNTAX, cmdData[1]);
+                    return sendResponse(CCP.CmdResult.CmdSyntax, cmdData[1]);
                 }
 
                 ushort num = System.BitConverter.IsLittleEndian ? cmdTest.StationAddress : bravelia.Helpers.Extensions.changeEndianess(cmdTest.StationAddress);
@@ -583,7 +583,7 @@ namespace bravelia.Comm.ECUSimulator
                 {
                     return true;
                 }
-                return sendResponse(CCP.CmdResult.ACKNOWLEDGE, cmdData[1]);
+                return sendResponse(CCP.CmdResult.Acknowledge, cmdData[1]);
             }
 
             public static bool respConnect(byte[] cmdData)
@@ -591,7 +591,7 @@ namespace bravelia.Comm.ECUSimulator
                 CCP.CmdConnect cmdConnect;
                 if (!CCP.CCPFrame.convertToReference(cmdData, out cmdConnect))
                 {
-                    return sendResponse(CCP.CmdResult.CMD_SYNTAX, cmdData[1]);
+                    return sendResponse(CCP.CmdResult.CmdSyntax, cmdData[1]);
                 }
                 ushort num = System.BitConverter.IsLittleEndian ? cmdConnect.StationAddress : bravelia.Helpers.Extensions.changeEndianess(cmdConnect.StationAddress);
                 if ((int)num != (int)ccpTpBlob.StationAddress)
@@ -617,7 +617,7 @@ namespace bravelia.Comm.ECUSimulator
                 {
                     Logger.Info("Master connected " + (ActiveCalPage == null ? "(no calpage segments found)" : ActiveCalPage.ToString()));
                 }
-                connected = sendResponse(CCP.CmdResult.ACKNOWLEDGE, cmdData[1]);
+                connected = sendResponse(CCP.CmdResult.Acknowledge, cmdData[1]);
                 return connected;
             }
 
@@ -626,10 +626,10 @@ namespace bravelia.Comm.ECUSimulator
                 CCP.CmdDisconnect cmdDisconnect;
                 if (!CCP.CCPFrame.convertToReference(cmdData, out cmdDisconnect))
                 {
-                    return sendResponse(CCP.CmdResult.CMD_SYNTAX, cmdData[1]);
+                    return sendResponse(CCP.CmdResult.CmdSyntax, cmdData[1]);
                 }
                 ResetDaqLists(false, false);
-                sendResponse(CCP.CmdResult.ACKNOWLEDGE, cmdData[1]);
+                sendResponse(CCP.CmdResult.Acknowledge, cmdData[1]);
                 if (Logger.IsInfoEnabled)
                 {
                     Logger.Info("the connection has been closed by the master");
@@ -647,7 +647,7 @@ namespace bravelia.Comm.ECUSimulator
                 CCP.CmdBase cmdBase;
                 if (!CCP.CCPFrame.convertToReference(cmdData, out cmdBase))
                 {
-                    return sendResponse(CCP.CmdResult.CMD_SYNTAX, cmdData[1]);
+                    return sendResponse(CCP.CmdResult.CmdSyntax, cmdData[1]);
                 }
                 return SendResponse(CCP.CCPFrame.toByteArray<CCP.RespExchangeID>(new CCP.RespExchangeID(cmdData[1], 0, 0, EnabledResources, BusyResources)));
             }
@@ -663,11 +663,11 @@ namespace bravelia.Comm.ECUSimulator
                 byte[] data;
                 if (!CCP.CCPFrame.convertToReference(cmdData, out cmdBase, out data))
                 {
-                    return sendResponse(CCP.CmdResult.CMD_SYNTAX, cmdData[1]);
+                    return sendResponse(CCP.CmdResult.CmdSyntax, cmdData[1]);
                 }
                 if (CCPSim.seedResource == CCP.ResourceType.NONE)
                 {
-                    return sendResponse(CCP.CmdResult.COMMAND_REJECTED, cmdData[1]);
+                    return sendResponse(CCP.CmdResult.AccessDenied, cmdData[1]);
                 }
                 BusyResources &= ~CCPSim.seedResource;
                 return SendResponse(CCP.CCPFrame.toByteArray<CCP.RespUnlock>(new CCP.RespUnlock(cmdData[1], BusyResources)));
@@ -678,7 +678,7 @@ namespace bravelia.Comm.ECUSimulator
                 CCP.CmdGetSeed cmdGetSeed;
                 if (!CCP.CCPFrame.convertToReference(cmdData, out cmdGetSeed))
                 {
-                    return sendResponse(CCP.CmdResult.CMD_SYNTAX, cmdData[1]);
+                    return sendResponse(CCP.CmdResult.CmdSyntax, cmdData[1]);
                 }
                 CCPSim.seedResource = cmdGetSeed.Resource;
                 return SendResponse(CCP.CCPFrame.toByteArray<CCP.RespGetSeed>(new CCP.RespGetSeed(cmdData[1], 1), new byte[]
@@ -695,10 +695,10 @@ namespace bravelia.Comm.ECUSimulator
                 CCP.CmdSetSStatus cmdSetSStatus;
                 if (!CCP.CCPFrame.convertToReference(cmdData, out cmdSetSStatus))
                 {
-                    return sendResponse(CCP.CmdResult.CMD_SYNTAX, cmdData[1]);
+                    return sendResponse(CCP.CmdResult.CmdSyntax, cmdData[1]);
                 }
                 sessionState = cmdSetSStatus.SessionState;
-                return sendResponse(CCP.CmdResult.ACKNOWLEDGE, cmdData[1]);
+                return sendResponse(CCP.CmdResult.Acknowledge, cmdData[1]);
             }
 
             public static bool respSelectCALPage(byte[] cmdData)
@@ -706,13 +706,13 @@ namespace bravelia.Comm.ECUSimulator
                 CCPSim.ActiveCalPage = ccpTpBlob.findPage(0, CCPSim.MemoryPointers[0]);
                 if (ActiveCalPage == null)
                 {
-                    return sendResponse(CCP.CmdResult.OUT_OF_RANGE, cmdData[1]);
+                    return sendResponse(CCP.CmdResult.OutOfRange, cmdData[1]);
                 }
                 if (Logger.IsInfoEnabled)
                 {
                     Logger.Info("Master connected " + (ActiveCalPage == null ? "(no calpage segments found)" : CCPSim.ActiveCalPage.ToString()));
                 }
-                return sendResponse(CCP.CmdResult.ACKNOWLEDGE, cmdData[1]);
+                return sendResponse(CCP.CmdResult.Acknowledge, cmdData[1]);
             }
 
             #endregion Methods

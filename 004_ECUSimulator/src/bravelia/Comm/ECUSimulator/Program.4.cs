@@ -41,13 +41,13 @@ public partial class Program
 				// With a dynamic DAQ setup, list numbers at or above MinDAQ are refused with a
 				// configuration error.
 				if (cmd.ListNo >= xcpDaq.MinDAQ)
-					return sendError(CmdResult.DAQ_CONFIG);
+					return sendError(CmdResult.ERR_DAQ_CONFIG);
 			}
 
 			// Clearing needs a list that has already been created; unknown numbers get
 			// OUT_OF_RANGE.
 			if (!(daqLists.FirstOrDefault(l => l.DAQNo == cmd.ListNo) is DAQListXCP))
-				return sendError(CmdResult.OUT_OF_RANGE);
+				return sendError(CmdResult.ERR_OUT_OF_RANGE);
 
 			// The reply goes out first and the lists are reset after it.
 			bool ret = sendResponse();
@@ -62,7 +62,7 @@ public partial class Program
 			// Only valid for dynamic DAQ. Nothing is allocated here; the list object is created by
 			// ALLOC_ODT.
 			if (!xcpDaq.isDAQDynamic())
-				return sendError(CmdResult.DAQ_CONFIG);
+				return sendError(CmdResult.ERR_DAQ_CONFIG);
 
 			cmdData.convertToReference<CmdAllocateDAQ>(out var cmd);
 			if (swapEndianness)
@@ -74,18 +74,18 @@ public partial class Program
 		public static bool respAllocODT(byte[] cmdData, ushort ctr)
 		{
 			if (!xcpDaq.isDAQDynamic())
-				return sendError(CmdResult.DAQ_CONFIG);
+				return sendError(CmdResult.ERR_DAQ_CONFIG);
 
 			cmdData.convertToReference<CmdAllocateODT>(out var cmd);
 			if (swapEndianness)
 				cmd.changeEndianness();
 
 			if (!xcpDaq.DAQAndEvtMap.TryGetValue(cmd.DAQListNo, out var lst))
-				return sendError(CmdResult.OUT_OF_RANGE);
+				return sendError(CmdResult.ERR_OUT_OF_RANGE);
 
 			// The ODT count may not exceed the MaxODT configured for this list.
 			if (lst.DAQList.MaxODT < cmd.ODTCount)
-				return sendError(CmdResult.OUT_OF_RANGE);
+				return sendError(CmdResult.ERR_OUT_OF_RANGE);
 
 			var curDAQL = daqLists.FirstOrDefault(l => l.DAQNo == cmd.DAQListNo) as DAQListXCP;
 
@@ -122,7 +122,7 @@ public partial class Program
 		public static bool respAllocODTEntry(byte[] cmdData, ushort ctr)
 		{
 			if (!xcpDaq.isDAQDynamic())
-				return sendError(CmdResult.DAQ_CONFIG);
+				return sendError(CmdResult.ERR_DAQ_CONFIG);
 
 			cmdData.convertToReference<CmdAllocateODTEntry>(out var cmd);
 			if (swapEndianness)
@@ -131,10 +131,10 @@ public partial class Program
 			var curDAQL = daqLists.FirstOrDefault(l => l.DAQNo == cmd.DAQListNo) as DAQListXCP;
 
 			if (curDAQL is null)
-				return sendError(CmdResult.OUT_OF_RANGE);
+				return sendError(CmdResult.ERR_OUT_OF_RANGE);
 
 			if (!curDAQL.ODTDict.TryGetValue(cmd.ODTNo, out var lodt))
-				return sendError(CmdResult.OUT_OF_RANGE);
+				return sendError(CmdResult.ERR_OUT_OF_RANGE);
 
 			// No entries are allocated. The ODT is only selected as the target for the following
 			// WRITE_DAQ commands.
@@ -152,7 +152,7 @@ public partial class Program
 			var curDAQL = daqLists.FirstOrDefault(l => l.DAQNo == cmd.DAQListNo) as DAQListXCP;
 
 			if (curDAQL is null)
-				return sendError(CmdResult.OUT_OF_RANGE);
+				return sendError(CmdResult.ERR_OUT_OF_RANGE);
 
 			// A missing ODT is created on demand, but the list itself must already exist.
 			if (!curDAQL.ODTDict.TryGetValue(cmd.ODTNo, out currentOdt))
@@ -169,11 +169,11 @@ public partial class Program
 
 			// SET_DAQ_PTR or ALLOC_ODT_ENTRY must have selected an ODT first.
 			if (currentOdt is null)
-				return sendError(CmdResult.DAQ_CONFIG);
+				return sendError(CmdResult.ERR_DAQ_CONFIG);
 
 			A2LMEASUREMENT measurement = FindMeasurement(cmd.Address, out int offset);
 			if (measurement is null)
-				return sendError(CmdResult.OUT_OF_RANGE);
+				return sendError(CmdResult.ERR_OUT_OF_RANGE);
 
 			if (log.IsInfoEnabled)
 				log.Info(Properties.Resources.I2015, cmd.Address, measurement.Name);
@@ -187,12 +187,12 @@ public partial class Program
 		public static bool respWriteDAQMultiple(byte[] cmdData, ushort ctr)
 		{
 			if (currentOdt is null)
-				return sendError(CmdResult.DAQ_CONFIG);
+				return sendError(CmdResult.ERR_DAQ_CONFIG);
 
 			cmdData.convertToReference<CmdWriteDAQMultiple>(out var cmd);
 			// Each record is 8 bytes after a 2-byte header, so 3 records need at least 26 bytes.
 			if (cmd.RecordCount * 8 + 2 > cmdData.Length)
-				return sendError(CmdResult.OUT_OF_RANGE);
+				return sendError(CmdResult.ERR_OUT_OF_RANGE);
 
 			int i = 2;
 			int ii = 0;
@@ -212,7 +212,7 @@ public partial class Program
 				A2LMEASUREMENT measurement = FindMeasurement(address, out int offset);
 
 				if (measurement is null)
-					return sendError(CmdResult.OUT_OF_RANGE);
+					return sendError(CmdResult.ERR_OUT_OF_RANGE);
 
 				int off = (int)(address - measurement.Address);
 				currentOdt.addMeasurement(measurement, off, elementSize, offset);
@@ -232,7 +232,7 @@ public partial class Program
 
 			var lst = daqLists.FirstOrDefault(l => l.DAQNo == cmd.ListNo) as DAQListXCP;
 			if (lst is null)
-				return sendError(CmdResult.OUT_OF_RANGE);
+				return sendError(CmdResult.ERR_OUT_OF_RANGE);
 
 			var resp = new RespGetDAQListMode
 			{
@@ -254,14 +254,14 @@ public partial class Program
 				cmd.changeEndianness();
 
 			if (!xcpDaq.DAQAndEvtMap.TryGetValue(cmd.DAQListNo, out var lst))
-				return sendError(CmdResult.OUT_OF_RANGE);
+				return sendError(CmdResult.ERR_OUT_OF_RANGE);
 
 			DAQListProperties prop = (DAQListProperties)lst.DAQList.DAQListType;
-			if ((prop | DAQListProperties.DAQ) == 0 && (prop | DAQListProperties.STIM) == 0)
-				return sendError(CmdResult.DAQ_CONFIG);
+			if ((prop | DAQListProperties.SUPPORTED_DIRECTION_DAQ) == 0 && (prop | DAQListProperties.SUPPORTED_DIRECTION_STIM) == 0)
+				return sendError(CmdResult.ERR_DAQ_CONFIG);
 
 			if (!Events.TryGetValue(cmd.EventChannelNo, out var evt))
-				return sendError(CmdResult.OUT_OF_RANGE);
+				return sendError(CmdResult.ERR_OUT_OF_RANGE);
 
 			// The mode is stored only on a list that already exists; otherwise the command is
 			// validated and acknowledged.
@@ -280,7 +280,7 @@ public partial class Program
 
 			var lst = daqLists.FirstOrDefault(l => l.DAQNo == cmd.DAQListNo) as DAQListXCP;
 			if (lst is null)
-				return sendError(CmdResult.OUT_OF_RANGE);
+				return sendError(CmdResult.ERR_OUT_OF_RANGE);
 
 			// SELECT only marks the list. It is started or stopped later by START_STOP_SYNCH.
 			lst.State = cmd.Mode;
@@ -345,13 +345,13 @@ public partial class Program
 			}
 			else
 			{
-				return sendError(CmdResult.CMD_UNKNOWN);
+				return sendError(CmdResult.ERR_CMD_UNKNOWN);
 			}
 		}
 
 		public static bool respSectorInfo(byte[] cmdData, ushort ctr)
 		{
-			return sendError(CmdResult.CMD_UNKNOWN);
+			return sendError(CmdResult.ERR_CMD_UNKNOWN);
 		}
 
 		public static bool respProgram(byte[] cmdData, ushort ctr)
@@ -360,7 +360,7 @@ public partial class Program
 			{
 				return respDownload(cmdData, ctr);
 			}
-			return sendError(CmdResult.CMD_UNKNOWN);
+			return sendError(CmdResult.ERR_CMD_UNKNOWN);
 		}
 
 		public static bool respProgramMax(byte[] cmdData, ushort ctr)
@@ -380,7 +380,7 @@ public partial class Program
 				epkAddressBuffer[0] += (uint)size;
 				return sendResponse();
 			}
-			return sendError(CmdResult.CMD_UNKNOWN);
+			return sendError(CmdResult.ERR_CMD_UNKNOWN);
 		}
 
 		public static bool respProgramClear(byte[] cmdData, ushort ctr)
@@ -389,7 +389,7 @@ public partial class Program
 			{
 				return sendResponse();
 			}
-			return sendError(CmdResult.CMD_UNKNOWN);
+			return sendError(CmdResult.ERR_CMD_UNKNOWN);
 		}
 
 		public static bool respProgramFormat(byte[] cmdData, ushort ctr)
@@ -398,7 +398,7 @@ public partial class Program
 			{
 				return sendResponse();
 			}
-			return sendError(CmdResult.CMD_UNKNOWN);
+			return sendError(CmdResult.ERR_CMD_UNKNOWN);
 		}
 
 		public static bool respProgramPrepare(byte[] cmdData, ushort ctr)
@@ -406,25 +406,25 @@ public partial class Program
 			if (xcpPgm is not null)
 			{
 				if (!isConnected)
-					return sendError(CmdResult.SEQUENCE);
+					return sendError(CmdResult.ERR_SEQUENCE);
 
 				return sendResponse();
 			}
-			return sendError(CmdResult.CMD_UNKNOWN);
+			return sendError(CmdResult.ERR_CMD_UNKNOWN);
 		}
 
 		public static bool respProgramReset(byte[] cmdData, ushort ctr)
 		{
 			// CMD_UNKNOWN means no programming section and doubles as "no error". RESET always
 			// disconnects, but it answers SEQUENCE if there was no connection before.
-			var error = CmdResult.CMD_UNKNOWN;
+			var error = CmdResult.ERR_CMD_UNKNOWN;
 			if (xcpPgm is not null)
 			{
 				if (!isConnected)
-					error = CmdResult.SEQUENCE;
+					error = CmdResult.ERR_SEQUENCE;
 
 				isConnected = false;
-				if (error == CmdResult.CMD_UNKNOWN)
+				if (error == CmdResult.ERR_CMD_UNKNOWN)
 					return sendResponse();
 			}
 			return sendError(error);
@@ -435,17 +435,17 @@ public partial class Program
 			if (xcpPgm is not null)
 			{
 				CommModeProgram prog = 0;
-				if ((xcpPgm.CommModesSupported.CommMode & CommModePGM.INTERLEAVED) > 0)
+				if ((xcpPgm.CommModesSupported.CommMode & CommMode.Slave_Interleaved_Mode) > 0)
 					prog |= CommModeProgram.Interlaved;
-				if ((xcpPgm.CommModesSupported.CommMode & CommModePGM.MASTER_BLOCK_MODE) > 0)
+				if ((xcpPgm.CommModesSupported.CommMode & CommMode.Master_Block_Mode) > 0)
 					prog |= CommModeProgram.Master;
-				if ((xcpPgm.CommModesSupported.CommMode & CommModePGM.SLAVE_BLOCK_MODE) > 0)
+				if ((xcpPgm.CommModesSupported.CommMode & CommMode.Slave_Block_Mode) > 0)
 					prog |= CommModeProgram.Slave;
 				// PREPARE, VERIFY and RESET require the connection set here.
 				isConnected = true;
 				return SendResponse(XCPFrame.toByteArray(headerLength, frameCounter++, new RespProgramStart(prog, xcpPgm.MaxCTO, xcpPgm.CommModesSupported.MaxBS, xcpPgm.CommModesSupported.MinST, xcpPgm.CommModesSupported.QueueSize)));
 			}
-			return sendError(CmdResult.CMD_UNKNOWN);
+			return sendError(CmdResult.ERR_CMD_UNKNOWN);
 		}
 
 		public static bool respProgramVerify(byte[] cmdData, ushort ctr)
@@ -453,11 +453,11 @@ public partial class Program
 			if (xcpPgm is not null)
 			{
 				if (!isConnected)
-					return sendError(CmdResult.SEQUENCE);
+					return sendError(CmdResult.ERR_SEQUENCE);
 
 				return sendResponse();
 			}
-			return sendError(CmdResult.CMD_UNKNOWN);
+			return sendError(CmdResult.ERR_CMD_UNKNOWN);
 		}
 
 		public static bool respUserCmd(byte[] cmdData, ushort ctr)
@@ -465,7 +465,7 @@ public partial class Program
 			// At least the command byte and the sub-command byte are needed. The log shows the
 			// sub-command and the payload length.
 			if (cmdData.Length < 2)
-				return sendError(CmdResult.OUT_OF_RANGE);
+				return sendError(CmdResult.ERR_OUT_OF_RANGE);
 
 			if (log.IsDebugEnabled)
 				log.Info(Properties.Resources.I2014, cmdData[1], cmdData.Length - 2);
@@ -550,7 +550,7 @@ public partial class Program
 			internal CommandHandler Handler;
 			internal ResourceType ResourceType;
 
-			internal CommandEntry(CommandHandler handler, ResourceType resourceType)
+			internal CommandEntry(CommandHandler handler, ResourceType resourceType = ResourceType.NONE)
 			{
 				Handler = handler;
 				ResourceType = resourceType;

@@ -5,7 +5,9 @@ using bravelia.ASAP2;
 using bravelia.ASAP2.CCP;
 using bravelia.ASAP2.Helpers;
 using bravelia.Comm.CCP;
-using bravelia.Comm.XCP;
+using DAQListXCP = bravelia.Comm.XCP.DAQListXCP;
+using ODT = bravelia.Comm.XCP.ODT;
+using StartStopMode = bravelia.Comm.XCP.StartStopMode;
 using bravelia.Logging;
 
 namespace bravelia.Comm.ECUSimulator
@@ -823,8 +825,8 @@ namespace bravelia.Comm.ECUSimulator
                 foreach (DAQListXCP daqList in daqLists)
                 {
                     // Any mode other than start-selected stops every list.
-                    daqList.State = cmd.Mode == StartStopMode.daqList_start_selected ? // started
-                                        StartStopMode.daqList_start_selected : StartStopMode.daqList_stop; // stopped
+                    daqList.State = cmd.Mode == StartStopMode.START ? // started
+                                        StartStopMode.START : StartStopMode.STOP; // stopped
                 }
 
                 bool done = sendResponse(CmdResult.Acknowledge, cmdData[1]);
@@ -916,7 +918,7 @@ namespace bravelia.Comm.ECUSimulator
 
                     // Until connected, only CONNECT and TEST are handled. Every other command is
                     // dropped with no reply, and true is returned.
-                    if (!connected && cmdCode != CommandCode.Connect && cmdCode != CommandCode.TestSlaveAvailability)
+                    if (!connected && cmdCode != CommandCode.CONNECT && cmdCode != CommandCode.TEST)
                     {
                         return true;
                     }

@@ -26,7 +26,7 @@ namespace bravelia.Comm.ECUSimulator
 
                 switch (xcpType)
                 {
-                    case XCPType.Can:
+                    case XCPType.CAN:
 
                         if ((xcpOnCan = ifs.FirstOrDefault(i => i is A2LXCP_ON_CAN) as A2LXCP_ON_CAN) == null) return;
 
@@ -42,19 +42,19 @@ namespace bravelia.Comm.ECUSimulator
                         media = xcpOnCan; // CAN interface found
                         break;
 
-                    case XCPType.Tcp:
+                    case XCPType.TCP:
 
                         if ((media = ifs.FirstOrDefault(i => i is A2LXCP_ON_TCP_IP)) == null) return;
 
                         break;
 
-                    case XCPType.Udp:
+                    case XCPType.UDP:
 
                         if ((media = ifs.FirstOrDefault(i => i is A2LXCP_ON_UDP_IP)) == null) return;
 
                         break;
 
-                    case XCPType.SxI:
+                    case XCPType.SXI:
 
                         if ((media = ifs.FirstOrDefault(i => i is A2LXCP_ON_SxI)) == null) return;
 
@@ -64,11 +64,11 @@ namespace bravelia.Comm.ECUSimulator
                         break;
                 }
 
-                media.getSettings(ref protocolLayer,
-                                  ref xcpChecksum,
-                                  ref xcpPag,
-                                  ref xcpDaq,
-                                  ref xcpPgm
+                media.getSettings(out protocolLayer,
+                                  out xcpChecksum,
+                                  out xcpPag,
+                                  out xcpDaq,
+                                  out xcpPgm
                 );
 
                 if (xcpOnCan != null)
@@ -78,8 +78,8 @@ namespace bravelia.Comm.ECUSimulator
                     protocolLayer.MaxDTO = protocolLayer.MaxCTO = (byte)(xcpCanFd == null ? 8 : xcpCanFd.MaxDLC);
                 }
 
-                swapEndianness = (!BitConverter.IsLittleEndian && protocolLayer.ByteOrder == BYTEORDER_TYPE.INTEL) ||
-                                        BitConverter.IsLittleEndian && protocolLayer.ByteOrder == BYTEORDER_TYPE.MOTOROLA;
+                swapEndianness = (!BitConverter.IsLittleEndian && protocolLayer.ByteOrder == BYTEORDER_TYPE.MSB_LAST) ||
+                                        BitConverter.IsLittleEndian && protocolLayer.ByteOrder == BYTEORDER_TYPE.MSB_FIRST;
                 if (xcpPgm != null)
                 {
                     resources |= XCP.ResourceType.PGM;
@@ -123,7 +123,7 @@ namespace bravelia.Comm.ECUSimulator
                     }
                 }
 
-                RegisterCommands(xcpType == XCPType.Can);
+                RegisterCommands(xcpType == XCPType.CAN);
                 protocolLayer.getCALPageProperties(ref calPageReadAllowed, ref calPageWriteAllowed, ref calPageCopyAllowed);
             }
 
@@ -131,8 +131,8 @@ namespace bravelia.Comm.ECUSimulator
             {
                 commandTable = new Dictionary<CommandCode, CommandEntry>
                 {
-                    { CommandCode.CONNECT, new CommandEntry(respConnect, XCP.ResourceType.Nothing) },
-                    { CommandCode.GET_COMM_MODE_INFO, new CommandEntry(respGetCommModeInfo, XCP.ResourceType.Nothing) },
+                    { CommandCode.CONNECT, new CommandEntry(respConnect, XCP.ResourceType.NONE) },
+                    { CommandCode.GET_COMM_MODE_INFO, new CommandEntry(respGetCommModeInfo, XCP.ResourceType.NONE) },
                     { CommandCode.SYNCH, new CommandEntry(respSynch) },
                     { CommandCode.DISCONNECT, new CommandEntry(respDisconnect) },
                     { CommandCode.GET_STATUS, new CommandEntry(respGetStatus) },
@@ -141,13 +141,13 @@ namespace bravelia.Comm.ECUSimulator
                     { CommandCode.GET_ID, new CommandEntry(respGetId) },
                     { CommandCode.SET_MTA, new CommandEntry(respSetMTA) },
                     { CommandCode.BUILD_CHECKSUM, new CommandEntry(respBuildChecksum) },
-                    { CommandCode.DOWNLOAD, new CommandEntry(respDownload, XCP.ResourceType.CalPag) },
-                    { CommandCode.DOWNLOAD_NEXT, new CommandEntry(respDownload, XCP.ResourceType.CalPag) },
-                    { CommandCode.DOWNLOAD_MAX, new CommandEntry(respDownloadMax, XCP.ResourceType.CalPag) },
-                    { CommandCode.SHORT_DOWNLOAD, new CommandEntry(respShortDownload, XCP.ResourceType.CalPag) },
-                    { CommandCode.MODIFY_BITS, new CommandEntry(respModifyBits, XCP.ResourceType.CalPag) },
-                    { CommandCode.UPLOAD, new CommandEntry(respUpload, XCP.ResourceType.CalPag) },
-                    { CommandCode.SHORT_UPLOAD, new CommandEntry(respShortUpload, XCP.ResourceType.CalPag) },
+                    { CommandCode.DOWNLOAD, new CommandEntry(respDownload, XCP.ResourceType.CAL_PAG) },
+                    { CommandCode.DOWNLOAD_NEXT, new CommandEntry(respDownload, XCP.ResourceType.CAL_PAG) },
+                    { CommandCode.DOWNLOAD_MAX, new CommandEntry(respDownloadMax, XCP.ResourceType.CAL_PAG) },
+                    { CommandCode.SHORT_DOWNLOAD, new CommandEntry(respShortDownload, XCP.ResourceType.CAL_PAG) },
+                    { CommandCode.MODIFY_BITS, new CommandEntry(respModifyBits, XCP.ResourceType.CAL_PAG) },
+                    { CommandCode.UPLOAD, new CommandEntry(respUpload, XCP.ResourceType.CAL_PAG) },
+                    { CommandCode.SHORT_UPLOAD, new CommandEntry(respShortUpload, XCP.ResourceType.CAL_PAG) },
 
                     { CommandCode.SET_SEGMENT_MODE, new CommandEntry(respSetSegmentMode) },
                     { CommandCode.SET_REQUEST, new CommandEntry(respSetRequest) },
@@ -188,7 +188,7 @@ namespace bravelia.Comm.ECUSimulator
                     { CommandCode.PROGRAM_RESET,new CommandEntry(respProgramReset, XCP.ResourceType.PGM)},
                     { CommandCode.PROGRAM_START,new CommandEntry(respProgramStart, XCP.ResourceType.PGM)},
                     { CommandCode.PROGRAM_VERIFY,new CommandEntry(respProgramVerify, XCP.ResourceType.PGM)},
-                    { CommandCode.USER_CMD,new CommandEntry(respUserCmd, XCP.ResourceType.Nothing)}
+                    { CommandCode.USER_CMD,new CommandEntry(respUserCmd, XCP.ResourceType.NONE)}
                 };
 
                 if (defineTransportCmd)
@@ -247,7 +247,7 @@ namespace bravelia.Comm.ECUSimulator
             }
             public static bool respSynch(byte[] cmdData, ushort ctr)
             {
-                return sendError(CmdResult.CMD_SYNCH);
+                return sendError(CmdResult.ERR_CMD_SYNCH);
             }
             public static bool respDisconnect(byte[] cmdData, ushort ctr)
             {
@@ -285,7 +285,7 @@ namespace bravelia.Comm.ECUSimulator
                         return SendResponse(XCPFrame.toByteArray(headerLength, frameCounter++, new RespGetSeed(0)));
                     }
                     else
-                        return sendError(CmdResult.OUT_OF_RANGE);
+                        return sendError(CmdResult.ERR_OUT_OF_RANGE);
                 }
 
                 switch (cmdGetSeed.Mode)
@@ -294,14 +294,14 @@ namespace bravelia.Comm.ECUSimulator
                         resourceType = cmdGetSeed.Resource;
                         return SendResponse(XCPFrame.toByteArray(headerLength, frameCounter++, new RespGetSeed(4), new byte[] { 0, 0, 0, 0 }));
                     case SeedModeType.Remainder:
-                        return sendError(CmdResult.GENERIC);
+                        return sendError(CmdResult.ERR_GENERIC);
                     default:
-                        return sendError(CmdResult.OUT_OF_RANGE);
+                        return sendError(CmdResult.ERR_OUT_OF_RANGE);
                 }
             }
             public static bool respUnlock(byte[] cmdData, ushort ctr)
             {
-                if (resourceType == XCP.ResourceType.Nothing) return sendError(CmdResult.SEQUENCE);
+                if (resourceType == XCP.ResourceType.NONE) return sendError(CmdResult.ERR_SEQUENCE);
 
                 lockedResources &= ~resourceType;
                 return SendResponse(XCPFrame.toByteArray(headerLength, frameCounter++, new RespUnlock(lockedResources)));
@@ -316,7 +316,7 @@ namespace bravelia.Comm.ECUSimulator
                 A2LMOD_PAR modPar = project.getNode<A2LMODULE>(false).RefModPar;
                 switch (cmdGetID.IDType)
                 {
-                    case GetIDType.ASAM_MC2:
+                    case GetIDType.ASCII:
                         respData = modPar?.EPK ?? String.Empty;
                         break;
                     case GetIDType.USER_DEFINED:
@@ -369,9 +369,9 @@ namespace bravelia.Comm.ECUSimulator
                     if (commandTable.TryGetValue(cmd, out command))
                     {
                         if (!IsSupported(command.ResourceType))
-                            ret = sendError(CmdResult.CMD_UNKNOWN);
+                            ret = sendError(CmdResult.ERR_CMD_UNKNOWN);
                         else if (IsProtected(command.ResourceType))
-                            ret = sendError(CmdResult.ACCESS_LOCKED); //resource protected
+                            ret = sendError(CmdResult.ERR_ACCESS_LOCKED); //resource protected
                         else
                         {
                             if (Settings.Default.XcpPendingEventTest > 0 && cmd != CommandCode.CONNECT)
@@ -390,7 +390,7 @@ namespace bravelia.Comm.ECUSimulator
                     }
                     else
                     {
-                        ret = sendError(CmdResult.CMD_UNKNOWN);
+                        ret = sendError(CmdResult.ERR_CMD_UNKNOWN);
                     }
                     return ret;
                 }

@@ -50,7 +50,7 @@ namespace bravelia.Comm.ECUSimulator
         static volatile ushort frameCounter;
         static UdpClient udpClient;
         static TcpClient tcpClient;
-        static XCPReceiveBuffer xcpReceiveBuffer = new XCPReceiveBuffer(XCP_HEADER_LEN.XCP_HEADER_LEN_CTO, XCP_ALIGNMENT.XCP_BYTEORDER_INTEL);
+        static XCPReceiveBuffer xcpReceiveBuffer = new XCPReceiveBuffer(XCP_HEADER_LEN.HEADER_LEN_CTR_WORD, XCP_ALIGNMENT.XCP_BYTEORDER_INTEL);
         static ICANProvider canProvider;
         static ISxIProvider sxiProvider;
         static A2LXCP_ON_CAN xcpOnCan;
@@ -143,7 +143,7 @@ namespace bravelia.Comm.ECUSimulator
             bool running = false;
             foreach (DAQListXCP daqList in daqLists)
             {
-                if (daqList.State == StartStopMode.Start)
+                if (daqList.State == StartStopMode.START)
                 {
                     if (daqList.ODTDict.Count > 0)
                     {
@@ -172,7 +172,7 @@ namespace bravelia.Comm.ECUSimulator
                 {
                     // For CCP (xcpType None), lists are only emptied and never removed, whatever
                     // the remove argument says.
-                    if (xcpType != XCPType.None)
+                    if (xcpType != XCPType.NONE)
                     {
                         daqList.ODTDict.Clear();
                         if (remove)
@@ -191,15 +191,15 @@ namespace bravelia.Comm.ECUSimulator
             {
                 // Only the low byte of the DAQ number fits in this ID field. ABS_ODT_NUMBER adds
                 // nothing here, because the PID alone identifies the ODT.
-                case XCP_ID_FIELD_TYPE.XCP_IDF_ABS_ODT_DAQ:
+                case XCP_ID_FIELD_TYPE.RELATIVE_BYTE:
                     listBytes.Add((byte)daqNo);
                     break;
-                case XCP_ID_FIELD_TYPE.XCP_IDF_ABS_ODT_DAQBYTE:
+                case XCP_ID_FIELD_TYPE.RELATIVE_WORD:
                     // BitConverter uses machine byte order. swapEndianness reverses it for a
                     // master that expects the other order.
                     listBytes.AddRange(BitConverter.GetBytes(swapEndianness ? daqNo.changeEndianess() : daqNo));
                     break;
-                case XCP_ID_FIELD_TYPE.XCP_IDF_REL_ODT_DAQBYTE:
+                case XCP_ID_FIELD_TYPE.RELATIVE_WORD_ALIGNED:
                     listBytes.Add(0);
                     listBytes.AddRange(BitConverter.GetBytes(swapEndianness ? daqNo.changeEndianess() : daqNo));
                     break;
@@ -208,13 +208,13 @@ namespace bravelia.Comm.ECUSimulator
             {
                 switch (timestampSupported.Size)
                 {
-                    case XCP_TIMESTAMP_SIZE.XCP_TIMESTAMP_SIZE_1_BYTE:
+                    case XCP_TIMESTAMP_SIZE.SIZE_BYTE:
                         listBytes.Add((byte)timestamp);
                         break;
-                    case XCP_TIMESTAMP_SIZE.XCP_TIMESTAMP_SIZE_2_BYTE:
+                    case XCP_TIMESTAMP_SIZE.SIZE_WORD:
                         listBytes.AddRange(BitConverter.GetBytes(swapEndianness ? ((ushort)timestamp).changeEndianess() : (ushort)timestamp));
                         break;
-                    case XCP_TIMESTAMP_SIZE.XCP_TIMESTAMP_SIZE_4_BYTE:
+                    case XCP_TIMESTAMP_SIZE.SIZE_DWORD:
                         listBytes.AddRange(BitConverter.GetBytes(swapEndianness ? timestamp.changeEndianess() : timestamp));
                         break;
                 }
@@ -333,14 +333,14 @@ namespace bravelia.Comm.ECUSimulator
                             for (int j = 0; j < daqLists.Count && DaqActive; j++)
                             {
                                 DAQListXCP daqList = (DAQListXCP)daqLists[j];
-                                if (daqList.ODTDict.Count == 0 || daqList.State != StartStopMode.Start)
+                                if (daqList.ODTDict.Count == 0 || daqList.State != StartStopMode.START)
                                     continue;
                                 uint id = daqList.CANId;
                                 // currPID counts up once per ODT. It is used only for the
                                 // ABS_ODT_NUMBER ID field, where PIDs are numbered across the
                                 // lists.
                                 byte currPID = daqLists.getFirstPID(daqList);
-                                if (xcpType != XCPType.None)
+                                if (xcpType != XCPType.NONE)
                                 {
                                     lstPID.Clear();
                                     // The return value is ignored because BuildPacketBytes also
@@ -352,7 +352,7 @@ namespace bravelia.Comm.ECUSimulator
                                 {
                                     // create PID
                                     lstStim.Clear();
-                                    if (xcpType != XCPType.None)
+                                    if (xcpType != XCPType.NONE)
                                     {
                                         // When bit 0x10 of the list mode is set, the ODT flagged
                                         // IsFirstPID gets a fresh ID field followed by the
@@ -369,11 +369,11 @@ namespace bravelia.Comm.ECUSimulator
                                     // insert stimulus data
                                     sender.he(odt, lstStim);
                                     // create header for XCP
-                                    if (xcpType != XCPType.None)
+                                    if (xcpType != XCPType.NONE)
                                     {
                                         ushort counter = frameCounter++;
                                         byte pid;
-                                        if (xcpDaq.IDField != XCP_ID_FIELD_TYPE.XCP_IDF_ABS_ODT_NUMBER)
+                                        if (xcpDaq.IDField != XCP_ID_FIELD_TYPE.ABSOLUTE)
                                         {
                                             pid = odt.PID;
                                         }
@@ -521,13 +521,13 @@ namespace bravelia.Comm.ECUSimulator
                         // init memory file
                         if ((memorySegmentList != null) && (!string.IsNullOrEmpty(calibrationFilePath) && File.Exists(calibrationFilePath)))
                         {
-                            resources |= Comm.XCP.ResourceType.Calibration;
+                            resources |= Comm.XCP.ResourceType.CAL_PAG;
                             // Locked mode marks calibration as locked for both the XCP and the CCP
                             // side.
                             if (Settings.Default.LockedMode)
                             {
-                                lockedResources |= Comm.XCP.ResourceType.Calibration;
-                                CCPSim.BusyResources |= Comm.CCP.ResourceType.Calibration;
+                                lockedResources |= Comm.XCP.ResourceType.CAL_PAG;
+                                CCPSim.BusyResources |= Comm.CCP.ResourceType.CAL_PAG;
                             }
                             dataFile = DataFile.open(calibrationFilePath, memorySegmentList);
                             // The segment order is fixed before cloning, so both pages list their
@@ -610,7 +610,7 @@ namespace bravelia.Comm.ECUSimulator
                                 break;
                             case XCPType.CAN:
                                 break;
-                            case XCPType.SxI:
+                            case XCPType.SXI:
                                 if (!SerialPort.GetPortNames().Any(p => Extensions.isPortAvailable(p)))
                                 {
                                     log.Error(string.Format(Messages.nz(), connectionTarget));
@@ -746,7 +746,7 @@ namespace bravelia.Comm.ECUSimulator
                 {
                     // The first call passes the datagram. Later calls pass null, so only frames
                     // still buffered from that datagram are drained.
-                    if (!xcpReceiveBuffer.getFrameFromData(XCPType.UDP, null, data, ref frame))
+                    if (!xcpReceiveBuffer.getFrameFromData(XCPType.UDP, null, data, out frame))
                         break;
                     data = null;
                     // A rejected command is turned into a SocketException, so it takes the same

@@ -102,7 +102,7 @@ namespace bravelia.Comm.ECUSimulator
 				var maxData = (protocolLayer.MaxCTO - 2) / unusedCounter;
 				// In master block mode one DOWNLOAD may be followed by up to MaxBS frames, with
 				// MaxBS clamped to 1..255.
-				if ( ((int)protocolLayer.CommModesSupported.CommMode & (int)XCPCommModes.XCP_MASTER_BLOCK_MODE) > 0 )
+				if ( ((int)protocolLayer.CommModesSupported.CommMode & (int)CommMode.Master_Block_Mode) > 0 )
 					maxData *= Math.Min(255, Math.Max(1, protocolLayer.CommModesSupported.MaxBS));
 
 				if ( typeSize > maxData )
@@ -142,12 +142,12 @@ namespace bravelia.Comm.ECUSimulator
 				// byte.
 				switch ( download.CmdCode )
 				{
-					case CommandCode.CODE_DOWNLOAD:
-					case CommandCode.CODE_PROGRAM:
+					case CommandCode.DOWNLOAD:
+					case CommandCode.PROGRAM:
 						pendingBytes = (download.NumberOfElements - numOfBytes);
 						break;
-					case CommandCode.CODE_DOWNLOAD_NEXT:
-					case CommandCode.CODE_PROGRAM_NEXT:
+					case CommandCode.DOWNLOAD_NEXT:
+					case CommandCode.PROGRAM_NEXT:
 						if ( download.NumberOfElements != pendingBytes )
 						{
 							return sendError(CmdResult.ERR_SEQUENCE, new byte[] { (byte)pendingBytes });
@@ -345,7 +345,7 @@ namespace bravelia.Comm.ECUSimulator
 				cmdData.convertToReference(out CmdUpload upload);
 				var maxData = (protocolLayer.MaxCTO - 1) / unusedCounter;
 
-				if ( ((int)protocolLayer.CommModesSupported.CommMode & (int)XCPCommModes.XCP_SLAVE_BLOCK_MODE) == 0 && (upload.NumberOfElements > maxData) )
+				if ( ((int)protocolLayer.CommModesSupported.CommMode & (int)CommMode.Slave_Block_Mode) == 0 && (upload.NumberOfElements > maxData) )
 				{
 					return sendError(CmdResult.ERR_MEMORY_OVERFLOW);
 				}
@@ -480,7 +480,7 @@ namespace bravelia.Comm.ECUSimulator
 			/// </summary>
 			public static bool respGetPAGProcessorInfo(byte[] cmdData, ushort ctr)
 			{
-				var respGetPAGProcessor = new RespGetPAGProcessorInfo(1, PAGProperties.FREEZE);
+				var respGetPAGProcessor = new RespGetPAGProcessorInfo(1, PAGProperties.CAL_PAGEs_FROZEN);
 				return SendResponse(XCPFrame.toByteArray(headerLength, frameCounter++, respGetPAGProcessor));
 			}
 			
