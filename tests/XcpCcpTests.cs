@@ -3,8 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
+using bravelia.ASAP2;
+using bravelia.ASAP2.CCP;
 using bravelia.ASAP2.XCP;
 using bravelia.Comm;
+using bravelia.Comm.CAN;
 using bravelia.Comm.XCP;
 using bravelia.Helpers;
 using Xunit;
@@ -301,6 +304,151 @@ namespace Tests
             Assert.Equal((byte)StartStopMode.SELECT, m.Sent[1][1]);
             Assert.Equal((byte)StartStopMode.START, m.Sent[2][1]);
             Assert.Equal(7, m.DAQs[0].FirstPID);
+        }
+    
+        /// <summary>
+        /// A CAN bus whose other end is a scripted slave: each frame sent goes to Slave, whose
+        /// (ID, data) answers come back through the provider's clients.
+        /// </summary>
+        sealed class ScriptedBus : CANProvider
+        {
+            public readonly List<Tuple<uint, byte[]>> Sent = new List<Tuple<uint, byte[]>>();
+            public Func<uint, byte[], IEnumerable<Tuple<uint, byte[]>>> Slave = (id, d) => null;
+
+            public override int send(uint canID, byte[] data, FrameType type = FrameType.FD | FrameType.BRS)
+            {
+                lock (Sent)
+                    Sent.Add(Tuple.Create(canID, data));
+                var answers = Slave(canID, data)?.ToList();
+                if (answers != null)
+                    ThreadPool.QueueUserWorkItem(_ => { foreach (var a in answers) deliver(a.Item1, a.Item2); });
+                return data.Length;
+            }
+
+            public void deliver(uint id, byte[] data)
+            {
+                string bus = null;
+                hasReceived(new CANFrame(ref bus, id, data, false, FrameType.CAN20B));
+            }
+
+            public override bool isAvailable() => true;
+            public override void close() { }
+            public override int onReceive(out CANFrame frame) { frame = null; return -1; }
+        }
+
+        static A2LParser parseTestA2L()
+        {
+            var parser = new A2LParser();
+            parser.parse(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "A2L", "test.a2l"), false, System.Text.Encoding.UTF8, true);
+            return parser;
+        }
+
+        static IEnumerable<Tuple<uint, byte[]>> answer(uint id, params byte[] data) => new[] { Tuple.Create(id, data) };
+
+        [Fact]
+        public void XcpOnCan_ConnectsConfiguresStaticDAQAndDecodesTheDTOs()
+        {
+            using (var parser = parseTestA2L())
+            using (var bus = new ScriptedBus())
+            {
+                var module = parser.Project.getNode<A2LMODULE>();
+                var can = module.getXCPInterfaces().OfType<A2LXCP_ON_CAN>().First();
+                can.getSettings(out var pl, out _, out _, out var daq, out _);
+                // A Motorola slave with word granularity, DAQ lists with a relative byte ID field.
+                bus.Slave = (id, d) =>
+                {
+                    switch ((CommandCode)d[0])
+                    {
+                        case CommandCode.CONNECT: return answer(0x201, 0xFF, 0x05, 0x03, 8, 0, 8, 1, 1);
+                        case CommandCode.GET_DAQ_PROCESSOR_INFO: return answer(0x201, 0xFF, 0, 0, 2, 0, 2, 0, 0x40);
+                        case CommandCode.GET_DAQ_RESOLUTION_INFO: return answer(0x201, 0xFF, 1, 7, 1, 7, 0, 0, 0);
+                        case CommandCode.START_STOP_DAQ_LIST: return answer(0x201, 0xFF, 0);
+                        default: return answer(0x201, 0xFF);
+                    }
+                };
+                using (var m = new XCPMaster(ConnectBehaviourType.Active | ConnectBehaviourType.Passive, bus, can, pl, daq, null, null, null, null))
+                {
+                    Assert.Equal(CmdResult.OK, m.Connect(ConnectMode.Normal, out RespConnect resp));
+                    Assert.Equal(new byte[] { 0xFF, 0 }, bus.Sent[0].Item2);
+                    Assert.Equal(0x200u, bus.Sent[0].Item1);
+                    Assert.Equal(CmdResult.OK, m.readDAQInfo());
+
+                    var nEngine = module.getNodeList<A2LMEASUREMENT>().First(x => x.Name == "nEngine");
+                    var aTemps = module.getNodeList<A2LMEASUREMENT>().First(x => x.Name == "aTemps");
+                    var list = new List<DAQMeasurement> { new DAQMeasurement(nEngine, 0), new DAQMeasurement(aTemps, 4) };
+                    lock (bus.Sent) bus.Sent.Clear();
+                    m.configureMeasurements(list);
+                    Assert.Empty(list);
+                    // Static lists: the A2L list 0 is cleared, then filled at ODT 0 (Motorola order).
+                    var cmds = bus.Sent.Select(f => f.Item2).ToList();
+                    Assert.Equal(new byte[] { (byte)CommandCode.CLEAR_DAQ_LIST, 0, 0, 0 }, cmds[0]);
+                    Assert.Equal(new byte[] { (byte)CommandCode.SET_DAQ_PTR, 0, 0, 0, 0, 0 }, cmds[1]);
+                    Assert.Equal(new byte[] { (byte)CommandCode.WRITE_DAQ, 0xFF, 2, 0, 0xD0, 0x00, 0x10, 0x00 }, cmds[2]);
+                    Assert.Equal(new byte[] { (byte)CommandCode.WRITE_DAQ, 0xFF, 1, 0, 0xD0, 0x00, 0x10, 0x14 }, cmds[3]);
+                    Assert.Equal(1, m.DAQs[0].EventChannel);
+                    Assert.True(m.startMeasurements(true));
+
+                    // The list's DTO arrives on its own CAN ID: PID 0, list 0, nEngine 1000, aTemps[4] -5.
+                    var received = new ManualResetEvent(false);
+                    m.OnValuesReceived += (s, e) => received.Set();
+                    bus.deliver(0x210, new byte[] { 0, 0, 0x03, 0xE8, 0xFB, 0, 0, 0 });
+                    Assert.True(received.WaitOne(1000));
+                    Assert.True(m.getDAQRawValue(nEngine, out double raw, -1, 0));
+                    Assert.Equal(1000, raw);
+                    Assert.True(m.getDAQPhysValue(nEngine, out double phys, -1, 0));
+                    Assert.Equal(nEngine.RefCompuMethod.toPhysical(1000), phys);
+                    Assert.True(m.getDAQRawValue(aTemps, out raw, -1, 4));
+                    Assert.Equal(-5, raw);
+                }
+            }
+        }
+
+        [Fact]
+        public void XcpOnCan_SlaveScanCollectsTheIDPairsAnsweringTheBroadcast()
+        {
+            using (var parser = parseTestA2L())
+            using (var bus = new ScriptedBus())
+            {
+                var can = parser.Project.getNode<A2LMODULE>().getXCPInterfaces().OfType<A2LXCP_ON_CAN>().First();
+                can.getSettings(out var pl, out _, out _, out var daq, out _);
+                // Two slaves answer GET_SLAVE_ID with the pattern and their command ID (Intel).
+                bus.Slave = (id, d) => id == 0x100 && d[0] == (byte)CommandCode.TRANSPORT_LAYER_CMD && d[1] == (byte)XCPonCAN.GET_SLAVE_ID
+                    ? new[] { Tuple.Create(0x301u, new byte[] { 0xFF, d[2], d[3], d[4], 0x00, 0x03, 0, 0 }), Tuple.Create(0x401u, new byte[] { 0xFF, d[2], d[3], d[4], 0x00, 0x04, 0, 0 }) }
+                    : null;
+                using (var m = new XCPMaster(ConnectBehaviourType.Active | ConnectBehaviourType.Passive, bus, can, pl, daq, null, null, null, null))
+                {
+                    m.getSlaveIDs(bus, out IList<Tuple<uint, uint>> ids, 200);
+                    Assert.Equal(new[] { Tuple.Create(0x300u, 0x301u), Tuple.Create(0x400u, 0x401u) }, ids.OrderBy(t => t.Item1).ToArray());
+                }
+            }
+        }
+
+        [Fact]
+        public void CcpOnCan_SendsFullCROsAndMatchesReturnsByCounter()
+        {
+            using (var parser = parseTestA2L())
+            using (var bus = new ScriptedBus())
+            {
+                var tp = parser.Project.getNode<A2LMODULE>().getCCPInterface();
+                // The slave answers each CRO with its counter; a stale return comes first.
+                bus.Slave = (id, d) => d[0] == (byte)bravelia.Comm.CCP.CommandCode.UPLOAD
+                    ? new[] { Tuple.Create(0x7E1u, new byte[] { 0xFF, 0, (byte)(d[1] - 1), 9, 9, 9, 9, 9 }), Tuple.Create(0x7E1u, new byte[] { 0xFF, 0, d[1], 1, 2, 3, 4, 5 }) }
+                    : answer(0x7E1, 0xFF, 0, d[1], 0, 0, 0, 0, 0);
+                using (var m = new bravelia.Comm.CCP.CCPMaster(bus, tp))
+                {
+                    Assert.Equal(bravelia.Comm.CCP.CmdResult.Acknowledge, m.Connect());
+                    Assert.True(m.Connected);
+                    // CONNECT: 8 bytes on the command ID, station address Intel.
+                    Assert.Equal(0x7E0u, bus.Sent[0].Item1);
+                    Assert.Equal(new byte[] { 0x01, 0, 0x34, 0x12, 0, 0, 0, 0 }, bus.Sent[0].Item2);
+                    Assert.True(m.upload(0, 0x8000, 5, out byte[] data));
+                    Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, data);
+
+                    bus.Slave = (id, d) => answer(0x7E1, 0xFF, (byte)bravelia.Comm.CCP.CmdResult.AccessLocked, d[1], 0, 0, 0, 0, 0);
+                    Assert.False(m.download(0, 0x18000, new byte[] { 1 }));
+                    Assert.Equal(bravelia.Comm.CCP.CmdResult.AccessLocked, m.LastErrorEnum);
+                }
+            }
         }
     }
 }

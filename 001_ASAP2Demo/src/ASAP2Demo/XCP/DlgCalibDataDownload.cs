@@ -218,7 +218,7 @@ namespace ASAP2Demo.XCP
                     b.Enabled = false;
                     commMaster.resetLastError();
                     startPrgDataDataThread(new XCPPrgParams((ProgramClearMode)cbPrgMode.SelectedIndex,
-                        (ProgramVerifyMode)cbPrgVerifyMode.SelectedIndex,(ushort)nupPrgVeruficationType.Value, (uint)nupPrgVeruficationValue.Value));
+                        (ProgramVerifyMode)cbPrgVerifyMode.SelectedIndex,(ushort)nupPrgVeruficationType.Value, (uint)nupPrgVeruficationValue.Value, dataFile));
                 }
                 else Close();
             }

@@ -335,7 +335,7 @@ namespace ASAP2Demo.XCP
                     connectInfo = GetMaster().ConnectResponse;
                     // Comm mode info is read only when the OPTIONAL comm mode bit is set. Page and
                     // DAQ info are read only for their resource bits.
-                    if (connectInfo != null && (connectInfo.CommModeBasic & CommModeMask.OPTIONAL) > 0)
+                    if (connectInfo != null && (connectInfo.CommModeBasic & CommModeBasic.OPTIONAL) > 0)
                     {
                         commModeInfo = GetMaster().CommModeInfoResponse;
                     }
@@ -386,7 +386,7 @@ namespace ASAP2Demo.XCP
                     case 10:
                         // Word is shown when the SLAVE_BLOCK_MODE bit is set in the basic comm
                         // mode; byte is shown otherwise.
-                        str = (inPaintEventArgs.ColumnIndex == 0) ? Resources.strAddressingMode : (connectInfo != null && (connectInfo.CommModeBasic & CommModeMask.SLAVE_BLOCK_MODE) > 0) ? Resources.lblWord : Resources.lblByte;
+                        str = (inPaintEventArgs.ColumnIndex == 0) ? Resources.strAddressingMode : (connectInfo != null && (connectInfo.CommModeBasic & CommModeBasic.SLAVE_BLOCK_MODE) > 0) ? Resources.lblWord : Resources.lblByte;
                         break;
                     case 11: // Comm mode info
                         str = (inPaintEventArgs.ColumnIndex == 0) ? Resources.strPGMInfo : (commModeInfo?.ToString() ?? AppBase.Properties.Resources.strNone);
@@ -699,7 +699,7 @@ namespace ASAP2Demo.XCP
                 var converter = new NativeSKDLL(loadFileDlg.FileName);
                 // The library is kept only if it reports the FUNCTION type. Otherwise it is
                 // disposed and the previous library is already gone.
-                if ((converter.Type & SeedKeyType.FUNCTION) == 0)
+                if ((converter.Type & SKType.XCP) == 0)
                 {
                     converter.Dispose();
                     System.Windows.Forms.MessageBox.Show(this, String.Format(Resources.strFailedSeedKeyFile, "XCP"), loadFileDlg.Title, MessageBoxButtons.OK);
