@@ -424,6 +424,74 @@ namespace Tests
         }
 
         [Fact]
+        public void XcpOnTcp_AutoConnectReadsTheSlaveBeforeReportingTheConnection()
+        {
+            using (var parser = parseTestA2L())
+            {
+                var tcp = parser.Project.getNode<A2LMODULE>().getXCPInterfaces().OfType<A2LXCP_ON_TCP_IP>().First();
+                tcp.getSettings(out var pl, out _, out _, out var daq, out _);
+                var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, tcp.Port);
+                listener.Start();
+                var commands = new List<CommandCode>();
+                // The slave side: reassembles the stream and answers each command with the
+                // counter it came with.
+                ThreadPool.QueueUserWorkItem(_ =>
+                {
+                    try
+                    {
+                        using (var client = listener.AcceptTcpClient())
+                        {
+                            var buffer = new XCPReceiveBuffer(XCP_HEADER_LEN.HEADER_LEN_CTR_WORD, XCP_ALIGNMENT.XCP_BYTEORDER_INTEL);
+                            var bytes = new byte[256];
+                            int n;
+                            while ((n = client.Client.Receive(bytes)) > 0)
+                            {
+                                var data = bytes.Take(n).ToArray();
+                                while (buffer.getFrameFromData(XCPType.TCP, null, data, out XCPFrame f))
+                                {
+                                    data = null;
+                                    var code = (CommandCode)f.Data[0];
+                                    lock (commands) commands.Add(code);
+                                    byte[] resp = code == CommandCode.CONNECT
+                                        ? XCPFrame.toByteArray(XCP_HEADER_LEN.HEADER_LEN_CTR_WORD, f.Ctr, new RespConnect(0, 0, 8, 8, 1, 1))
+                                        : code == CommandCode.GET_STATUS
+                                        ? XCPFrame.toByteArray(XCP_HEADER_LEN.HEADER_LEN_CTR_WORD, f.Ctr, new RespGetStatus(SessionState.Nothing, ResourceType.NONE, 7))
+                                        : XCPFrame.toByteArray(XCP_HEADER_LEN.HEADER_LEN_CTR_WORD, f.Ctr, new RespBase());
+                                    client.Client.Send(resp);
+                                }
+                            }
+                        }
+                    }
+                    catch (Exception) { }
+                });
+                try
+                {
+                    var connected = new ManualResetEvent(false);
+                    RespGetStatus statusAtConnect = null;
+                    XCPMaster m = null;
+                    m = new XCPMaster(ConnectBehaviourType.AUTOCONNECT_DISCONNECT, tcp, pl, daq,
+                        (sender, e) => { if (m.Connected) { statusAtConnect = m.StatusResponse; connected.Set(); } }, null, null, null);
+                    using (m)
+                    {
+                        Assert.True(connected.WaitOne(5000));
+                        Assert.Equal(7, statusAtConnect.SessionConfigurationId);
+                        Assert.Equal(System.Net.IPAddress.Loopback, m.Address);
+                        m.ConnectBehaviour = ConnectBehaviourType.STOP;
+                        m.Disconnect(-1);
+                        Assert.False(m.Connected);
+                    }
+                    lock (commands)
+                        Assert.Equal(new[] { CommandCode.CONNECT, CommandCode.GET_STATUS }, commands.Take(2).ToArray());
+                    Assert.Contains(CommandCode.DISCONNECT, commands);
+                }
+                finally
+                {
+                    listener.Stop();
+                }
+            }
+        }
+
+        [Fact]
         public void CcpOnCan_SendsFullCROsAndMatchesReturnsByCounter()
         {
             using (var parser = parseTestA2L())

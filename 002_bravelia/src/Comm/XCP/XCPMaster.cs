@@ -126,11 +126,14 @@ namespace bravelia.Comm.XCP
             get { return mConnectBehaviour; }
             set
             {
-                mConnectBehaviour = value;
-                if ((value & ConnectBehaviourType.AUTOCONNECT_DISCONNECT) != 0 && mConnectThread == null)
+                lock (mConnectSignal)
                 {
-                    mConnectThread = new Thread(connectLoop) { IsBackground = true, Name = "XCP connect" };
-                    mConnectThread.Start();
+                    mConnectBehaviour = value;
+                    if ((value & ConnectBehaviourType.AUTOCONNECT_DISCONNECT) != 0 && mConnectThread == null)
+                    {
+                        mConnectThread = new Thread(connectLoop) { IsBackground = true, Name = "XCP connect" };
+                        mConnectThread.Start();
+                    }
                 }
                 mConnectSignal.Set();
             }
@@ -140,8 +143,16 @@ namespace bravelia.Comm.XCP
         {
             try
             {
-                while (!mDisposed && (mConnectBehaviour & ConnectBehaviourType.AUTOCONNECT_DISCONNECT) != 0)
+                while (true)
                 {
+                    lock (mConnectSignal)
+                    {
+                        if (mDisposed || (mConnectBehaviour & ConnectBehaviourType.AUTOCONNECT_DISCONNECT) == 0)
+                        {
+                            mConnectThread = null;
+                            return;
+                        }
+                    }
                     if (!Connected)
                         connectAndSetup();
                     else if (readStatus() == CmdResult.ERR_TIMEOUT)
@@ -156,10 +167,8 @@ namespace bravelia.Comm.XCP
             catch (Exception ex)
             {
                 log.Error("XCP connect", ex);
-            }
-            finally
-            {
-                mConnectThread = null;
+                lock (mConnectSignal)
+                    mConnectThread = null;
             }
         }
 

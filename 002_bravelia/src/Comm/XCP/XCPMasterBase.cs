@@ -276,11 +276,11 @@ namespace bravelia.Comm.XCP
             {
                 case PIDSlaveMaster.ERR:
                     Interlocked.Increment(ref ErrorsReceived);
+                    if (data.Length > 1)
+                        mOnError?.Invoke(this, new XCPErrorArgs((CmdResult)data[1]));
                     lock (mResponses)
                         mResponses.Enqueue(data);
                     mResponseSignal.Set();
-                    if (data.Length > 1)
-                        mOnError?.Invoke(this, new XCPErrorArgs((CmdResult)data[1]));
                     break;
                 case PIDSlaveMaster.RES:
                     lock (mResponses)
