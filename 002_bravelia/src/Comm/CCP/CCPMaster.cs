@@ -301,9 +301,9 @@ namespace bravelia.Comm.CCP
                     }
                 }
                 DAQs.RemoveAll(l => l.ODTs.Count == 0);
-                if (Connected)
-                    writeDAQLists();
             }
+            if (Connected)
+                writeDAQLists();
         }
 
         static bool addToList(DAQList list, int maxODT, DAQMeasurement m)
@@ -351,7 +351,10 @@ namespace bravelia.Comm.CCP
         bool writeDAQLists()
         {
             var map = mTpBlob.SourceAndRasterMap;
-            foreach (var list in DAQs)
+            List<DAQList> lists;
+            lock (DAQs)
+                lists = DAQs.ToList();
+            foreach (var list in lists)
             {
                 var qp = map.TryGetValue(list.DAQNo, out SourceAndRaster sr) ? sr.Source.getNode<A2LCCP_QP_BLOB>() : null;
                 if (request(new CmdGetDAQSize(0, (byte)list.DAQNo, qp?.CANId ?? mTpBlob.CANIDResp), out byte[] data) != CmdResult.Acknowledge)
@@ -376,17 +379,17 @@ namespace bravelia.Comm.CCP
         {
             if (!Connected)
                 return false;
+            List<DAQList> lists;
             lock (DAQs)
+                lists = DAQs.ToList();
+            foreach (var list in lists)
             {
-                foreach (var list in DAQs)
-                {
-                    list.CycleData = null;
-                    var mode = synchronous ? StartStopMode.SELECT : StartStopMode.START;
-                    if (request(new CmdStartStop(0, mode, (byte)list.DAQNo, (byte)(list.ODTs.Count - 1), (byte)list.EventChannel, list.Prescaler), out _) != CmdResult.Acknowledge)
-                        return false;
-                }
+                list.CycleData = null;
+                var mode = synchronous ? StartStopMode.SELECT : StartStopMode.START;
+                if (request(new CmdStartStop(0, mode, (byte)list.DAQNo, (byte)(list.ODTs.Count - 1), (byte)list.EventChannel, list.Prescaler), out _) != CmdResult.Acknowledge)
+                    return false;
             }
-            return !synchronous || DAQs.Count == 0 || request(new CmdStartStopAll(0, StartStopMode.START), out _) == CmdResult.Acknowledge;
+            return !synchronous || lists.Count == 0 || request(new CmdStartStopAll(0, StartStopMode.START), out _) == CmdResult.Acknowledge;
         }
 
         public override bool stopMeasurements(bool synchronous)
@@ -395,13 +398,13 @@ namespace bravelia.Comm.CCP
                 return false;
             if (synchronous)
                 return request(new CmdStartStopAll(0, StartStopMode.STOP), out _) == CmdResult.Acknowledge;
+            List<DAQList> lists;
             lock (DAQs)
+                lists = DAQs.ToList();
+            foreach (var list in lists)
             {
-                foreach (var list in DAQs)
-                {
-                    if (request(new CmdStartStop(0, StartStopMode.STOP, (byte)list.DAQNo, 0, (byte)list.EventChannel, list.Prescaler), out _) != CmdResult.Acknowledge)
-                        return false;
-                }
+                if (request(new CmdStartStop(0, StartStopMode.STOP, (byte)list.DAQNo, 0, (byte)list.EventChannel, list.Prescaler), out _) != CmdResult.Acknowledge)
+                    return false;
             }
             return true;
         }

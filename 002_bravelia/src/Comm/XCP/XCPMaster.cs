@@ -442,9 +442,9 @@ namespace bravelia.Comm.XCP
                         break;
                     }
                 }
-                if (Connected)
-                    writeDAQLists(mDAQ?.isDAQDynamic() == true);
             }
+            if (Connected)
+                writeDAQLists(mDAQ?.isDAQDynamic() == true);
         }
 
         /// <summary>

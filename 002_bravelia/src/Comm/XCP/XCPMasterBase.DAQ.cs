@@ -268,50 +268,52 @@ namespace bravelia.Comm.XCP
         /// </summary>
         protected bool writeDAQLists(bool dynamic)
         {
+            // The lists are read from a copy: DTOs arriving meanwhile need the lock of DAQs on the
+            // receiving thread, which also brings the responses.
+            List<DAQList> lists;
             lock (DAQs)
+                lists = DAQs.ToList();
+            if (dynamic)
             {
-                if (dynamic)
+                if (request(build(new CmdBase(CommandCode.FREE_DAQ)), out _) != CmdResult.OK
+                    || lists.Count > 0 && request(build(new CmdAllocateDAQ((ushort)lists.Count)), out _) != CmdResult.OK)
+                    return false;
+                foreach (var list in lists)
                 {
-                    if (request(build(new CmdBase(CommandCode.FREE_DAQ)), out _) != CmdResult.OK
-                        || DAQs.Count > 0 && request(build(new CmdAllocateDAQ((ushort)DAQs.Count)), out _) != CmdResult.OK)
+                    if (request(build(new CmdAllocateODT(list.DAQNo, (byte)list.ODTs.Count)), out _) != CmdResult.OK)
                         return false;
-                    foreach (var list in DAQs)
-                    {
-                        if (request(build(new CmdAllocateODT(list.DAQNo, (byte)list.ODTs.Count)), out _) != CmdResult.OK)
-                            return false;
-                    }
-                    foreach (var list in DAQs)
-                    {
-                        foreach (var kvp in list.ODTs)
-                        {
-                            if (request(build(new CmdAllocateODTEntry(list.DAQNo, kvp.Key, (byte)kvp.Value.Count)), out _) != CmdResult.OK)
-                                return false;
-                        }
-                    }
                 }
-                else
-                {
-                    foreach (var list in DAQs)
-                    {
-                        if (request(build(new CmdList(CommandCode.CLEAR_DAQ_LIST, list.DAQNo)), out _) != CmdResult.OK)
-                            return false;
-                    }
-                }
-                foreach (var list in DAQs)
+                foreach (var list in lists)
                 {
                     foreach (var kvp in list.ODTs)
                     {
-                        if (request(build(new CmdSetDAQPtr(list.DAQNo, kvp.Key, 0)), out _) != CmdResult.OK)
+                        if (request(build(new CmdAllocateODTEntry(list.DAQNo, kvp.Key, (byte)kvp.Value.Count)), out _) != CmdResult.OK)
                             return false;
-                        foreach (var entry in kvp.Value)
-                        {
-                            if (request(build(new CmdWriteDAQ((byte)entry.Size, entry.AddressExtension, entry.Address)), out _) != CmdResult.OK)
-                                return false;
-                        }
                     }
                 }
-                return true;
             }
+            else
+            {
+                foreach (var list in lists)
+                {
+                    if (request(build(new CmdList(CommandCode.CLEAR_DAQ_LIST, list.DAQNo)), out _) != CmdResult.OK)
+                        return false;
+                }
+            }
+            foreach (var list in lists)
+            {
+                foreach (var kvp in list.ODTs)
+                {
+                    if (request(build(new CmdSetDAQPtr(list.DAQNo, kvp.Key, 0)), out _) != CmdResult.OK)
+                        return false;
+                    foreach (var entry in kvp.Value)
+                    {
+                        if (request(build(new CmdWriteDAQ((byte)entry.Size, entry.AddressExtension, entry.Address)), out _) != CmdResult.OK)
+                            return false;
+                    }
+                }
+            }
+            return true;
         }
 
         /// <summary>
@@ -322,20 +324,20 @@ namespace bravelia.Comm.XCP
         {
             if (!Connected)
                 return false;
+            List<DAQList> lists;
             lock (DAQs)
+                lists = DAQs.ToList();
+            mTimestampValid = false;
+            foreach (var list in lists)
             {
-                mTimestampValid = false;
-                foreach (var list in DAQs)
-                {
-                    list.CycleData = null;
-                    if (request(build(new CmdSetDAQListMode(list.Timestamp ? DAQ_MODE_TIMESTAMP : (byte)0, list.DAQNo, list.EventChannel, list.Prescaler, list.Priority)), out _) != CmdResult.OK)
-                        return false;
-                    if (request(build(new CmdStartStopDAQList(synchronous ? StartStopMode.SELECT : StartStopMode.START, list.DAQNo)), out byte[] data) != CmdResult.OK)
-                        return false;
-                    list.FirstPID = read<RespStartStopDAQList>(data).FirstPID;
-                }
+                list.CycleData = null;
+                if (request(build(new CmdSetDAQListMode(list.Timestamp ? DAQ_MODE_TIMESTAMP : (byte)0, list.DAQNo, list.EventChannel, list.Prescaler, list.Priority)), out _) != CmdResult.OK)
+                    return false;
+                if (request(build(new CmdStartStopDAQList(synchronous ? StartStopMode.SELECT : StartStopMode.START, list.DAQNo)), out byte[] data) != CmdResult.OK)
+                    return false;
+                list.FirstPID = read<RespStartStopDAQList>(data).FirstPID;
             }
-            return !synchronous || DAQs.Count == 0 || request(build(new CmdStartStopSynch(StartStopMode.START)), out _) == CmdResult.OK;
+            return !synchronous || lists.Count == 0 || request(build(new CmdStartStopSynch(StartStopMode.START)), out _) == CmdResult.OK;
         }
 
         public override bool stopMeasurements(bool synchronous)
@@ -344,13 +346,13 @@ namespace bravelia.Comm.XCP
                 return false;
             if (synchronous)
                 return request(build(new CmdStartStopSynch(StartStopMode.STOP)), out _) == CmdResult.OK;
+            List<DAQList> lists;
             lock (DAQs)
+                lists = DAQs.ToList();
+            foreach (var list in lists)
             {
-                foreach (var list in DAQs)
-                {
-                    if (request(build(new CmdStartStopDAQList(StartStopMode.STOP, list.DAQNo)), out _) != CmdResult.OK)
-                        return false;
-                }
+                if (request(build(new CmdStartStopDAQList(StartStopMode.STOP, list.DAQNo)), out _) != CmdResult.OK)
+                    return false;
             }
             return true;
         }
