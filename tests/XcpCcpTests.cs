@@ -48,6 +48,8 @@ namespace Tests
 
             public EventHandler<XCPErrorArgs> OnError { set { mOnError = value; } }
 
+            public bool writeLists(bool dynamic) => writeDAQLists(dynamic);
+
             public void setDAQInfo(DAQKeyByte key, DAQTimestampMode tsMode, ushort maxDTO, byte maxEntrySize = 0)
             {
                 mMaxDTO = maxDTO;
@@ -286,6 +288,18 @@ namespace Tests
             // Another event gets its own list.
             Assert.NotNull(m.addToLayout(6, 3, 3, 0, 0x4000, 0, 8, 0));
             Assert.Equal(2, m.DAQs.Count);
+
+            // Written dynamically: free, allocate lists, ODTs and entries, then point and write.
+            Assert.True(m.writeLists(true));
+            var codes = m.Sent.Select(p => (CommandCode)p[0]).ToList();
+            Assert.Equal(new[] { CommandCode.FREE_DAQ, CommandCode.ALLOC_DAQ, CommandCode.ALLOC_ODT, CommandCode.ALLOC_ODT }, codes.Take(4).ToArray());
+            Assert.Equal(5, codes.Count(c => c == CommandCode.ALLOC_ODT_ENTRY));
+            Assert.Equal(new byte[] { (byte)CommandCode.ALLOC_ODT, 0, 5, 0, 3 }, m.Sent[2]);
+            Assert.Equal(new byte[] { (byte)CommandCode.ALLOC_ODT_ENTRY, 0, 5, 0, 1, 2 }, m.Sent[5]);
+            int ptr = codes.IndexOf(CommandCode.SET_DAQ_PTR);
+            Assert.Equal(new byte[] { (byte)CommandCode.SET_DAQ_PTR, 0, 5, 0, 0, 0 }, m.Sent[ptr]);
+            Assert.Equal(new byte[] { (byte)CommandCode.WRITE_DAQ, 0xFF, 2, 0, 0x00, 0x10, 0, 0 }, m.Sent[ptr + 1]);
+            Assert.Equal(7, codes.Count(c => c == CommandCode.WRITE_DAQ));
         }
 
         [Fact]
@@ -336,10 +350,20 @@ namespace Tests
             public override int onReceive(out CANFrame frame) { frame = null; return -1; }
         }
 
-        static A2LParser parseTestA2L()
+        /// <summary>
+        /// The test A2L, its XCP on TCP port replaced by tcpPort when given.
+        /// </summary>
+        static A2LParser parseTestA2L(int tcpPort = 0)
         {
+            string path = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "A2L", "test.a2l");
+            if (tcpPort != 0)
+            {
+                string copy = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "A2L", "test_xcp_tcp.a2l");
+                System.IO.File.WriteAllText(copy, System.IO.File.ReadAllText(path).Replace("XCP_ON_TCP_IP 0x0100 5555", "XCP_ON_TCP_IP 0x0100 " + tcpPort));
+                path = copy;
+            }
             var parser = new A2LParser();
-            parser.parse(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "A2L", "test.a2l"), false, System.Text.Encoding.UTF8, true);
+            parser.parse(path, false, System.Text.Encoding.UTF8, true);
             return parser;
         }
 
@@ -426,12 +450,13 @@ namespace Tests
         [Fact]
         public void XcpOnTcp_AutoConnectReadsTheSlaveBeforeReportingTheConnection()
         {
-            using (var parser = parseTestA2L())
+            // The slave listens on a free port, which the A2L then names.
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            using (var parser = parseTestA2L(((System.Net.IPEndPoint)listener.LocalEndpoint).Port))
             {
                 var tcp = parser.Project.getNode<A2LMODULE>().getXCPInterfaces().OfType<A2LXCP_ON_TCP_IP>().First();
                 tcp.getSettings(out var pl, out _, out _, out var daq, out _);
-                var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, tcp.Port);
-                listener.Start();
                 var commands = new List<CommandCode>();
                 // The slave side: reassembles the stream and answers each command with the
                 // counter it came with.
