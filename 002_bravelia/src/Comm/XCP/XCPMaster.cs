@@ -88,7 +88,6 @@ namespace bravelia.Comm.XCP
                 mMaxCTO = protocolLayer.MaxCTO;
                 mMaxDTO = protocolLayer.MaxDTO;
             }
-            ConnectBehaviour = behaviour;
         }
 
         public XCPMaster(ConnectBehaviourType behaviour, ICANProvider canProvider, A2LXCP_ON_CAN xcpOnCan, A2LXCP_PROTOCOL_LAYER protocolLayer, A2LXCP_DAQ daq,
@@ -97,6 +96,7 @@ namespace bravelia.Comm.XCP
         {
             mCanProvider = canProvider;
             mCanFD = xcpOnCan?.getNode<A2LXCP_CAN_FD>();
+            ConnectBehaviour = behaviour;
         }
 
         public XCPMaster(ConnectBehaviourType behaviour, A2LXCP_ON_ETHERNET ethernet, A2LXCP_PROTOCOL_LAYER protocolLayer, A2LXCP_DAQ daq,
@@ -106,6 +106,7 @@ namespace bravelia.Comm.XCP
             Address = IPAddress.TryParse(ethernet.Address ?? string.Empty, out IPAddress ip) ? ip
                 : ethernet.Address != null ? Dns.GetHostAddresses(ethernet.Address).First(a => a.AddressFamily == AddressFamily.InterNetwork)
                 : IPAddress.Loopback;
+            ConnectBehaviour = behaviour;
         }
 
         public XCPMaster(ConnectBehaviourType behaviour, A2LXCP_ON_SxI sxi, A2LXCP_PROTOCOL_LAYER protocolLayer, A2LXCP_DAQ daq, ISxIProvider sxiProvider,
@@ -113,6 +114,7 @@ namespace bravelia.Comm.XCP
             : this(behaviour, XCPType.SXI, sxi, protocolLayer, daq, stateChanged, onEvent, onServiceRequest, onError)
         {
             mSxIProvider = sxiProvider;
+            ConnectBehaviour = behaviour;
         }
 
         #region Connection
