@@ -88,7 +88,6 @@ namespace bravelia.Comm.XCP
                 mMaxCTO = protocolLayer.MaxCTO;
                 mMaxDTO = protocolLayer.MaxDTO;
             }
-            ConnectBehaviour = behaviour;
         }
 
         public XCPMaster(ConnectBehaviourType behaviour, ICANProvider canProvider, A2LXCP_ON_CAN xcpOnCan, A2LXCP_PROTOCOL_LAYER protocolLayer, A2LXCP_DAQ daq,
@@ -97,6 +96,7 @@ namespace bravelia.Comm.XCP
         {
             mCanProvider = canProvider;
             mCanFD = xcpOnCan?.getNode<A2LXCP_CAN_FD>();
+            ConnectBehaviour = behaviour;
         }
 
         public XCPMaster(ConnectBehaviourType behaviour, A2LXCP_ON_ETHERNET ethernet, A2LXCP_PROTOCOL_LAYER protocolLayer, A2LXCP_DAQ daq,
@@ -106,6 +106,7 @@ namespace bravelia.Comm.XCP
             Address = IPAddress.TryParse(ethernet.Address ?? string.Empty, out IPAddress ip) ? ip
                 : ethernet.Address != null ? Dns.GetHostAddresses(ethernet.Address).First(a => a.AddressFamily == AddressFamily.InterNetwork)
                 : IPAddress.Loopback;
+            ConnectBehaviour = behaviour;
         }
 
         public XCPMaster(ConnectBehaviourType behaviour, A2LXCP_ON_SxI sxi, A2LXCP_PROTOCOL_LAYER protocolLayer, A2LXCP_DAQ daq, ISxIProvider sxiProvider,
@@ -113,6 +114,7 @@ namespace bravelia.Comm.XCP
             : this(behaviour, XCPType.SXI, sxi, protocolLayer, daq, stateChanged, onEvent, onServiceRequest, onError)
         {
             mSxIProvider = sxiProvider;
+            ConnectBehaviour = behaviour;
         }
 
         #region Connection
@@ -126,11 +128,14 @@ namespace bravelia.Comm.XCP
             get { return mConnectBehaviour; }
             set
             {
-                mConnectBehaviour = value;
-                if ((value & ConnectBehaviourType.AUTOCONNECT_DISCONNECT) != 0 && mConnectThread == null)
+                lock (mConnectSignal)
                 {
-                    mConnectThread = new Thread(connectLoop) { IsBackground = true, Name = "XCP connect" };
-                    mConnectThread.Start();
+                    mConnectBehaviour = value;
+                    if ((value & ConnectBehaviourType.AUTOCONNECT_DISCONNECT) != 0 && mConnectThread == null)
+                    {
+                        mConnectThread = new Thread(connectLoop) { IsBackground = true, Name = "XCP connect" };
+                        mConnectThread.Start();
+                    }
                 }
                 mConnectSignal.Set();
             }
@@ -140,8 +145,16 @@ namespace bravelia.Comm.XCP
         {
             try
             {
-                while (!mDisposed && (mConnectBehaviour & ConnectBehaviourType.AUTOCONNECT_DISCONNECT) != 0)
+                while (true)
                 {
+                    lock (mConnectSignal)
+                    {
+                        if (mDisposed || (mConnectBehaviour & ConnectBehaviourType.AUTOCONNECT_DISCONNECT) == 0)
+                        {
+                            mConnectThread = null;
+                            return;
+                        }
+                    }
                     if (!Connected)
                         connectAndSetup();
                     else if (readStatus() == CmdResult.ERR_TIMEOUT)
@@ -156,10 +169,8 @@ namespace bravelia.Comm.XCP
             catch (Exception ex)
             {
                 log.Error("XCP connect", ex);
-            }
-            finally
-            {
-                mConnectThread = null;
+                lock (mConnectSignal)
+                    mConnectThread = null;
             }
         }
 
@@ -433,9 +444,9 @@ namespace bravelia.Comm.XCP
                         break;
                     }
                 }
-                if (Connected)
-                    writeDAQLists(mDAQ?.isDAQDynamic() == true);
             }
+            if (Connected)
+                writeDAQLists(mDAQ?.isDAQDynamic() == true);
         }
 
         /// <summary>
