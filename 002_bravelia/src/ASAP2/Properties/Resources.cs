@@ -6,8 +6,8 @@ namespace bravelia.ASAP2.Properties
     public static class Resources
     {
         public static string strDataFileFilter => "Intel-HEX files (*.hex)|*.hex|Motorola S-Record files (*.s19)|*.s19|All files (*.*)|*.*";
-        public static string strCalImportFileFilter => "DCM files (*.dcm)|*.dcm|PAR files (*.par)|*.par|Matlab files (*.m)|*.m|CDF files (*.cdfx)|*.cdfx|All files (*.*)|*.*";
-        public static string strCalExportFileFilter => "DCM files (*.dcm)|*.dcm|PAR files (*.par)|*.par|Matlab files (*.m)|*.m|CDF files (*.cdfx)|*.cdfx";
+        public static string strCalImportFileFilter => "DCM files (*.dcm)|*.dcm|PAR files (*.par)|*.par|Matlab files (*.m)|*.m|CDF files (*.cdf)|*.cdf|All files (*.*)|*.*";
+        public static string strCalExportFileFilter => "DCM files (*.dcm)|*.dcm|PAR files (*.par)|*.par|Matlab files (*.m)|*.m|CDF files (*.cdf)|*.cdf";
         public static string strHexExt => ".hex";
         public static string strs19Ext => ".s19";
         public static string strErrFmtStr => "Invalid format: {0}";
