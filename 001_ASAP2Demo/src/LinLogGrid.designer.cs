@@ -85,7 +85,7 @@ internal sealed class LinLogGrid : LogViewControl {
 
     Controls.Add(grid);
     Properties.Settings.Default.PropertyChanged += Default_PropertyChanged;
-    bravelia.ASAP2If.Properties.Settings.Default.PropertyChanged += Default_PropertyChanged;
+    bravelia.ASAP2.Properties.Settings.Default.PropertyChanged += Default_PropertyChanged;
   }
 
   private void Default_PropertyChanged(object sender, PropertyChangedEventArgs e) {
@@ -183,7 +183,7 @@ internal sealed class LinLogGrid : LogViewControl {
 
   protected override void Dispose(bool disposing) {
     Properties.Settings.Default.PropertyChanged -= Default_PropertyChanged;
-    bravelia.ASAP2If.Properties.Settings.Default.PropertyChanged -= Default_PropertyChanged;
+    bravelia.ASAP2.Properties.Settings.Default.PropertyChanged -= Default_PropertyChanged;
     if (disposing && components != null) {
       components.Dispose();
     }

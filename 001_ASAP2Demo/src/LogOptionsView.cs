@@ -27,7 +27,7 @@ sealed class LogOptionsView : UserControl, IOptionView {
         this.tbLogPath.Text = ASAP2Demo.Properties.Settings.Default.LogFramesFilePath;
         // Clamped to the control's 3 to 8 range, since an out-of-range Value throws; 12 becomes 8,
         // 0 becomes 3.
-        this.nudTimeDecimals.Value = Math.Min(Math.Max(bravelia.ASAP2If.Properties.Settings.Default.LogTimeDecimalCount, 3), 8);
+        this.nudTimeDecimals.Value = Math.Min(Math.Max(bravelia.ASAP2.Properties.Settings.Default.LogTimeDecimalCount, 3), 8);
         this.cbTimeFmt.Items.AddRange(EnumDescConverter.GetDescriptions<ObjectFlagsType>());
         this.cbTimeFmt.SelectedItem = EnumDescConverter.GetDescription<ObjectFlagsType>(ASAP2Demo.Properties.Settings.Default.BLFTimeFmt);
         this.cbRecordFmt.Items.AddRange(EnumDescConverter.GetDescriptions<LogFileFormat>());
@@ -75,7 +75,7 @@ sealed class LogOptionsView : UserControl, IOptionView {
     void IOptionView.apply() {
         // Writes to the in-memory settings only; this method never calls Save.
         ASAP2Demo.Properties.Settings.Default.LogFramesFilePath = this.tbLogPath.Text;
-        bravelia.ASAP2If.Properties.Settings.Default.LogTimeDecimalCount = (int)this.nudTimeDecimals.Value;
+        bravelia.ASAP2.Properties.Settings.Default.LogTimeDecimalCount = (int)this.nudTimeDecimals.Value;
         ASAP2Demo.Properties.Settings.Default.CANRecordToFmt = EnumDescConverter.GetValue<LogFileFormat>((string)this.cbRecordFmt.SelectedItem);
         ASAP2Demo.Properties.Settings.Default.BLFTimeFmt = EnumDescConverter.GetValue<ObjectFlagsType>((string)this.cbTimeFmt.SelectedItem);
         ASAP2Demo.Properties.Settings.Default.BLFDescription = this.tbConfigDesc.Text;

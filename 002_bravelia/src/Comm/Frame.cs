@@ -33,7 +33,7 @@ namespace bravelia.Comm
         /// </summary>
         public string getTimeStr(double offset = 0)
         {
-            return (Timestamp - offset).ToString("F4", CultureInfo.InvariantCulture);
+            return (Timestamp - offset).ToString("F" + ASAP2.Properties.Settings.Default.LogTimeDecimalCount, CultureInfo.InvariantCulture);
         }
 
         /// <summary>

@@ -26,6 +26,16 @@ namespace bravelia.ASAP2.Properties
             set { this[nameof(DoIPV4BroadcastMask)] = value; }
         }
 
+        /// <summary>
+        /// Decimals of the frame log times (seconds).
+        /// </summary>
+        [UserScopedSetting, DefaultSettingValue("4")]
+        public int LogTimeDecimalCount
+        {
+            get { return (int)this[nameof(LogTimeDecimalCount)]; }
+            set { this[nameof(LogTimeDecimalCount)] = value; }
+        }
+
         [UserScopedSetting, DefaultSettingValue("False")]
         public bool RefreshCharacteristics
         {
