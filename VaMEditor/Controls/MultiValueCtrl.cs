@@ -253,16 +253,10 @@ namespace bravelia.VaMEditor.Controls
             }
             else
                 method = Characteristic.RefCompuMethod;
-            method = method ?? A2LCOMPU_METHOD.mDefaultCompuMethod;
-
-            if (!parse(text, method, out double value))
+            if (!ValueInput.parse(text, Format, method, out double value))
                 return false;
-            // The limits are physical: a raw entry is converted first, as stepping a value does.
-            bool numeric = method.ConversionType != CONVERSION_TYPE.TAB_VERB && method.ConversionType != CONVERSION_TYPE.TAB_NOINTP;
-            double raw = Format == ValueObjectFormat.Physical && numeric ? method.toRaw(value) : value;
-            double phys = method.toPhysical(raw);
             Tuple<double, double> limits = limitsOf(row, column);
-            if (double.IsNaN(phys) || phys < limits.Item1 || phys > limits.Item2)
+            if (!ValueInput.isInLimits(value, Format, method, limits.Item1, limits.Item2))
                 return false;
 
             int[] indices = null;
@@ -282,49 +276,6 @@ namespace bravelia.VaMEditor.Controls
                 CharacteristicValue.setValue(dataFile, mValue, indices);
             OnDataChanged?.Invoke(this, EventArgs.Empty);
             return true;
-        }
-
-        bool parse(string text, A2LCOMPU_METHOD method, out double value)
-        {
-            text = (text ?? string.Empty).Trim();
-            value = double.NaN;
-            try
-            {
-                switch (Format)
-                {
-                    case ValueObjectFormat.RawHex:
-                        if (text.StartsWith("0x", StringComparison.OrdinalIgnoreCase))
-                            text = text.Substring(2);
-                        value = ulong.Parse(text, NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture);
-                        return true;
-                    case ValueObjectFormat.RawBin:
-                        value = Convert.ToUInt64(text, 2);
-                        return true;
-                }
-            }
-            catch (Exception)
-            {
-                return false;
-            }
-            if (double.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out value) || double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
-                return true;
-            // A verbal table's text gives its raw value.
-            try
-            {
-                switch (method.RefCompuTab)
-                {
-                    case A2LCOMPU_VTAB vtab:
-                        value = vtab.toRaw(text);
-                        return !double.IsNaN(value);
-                    case A2LCOMPU_VTAB_RANGE vtabRange:
-                        value = vtabRange.toRaw(text);
-                        return !double.IsNaN(value);
-                }
-            }
-            catch (Exception)
-            {
-            }
-            return false;
         }
 
         void grid_SelectionChanged(object sender, EventArgs e)

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using bravelia.ASAP2;
 using bravelia.Helpers;
+using bravelia.VaMEditor.Controls;
 
 namespace ASAP2Demo.CreateAndEdit
 {
