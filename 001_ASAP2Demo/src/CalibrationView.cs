@@ -313,7 +313,7 @@ sealed partial class CalibrationView : UserControl, IDataProviderCtrl
             Settings.Default.OnlineMeasuring = true;
     }
 
-    internal double GetMeasurementValue(A2LMEASUREMENT q, ValueObjectFormat valueFormat, int scalarIndex, int arrayIndex)
+    public double GetMeasurementValue(A2LMEASUREMENT q, ValueObjectFormat valueFormat, int scalarIndex, int arrayIndex)
     {
         if (Project.Master is null)
             return double.NaN;
@@ -1469,7 +1469,7 @@ sealed partial class CalibrationView : UserControl, IDataProviderCtrl
         }
     }
 
-    internal IDataFile GetDataFile() => m_DataFile;
+    public IDataFile GetDataFile() => m_DataFile;
 
     void Calibrate_IntervalTick(object sender, EventArgs e)
     {
