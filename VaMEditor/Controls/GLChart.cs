@@ -92,7 +92,7 @@ namespace bravelia.VaMEditor.Controls
 
     /// <summary>
     /// The plot area of the charts and the scope, drawn with GDI+: a grid, the time axis at the
-    /// bottom, the value axis of the selected series at the left, and the series in the window
+    /// bottom (seconds), the value axis of the selected series at the left, and the series in the window
     /// XMin..XMax, each in its own color (getColor) and its own value range. Padding leaves the
     /// room for the labels.
     /// </summary>
@@ -144,7 +144,7 @@ namespace bravelia.VaMEditor.Controls
                     int y = plot.Bottom - i * plot.Height / ticks;
                     g.DrawLine(grid, x, plot.Top, x, plot.Bottom);
                     g.DrawLine(grid, plot.Left, y, plot.Right, y);
-                    string xText = GLChart.SecondsToStr(XMin + i * (XMax - XMin) / ticks, true);
+                    string xText = (XMin + i * (XMax - XMin) / ticks).ToString("0.###", CultureInfo.CurrentCulture);
                     SizeF xs = g.MeasureString(xText, Font);
                     g.DrawString(xText, Font, text, x - xs.Width / 2, plot.Bottom + 2);
                     if (selected != null)
