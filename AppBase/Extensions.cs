@@ -121,18 +121,46 @@ namespace AppBase
         [DllImport("user32.dll", EntryPoint = "RemoveClipboardFormatListener", SetLastError = true)]
         private static extern bool nativeRemoveClipboardFormatListener(IntPtr hwnd);
 
+        private static readonly System.Collections.Generic.Dictionary<IntPtr, Timer> clipboardPolls = new System.Collections.Generic.Dictionary<IntPtr, Timer>();
+
         /// <summary>
         /// Has WM_CLIPBOARDUPDATE sent to the window on each clipboard change. Where there is no
-        /// user32 (Mono on Linux) the window is not told.
+        /// user32 (Mono on Linux) a timer looks at the clipboard's text twice a second and hands
+        /// the window the message when the text changed.
         /// </summary>
         public static bool AddClipboardFormatListener(this IntPtr hwnd)
         {
             try { return nativeAddClipboardFormatListener(hwnd); }
-            catch (Exception ex) when (ex is DllNotFoundException || ex is EntryPointNotFoundException) { return false; }
+            catch (Exception ex) when (ex is DllNotFoundException || ex is EntryPointNotFoundException)
+            {
+                var window = Control.FromHandle(hwnd);
+                if (window == null || clipboardPolls.ContainsKey(hwnd))
+                    return false;
+                string last = SafeClipboard.GetText();
+                var wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
+                var timer = new Timer { Interval = 500 };
+                timer.Tick += (s, e) =>
+                {
+                    string text = SafeClipboard.GetText();
+                    if (text == last)
+                        return;
+                    last = text;
+                    wndProc.Invoke(window, new object[] { Message.Create(hwnd, NativeConstants.WM_CLIPBOARDUPDATE, IntPtr.Zero, IntPtr.Zero) });
+                };
+                clipboardPolls[hwnd] = timer;
+                timer.Start();
+                return true;
+            }
         }
 
         public static bool RemoveClipboardFormatListener(this IntPtr hwnd)
         {
+            if (clipboardPolls.TryGetValue(hwnd, out var timer))
+            {
+                clipboardPolls.Remove(hwnd);
+                timer.Dispose();
+                return true;
+            }
             try { return nativeRemoveClipboardFormatListener(hwnd); }
             catch (Exception ex) when (ex is DllNotFoundException || ex is EntryPointNotFoundException) { return false; }
         }

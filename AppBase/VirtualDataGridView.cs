@@ -264,6 +264,11 @@ namespace AppBase
         /// </summary>
         public string SearchPattern { get; set; }
 
+        /// <summary>
+        /// True marks the pattern anywhere in a text, false only at its start.
+        /// </summary>
+        public bool SearchModeContainsOnly { get; set; }
+
         public T[] getSelectedEntries(out int firstIndex) => getSelectedEntries(RowData, out firstIndex);
 
         /// <summary>
@@ -369,7 +374,7 @@ namespace AppBase
             if (!string.IsNullOrEmpty(SearchPattern) && !string.IsNullOrEmpty(text))
             {
                 int at = text.IndexOf(SearchPattern, StringComparison.CurrentCultureIgnoreCase);
-                if (at >= 0 && (flags & (TextFormatFlags.Right | TextFormatFlags.HorizontalCenter)) == 0)
+                if ((at == 0 || at > 0 && SearchModeContainsOnly) && (flags & (TextFormatFlags.Right | TextFormatFlags.HorizontalCenter)) == 0)
                 {
                     int left = TextRenderer.MeasureText(e.Graphics, text.Substring(0, at), e.CellStyle.Font, content.Size, TextFormatFlags.NoPadding | TextFormatFlags.NoPrefix).Width;
                     int width = TextRenderer.MeasureText(e.Graphics, text.Substring(at, SearchPattern.Length), e.CellStyle.Font, content.Size, TextFormatFlags.NoPadding | TextFormatFlags.NoPrefix).Width;

@@ -17,6 +17,14 @@ namespace AppBase.TaskDialog
     }
 
     /// <summary>
+    /// The buttons of a task dialog message.
+    /// </summary>
+    public enum eButtons
+    {
+        OK,
+    }
+
+    /// <summary>
     /// Task dialogs: a main instruction with content, expanded information and footer, a choice
     /// between command buttons or radio buttons, and a verification check box ("don't ask
     /// again"). Choices are given as one text, separated by '|'.
@@ -71,6 +79,15 @@ namespace AppBase.TaskDialog
                 }
                 return dlg.Run(owner);
             }
+        }
+
+        /// <summary>
+        /// A message: main instruction, content and the given buttons.
+        /// </summary>
+        public static DialogResult MessageBox(IWin32Window owner, string title, string mainInstruction, string content, eButtons buttons, eIcons icon)
+        {
+            using (var dlg = new TaskDialogForm(title, mainInstruction, content, null, null, null, icon, eIcons.NoIcon, DialogForm.ButtonsType.OK))
+                return dlg.ShowDialog(owner);
         }
 
         private static string[] split(string choices) => string.IsNullOrEmpty(choices) ? new string[0] : choices.Split('|');

@@ -245,7 +245,7 @@ namespace ASAP2Demo.XCP
                     this.mPutSeed.ForeColor = Color.Red;
                     CommonTaskDialog.MessageBox(this, "Seed & Key", 
                         String.Format(Resources.strFailedToUseSeedKey, Path.GetFileName(Properties.Settings.Default.SeedAndKeyPathXCP)),
-                        e.Message, eButtons.OK, eIcons.TD_ERROR_ICON);
+                        e.Message, eButtons.OK, eIcons.Error);
                 }
             }
             switch (mMaster)
@@ -723,7 +723,7 @@ namespace ASAP2Demo.XCP
                 this.mPutSeed.ForeColor = Color.Red;
                 CommonTaskDialog.MessageBox(this, loadFileDlg.Title, 
                     String.Format(Resources.strFailedToUseSeedKey, Path.GetFileName(loadFileDlg.FileName)),
-                    e.Message, eButtons.OK, eIcons.TD_ERROR_ICON);
+                    e.Message, eButtons.OK, eIcons.Error);
             }
         }
         void onCompareTab(System.Object inSender, System.EventArgs inEventArgs)
