@@ -6,7 +6,7 @@ using System.Windows.Forms;
 namespace AppBase
 {
     /// <summary>
-    /// A numeric up-down whose value is kept inside Minimum..Maximum when the bounds change.
+    /// The numeric up-down of the screens (decimal or hexadecimal entry).
     /// </summary>
     public class ExNumericUpDown : NumericUpDown
     {
@@ -191,7 +191,7 @@ namespace AppBase
     }
 
     /// <summary>
-    /// A property grid that names the shown object in its caption and draws values in
+    /// A property grid that is told the name of the shown object and draws values in
     /// <see cref="ViewForeColor"/>.
     /// </summary>
     public class ExPropertyGrid : PropertyGrid
@@ -208,7 +208,8 @@ namespace AppBase
         public string ObjectName { get; private set; }
 
         /// <summary>
-        /// Names the shown object; extra (an image or values) is kept for the caption.
+        /// Names the shown object (its accessible name); extra is an image or value list of the
+        /// caller's that the grid does not show.
         /// </summary>
         public void setObjectName(string name, object extra = null)
         {
@@ -218,11 +219,21 @@ namespace AppBase
     }
 
     /// <summary>
-    /// A tab control with coloured tab texts and a context menu of its own for the tab headers.
+    /// A tab control with coloured tab texts (when owner-drawn) and a context menu of its own
+    /// for the tab headers.
     /// </summary>
     public class ExTabControl : TabControl
     {
         private Color tabForeColor = SystemColors.ControlText;
+
+        /// <summary>
+        /// True draws the tab headers here, in <see cref="TabForeColor"/>.
+        /// </summary>
+        public bool OwnerDraw
+        {
+            get => DrawMode == TabDrawMode.OwnerDrawFixed;
+            set => DrawMode = value ? TabDrawMode.OwnerDrawFixed : TabDrawMode.Normal;
+        }
 
         public Color TabForeColor
         {
@@ -255,8 +266,9 @@ namespace AppBase
 
         protected override void OnDrawItem(DrawItemEventArgs e)
         {
-            base.OnDrawItem(e);
+            e.Graphics.FillRectangle(e.Index == SelectedIndex ? SystemBrushes.Window : SystemBrushes.Control, e.Bounds);
             TextRenderer.DrawText(e.Graphics, TabPages[e.Index].Text, Font, e.Bounds, tabForeColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+            base.OnDrawItem(e);
         }
     }
 

@@ -255,7 +255,8 @@ namespace AppBase
 
     /// <summary>
     /// A filtered column whose cells show a check box before their text, for rows that are
-    /// <see cref="IDataGridViewRowDataChecked"/>; the owner-drawn grid draws and toggles it.
+    /// <see cref="IDataGridViewRowDataChecked"/>; the owner-drawn grid draws it, the grid's owner
+    /// toggles it on a click.
     /// </summary>
     public class FilteredCheckBoxColumn : FilteredTextBoxColumn
     {
