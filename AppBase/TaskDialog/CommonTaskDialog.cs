@@ -27,7 +27,7 @@ namespace AppBase.TaskDialog
     /// <summary>
     /// Task dialogs: a main instruction with content, expanded information and footer, a choice
     /// between command buttons or radio buttons, and a verification check box ("don't ask
-    /// again"). Choices are given as one text, separated by '|'.
+    /// again"). Choices are given as one text: commands separated by ";;", radio buttons by '|'.
     /// </summary>
     public static class CommonTaskDialog
     {
@@ -45,7 +45,7 @@ namespace AppBase.TaskDialog
             using (var dlg = new TaskDialogForm(title, mainInstruction, content, expandedInfo, footer, verificationText, mainIcon, footerIcon,
                 showCancelButton ? DialogForm.ButtonsType.Cancel : DialogForm.ButtonsType.None))
             {
-                var choices = split(commandButtons);
+                var choices = split(commandButtons, ";;");
                 for (int i = 0; i < choices.Length; i++)
                 {
                     int index = i;
@@ -68,7 +68,7 @@ namespace AppBase.TaskDialog
             using (var dlg = new TaskDialogForm(title, mainInstruction, content, expandedInfo, footer, verificationText, mainIcon, footerIcon,
                 DialogForm.ButtonsType.OK | DialogForm.ButtonsType.Cancel))
             {
-                var choices = split(radioButtons);
+                var choices = split(radioButtons, "|");
                 dlg.Result = defaultIndex < choices.Length ? defaultIndex : -1;
                 for (int i = 0; i < choices.Length; i++)
                 {
@@ -90,7 +90,8 @@ namespace AppBase.TaskDialog
                 return dlg.ShowDialog(owner);
         }
 
-        private static string[] split(string choices) => string.IsNullOrEmpty(choices) ? new string[0] : choices.Split('|');
+        private static string[] split(string choices, string separator) =>
+            string.IsNullOrEmpty(choices) ? new string[0] : choices.Split(new[] { separator }, StringSplitOptions.None);
 
         internal static Image image(eIcons icon)
         {
