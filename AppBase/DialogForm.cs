@@ -47,6 +47,8 @@ namespace AppBase
         private readonly Panel footer;
         private ButtonsType buttonsType;
         private bool disabledButtons;
+        private bool showHeader;
+        private bool showFooter = true;
 
         /// <summary>
         /// Shows validation errors beside the controls.
@@ -73,6 +75,7 @@ namespace AppBase
             headerLabel = new Label { Dock = DockStyle.Top, Height = 20, Font = new Font(Font, FontStyle.Bold), Padding = new Padding(4, 4, 0, 0) };
             descriptionLabel = new Label { Dock = DockStyle.Fill, Padding = new Padding(12, 2, 0, 0) };
             headerPanel = new Panel { Dock = DockStyle.Top, Height = 56, BackColor = SystemColors.Window, Visible = showHeader };
+            this.showHeader = showHeader;
             headerPanel.Controls.Add(descriptionLabel);
             headerPanel.Controls.Add(headerLabel);
             headerPanel.Controls.Add(headerImage);
@@ -167,15 +170,20 @@ namespace AppBase
 
         public bool ShowHeader
         {
-            get => headerPanel.Visible;
-            set => headerPanel.Visible = value;
+            get => showHeader;
+            set => headerPanel.Visible = showHeader = value;
         }
 
         public bool ShowFooter
         {
-            get => footer.Visible;
-            set => footer.Visible = value;
+            get => showFooter;
+            set => footer.Visible = showFooter = value;
         }
+
+        /// <summary>
+        /// The height header and footer take (those shown).
+        /// </summary>
+        internal int frameHeight => (showHeader ? headerPanel.Height : 0) + (showFooter ? footer.Height : 0);
 
         public Image HeaderImage
         {

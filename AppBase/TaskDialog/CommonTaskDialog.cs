@@ -87,7 +87,10 @@ namespace AppBase.TaskDialog
         public static DialogResult MessageBox(IWin32Window owner, string title, string mainInstruction, string content, eButtons buttons, eIcons icon)
         {
             using (var dlg = new TaskDialogForm(title, mainInstruction, content, null, null, null, icon, eIcons.NoIcon, DialogForm.ButtonsType.OK))
-                return dlg.ShowDialog(owner);
+            {
+                dlg.Run(owner);
+                return dlg.DialogResult;
+            }
         }
 
         private static string[] split(string choices, string separator) =>
@@ -106,51 +109,65 @@ namespace AppBase.TaskDialog
         }
 
         /// <summary>
-        /// The form of a task dialog: the choices stack between header and footer texts.
+        /// The form of a task dialog: the choices stack between header and footer texts; the
+        /// form takes the height they need.
         /// </summary>
         private sealed class TaskDialogForm : DialogForm
         {
-            private readonly Panel choicePanel = new Panel { Dock = DockStyle.Top, AutoSize = true, Padding = new Padding(12, 6, 12, 6) };
-            private readonly CheckBox verification;
+            private readonly FlowLayoutPanel body = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.TopDown, WrapContents = false, AutoScroll = true, Padding = new Padding(12, 6, 12, 6) };
+            private readonly string expandedInfo, footer, verificationText;
+            private readonly eIcons footerIcon;
+            private CheckBox verification;
 
             internal int Result = -1;
 
             internal TaskDialogForm(string title, string mainInstruction, string content, string expandedInfo, string footer, string verificationText,
                 eIcons mainIcon, eIcons footerIcon, ButtonsType buttons) : base(buttons)
             {
-                SuspendLayout();
                 Text = title;
                 HeaderText = mainInstruction;
                 DescriptionText = content;
                 HeaderImage = image(mainIcon);
-                AutoSize = true;
-                AutoSizeMode = AutoSizeMode.GrowAndShrink;
-                MinimumSize = new Size(360, 0);
-                var body = new Panel { Dock = DockStyle.Fill, AutoSize = true };
-                if (!string.IsNullOrEmpty(footer))
-                    body.Controls.Add(new Label { Text = footer, Image = image(footerIcon), ImageAlign = ContentAlignment.MiddleLeft, TextAlign = ContentAlignment.MiddleLeft,
-                        Dock = DockStyle.Top, AutoSize = true, Padding = new Padding(footerIcon == eIcons.NoIcon ? 12 : 40, 6, 12, 6) });
-                if (!string.IsNullOrEmpty(verificationText))
-                {
-                    verification = new CheckBox { Text = verificationText, AutoSize = true, Dock = DockStyle.Top, Padding = new Padding(12, 3, 12, 3) };
-                    body.Controls.Add(verification);
-                }
-                if (!string.IsNullOrEmpty(expandedInfo))
-                    body.Controls.Add(new Label { Text = expandedInfo, Dock = DockStyle.Top, AutoSize = true, Padding = new Padding(12, 3, 12, 3) });
-                body.Controls.Add(choicePanel);
+                this.expandedInfo = expandedInfo;
+                this.footer = footer;
+                this.footerIcon = footerIcon;
+                this.verificationText = verificationText;
                 Controls.Add(body);
                 Controls.SetChildIndex(body, 0);
-                ResumeLayout(false);
             }
 
             internal void AddChoice(Control choice)
             {
-                choicePanel.Controls.Add(choice);
-                choicePanel.Controls.SetChildIndex(choice, 0);
+                choice.MinimumSize = new Size(380, 0);
+                body.Controls.Add(choice);
             }
 
             internal int Run(IWin32Window owner)
             {
+                if (!string.IsNullOrEmpty(expandedInfo))
+                    body.Controls.Add(new Label { Text = expandedInfo, AutoSize = true, MaximumSize = new Size(380, 0), Margin = new Padding(3, 9, 3, 3) });
+                if (!string.IsNullOrEmpty(verificationText))
+                {
+                    verification = new CheckBox { Text = verificationText, AutoSize = true, Margin = new Padding(3, 9, 3, 3) };
+                    body.Controls.Add(verification);
+                }
+                if (!string.IsNullOrEmpty(footer))
+                {
+                    var line = new FlowLayoutPanel { AutoSize = true, WrapContents = false, Margin = new Padding(3, 9, 3, 3) };
+                    var icon = image(footerIcon);
+                    if (icon != null)
+                        line.Controls.Add(new PictureBox { Image = icon, SizeMode = PictureBoxSizeMode.AutoSize });
+                    line.Controls.Add(new Label { Text = footer, AutoSize = true, MaximumSize = new Size(340, 0), Margin = new Padding(3, 6, 3, 3) });
+                    body.Controls.Add(line);
+                }
+                int height = body.Padding.Vertical, width = 420;
+                foreach (Control c in body.Controls)
+                {
+                    var size = c.GetPreferredSize(new Size(380, 0));
+                    height += size.Height + c.Margin.Vertical;
+                    width = Math.Max(width, size.Width + c.Margin.Horizontal + body.Padding.Horizontal);
+                }
+                ClientSize = new Size(width, Math.Min(600, height + frameHeight));
                 var result = ShowDialog(owner);
                 VerificationChecked = verification?.Checked ?? false;
                 return result == DialogResult.OK ? Result : -1;
