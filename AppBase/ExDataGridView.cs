@@ -149,7 +149,7 @@ namespace AppBase
                 var text = args.FilterContents[key] ?? string.Empty;
                 list.Items.Add(text, hidden == null || !hidden.Contains(text));
             }
-            list.Height = Math.Min(300, Math.Max(1, list.Items.Count) * list.ItemHeight + 4);
+            list.Height = Math.Min(300, Math.Max(1, list.Items.Count) * Math.Max(list.ItemHeight, list.Font.Height + 6) + 4);
             var host = new ToolStripControlHost(list) { AutoSize = false, Size = list.Size };
             var drop = new ToolStripDropDown { Padding = Padding.Empty };
             drop.Items.Add(host);
@@ -181,10 +181,19 @@ namespace AppBase
         protected override void Paint(Graphics graphics, Rectangle clipBounds, Rectangle cellBounds, int rowIndex, DataGridViewElementStates dataGridViewElementState,
             object value, object formattedValue, string errorText, DataGridViewCellStyle cellStyle, DataGridViewAdvancedBorderStyle advancedBorderStyle, DataGridViewPaintParts paintParts)
         {
-            base.Paint(graphics, clipBounds, cellBounds, rowIndex, dataGridViewElementState, value, formattedValue, errorText, cellStyle, advancedBorderStyle, paintParts);
             if (!filterEnabled)
+            {
+                base.Paint(graphics, clipBounds, cellBounds, rowIndex, dataGridViewElementState, value, formattedValue, errorText, cellStyle, advancedBorderStyle, paintParts);
                 return;
+            }
+            // The text and sort glyph take the cell without the button.
             var b = buttonBounds(cellBounds);
+            base.Paint(graphics, clipBounds, new Rectangle(cellBounds.X, cellBounds.Y, cellBounds.Width - b.Width, cellBounds.Height), rowIndex, dataGridViewElementState,
+                value, formattedValue, errorText, cellStyle, advancedBorderStyle, paintParts);
+            using (var back = new SolidBrush(cellStyle.BackColor))
+                graphics.FillRectangle(back, b);
+            graphics.DrawLine(SystemPens.ControlDark, b.Left, b.Top + 3, b.Left, b.Bottom - 4);
+            graphics.DrawLine(SystemPens.ControlDark, b.Left, b.Bottom - 1, b.Right, b.Bottom - 1);
             int cx = b.Left + b.Width / 2, cy = b.Top + b.Height / 2;
             var arrow = new[] { new Point(cx - 4, cy - 2), new Point(cx + 4, cy - 2), new Point(cx, cy + 3) };
             if (OwningColumn?.Tag != null)
@@ -230,6 +239,7 @@ namespace AppBase
         public FilteredTextBoxColumn()
         {
             DefaultHeaderCellType = typeof(FilteredHeaderCell);
+            HeaderCell = new FilteredHeaderCell();
         }
 
         /// <summary>
