@@ -107,6 +107,7 @@ namespace AppBase
             set
             {
                 buttonsType = value;
+                AcceptButton = CancelButton = null;
                 foreach (var b in buttons.Values)
                     b.Dispose();
                 buttons.Clear();
