@@ -31,7 +31,8 @@ namespace bravelia.ASAP2
                 return false;
             try
             {
-                using (var writer = new StreamWriter(fileName, false, Encoding.Default is UTF8Encoding ? new UTF8Encoding(false) : Encoding.Default))
+                Encoding encoding = mEncoding ?? Encoding.Default;
+                using (var writer = new StreamWriter(fileName, false, encoding is UTF8Encoding ? new UTF8Encoding(false) : encoding))
                     write(writer, sortMode, optimize, caseInsensitive, useOriginalVersion);
                 return true;
             }
@@ -115,7 +116,7 @@ namespace bravelia.ASAP2
                 }
                 foreach (A2LNODE child in childs)
                 {
-                    if (!skip.Contains(child))
+                    if (!skip.Contains(child) && !child.IsInstanced)
                         writeNode(writer, child, level + 1, sortMode, skip);
                 }
             }
@@ -183,7 +184,7 @@ namespace bravelia.ASAP2
                     childs.Sort(sortMode == WriterSortMode.ByName ? A2LNODE.sortByName : A2LNODE.sortByTypeAndName);
                 foreach (A2LNODE child in childs)
                 {
-                    if (!skip.Contains(child))
+                    if (!skip.Contains(child) && !child.IsInstanced)
                         writeXmlNode(xml, child, sortMode, skip);
                 }
             }
@@ -234,7 +235,7 @@ namespace bravelia.ASAP2
                 logMessage(null, MessageType.Error, "No PROJECT found in {0}", fileName);
                 return false;
             }
-            Project.register(Project);
+            finishProject();
             return true;
         }
 
