@@ -537,6 +537,23 @@ namespace Tests
                     Assert.True(m.upload(0, 0x8000, 5, out byte[] data));
                     Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, data);
 
+                    // DAQ: list 0 of the A2L (QP_BLOB on 0x7E2) gets nEngine, its first PID 0x10.
+                    var module = parser.Project.getNode<A2LMODULE>();
+                    var nEngine = module.getNodeList<A2LMEASUREMENT>().First(x => x.Name == "nEngine");
+                    bus.Slave = (id, d) => d[0] == (byte)bravelia.Comm.CCP.CommandCode.GET_DAQ_SIZE
+                        ? answer(0x7E1, 0xFF, 0, d[1], 8, 0x10, 0, 0, 0)
+                        : answer(0x7E1, 0xFF, 0, d[1], 0, 0, 0, 0, 0);
+                    lock (bus.Sent) bus.Sent.Clear();
+                    var list = new List<DAQMeasurement> { new DAQMeasurement(nEngine, 0) };
+                    m.configureMeasurements(list);
+                    Assert.Empty(list);
+                    Assert.Equal(new byte[] { 0x14, bus.Sent[0].Item2[1], 0, 0, 0xE2, 0x07, 0, 0 }, bus.Sent[0].Item2);
+                    Assert.Equal(new byte[] { 0x16, bus.Sent[2].Item2[1], 2, 0, 0x00, 0x10, 0x00, 0xD0 }, bus.Sent[2].Item2);
+                    Assert.True(m.startMeasurements(true));
+                    bus.deliver(0x7E2, new byte[] { 0x10, 0xE8, 0x03, 0, 0, 0, 0, 0 });
+                    Assert.True(m.getDAQRawValue(nEngine, out double raw, -1, 0));
+                    Assert.Equal(1000, raw);
+
                     bus.Slave = (id, d) => answer(0x7E1, 0xFF, (byte)bravelia.Comm.CCP.CmdResult.AccessLocked, d[1], 0, 0, 0, 0, 0);
                     Assert.False(m.download(0, 0x18000, new byte[] { 1 }));
                     Assert.Equal(bravelia.Comm.CCP.CmdResult.AccessLocked, m.LastErrorEnum);
