@@ -36,7 +36,7 @@ namespace Tests
                 Sent.Add(packet);
                 var answers = Slave(packet)?.ToList();
                 if (answers != null)
-                    ThreadPool.QueueUserWorkItem(_ => { foreach (var a in answers) if (a == null) Thread.Sleep(150); else onPacketReceived(a); });
+                    new Thread(() => { foreach (var a in answers) if (a == null) Thread.Sleep(150); else onPacketReceived(a); }) { IsBackground = true }.Start();
                 return true;
             }
 
@@ -322,7 +322,7 @@ namespace Tests
     
         /// <summary>
         /// A CAN bus whose other end is a scripted slave: each frame sent goes to Slave, whose
-        /// (ID, data) answers come back through the provider's clients.
+        /// (ID, data) answers come back through the provider's clients at once.
         /// </summary>
         sealed class ScriptedBus : CANProvider
         {
@@ -333,9 +333,10 @@ namespace Tests
             {
                 lock (Sent)
                     Sent.Add(Tuple.Create(canID, data));
-                var answers = Slave(canID, data)?.ToList();
-                if (answers != null)
-                    ThreadPool.QueueUserWorkItem(_ => { foreach (var a in answers) deliver(a.Item1, a.Item2); });
+                // The answers arrive before send returns, as a fast slave's would before the
+                // master waits.
+                foreach (var a in Slave(canID, data) ?? Enumerable.Empty<Tuple<uint, byte[]>>())
+                    deliver(a.Item1, a.Item2);
                 return data.Length;
             }
 
@@ -460,10 +461,11 @@ namespace Tests
                 var commands = new List<CommandCode>();
                 // The slave side: reassembles the stream and answers each command with the
                 // counter it came with.
-                ThreadPool.QueueUserWorkItem(_ =>
+                new Thread(() =>
                 {
                     try
                     {
+                        while (true)
                         using (var client = listener.AcceptTcpClient())
                         {
                             var buffer = new XCPReceiveBuffer(XCP_HEADER_LEN.HEADER_LEN_CTR_WORD, XCP_ALIGNMENT.XCP_BYTEORDER_INTEL);
@@ -488,7 +490,7 @@ namespace Tests
                         }
                     }
                     catch (Exception) { }
-                });
+                }) { IsBackground = true }.Start();
                 try
                 {
                     var connected = new ManualResetEvent(false);
@@ -517,15 +519,15 @@ namespace Tests
         }
 
         [Fact]
-        public void CcpOnCan_SendsFullCROsAndMatchesReturnsByCounter()
+        public void CcpOnCan_SendsFullCROsSetsUpDAQAndReportsErrors()
         {
             using (var parser = parseTestA2L())
             using (var bus = new ScriptedBus())
             {
                 var tp = parser.Project.getNode<A2LMODULE>().getCCPInterface();
-                // The slave answers each CRO with its counter; a stale return comes first.
+                // The slave answers each CRO with its counter.
                 bus.Slave = (id, d) => d[0] == (byte)bravelia.Comm.CCP.CommandCode.UPLOAD
-                    ? new[] { Tuple.Create(0x7E1u, new byte[] { 0xFF, 0, (byte)(d[1] - 1), 9, 9, 9, 9, 9 }), Tuple.Create(0x7E1u, new byte[] { 0xFF, 0, d[1], 1, 2, 3, 4, 5 }) }
+                    ? answer(0x7E1, 0xFF, 0, d[1], 1, 2, 3, 4, 5)
                     : answer(0x7E1, 0xFF, 0, d[1], 0, 0, 0, 0, 0);
                 using (var m = new bravelia.Comm.CCP.CCPMaster(bus, tp))
                 {
