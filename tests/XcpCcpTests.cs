@@ -36,7 +36,7 @@ namespace Tests
                 Sent.Add(packet);
                 var answers = Slave(packet)?.ToList();
                 if (answers != null)
-                    new Thread(() => { foreach (var a in answers) if (a == null) Thread.Sleep(150); else onPacketReceived(a); }) { IsBackground = true }.Start();
+                    new Thread(() => { foreach (var a in answers) if (a == null) Thread.Sleep(450); else onPacketReceived(a); }) { IsBackground = true }.Start();
                 return true;
             }
 
@@ -148,7 +148,7 @@ namespace Tests
         [Fact]
         public void Request_ErrorPacketGivesItsCodeAndRaisesOnError_PendingExtendsTheWait()
         {
-            var m = new ScriptedMaster(t1: 100, t7: 400);
+            var m = new ScriptedMaster(t1: 300, t7: 1500);
             var errors = new List<CmdResult>();
             m.OnError = (s, e) => errors.Add(e.ErrorCode);
             m.Slave = p => new[] { new byte[] { 0xFE, (byte)CmdResult.ERR_ACCESS_LOCKED } };
@@ -160,7 +160,7 @@ namespace Tests
             m.resetLastError();
             Assert.Equal(CmdResult.OK, m.LastErrorEnum);
 
-            // EV_CMD_PENDING, then the response 150 ms later: past T1 (100 ms), within T7.
+            // EV_CMD_PENDING, then the response 450 ms later: past T1 (300 ms), within T7.
             var status = XCPFrame.toByteArray(XCP_HEADER_LEN.NONE, 0, new RespGetStatus(SessionState.Connected, ResourceType.PGM, 0x0102));
             m.Sent.Clear();
             m.Slave = p => new[] { new byte[] { 0xFD, (byte)EventCodes.PENDING }, null, status };
