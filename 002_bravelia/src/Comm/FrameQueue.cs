@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using bravelia.Logging;
 
-namespace bravelia.Comm.LogFile
+namespace bravelia.Comm
 {
     /// <summary>
     /// The log of the last frames of one kind for the log windows, read either whole or as the
@@ -107,13 +107,13 @@ namespace bravelia.Comm.LogFile
 
 namespace bravelia.Comm.CAN
 {
-    public sealed class CANFrameQueue : LogFile.FrameQueue<CANFrame>
+    public sealed class CANFrameQueue : Comm.FrameQueue<CANFrame>
     {
         public static readonly CANFrameQueue Instance = new CANFrameQueue();
         private CANFrameQueue() : base("CANFrames.log") { }
     }
 
-    public sealed class J1939FrameQueue : LogFile.FrameQueue<CANFrame>
+    public sealed class J1939FrameQueue : Comm.FrameQueue<CANFrame>
     {
         public static readonly J1939FrameQueue Instance = new J1939FrameQueue();
         private J1939FrameQueue() : base("J1939Frames.log") { }
@@ -122,7 +122,7 @@ namespace bravelia.Comm.CAN
 
 namespace bravelia.Comm.LIN
 {
-    public sealed class LINFrameQueue : LogFile.FrameQueue<LINFrame>
+    public sealed class LINFrameQueue : Comm.FrameQueue<LINFrame>
     {
         public static readonly LINFrameQueue Instance = new LINFrameQueue();
         private LINFrameQueue() : base("LINFrames.log") { }
@@ -131,7 +131,7 @@ namespace bravelia.Comm.LIN
 
 namespace bravelia.Comm.XCP
 {
-    public sealed class XCPFrameQueue : LogFile.FrameQueue<Frame>
+    public sealed class XCPFrameQueue : Comm.FrameQueue<Frame>
     {
         public static readonly XCPFrameQueue Instance = new XCPFrameQueue();
         private XCPFrameQueue() : base("XCPFrames.log") { }
@@ -140,7 +140,7 @@ namespace bravelia.Comm.XCP
 
 namespace bravelia.Comm.CCP
 {
-    public sealed class CCPFrameQueue : LogFile.FrameQueue<Frame>
+    public sealed class CCPFrameQueue : Comm.FrameQueue<Frame>
     {
         public static readonly CCPFrameQueue Instance = new CCPFrameQueue();
         private CCPFrameQueue() : base("CCPFrames.log") { }
@@ -149,7 +149,7 @@ namespace bravelia.Comm.CCP
 
 namespace bravelia.Diagnose.Comm.UDS
 {
-    public sealed class UDSFrameQueue : bravelia.Comm.LogFile.FrameQueue<bravelia.Comm.Frame>
+    public sealed class UDSFrameQueue : bravelia.Comm.FrameQueue<bravelia.Comm.Frame>
     {
         public static readonly UDSFrameQueue Instance = new UDSFrameQueue();
         private UDSFrameQueue() : base("UDSFrames.log") { }
