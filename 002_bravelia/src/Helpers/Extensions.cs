@@ -125,7 +125,7 @@ namespace bravelia.Helpers
             return address & (~(dataSize - 1));
         }
 
-        public static long getByteLenFromBitLen(long bitLength)
+        public static long getByteLenFromBitLen(this long bitLength)
         {
             // Rounds up to whole bytes. For example, 12 bits gives 2 bytes and 16 bits gives 2
             // bytes.
@@ -606,7 +606,7 @@ namespace bravelia.Helpers
         /// Writes the low size bytes of num with the most significant byte first. For example,
         /// (0x1234, 2) gives {0x12, 0x34}.
         /// </summary>
-        public static byte[] numToArray(long num, int size)
+        public static byte[] numToArray(this long num, int size)
         {
             var array = new byte[size];
             if (BitConverter.IsLittleEndian)
@@ -630,7 +630,7 @@ namespace bravelia.Helpers
         /// <summary>
         /// Reads size bytes from data as big-endian and moves offset forward by size.
         /// </summary>
-        public static long arrayToNum(IList<byte> data, ref int offset, int size)
+        public static long arrayToNum(this IList<byte> data, ref int offset, int size)
         {
             ulong res = 0;
             int i = size - 1;
