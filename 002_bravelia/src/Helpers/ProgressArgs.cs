@@ -13,9 +13,20 @@ namespace bravelia.Helpers
         /// </summary>
         public bool Cancel;
 
+        /// <summary>
+        /// The bytes done so far, for transfers.
+        /// </summary>
+        public readonly long BytesTransferred;
+
         public ProgressArgs(int percent)
         {
             Percent = percent;
+        }
+
+        public ProgressArgs(int percent, long bytesTransferred)
+            : this(percent)
+        {
+            BytesTransferred = bytesTransferred;
         }
     }
 }
