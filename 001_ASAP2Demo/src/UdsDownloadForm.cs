@@ -141,16 +141,16 @@ sealed class UdsDownloadForm : DiagnoseDialogBase
                 // A segment is written only after its download request gets a positive response;
                 // otherwise that row shows the response code and no later segment is tried.
                 var dvd = udsClient.NRC(udsClient.requestDownload(seg, false));
-                if (dvd == NRC.PositiveResponse)
+                if (dvd == NegRespCode.PositiveResponse)
                 {
                     var nrc = udsClient.NRC(udsClient.download(seg, blocksize, wrmb, udsClient_ReceiveResponse));
                     BeginInvoke((Action)delegate
                     {
                         row.Cells[sentColumn.Index].Value = seg.Size.ToString("X8");
-                        row.Cells[resultColumn.Index].Value = nrc == NRC.PositiveResponse ? (object)Results.Ok : nrc;
+                        row.Cells[resultColumn.Index].Value = nrc == NegRespCode.PositiveResponse ? (object)Results.Ok : nrc;
                     });
                     // Stop at the first failed segment; rows after it are not touched.
-                    if (nrc != NRC.PositiveResponse)
+                    if (nrc != NegRespCode.PositiveResponse)
                         break;
                 }
                 else

@@ -42,7 +42,7 @@ sealed class UdsUploadDialog : DiagnoseDialogBase
     // Address and length are later cast to UInt32, so this range keeps the casts lossless.
     this.neLen.Maximum = this.neAddr.Maximum = uint.MaxValue;
 
-    this.cbUDSService.Items.AddRange(new object[] { SID.TransferData, SID.ReadMemByAddress });
+    this.cbUDSService.Items.AddRange(new object[] { SID.TransferData, SID.ReadMemoryByAddress });
 
     // Block size is cast to int when the upload starts.
     this.neBlockSize.Maximum = int.MaxValue;
@@ -87,7 +87,7 @@ sealed class UdsUploadDialog : DiagnoseDialogBase
       this._uds.UploadService = u;
 
       // The upload runs only in the extended diagnostic session.
-      if (this._uds.openSession() != UDSSession.ExtendedDiagnostics)
+      if (this._uds.openSession() != DiagnosticSessionType.ExtendedDiagnosticSession)
       {
         // Controls are changed through Invoke because this code runs on the worker thread.
         this.Invoke(new Action(() =>
@@ -100,7 +100,7 @@ sealed class UdsUploadDialog : DiagnoseDialogBase
       // Fits without loss because the input ranges end at uint.MaxValue.
       UInt32 ECUAddr = (UInt32)addr, MemLen = (UInt32)len, Len;
 
-      if (!this._uds.requestDownload(ECUAddr, MemLen, out Len))
+      if (!this._uds.requestUpload(ECUAddr, MemLen, out Len))
       {
         this.Invoke(new Action(() =>
           this.lbMsg.ForeColor = Color.Red
@@ -165,7 +165,7 @@ sealed class UdsUploadDialog : DiagnoseDialogBase
   void onCbUDSService_SelectedIndexChanged(object sender, EventArgs e)
   {
     // Block size only applies to ReadMemByAddress.
-    this.neBlockSize.Enabled = (SID)this.cbUDSService.SelectedItem == SID.ReadMemByAddress;
+    this.neBlockSize.Enabled = (SID)this.cbUDSService.SelectedItem == SID.ReadMemoryByAddress;
   }
 
   protected override void Dispose(bool disposing)

@@ -71,7 +71,7 @@ internal sealed partial class DoIpDiscoveryHost : DoIPBase
         var lSocket = createBroadcastSocket(aSrcIP.AddressFamily);
         mComms.Add( new Communicator(lSocket, receive, ListenEndPoint, false));
 
-        var srvr = new TcpListener(ListenEndPoint);
+        var srvr = mListener = new TcpListener(ListenEndPoint);
         // Start(0) passes a backlog of 0 to the listener.
         srvr.Start(0);
         srvr.BeginAcceptTcpClient(BeginAccept, srvr);

@@ -71,7 +71,7 @@ namespace ASAP2Demo.DoIP
       _timeout.Value = Settings.Default.DoIPTimeout;
       _src.Value = Settings.Default.DoIPSrcAdr;
       _protocoll.Items.AddRange(AppBase.EnumDescConverter.GetDescriptions<ProtocolVersion>());
-      _protocoll.SelectedItem = Settings.Default.DoIPProtocol.ToString();
+      _protocoll.SelectedItem = AppBase.EnumDescConverter.GetDescription<ProtocolVersion>(Settings.Default.DoIPProtocol);
       _activation.Items.AddRange(AppBase.EnumDescConverter.GetDescriptions<Activation>());
       _activation.SelectedItem = AppBase.EnumDescConverter.GetDescription<Activation>(Settings.Default.DoIPActivation);
 

@@ -353,7 +353,7 @@ namespace ASAP2Demo.ODX
                 try
                 {
                     secDll = new NativeSKDLL(fileName);
-                    if ((secDll.Type & NativeSKDLL.SKType.OnlineSystemActive) == 0)
+                    if ((secDll.Type & SKType.UDS) == 0)
                     {
                         MessageBox.Show(this, Properties.Resources.strInvalidSK, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Stop);
                         secDll.Dispose(); secDll = null;
@@ -861,7 +861,7 @@ namespace ASAP2Demo.ODX
                 return;
             }
             byte[] key;
-            if (securityDLL.ComputeKeyFromSeed(subfunction, null, respAccess.SecuritySeed, out key) != NativeSKDLL.VKeyGenResultEx.KGRE_Ok)
+            if (securityDLL.ComputeKeyFromSeed(subfunction, null, respAccess.SecuritySeed, out key) != NativeSKDLL.VKeyGenResultEx.Ok)
             {
                 logCommReqError(state, respAccess, StringTable.aho(-1570933398));
                 return;

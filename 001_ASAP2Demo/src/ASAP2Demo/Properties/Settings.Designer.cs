@@ -2945,7 +2945,7 @@ namespace ASAP2Demo.Properties {
         }
         
         [global::System.Configuration.UserScopedSettingAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("ISO_13400_2019")]
+        [global::System.Configuration.DefaultSettingValueAttribute("Iso_13400_2_2019")]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         public global::bravelia.Diagnose.Comm.DoIp.ProtocolVersion DoIPProtocol {
             get {

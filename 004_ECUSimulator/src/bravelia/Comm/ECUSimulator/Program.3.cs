@@ -12,6 +12,7 @@ using bravelia.Diagnose.ODX;
 using bravelia.Diagnose.ODX.Session;
 using bravelia.Helpers;
 using bravelia.Logging;
+using FrameType = bravelia.Diagnose.Comm.FrameType;
 
 
 namespace bravelia.Comm.ECUSimulator
@@ -189,7 +190,7 @@ namespace bravelia.Comm.ECUSimulator
             private static NegRespCode SendEchoResponse(SID service, List<byte> request)
             {
                 SendResponseFrame(service, request[1], null);
-                return NegRespCode.Success;
+                return NegRespCode.PositiveResponse;
             }
 
             private static NegRespCode HandleDiagnosticSession(SID service, List<byte> request)
@@ -214,7 +215,7 @@ namespace bravelia.Comm.ECUSimulator
                     SendResponseFrame(service, request[1], null);
                 }
 
-                return NegRespCode.Success;
+                return NegRespCode.PositiveResponse;
             }
 
             private static NegRespCode HandleServiceCheck(SID service, List<byte> request)
@@ -236,7 +237,7 @@ namespace bravelia.Comm.ECUSimulator
                     SendResponseFrame(service, request[1], null);
                 }
 
-                return NegRespCode.Success;
+                return NegRespCode.PositiveResponse;
             }
 
             private static NegRespCode HandleSecurityAccess(SID service, List<byte> request)
@@ -257,7 +258,7 @@ namespace bravelia.Comm.ECUSimulator
                     return NegRespCode.IncorrectMessageLengthOrInvalidFormat;
                 }
 
-                return NegRespCode.Success;
+                return NegRespCode.PositiveResponse;
             }
 
             private static NegRespCode ReadDataByIdentifier(SID service, List<byte> request)
@@ -288,14 +289,14 @@ namespace bravelia.Comm.ECUSimulator
                         list.Add((byte)(i + 65));
                     }
                     sendPosResponse(service, list.ToArray());
-                    return NegRespCode.Success;
+                    return NegRespCode.PositiveResponse;
                 }
                 // Without ODX, every identifier reads as its two ID bytes followed by 8 zero
                 // bytes.
                 List<byte> list2 = new List<byte>(((long)identifier).numToArray(2));
                 list2.AddRange(new byte[8]);
                 sendPosResponse(service, list2.ToArray());
-                return NegRespCode.Success;
+                return NegRespCode.PositiveResponse;
             }
 
             private static NegRespCode HandleIdentifierEcho(SID service, List<byte> request)
@@ -310,11 +311,11 @@ namespace bravelia.Comm.ECUSimulator
                     }
                     List<byte> list = new List<byte>(((long)identifier).numToArray(2));
                     sendPosResponse(service, list.ToArray());
-                    return NegRespCode.Success;
+                    return NegRespCode.PositiveResponse;
                 }
                 List<byte> list2 = new List<byte>(((long)identifier).numToArray(2));
                 sendPosResponse(service, list2.ToArray());
-                return NegRespCode.Success;
+                return NegRespCode.PositiveResponse;
             }
 
             private static NegRespCode ClearDiagnosticInformation(SID service, List<byte> request)
@@ -347,7 +348,7 @@ namespace bravelia.Comm.ECUSimulator
                 // The positive response is sent even without ODX, when nothing was cleared, and it
                 // echoes the first group byte.
                 SendResponseFrame(service, request[1], null);
-                return NegRespCode.Success;
+                return NegRespCode.PositiveResponse;
             }
 
             private static NegRespCode ControlDtcSetting(SID service, List<byte> request)
@@ -358,7 +359,7 @@ namespace bravelia.Comm.ECUSimulator
                 if ((uint)(dTCSettingType - 1) <= 1u)
                 {
                     SendResponseFrame(service, request[1], null);
-                    return NegRespCode.Success;
+                    return NegRespCode.PositiveResponse;
                 }
 
                 return NegRespCode.SubFunctionNotSupported;
@@ -370,7 +371,7 @@ namespace bravelia.Comm.ECUSimulator
                 if ((uint)communicationControlType <= 3u)
                 {
                     SendResponseFrame(service, request[1], null);
-                    return NegRespCode.Success;
+                    return NegRespCode.PositiveResponse;
                 }
 
                 return NegRespCode.SubFunctionNotSupported;
@@ -386,10 +387,10 @@ namespace bravelia.Comm.ECUSimulator
                         // Unknown report types answer ServiceNotSupported, not
                         // SubFunctionNotSupported.
                         return NegRespCode.ServiceNotSupported;
-                    case ReportDTCType.NumberOfDTCEvents:
+                    case ReportDTCType.reportNumberOfDTCByStatusMask:
                         SendResponseFrame(service, dTCType, new byte[0]);
                         break;
-                    case ReportDTCType.ReportDTCStates:
+                    case ReportDTCType.reportSupportedDTC:
                         {
                             list.Add(byte.MaxValue);
                             // Lists every known DTC, whether active or not. Each entry is three
@@ -402,7 +403,7 @@ namespace bravelia.Comm.ECUSimulator
                             SendResponseFrame(service, dTCType, list.ToArray());
                             break;
                         }
-                    case ReportDTCType.ReportDTCStatesStandard:
+                    case ReportDTCType.reportDTCByStatusMask:
                         {
                             // The requested status mask is echoed but does not filter the active
                             // DTCs.
@@ -416,7 +417,7 @@ namespace bravelia.Comm.ECUSimulator
                             break;
                         }
                 }
-                return NegRespCode.Success;
+                return NegRespCode.PositiveResponse;
             }
 
             private static NegRespCode RoutineControl(SID service, List<byte> request)
@@ -454,7 +455,7 @@ namespace bravelia.Comm.ECUSimulator
                     // error.
                     return NegRespCode.IncorrectMessageLengthOrInvalidFormat;
                 }
-                return NegRespCode.Success;
+                return NegRespCode.PositiveResponse;
             }
 
             private static NegRespCode StartTransfer(SID service, List<byte> request)
@@ -476,7 +477,7 @@ namespace bravelia.Comm.ECUSimulator
                 {
                     return NegRespCode.IncorrectMessageLengthOrInvalidFormat;
                 }
-                return NegRespCode.Success;
+                return NegRespCode.PositiveResponse;
             }
 
             private static NegRespCode TransferData(SID service, List<byte> request)
@@ -511,7 +512,7 @@ namespace bravelia.Comm.ECUSimulator
                     SendResponseFrame(service, byte.MaxValue, new byte[1] { request[1] });
                 }
 
-                return NegRespCode.Success;
+                return NegRespCode.PositiveResponse;
             }
 
             private static NegRespCode RequestTransferExit(SID service, List<byte> request)
@@ -525,12 +526,12 @@ namespace bravelia.Comm.ECUSimulator
                 List<byte> list = new List<byte>(request);
                 list.RemoveAt(0);
                 sendPosResponse(service, list.ToArray());
-                return NegRespCode.Success;
+                return NegRespCode.PositiveResponse;
             }
 
             private static NegRespCode RequestUpload(SID service, List<byte> request)
             {
-                NegRespCode result = NegRespCode.Success;
+                NegRespCode result = NegRespCode.PositiveResponse;
                 try
                 {
                     TransferRequest transferRequest = new TransferRequest(request, out _);
@@ -551,7 +552,7 @@ namespace bravelia.Comm.ECUSimulator
 
             private static NegRespCode TransferDataUpload(SID service, List<byte> request)
             {
-                NegRespCode result = NegRespCode.Success;
+                NegRespCode result = NegRespCode.PositiveResponse;
                 try
                 {
                     TransferRequest transferRequest = new TransferRequest(request, out int offset);

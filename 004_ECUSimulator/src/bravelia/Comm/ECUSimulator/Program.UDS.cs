@@ -61,8 +61,8 @@ namespace bravelia.Comm.ECUSimulator
                     { SID.WriteMemoryByAddress,          TransferDataUpload },
                     { SID.RequestDownload,               StartTransfer },
                     { SID.RequestUpload,                 StartTransfer },
-                    { SID.Transfer,                      TransferData },
-                    { SID.TransferExit,                  RequestTransferExit }
+                    { SID.TransferData,                  TransferData },
+                    { SID.RequestTransferExit,           RequestTransferExit }
                 };
 
             /// <summary>
