@@ -224,7 +224,7 @@ namespace Tests
         /// </summary>
         [Theory]
         [InlineData(false, 20)]
-        [InlineData(true, 21)]
+        [InlineData(true, 22)]
         public void IsoTpSegmentsLongMessagesWithFlowControl(bool fd, int channel)
         {
             using (var tester = new Endpoint(channel, fd, 0x7E0, 0x7E8))
@@ -270,10 +270,10 @@ namespace Tests
         [Fact]
         public void IsoTpTimesOutWithoutFlowControlAndPadsSingleFrames()
         {
-            using (var tester = new Endpoint(22, false, 0x7E0, 0x7E8))
+            using (var tester = new Endpoint(24, false, 0x7E0, 0x7E8))
             using (var listener = new SimulatorCAN())
             {
-                listener.open(new CANConfiguration { Channel = 22, Baudrate = CANBaudrate._500kBit });
+                listener.open(new CANConfiguration { Channel = 24, Baudrate = CANBaudrate._500kBit });
                 join(tester.Bus, listener);
                 var frames = new List<CANFrame>();
                 var got = new ManualResetEvent(false);
@@ -401,10 +401,10 @@ namespace Tests
                         return new byte[0][];
                 }
             };
-            using (var ecu = new FakeEcu(23, answers))
+            using (var ecu = new FakeEcu(26, answers))
             using (var provider = new SimulatorCAN())
             {
-                provider.open(new CANConfiguration { Channel = 23, Baudrate = CANBaudrate._500kBit });
+                provider.open(new CANConfiguration { Channel = 26, Baudrate = CANBaudrate._500kBit });
                 join(provider, ecu.mEndpoint.Bus);
                 var client = new UDSClient(provider, 0x700, 0x708, false, 500, 0, true, 0xAA, null);
                 try
