@@ -337,6 +337,129 @@ namespace Tests
             Assert.Equal(new byte[] { 1, 2, 3, 4, 5, 6 }, vehicle.EID);
             Assert.Equal(SynchStatus.VinGidNotSynchronized, vehicle.SynchronizationStatus);
         }
+
+        /// <summary>
+        /// A DoIP entity (logical address 0x1000) answering identification, entity status,
+        /// routing activation and diagnostic messages; a diagnostic message gets the
+        /// acknowledgment, a response pending and the positive response.
+        /// </summary>
+        private sealed class TestEntity : DoIPBase
+        {
+            internal TestEntity(IPEndPoint endPoint)
+                : base(ProtocolVersion.Iso_13400_2_2019)
+            {
+                mComms.Add(new Communicator(createBroadcastSocket(AddressFamily.InterNetwork), receive, endPoint, false));
+                mListener = new TcpListener(endPoint);
+                mListener.Start();
+                mListener.BeginAcceptTcpClient(accept, null);
+            }
+
+            private void accept(IAsyncResult result)
+            {
+                try
+                {
+                    var client = mListener.EndAcceptTcpClient(result);
+                    lock (mComms)
+                        mComms.Add(new Communicator(client.Client, receive, (IPEndPoint)client.Client.RemoteEndPoint, false));
+                }
+                catch (ObjectDisposedException)
+                {
+                }
+            }
+
+            public override void OnResponseReceived(Communicator aCom, EndPoint aPto, BaseFrame aData)
+            {
+                var local = (IPEndPoint)aCom.Socket.LocalEndPoint;
+                switch (aData.Type)
+                {
+                    case DoIPType.VehicleIdentificationRequest:
+                        var vehicle = new List<byte>(System.Text.Encoding.ASCII.GetBytes("TESTVIN0000000001"));
+                        vehicle.AddRange(new byte[] { 0x10, 0x00, 1, 2, 3, 4, 5, 6, 1, 2, 3, 4, 5, 6, 0, 0 });
+                        aCom.sendTo(new BaseFrame(mVersion, DoIPType.VehicleIdentificationResponse, SocketType.Dgram, local, vehicle.ToArray(), true), aPto);
+                        break;
+                    case DoIPType.EntityStatusRequest:
+                        aCom.sendTo(new BaseFrame(mVersion, DoIPType.EntityStatusResponse, SocketType.Dgram, local, new byte[] { 0, 4, 1 }, true), aPto);
+                        break;
+                    case DoIPType.RoutingActivationRequest:
+                        aCom.sendTo(new SrcDstFrame(mVersion, DoIPType.RoutingActivationResponse, ((SrcFrame)aData).SrcAdr, 0x1000, SocketType.Stream, local, new byte[] { 0x10, 0, 0, 0, 0 }, true), aPto);
+                        break;
+                    case DoIPType.DiagnosticMessage:
+                        var request = (SrcDstFrame)aData;
+                        aCom.sendTo(new SrcDstFrame(request, DoIPType.DiagnosticMessagePositiveAcknowledgment, SocketType.Stream, local, new byte[] { 0 }), aPto);
+                        aCom.sendTo(new SrcDstFrame(request, DoIPType.DiagnosticMessage, SocketType.Stream, local, new byte[] { 0x7F, request.Data[0], 0x78 }), aPto);
+                        Thread.Sleep(100);
+                        aCom.sendTo(new SrcDstFrame(request, DoIPType.DiagnosticMessage, SocketType.Stream, local, new byte[] { (byte)(request.Data[0] | 0x40), request.Data[1] }), aPto);
+                        break;
+                }
+            }
+
+            public override void Dispose()
+            {
+                mListener.Stop();
+                base.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// The client finds the entity by a vehicle identification request to the broadcast
+        /// address of the settings, reads its status, activates routing and runs UDS over it.
+        /// </summary>
+        [Fact]
+        public void DoIPClientFindsEntityActivatesRoutingAndCarriesUds()
+        {
+            var broadcast = bravelia.ASAP2.Properties.Settings.Default.DoIPV4BroadcastMask;
+            var announced = new AutoResetEvent(false);
+            EventHandler<AnnoncementEventArgs> onAnnounced = (s, e) => announced.Set();
+            DoIPClient.EntityAnnounced += onAnnounced;
+            using (new TestEntity(new IPEndPoint(IPAddress.Parse("127.0.0.3"), 13400)))
+            {
+                try
+                {
+                    bravelia.ASAP2.Properties.Settings.Default.DoIPV4BroadcastMask = "127.0.0.3";
+                    DoIPClient.StartListenToEntityAnnouncement(IPAddress.Parse("127.0.0.4"), 13400);
+                    DoIPClient.VehicleIdRequest(ProtocolVersion.Iso_13400_2_2019, 13400);
+                    EntityData entity = null;
+                    for (int i = 0; i < 50 && (entity == null || entity.EntityStatus == null); i++)
+                    {
+                        announced.WaitOne(100);
+                        lock (DoIPClient.Entities)
+                            entity = DoIPClient.Entities.Values.SingleOrDefault();
+                    }
+                    Assert.Equal("TESTVIN0000000001", entity.VehicleId.VIN);
+                    Assert.Equal(NodeType.Gateway, entity.EntityStatus.NodeType);
+                    Assert.Equal(0x1000, entity.Client.DstAdr);
+
+                    RoutingActivationResponse activation;
+                    Assert.Equal(ResponseState.Ok, entity.Client.RoutingActivation(out activation));
+                    Assert.Equal(ActivationCode.Success, activation.ActivationResult);
+
+                    var client = new UDSClient(entity.Client, entity.Client.DstAdr, 500, null);
+                    try
+                    {
+                        RespSession session;
+                        Assert.Equal(MsgState.Success, client.DiagnosticSessionControl(out session, DiagnosticSessionType.ProgrammingSession, true));
+                        Assert.Equal(0, session.ErrorCode);
+                        Assert.Equal((byte)DiagnosticSessionType.ProgrammingSession, client.CurrentDiagSession);
+                    }
+                    finally
+                    {
+                        client.Dispose();
+                    }
+                }
+                finally
+                {
+                    DoIPClient.EntityAnnounced -= onAnnounced;
+                    bravelia.ASAP2.Properties.Settings.Default.DoIPV4BroadcastMask = broadcast;
+                    DoIPClient.StopListenToEntityAnnouncement();
+                    lock (DoIPClient.Entities)
+                    {
+                        foreach (var entity in DoIPClient.Entities.Values)
+                            entity.Dispose();
+                        DoIPClient.Entities.Clear();
+                    }
+                }
+            }
+        }
         #endregion
 
         #region UDS

@@ -136,7 +136,8 @@ namespace bravelia.Diagnose.Comm.DoIp
 
         /// <summary>
         /// One socket (UDP, or a TCP connection) with the thread that reads its messages. With
-        /// connect the socket connects to the end point, else an unbound socket is bound to it.
+        /// connect the socket connects to the end point, else an unbound, unconnected socket is
+        /// bound to it (an accepted connection stays as it is).
         /// </summary>
         public sealed class Communicator : IDisposable
         {
@@ -152,7 +153,7 @@ namespace bravelia.Diagnose.Comm.DoIp
                 mHandler = handler;
                 if (connect)
                     socket.Connect(endPoint);
-                else if (!socket.IsBound)
+                else if (!socket.IsBound && !socket.Connected)
                     socket.Bind(endPoint);
                 mThread = new Thread(socket.SocketType == SocketType.Stream ? (ThreadStart)readStream : readDatagrams) { IsBackground = true, Name = "DoIP " + endPoint };
                 mThread.Start();
