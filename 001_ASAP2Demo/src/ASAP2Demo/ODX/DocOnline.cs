@@ -457,7 +457,7 @@ namespace ASAP2Demo.ODX
                         String args = "/m:CAN /s:" + config.AssemblyName + " \"" + candb.SourceFile + StringTable.aho(-1570948294);
                         if (Properties.Settings.Default.ECUSimProcessMode != ProcessWindowStyle.Hidden)
                             args = "/k " + args;
-                        process = Extensions.executeProcess(this, AppState.ConfigFilePath, args, Properties.Settings.Default.ECUSimProcessMode);
+                        process = AppBase.Extensions.executeProcess(this, AppState.ConfigFilePath, args, Properties.Settings.Default.ECUSimProcessMode);
                         this.getParent<IBaseForm>().addLogEntry(LogCtrl.LogLevel.Success, string.Format(Properties.Resources.strUDSStartedSim, candb.SourceFile), null);
                         Thread.Sleep(2000); //wait for tester application start ...
                     }
@@ -792,7 +792,7 @@ namespace ASAP2Demo.ODX
         {
             foreach (IdentifierRow row in rows)
             {
-                row.setChecked(!row.IsChecked);
+                row.SetChecked(!row.IsChecked);
                 if (row.IsChecked)
                     udsClient.addIdentifier(row.identifier, 1000);
                 else
