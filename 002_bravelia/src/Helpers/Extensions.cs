@@ -603,6 +603,18 @@ namespace bravelia.Helpers
         }
 
         /// <summary>
+        /// Writes the bytes to the file; an existing file is replaced only with overwrite.
+        /// Returns false when nothing was written.
+        /// </summary>
+        public static bool saveAs(this byte[] data, string path, bool overwrite)
+        {
+            if (!overwrite && File.Exists(path))
+                return false;
+            File.WriteAllBytes(path, data);
+            return true;
+        }
+
+        /// <summary>
         /// Writes the low size bytes of num with the most significant byte first. For example,
         /// (0x1234, 2) gives {0x12, 0x34}.
         /// </summary>
