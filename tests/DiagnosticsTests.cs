@@ -562,6 +562,72 @@ namespace Tests
                 }
             }
         }
+
+        /// <summary>
+        /// A download goes in TransferData blocks with counters from 1 after RequestDownload and
+        /// ends with RequestTransferExit, reporting the bytes sent; an upload joins the blocks
+        /// the ECU answers.
+        /// </summary>
+        [Fact]
+        public void UdsClientDownloadsAndUploadsInTransferDataBlocks()
+        {
+            var requests = new List<byte[]>();
+            Func<byte[], byte[][]> answers = request =>
+            {
+                lock (requests)
+                    requests.Add(request);
+                switch (request[0])
+                {
+                    case 0x34:
+                    case 0x35:
+                        return new[] { new byte[] { (byte)(request[0] | 0x40), 0x20, 0x00, 0x12 } };
+                    case 0x36:
+                        // Upload blocks of 16 bytes counting up from the block counter.
+                        return new[] { new byte[] { 0x76, request[1] }.Concat(request.Length > 2 ? new byte[0] : Enumerable.Range(request[1] * 16, 16).Select(i => (byte)i)).ToArray() };
+                    case 0x37:
+                        return new[] { new byte[] { 0x77 } };
+                    default:
+                        return new byte[0][];
+                }
+            };
+            using (var ecu = new FakeEcu(28, answers))
+            using (var provider = new SimulatorCAN())
+            {
+                provider.open(new CANConfiguration { Channel = 28, Baudrate = CANBaudrate._500kBit });
+                join(provider, ecu.mEndpoint.Bus);
+                var client = new UDSClient(provider, 0x700, 0x708, false, 500, 0, true, 0xAA, null);
+                try
+                {
+                    var segment = new bravelia.ASAP2.MemorySegment(0x8000, 40, bravelia.ASAP2.MEMORYPRG_TYPE.CODE);
+                    segment.setDataBytes(Enumerable.Range(0, 40).Select(i => (byte)i).ToArray(), 40);
+                    var sent = new List<long>();
+                    Assert.Equal(NegRespCode.PositiveResponse, client.NRC(client.requestDownload(segment, false)));
+                    Assert.Equal(NegRespCode.PositiveResponse, client.NRC(client.download(segment, 16, SID.TransferData, (s, e) => sent.Add(e.BytesTransferred))));
+                    Assert.Equal(new long[] { 16, 32, 40 }, sent);
+                    lock (requests)
+                    {
+                        Assert.Equal(new byte[] { 0x34, 0x00, 0x44, 0, 0, 0x80, 0, 0, 0, 0, 40 }, requests[0]);
+                        Assert.Equal(new byte[] { 0x36, 0x36, 0x36, 0x37 }, requests.Skip(1).Select(r => r[0]));
+                        Assert.Equal(new byte[] { 1, 2, 3 }, requests.Skip(1).Take(3).Select(r => r[1]));
+                        Assert.Equal(Enumerable.Range(32, 8).Select(i => (byte)i), requests[3].Skip(2));
+                        requests.Clear();
+                    }
+
+                    uint maxBlock;
+                    byte[] data;
+                    Assert.True(client.requestUpload(0x8000, 20, out maxBlock));
+                    Assert.Equal(0x12u, maxBlock);
+                    Assert.True(client.uploadMemory(0x8000, 20, out data, null));
+                    Assert.Equal(Enumerable.Range(16, 20).Select(i => (byte)i), data);
+                    lock (requests)
+                        Assert.Equal(new byte[] { 0x35, 0x36, 0x36, 0x37 }, requests.Select(r => r[0]));
+                }
+                finally
+                {
+                    client.Dispose();
+                }
+            }
+        }
         #endregion
     }
 }

@@ -496,15 +496,14 @@ namespace bravelia.Diagnose.Comm.UDS
 
         /// <summary>
         /// Writes a segment: TransferData blocks (after requestDownload) closed by
-        /// RequestTransferExit, or WriteMemoryByAddress blocks. blockSize limits a block's data;
-        /// progress may cancel between blocks.
+        /// RequestTransferExit, or WriteMemoryByAddress blocks. blockSize limits a block's data
+        /// (bytes the segment holds no data for go as 0xFF); progress may cancel between blocks.
         /// </summary>
         public MsgState download(MemorySegment segment, int blockSize, SID service, EventHandler<ProgressArgs> progress)
         {
             if (blockSize <= 0)
                 blockSize = 0xFF0;
-            byte[] bytes = segment.Data;
-            int size = Math.Min(segment.Size, bytes.Length);
+            int size = segment.Size;
             byte counter = 1;
             MsgState state = MsgState.Success;
             RespBase resp = null;
@@ -516,7 +515,7 @@ namespace bravelia.Diagnose.Comm.UDS
                     data = addressAndLength(SID.WriteMemoryByAddress, false, segment.Address + (uint)offset, (uint)count);
                 else
                     data = new List<byte> { (byte)SID.TransferData, counter++ };
-                data.AddRange(bytes.Skip(offset).Take(count));
+                data.AddRange(segment.getDataBytes(segment.Address + (uint)offset, (uint)count));
                 state = request(data, false, out resp);
                 if (state != MsgState.Success || resp.ErrorCode != 0)
                     return state;
