@@ -3228,5 +3228,25 @@ namespace ASAP2Demo.Properties {
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
+        public static string MNU_FLASH {
+            get {
+                return ResourceManager.GetString("MNU_FLASH", resourceCulture);
+            }
+        }
+        public static string strDnErr {
+            get {
+                return ResourceManager.GetString("strDnErr", resourceCulture);
+            }
+        }
+        public static string strDnOk {
+            get {
+                return ResourceManager.GetString("strDnOk", resourceCulture);
+            }
+        }
+        public static string strFailedToReqUpld {
+            get {
+                return ResourceManager.GetString("strFailedToReqUpld", resourceCulture);
+            }
+        }
     }
 }
