@@ -14,8 +14,7 @@ namespace bravelia.Diagnose.Comm.UDS
     /// <summary>
     /// UDS client (ISO 14229-1) over ISO-TP on CAN or over DoIP. Each request waits P2 for its
     /// answer, and P2* again after each "response pending" (0x78). A background thread reads the
-    /// registered identifiers cyclically and keeps a non-default session alive with tester
-    /// present.
+    /// registered identifiers cyclically.
     /// </summary>
     public sealed class UDSClient : IDisposable
     {
@@ -23,10 +22,6 @@ namespace bravelia.Diagnose.Comm.UDS
         /// The wait after a response pending (ms).
         /// </summary>
         public static int P2StarClient = 5000;
-        /// <summary>
-        /// Tester present period in a non-default session (ms).
-        /// </summary>
-        public static int TesterPresentPeriod = 2000;
 
         /// <summary>
         /// The last answer to a cyclically read identifier.
@@ -59,7 +54,6 @@ namespace bravelia.Diagnose.Comm.UDS
         private readonly Thread mThread;
         private readonly ManualResetEvent mStop = new ManualResetEvent(false);
         private byte mLastErrorCode;
-        private int mLastRequest = Environment.TickCount;
         private uint mP2Client;
 
         /// <summary>
@@ -204,7 +198,6 @@ namespace bravelia.Diagnose.Comm.UDS
                 }
                 if (noResponse && state == MsgState.Success && mIsoTp != null && mIsoTp.P3Client > 0)
                     Thread.Sleep((int)mIsoTp.P3Client);
-                mLastRequest = Environment.TickCount;
                 mLastErrorCode = resp.ErrorCode;
             }
             if (state != MsgState.Success && log.IsDebugEnabled)
@@ -608,8 +601,7 @@ namespace bravelia.Diagnose.Comm.UDS
         }
 
         /// <summary>
-        /// Reads the identifiers that are due and sends tester present in a non-default
-        /// session when nothing else went out for TesterPresentPeriod.
+        /// Reads the identifiers that are due.
         /// </summary>
         private void cycle()
         {
@@ -630,11 +622,6 @@ namespace bravelia.Diagnose.Comm.UDS
                         param.decode(answer);
                     id.LastResponse = answer;
                     id.LastUpdate = Environment.TickCount;
-                }
-                if (CurrentDiagSession != (byte)DiagnosticSessionType.DiagnosticDefaultSession && Environment.TickCount - mLastRequest >= TesterPresentPeriod)
-                {
-                    RespSFBase resp;
-                    request(new byte[] { (byte)SID.TesterPresent, 0x80 }, true, out resp);
                 }
             }
         }
