@@ -41,6 +41,12 @@ namespace ASAP2Demo
             logDock.Show(dockPanel, DockState.DockBottom);
         }
 
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            Properties.Settings.Default.Save();
+            base.OnFormClosed(e);
+        }
+
         /// <summary>
         /// Adds File > Options (MainView.Options.cs, built once the options dialog and its pages
         /// compile).
