@@ -142,12 +142,12 @@ namespace bravelia.Comm.ECUSimulator
 				// byte.
 				switch ( download.CmdCode )
 				{
-					case CommandCode.CODE_DOWNLOAD:
-					case CommandCode.CODE_PROGRAM:
+					case CommandCode.DOWNLOAD:
+					case CommandCode.PROGRAM:
 						pendingBytes = (download.NumberOfElements - numOfBytes);
 						break;
-					case CommandCode.CODE_DOWNLOAD_NEXT:
-					case CommandCode.CODE_PROGRAM_NEXT:
+					case CommandCode.DOWNLOAD_NEXT:
+					case CommandCode.PROGRAM_NEXT:
 						if ( download.NumberOfElements != pendingBytes )
 						{
 							return sendError(CmdResult.ERR_SEQUENCE, new byte[] { (byte)pendingBytes });
@@ -480,7 +480,7 @@ namespace bravelia.Comm.ECUSimulator
 			/// </summary>
 			public static bool respGetPAGProcessorInfo(byte[] cmdData, ushort ctr)
 			{
-				var respGetPAGProcessor = new RespGetPAGProcessorInfo(1, PAGProperties.FREEZE);
+				var respGetPAGProcessor = new RespGetPAGProcessorInfo(1, PAGProperties.CAL_PAGEs_FROZEN);
 				return SendResponse(XCPFrame.toByteArray(headerLength, frameCounter++, respGetPAGProcessor));
 			}
 			
