@@ -60,8 +60,16 @@ namespace bravelia.ASAP2
         /// <summary>Size in bytes.</summary>
         public int Size { get; set; }
         public MEMORYPRG_TYPE PrgType { get; set; }
-        /// <summary>The data bytes; empty until the segment is initialized.</summary>
-        public byte[] Data => mData;
+        /// <summary>The Size data bytes; erased (0xFF) where the segment got no data.</summary>
+        public byte[] Data
+        {
+            get
+            {
+                if (mData.Length < Size)
+                    resize(0xFF);
+                return mData;
+            }
+        }
         /// <summary>True when the segment got data from a file, an upload or a fill.</summary>
         public bool IsInitialized { get; private set; }
         /// <summary>The data file owning this segment.</summary>
@@ -80,6 +88,16 @@ namespace bravelia.ASAP2
         public bool contains(uint address, int len = 1)
         {
             return address >= Address && (long)address + len <= (long)Address + Size;
+        }
+
+        /// <summary>
+        /// True if node is the A2L MEMORY_SEGMENT this segment was created from (same address and
+        /// size).
+        /// </summary>
+        public bool checkNode(A2LNODE node)
+        {
+            var seg = node as A2LMEMORY_SEGMENT;
+            return seg != null && seg.Address == Address && seg.Size == Size;
         }
 
         /// <summary>
