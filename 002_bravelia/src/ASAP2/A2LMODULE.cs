@@ -81,12 +81,6 @@ namespace bravelia.ASAP2
             if (sortDataSegmentsToFront)
                 list.Sort(MemorySegmentList.sortDataSegsToFront);
             return list;
-        /// One empty memory segment for each MEMORY_SEGMENT of MOD_PAR (its address mapped
-        /// through the address mappings when useAddressMapping is set); null if there are none.
-        public MemorySegmentList createInitialMemorySegments(bool useAddressMapping)
-            List<A2LMEMORY_SEGMENT> nodes = RefModPar?.getNodeList<A2LMEMORY_SEGMENT>();
-            if (nodes == null || nodes.Count == 0)
-            return new MemorySegmentList(nodes.Select(n => new MemorySegment(RefModPar.mapAddress(n.Address, false, useAddressMapping), (int)n.Size, n.PrgType)));
         }
 
         /// <summary>
