@@ -26,7 +26,7 @@ namespace bravelia.Diagnose.PRM
 
     /// <summary>
     /// The script's configuration, the cnf text of its INIT_FLASH_PROGRAMMING: KEY=VALUE pairs
-    /// separated by ';'.
+    /// separated by ';', e.g. "BAUDRATE=500000;REQID=0x7E0;RSPID=0x7E8".
     /// </summary>
     public sealed class PrmConfiguration
     {
@@ -34,6 +34,10 @@ namespace bravelia.Diagnose.PRM
         /// CAN bit rate in bit/s (BAUDRATE), 500 kBit/s where the script names none.
         /// </summary>
         public uint Baudrate = 500000;
+        /// <summary>
+        /// UDS request and response CAN IDs (REQID, RSPID).
+        /// </summary>
+        internal uint ReqId = uint.MaxValue, RspId = uint.MaxValue;
 
         internal static PrmConfiguration parse(string cnf)
         {
@@ -41,8 +45,14 @@ namespace bravelia.Diagnose.PRM
             foreach (string pair in (cnf ?? string.Empty).Split(';'))
             {
                 string[] kv = pair.Split('=');
-                if (kv.Length == 2 && kv[0].Trim().ToUpperInvariant() == "BAUDRATE")
-                    res.Baudrate = (uint)PRMFile.toNumber(kv[1].Trim());
+                if (kv.Length != 2)
+                    continue;
+                switch (kv[0].Trim().ToUpperInvariant())
+                {
+                    case "BAUDRATE": res.Baudrate = (uint)PRMFile.toNumber(kv[1]); break;
+                    case "REQID": res.ReqId = (uint)PRMFile.toNumber(kv[1]); break;
+                    case "RSPID": res.RspId = (uint)PRMFile.toNumber(kv[1]); break;
+                }
             }
             return res;
         }

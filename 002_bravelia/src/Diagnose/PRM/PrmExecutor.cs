@@ -6,13 +6,16 @@ using bravelia.ASAP2;
 using bravelia.ASAP2.Values;
 using bravelia.Comm.CAN;
 using bravelia.Comm.CCP;
+using bravelia.Diagnose.Comm;
+using bravelia.Diagnose.Comm.UDS;
 using bravelia.Helpers;
 
 namespace bravelia.Diagnose.PRM
 {
     /// <summary>
-    /// Carries out a PRM script's commands over the CAN provider of the run: CAN messages and CCP
-    /// (command and response IDs from CCPB_SET_CANIDS, multi-byte values in the run's byte order).
+    /// Carries out a PRM script's commands over the CAN provider of the run: CAN messages, CCP
+    /// (command and response IDs from CCPB_SET_CANIDS, multi-byte values in the run's byte order)
+    /// and UDS on ISO-TP (IDs from the INIT_FLASH_PROGRAMMING configuration).
     /// The ECU's memory segments are those of the run's data file.
     /// </summary>
     sealed class PrmExecutor : IPrmExecutor
@@ -31,6 +34,14 @@ namespace bravelia.Diagnose.PRM
         readonly Dictionary<CommandCode, int> mTimeouts = new Dictionary<CommandCode, int>();
         readonly AutoResetEvent mResponseSignal = new AutoResetEvent(false);
         volatile byte[] mResponse;
+        /// <summary>
+        /// Wait for a UDS response in ms.
+        /// </summary>
+        const uint P2Client = 1000;
+
+        PrmConfiguration mCnf = new PrmConfiguration();
+        IsoTp mIsoTp;
+        byte[] mLastResponse = new byte[0];
         uint mCmdId = uint.MaxValue;
         ushort mStationAddr;
         byte mCtr;
@@ -120,6 +131,7 @@ namespace bravelia.Diagnose.PRM
         public void INIT_FLASH_PROGRAMMING(ulong ecuAddress, long type, string cnf)
         {
             mStationAddr = (ushort)ecuAddress;
+            mCnf = PrmConfiguration.parse(cnf);
             mPrm.report(string.Format("Programming ECU 0x{0:X} ({1})", ecuAddress, (Mode)type));
         }
 
@@ -142,27 +154,216 @@ namespace bravelia.Diagnose.PRM
 
         #region UDS
 
-        static PrmException noUDS()
+        /// <summary>
+        /// Opens UDS on the CAN IDs of the cnf text (REQID, RSPID) and checks that the ECU answers
+        /// tester present.
+        /// </summary>
+        public void UDSB_INIT_COMMUNICATION()
         {
-            return new PrmException("UDS commands need the UDS client (bravelia.Diagnose.Comm.UDS), not here yet");
+            if (mCnf.ReqId == uint.MaxValue || mCnf.RspId == uint.MaxValue)
+                throw new PrmException("no UDS CAN IDs (REQID, RSPID) in the INIT_FLASH_PROGRAMMING configuration");
+            Provider.unregisterClient(onIsoTpFrame);
+            mIsoTp = new IsoTp(mCnf.ReqId, mCnf.RspId, false, P2Client, 0, true, 0x55);
+            mProvider.registerClient(mCnf.RspId, onIsoTpFrame);
+            uds((byte)SID.TesterPresent, 0);
+            mPrm.report(string.Format("UDS on 0x{0:X}/0x{1:X}", mCnf.ReqId, mCnf.RspId));
         }
 
-        public void UDSB_INIT_COMMUNICATION() { throw noUDS(); }
-        public void UDSB_MSG_RET_GET_AT(ulong idx, byte _default) { throw noUDS(); }
-        public void UDS_COMMUNICATION_CONTROL(ulong CONTROL_TYPE, ulong COMMUNICATION_TYPE) { throw noUDS(); }
-        public void UDS_DIAGNOSTIC_SESSION_CONTROL(ulong sf) { throw noUDS(); }
-        public void UDS_CONTROL_DTC_SETTING(ulong dtcOff, string msg) { throw noUDS(); }
-        public void UDS_READ_DATA_BY_IDENTIFIER(string hexValue) { throw noUDS(); }
-        public void UDS_WRITE_DATA_BY_IDENTIFIER(ulong id, string hexData) { throw noUDS(); }
-        public void UDS_ROUTINE_CONTROL(ulong sf, ulong routine, string dataBytes) { throw noUDS(); }
-        public void UDS_PASS_THROUGH(string hexData) { throw noUDS(); }
-        public void UDS_ECU_RESET(ulong type) { throw noUDS(); }
-        public void UDS_READ_DATA_BY_IDENTIFIER_GET_DATA_REC_AT(ulong idx) { throw noUDS(); }
-        public void UDS_CLEAR_DTC_INFORMATION(ulong p) { throw noUDS(); }
-        public void UDSX_VERIFY_MEMORY(string file, ulong srcSegIdx, ulong dstSegIdx, ulong maxBlockLen, ulong checksum, ulong timeoutMSec) { throw noUDS(); }
-        public void UDSX_SECURITY_ACCESS(ulong sf, ulong variant, string skFile) { throw noUDS(); }
-        public void UDSX_PROGRAM_MEMORY(string file, ulong srcSegIdx, ulong dstSegIdx, ulong p1, string p2) { throw noUDS(); }
-        public void UDSX_READ_DATA_BY_IDENTIFIER_SCALING(string msg, string unknown, string hexId, string hexIdx) { throw noUDS(); }
+        /// <summary>
+        /// The byte at idx of the last positive response (after its SID) becomes the state.
+        /// </summary>
+        public void UDSB_MSG_RET_GET_AT(ulong idx, byte _default)
+        {
+            State = idx < (ulong)mLastResponse.Length ? mLastResponse[idx] : _default;
+        }
+
+        public void UDS_COMMUNICATION_CONTROL(ulong CONTROL_TYPE, ulong COMMUNICATION_TYPE)
+        {
+            uds((byte)SID.CommControl, (byte)CONTROL_TYPE, (byte)COMMUNICATION_TYPE);
+        }
+
+        public void UDS_DIAGNOSTIC_SESSION_CONTROL(ulong sf)
+        {
+            uds((byte)SID.DiagnosticSessionControl, (byte)sf);
+            mPrm.report(string.Format("Session 0x{0:X2}", sf));
+        }
+
+        /// <summary>
+        /// msg: the option record as hex bytes, may be empty.
+        /// </summary>
+        public void UDS_CONTROL_DTC_SETTING(ulong dtcOff, string msg)
+        {
+            uds(new[] { (byte)SID.ControlDTCSetting, (byte)dtcOff }.Concat(toBytes(msg)).ToArray());
+        }
+
+        public void UDS_READ_DATA_BY_IDENTIFIER(string hexValue)
+        {
+            ushort id = (ushort)PRMFile.toNumber(hexValue.StartsWith("0x", StringComparison.OrdinalIgnoreCase) ? hexValue : "0x" + hexValue);
+            byte[] resp = uds((byte)SID.ReadDataByIdent, (byte)(id >> 8), (byte)id);
+            mPrm.report(string.Format("DID 0x{0:X4}: {1}", id, toHex(resp.Skip(2))));
+        }
+
+        public void UDS_WRITE_DATA_BY_IDENTIFIER(ulong id, string hexData)
+        {
+            uds(new[] { (byte)SID.WriteDataByIdent, (byte)(id >> 8), (byte)id }.Concat(toBytes(hexData)).ToArray());
+            mPrm.report(string.Format("DID 0x{0:X4} written: {1}", id, hexData));
+        }
+
+        public void UDS_ROUTINE_CONTROL(ulong sf, ulong routine, string dataBytes)
+        {
+            byte[] resp = uds(new[] { (byte)SID.RoutineCtrl, (byte)sf, (byte)(routine >> 8), (byte)routine }.Concat(toBytes(dataBytes)).ToArray());
+            mPrm.report(string.Format("Routine 0x{0:X4}: {1}", routine, toHex(resp.Skip(3))));
+        }
+
+        public void UDS_PASS_THROUGH(string hexData)
+        {
+            mPrm.report(toHex(uds(toBytes(hexData))));
+        }
+
+        public void UDS_ECU_RESET(ulong type)
+        {
+            uds((byte)SID.ECUReset, (byte)type);
+        }
+
+        /// <summary>
+        /// The byte at idx of the last read identifier's data record becomes the state.
+        /// </summary>
+        public void UDS_READ_DATA_BY_IDENTIFIER_GET_DATA_REC_AT(ulong idx)
+        {
+            if (mLastResponse.Length < 2 || idx >= (ulong)mLastResponse.Length - 2)
+                throw new PrmException("no data record byte " + idx);
+            State = mLastResponse[idx + 2];
+        }
+
+        /// <summary>
+        /// p: the DTC group (three bytes), 0xFFFFFF for all.
+        /// </summary>
+        public void UDS_CLEAR_DTC_INFORMATION(ulong p)
+        {
+            uds((byte)SID.ClearDiagnosticsInfo, (byte)(p >> 16), (byte)(p >> 8), (byte)p);
+        }
+
+        /// <summary>
+        /// Reads the ECU segment dstSegIdx back (ReadMemoryByAddress, blocks of maxBlockLen) and
+        /// compares it with segment srcSegIdx of file; a nonzero checksum must equal the sum of
+        /// the bytes read.
+        /// </summary>
+        public void UDSX_VERIFY_MEMORY(string file, ulong srcSegIdx, ulong dstSegIdx, ulong maxBlockLen, ulong checksum, ulong timeoutMSec)
+        {
+            MemorySegment src = segment(file, srcSegIdx);
+            MemorySegment dst = segment(mDataFile, dstSegIdx);
+            int size = Math.Min(src.Size, dst.Size), block = (int)Math.Max(1, Math.Min(maxBlockLen, 0xFFF));
+            var read = new List<byte>(size);
+            int end = Environment.TickCount + (int)Math.Min(timeoutMSec, int.MaxValue);
+            while (read.Count < size)
+            {
+                mPrm.checkCanceled();
+                if (timeoutMSec != 0 && Environment.TickCount - end > 0)
+                    throw new PrmException("verify: timeout");
+                int n = Math.Min(block, size - read.Count);
+                read.AddRange(uds(addressAndLength(SID.ReadMemoryByAddress, dst.Address + (uint)read.Count, (uint)n)).Take(n));
+            }
+            if (!read.SequenceEqual(src.Data.Take(size)) || checksum != 0 && checksum != (ulong)read.Sum(b => b))
+                throw new PrmException(string.Format("verify: memory at 0x{0:X8} differs", dst.Address));
+            mPrm.report(string.Format("Verified 0x{0:X} bytes at 0x{1:X8}", size, dst.Address));
+        }
+
+        /// <summary>
+        /// Unlocks level sf with the key the seed and key library skFile computes; variant is
+        /// passed to it as four bytes.
+        /// </summary>
+        public void UDSX_SECURITY_ACCESS(ulong sf, ulong variant, string skFile)
+        {
+            byte[] seed = uds((byte)SID.SecurityAccess, (byte)sf).Skip(1).ToArray();
+            if (seed.All(b => b == 0))
+                return;
+            byte[] key;
+            using (var dll = new NativeSKDLL(skFile))
+            {
+                if (dll.ComputeKeyFromSeed((uint)sf, BitConverter.GetBytes((uint)variant), seed, out key) != NativeSKDLL.VKeyGenResultEx.Ok)
+                    throw new PrmException(skFile + " gave no key");
+            }
+            uds(new[] { (byte)SID.SecurityAccess, (byte)(sf + 1) }.Concat(key).ToArray());
+            mPrm.report(string.Format("Security level 0x{0:X2} unlocked", sf));
+        }
+
+        /// <summary>
+        /// Downloads segment srcSegIdx of file to the ECU segment dstSegIdx: RequestDownload,
+        /// TransferData in blocks the ECU accepts, RequestTransferExit.
+        /// </summary>
+        public void UDSX_PROGRAM_MEMORY(string file, ulong srcSegIdx, ulong dstSegIdx, ulong p1, string p2)
+        {
+            MemorySegment src = segment(file, srcSegIdx);
+            MemorySegment dst = segment(mDataFile, dstSegIdx);
+            int size = Math.Min(src.Size, dst.Size);
+            byte[] resp = uds(new byte[] { (byte)SID.RequestDownload, 0 }.Concat(addressAndLength(SID.RequestDownload, dst.Address, (uint)size).Skip(1)).ToArray());
+            int lenSize = resp.Length > 0 ? resp[0] >> 4 : 0;
+            int maxBlock = 0;
+            for (int i = 1; i <= lenSize && i < resp.Length; i++)
+                maxBlock = (maxBlock << 8) | resp[i];
+            int block = maxBlock > 2 ? maxBlock - 2 : 0xFF0;
+            byte counter = 1;
+            for (int offset = 0; offset < size; offset += block)
+            {
+                mPrm.checkCanceled();
+                uds(new[] { (byte)SID.TransferData, counter++ }.Concat(src.Data.Skip(offset).Take(Math.Min(block, size - offset))).ToArray());
+            }
+            uds((byte)SID.RequestTransferExit);
+            mPrm.report(string.Format("Programmed 0x{0:X} bytes at 0x{1:X8}", size, dst.Address));
+        }
+
+        /// <summary>
+        /// ReadScalingDataByIdentifier of hexId; the scaling byte at hexIdx becomes the state,
+        /// msg is shown with it.
+        /// </summary>
+        public void UDSX_READ_DATA_BY_IDENTIFIER_SCALING(string msg, string unknown, string hexId, string hexIdx)
+        {
+            ushort id = (ushort)PRMFile.toNumber("0x" + hexId.Replace("0x", string.Empty));
+            ulong idx = PRMFile.toNumber("0x" + hexIdx.Replace("0x", string.Empty));
+            byte[] resp = uds(0x24, (byte)(id >> 8), (byte)id);
+            if (idx >= (ulong)resp.Length - 2)
+                throw new PrmException("no scaling byte " + idx);
+            State = resp[idx + 2];
+            mPrm.report(string.Format("{0} 0x{1:X2}", msg, State));
+        }
+
+        /// <summary>
+        /// The address and length format 0x44 with a 4-byte address and a 4-byte size.
+        /// </summary>
+        static byte[] addressAndLength(SID sid, uint address, uint length)
+        {
+            return new[] { (byte)sid, (byte)0x44 }.Concat(BitConverter.GetBytes(address).Reverse()).Concat(BitConverter.GetBytes(length).Reverse()).ToArray();
+        }
+
+        /// <summary>
+        /// Sends a UDS request and gives its positive response without the SID; waits P2*
+        /// after each response pending, throws on a negative response or none.
+        /// </summary>
+        byte[] uds(params byte[] request)
+        {
+            if (mIsoTp == null)
+                throw new PrmException("UDS not initialized (UDSB_INIT_COMMUNICATION)");
+            var answer = new List<byte>();
+            MsgState state = mIsoTp.sendRequest(mProvider, request, answer, false);
+            while (state == MsgState.Success)
+            {
+                if (answer.Count >= 3 && answer[0] == (byte)SID.NegativeResponse && answer[1] == request[0])
+                {
+                    if (answer[2] != (byte)NegRespCode.RequestCorrectlyReceived)
+                        throw new PrmException(string.Format("{0}: negative response {1}", (SID)request[0], (NegRespCode)answer[2]));
+                }
+                else if (answer.Count > 0 && answer[0] == (request[0] | 0x40))
+                    return mLastResponse = answer.Skip(1).ToArray();
+                mPrm.checkCanceled();
+                state = mIsoTp.receive(answer, UDSClient.P2StarClient);
+            }
+            throw new PrmException(string.Format("{0}: {1}", (SID)request[0], state));
+        }
+
+        void onIsoTpFrame(object sender, CANEventArgs e)
+        {
+            mIsoTp?.onReceived(e.Frame);
+        }
 
         #endregion
 
@@ -346,6 +547,7 @@ namespace bravelia.Diagnose.PRM
         public void Dispose()
         {
             mProvider?.unregisterClient(onCanFrame);
+            mProvider?.unregisterClient(onIsoTpFrame);
             mResponseSignal.Dispose();
         }
     }
