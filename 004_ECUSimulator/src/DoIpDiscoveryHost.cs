@@ -212,8 +212,3 @@ internal sealed partial class DoIpDiscoveryHost : DoIPBase
         base.Dispose();
     }
 }
-
-internal static class SimulatorLauncher
-{
-    static void Main(string[] args) => bravelia.Comm.ECUSimulator.Program.Main(args);
-}

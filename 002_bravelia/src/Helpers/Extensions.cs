@@ -987,6 +987,23 @@ namespace bravelia.Helpers
             }
         }
 
+        /// <summary>
+        /// True if the serial port can be opened (it exists and nobody holds it).
+        /// </summary>
+        public static bool isPortAvailable(string port)
+        {
+            try
+            {
+                using (var sp = new SerialPort(port) { ReadTimeout = 10, WriteTimeout = 10 })
+                    sp.Open();
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
+        }
+
         // license
         public static void _(Type type)
         {

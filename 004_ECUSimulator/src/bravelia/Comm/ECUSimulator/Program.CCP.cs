@@ -9,6 +9,7 @@ using DAQListXCP = bravelia.Comm.XCP.DAQListXCP;
 using ODT = bravelia.Comm.XCP.ODT;
 using StartStopMode = bravelia.Comm.XCP.StartStopMode;
 using bravelia.Logging;
+using bravelia.Comm.CAN;
 
 namespace bravelia.Comm.ECUSimulator
 {
@@ -964,6 +965,345 @@ namespace bravelia.Comm.ECUSimulator
                 }
             }
             #endregion
+
+            #region Fields
+
+            internal static CCP.SessionState sessionState;
+            private static readonly bravelia.Logging.ILog Logger = bravelia.Logging.LogManager.GetLogger(typeof(CCPSim));
+
+            internal static CCP.ResourceType EnabledResources;
+
+            internal static CCP.ResourceType BusyResources;
+
+            private static CCP.ResourceType seedResource;
+
+            private static readonly uint[] MemoryPointers = new uint[2];
+
+            private static bravelia.ASAP2.CCP.A2LCCP_DEFINED_PAGES ActiveCalPage;
+
+            private static readonly System.Collections.Generic.Dictionary<CCP.CommandCode, CommandEntry> CommandHandlers = new System.Collections.Generic.Dictionary<CCP.CommandCode, CommandEntry>
+            {
+                {
+                    CCP.CommandCode.CONNECT,
+                    new CommandEntry(respConnect, CCP.ResourceType.NONE, false)
+                },
+                {
+                    CCP.CommandCode.DISCONNECT,
+                    new CommandEntry(respDisconnect, CCP.ResourceType.NONE, false)
+                },
+                {
+                    CCP.CommandCode.EXCHANGE_ID,
+                    new CommandEntry(respExchangeID, CCP.ResourceType.NONE, false)
+                },
+                {
+                    CCP.CommandCode.GET_CCP_VERSION,
+                    new CommandEntry(respGetCCPVersion, CCP.ResourceType.NONE, false)
+                },
+                {
+                    CCP.CommandCode.GET_DAQ_SIZE,
+                    new CommandEntry(respGetDAQSize, CCP.ResourceType.NONE, false)
+                },
+                {
+                    CCP.CommandCode.GET_SEED,
+                    new CommandEntry(respGetSeed, CCP.ResourceType.NONE, true)
+                },
+                {
+                    CCP.CommandCode.SET_S_STATUS,
+                    new CommandEntry(respSetSStatus, CCP.ResourceType.NONE, true)
+                },
+                {
+                    CCP.CommandCode.GET_S_STATUS,
+                    new CommandEntry(respGetStatus, CCP.ResourceType.NONE, true)
+                },
+                {
+                    CCP.CommandCode.UNLOCK,
+                    new CommandEntry(respUnlock, CCP.ResourceType.NONE, true)
+                },
+                {
+                    CCP.CommandCode.TEST,
+                    new CommandEntry(respTest, CCP.ResourceType.NONE, true)
+                },
+                {
+                    CCP.CommandCode.SELECT_CAL_PAGE,
+                    new CommandEntry(respSelectCALPage, CCP.ResourceType.NONE, true)
+                },
+                {
+                    CCP.CommandCode.GET_ACTIVE_CAL_PAGE,
+                    new CommandEntry(respGetActiveCALPage, CCP.ResourceType.NONE, true)
+                },
+                {
+                    CCP.CommandCode.SET_MTA,
+                    new CommandEntry(respSetMTA, CCP.ResourceType.NONE, false)
+                },
+                {
+                    CCP.CommandCode.DNLOAD,
+                    new CommandEntry(respDownload, CCP.ResourceType.CAL_PAG, false)
+                },
+                {
+                    CCP.CommandCode.DNLOAD6,
+                    new CommandEntry(respDownload6, CCP.ResourceType.CAL_PAG, true)
+                },
+                {
+                    CCP.CommandCode.UPLOAD,
+                    new CommandEntry(respUpload, CCP.ResourceType.CAL_PAG, false)
+                },
+                {
+                    CCP.CommandCode.SHORT_UPLOAD,
+                    new CommandEntry(respShortUp, CCP.ResourceType.CAL_PAG, true)
+                },
+                {
+                    CCP.CommandCode.MOVE,
+                    new CommandEntry(respMove, CCP.ResourceType.NONE, true)
+                },
+                {
+                    CCP.CommandCode.CLEAR_MEMORY,
+                    new CommandEntry(respClearMemory, CCP.ResourceType.PGM, true)
+                },
+                {
+                    CCP.CommandCode.PROGRAM,
+                    new CommandEntry(respProgram, CCP.ResourceType.PGM, true)
+                },
+                {
+                    CCP.CommandCode.PROGRAM6,
+                    new CommandEntry(respProgram6, CCP.ResourceType.PGM, true)
+                },
+                {
+                    CCP.CommandCode.DIAG_SERVICE,
+                    new CommandEntry(respDiagService, CCP.ResourceType.NONE, true)
+                },
+                {
+                    CCP.CommandCode.ACTION_SERVICE,
+                    new CommandEntry(respActionService, CCP.ResourceType.NONE, true)
+                },
+                {
+                    CCP.CommandCode.BUILD_CHKSUM,
+                    new CommandEntry(respBuildChksum, CCP.ResourceType.NONE, true)
+                },
+                {
+                    CCP.CommandCode.SET_DAQ_PTR,
+                    new CommandEntry(respSetDAQPtr, CCP.ResourceType.DAQ, false)
+                },
+                {
+                    CCP.CommandCode.WRITE_DAQ,
+                    new CommandEntry(respWriteDAQ, CCP.ResourceType.DAQ, false)
+                },
+                {
+                    CCP.CommandCode.START_STOP,
+                    new CommandEntry(respStartStop, CCP.ResourceType.DAQ, false)
+                },
+                {
+                    CCP.CommandCode.START_STOP_ALL,
+                    new CommandEntry(respStartStopAll, CCP.ResourceType.DAQ, true)
+                }
+            };
+
+            #endregion Fields
+
+            #region Methods
+
+            internal static void Initialize(bravelia.ASAP2.A2LMODULE module)
+            {
+                ccpTpBlob = module.getCCPInterface();
+                if (ccpTpBlob == null)
+                {
+                    return;
+                }
+                swapEndianness = !System.BitConverter.IsLittleEndian && ccpTpBlob.ByteOrder == bravelia.Helpers.BYTEORDER_TYPE.MSB_LAST || System.BitConverter.IsLittleEndian && ccpTpBlob.ByteOrder == bravelia.Helpers.BYTEORDER_TYPE.MSB_FIRST;
+
+                if (!string.IsNullOrEmpty(calibrationFilePath) && ccpTpBlob.getPages(bravelia.ASAP2.CCP.CCP_MEMORY_PAGE_TYPE.RAM_INIT_BY_TOOL).Count > 0 && ccpTpBlob.getPages(bravelia.ASAP2.CCP.CCP_MEMORY_PAGE_TYPE.RAM).Count > 0)
+                {
+                    EnabledResources |= CCP.ResourceType.CAL_PAG;
+                }
+
+                if (ccpTpBlob.OptionalCmds.Contains(16))
+                {
+                    EnabledResources |= CCP.ResourceType.PGM;
+                }
+                var nodeListener = ccpTpBlob.Parent.enumChildNodes<bravelia.ASAP2.CCP.A2LCCP_SOURCE>();
+                foreach (bravelia.ASAP2.CCP.A2LCCP_SOURCE source in nodeListener)
+                {
+                    bravelia.ASAP2.CCP.A2LCCP_QP_BLOB a2lccp_QP_BLOB = source.getNode<bravelia.ASAP2.CCP.A2LCCP_QP_BLOB>(false);
+                    if (a2lccp_QP_BLOB != null)
+                    {
+                        EnabledResources |= CCP.ResourceType.DAQ;
+                        qpBlobs[a2lccp_QP_BLOB.CANId] = a2lccp_QP_BLOB;
+                    }
+                }
+                if (global::ECUSimulator.Properties.Settings.Default.LockedMode)
+                {
+                    BusyResources |= CCP.ResourceType.PGM;
+                }
+                if (simType == SimType.CCP && ccpTpBlob != null && ccpTpBlob.SourceAndRasterMap.Count > 0)
+                {
+                    resources |= XCP.ResourceType.DAQ;
+                    if (global::ECUSimulator.Properties.Settings.Default.LockedMode)
+                    {
+                        lockedResources |= XCP.ResourceType.DAQ;
+                        BusyResources |= CCP.ResourceType.DAQ;
+                    }
+                    foreach (System.Collections.Generic.KeyValuePair<ushort, bravelia.ASAP2.CCP.SourceAndRaster> keyValuePair in ccpTpBlob.SourceAndRasterMap)
+                    {
+                        bravelia.ASAP2.CCP.A2LCCP_QP_BLOB a2lccp_QP_BLOB = ((bravelia.ASAP2.A2LNODE)keyValuePair.Value.Source).getNode<bravelia.ASAP2.CCP.A2LCCP_QP_BLOB>(false);
+                        byte firstPID = (a2lccp_QP_BLOB != null ? a2lccp_QP_BLOB.FirstPID : byte.MaxValue);
+                        if (firstPID == byte.MaxValue)
+                        {
+                            firstPID = 0;
+                        }
+                        DAQListXCP daqlistXCP = new DAQListXCP(keyValuePair.Key, null, firstPID)
+                        {
+                            CANId = (a2lccp_QP_BLOB != null ? a2lccp_QP_BLOB.CANId : ccpTpBlob.CANIDResp)
+                        };
+                        daqLists.Add(daqlistXCP);
+                    }
+                }
+            }
+
+            public static bool respTest(byte[] cmdData)
+            {
+                CCP.CmdTest cmdTest;
+                if (!CCP.CCPFrame.convertToReference(cmdData, out cmdTest))
+                {
+                    return sendResponse(CCP.CmdResult.CmdSyntax, cmdData[1]);
+                }
+
+                ushort num = System.BitConverter.IsLittleEndian ? cmdTest.StationAddress : bravelia.Helpers.Extensions.changeEndianess(cmdTest.StationAddress);
+                if ((int)num != (int)ccpTpBlob.StationAddress)
+                {
+                    return true;
+                }
+                return sendResponse(CCP.CmdResult.Acknowledge, cmdData[1]);
+            }
+
+            public static bool respConnect(byte[] cmdData)
+            {
+                CCP.CmdConnect cmdConnect;
+                if (!CCP.CCPFrame.convertToReference(cmdData, out cmdConnect))
+                {
+                    return sendResponse(CCP.CmdResult.CmdSyntax, cmdData[1]);
+                }
+                ushort num = System.BitConverter.IsLittleEndian ? cmdConnect.StationAddress : bravelia.Helpers.Extensions.changeEndianess(cmdConnect.StationAddress);
+                if ((int)num != (int)ccpTpBlob.StationAddress)
+                {
+                    return true;
+                }
+                ResetDaqLists(false, false);
+                System.Collections.Generic.List<bravelia.ASAP2.CCP.A2LCCP_DEFINED_PAGES> pages = ccpTpBlob.getPages(bravelia.ASAP2.CCP.CCP_MEMORY_PAGE_TYPE.RAM_INIT_BY_TOOL);
+                if (pages.Count > 0)
+                {
+                    CCPSim.MemoryPointers[0] = (CCPSim.MemoryPointers[1] = pages[0].Address);
+                }
+                else
+                {
+                    if (dataFile != null && dataFile.SegmentList.Count > 0)
+                    {
+                        CCPSim.MemoryPointers[0] = (CCPSim.MemoryPointers[1] = (uint)dataFile.SegmentList[0].Address);
+                    }
+                }
+                uint num2;
+                CCPSim.ActiveCalPage = ccpTpBlob.findCALPage(0, CCPSim.MemoryPointers[0], 0, out num2);
+                if (Logger.IsInfoEnabled)
+                {
+                    Logger.Info("Master connected " + (ActiveCalPage == null ? "(no calpage segments found)" : ActiveCalPage.ToString()));
+                }
+                connected = sendResponse(CCP.CmdResult.Acknowledge, cmdData[1]);
+                return connected;
+            }
+
+            public static bool respDisconnect(byte[] cmdData)
+            {
+                CCP.CmdDisconnect cmdDisconnect;
+                if (!CCP.CCPFrame.convertToReference(cmdData, out cmdDisconnect))
+                {
+                    return sendResponse(CCP.CmdResult.CmdSyntax, cmdData[1]);
+                }
+                ResetDaqLists(false, false);
+                sendResponse(CCP.CmdResult.Acknowledge, cmdData[1]);
+                if (Logger.IsInfoEnabled)
+                {
+                    Logger.Info("the connection has been closed by the master");
+                }
+                return false;
+            }
+
+            public static bool respGetCCPVersion(byte[] cmdData)
+            {
+                return SendResponse(CCP.CCPFrame.toByteArray<CCP.RespGetCCPVersion>(new CCP.RespGetCCPVersion(cmdData[1], 2, 1)));
+            }
+
+            public static bool respExchangeID(byte[] cmdData)
+            {
+                CCP.CmdBase cmdBase;
+                if (!CCP.CCPFrame.convertToReference(cmdData, out cmdBase))
+                {
+                    return sendResponse(CCP.CmdResult.CmdSyntax, cmdData[1]);
+                }
+                return SendResponse(CCP.CCPFrame.toByteArray<CCP.RespExchangeID>(new CCP.RespExchangeID(cmdData[1], 0, 0, EnabledResources, BusyResources)));
+            }
+
+            public static bool respGetStatus(byte[] cmdData)
+            {
+                return SendResponse(CCP.CCPFrame.toByteArray<CCP.RespGetSStatus>(new CCP.RespGetSStatus(cmdData[1], sessionState)));
+            }
+
+            public static bool respUnlock(byte[] cmdData)
+            {
+                CCP.CmdBase cmdBase;
+                byte[] data;
+                if (!CCP.CCPFrame.convertToReference(cmdData, out cmdBase, out data))
+                {
+                    return sendResponse(CCP.CmdResult.CmdSyntax, cmdData[1]);
+                }
+                if (CCPSim.seedResource == CCP.ResourceType.NONE)
+                {
+                    return sendResponse(CCP.CmdResult.AccessDenied, cmdData[1]);
+                }
+                BusyResources &= ~CCPSim.seedResource;
+                return SendResponse(CCP.CCPFrame.toByteArray<CCP.RespUnlock>(new CCP.RespUnlock(cmdData[1], BusyResources)));
+            }
+
+            public static bool respGetSeed(byte[] cmdData)
+            {
+                CCP.CmdGetSeed cmdGetSeed;
+                if (!CCP.CCPFrame.convertToReference(cmdData, out cmdGetSeed))
+                {
+                    return sendResponse(CCP.CmdResult.CmdSyntax, cmdData[1]);
+                }
+                CCPSim.seedResource = cmdGetSeed.Resource;
+                return SendResponse(CCP.CCPFrame.toByteArray<CCP.RespGetSeed>(new CCP.RespGetSeed(cmdData[1], 1), new byte[]
+                {
+                    1,
+                    2,
+                    3,
+                    4
+                }));
+            }
+
+            public static bool respSetSStatus(byte[] cmdData)
+            {
+                CCP.CmdSetSStatus cmdSetSStatus;
+                if (!CCP.CCPFrame.convertToReference(cmdData, out cmdSetSStatus))
+                {
+                    return sendResponse(CCP.CmdResult.CmdSyntax, cmdData[1]);
+                }
+                sessionState = cmdSetSStatus.SessionState;
+                return sendResponse(CCP.CmdResult.Acknowledge, cmdData[1]);
+            }
+
+            public static bool respSelectCALPage(byte[] cmdData)
+            {
+                CCPSim.ActiveCalPage = ccpTpBlob.findPage(0, CCPSim.MemoryPointers[0]);
+                if (ActiveCalPage == null)
+                {
+                    return sendResponse(CCP.CmdResult.OutOfRange, cmdData[1]);
+                }
+                if (Logger.IsInfoEnabled)
+                {
+                    Logger.Info("Master connected " + (ActiveCalPage == null ? "(no calpage segments found)" : CCPSim.ActiveCalPage.ToString()));
+                }
+                return sendResponse(CCP.CmdResult.Acknowledge, cmdData[1]);
+            }
+
+            #endregion Methods
         }
     }
 }

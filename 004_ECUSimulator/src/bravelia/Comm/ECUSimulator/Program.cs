@@ -569,7 +569,15 @@ namespace bravelia.Comm.ECUSimulator
             try
             {
                 consoleCtrlHandler += OnStopSignal;
-                bool setConsoleCtrlHandler = SetConsoleCtrlHandler(consoleCtrlHandler, true);
+                bool setConsoleCtrlHandler;
+                try { setConsoleCtrlHandler = SetConsoleCtrlHandler(consoleCtrlHandler, true); }
+                catch (DllNotFoundException)
+                {
+                    // Without Kernel32 (Mono on Linux) Ctrl+C (SIGINT) and SIGTERM give the stop signal.
+                    setConsoleCtrlHandler = false;
+                    var signals = new[] { new Mono.Unix.UnixSignal(Mono.Unix.Native.Signum.SIGINT), new Mono.Unix.UnixSignal(Mono.Unix.Native.Signum.SIGTERM) };
+                    new Thread(() => OnStopSignal(Mono.Unix.UnixSignal.WaitAny(signals) == 0 ? CtrlSignal.CTRL_C_EVENT : CtrlSignal.CTRL_CLOSE_EVENT)) { IsBackground = true }.Start();
+                }
                 log.Info(string.Format(Strings.ct(249448253), setConsoleCtrlHandler));
                 // wait for exit by user
                 exitEvent.WaitOne();
@@ -611,7 +619,7 @@ namespace bravelia.Comm.ECUSimulator
                             case XCPType.CAN:
                                 break;
                             case XCPType.SXI:
-                                if (!SerialPort.GetPortNames().Any(p => Extensions.isPortAvailable(p)))
+                                if (!Extensions.isPortAvailable(connectionTarget))
                                 {
                                     log.Error(string.Format(Messages.nz(), connectionTarget));
                                     return false;
@@ -820,5 +828,381 @@ namespace bravelia.Comm.ECUSimulator
             catch { }
         }
         #endregion
+
+        #region Methods
+
+        private static void ReceiveCallback(System.IAsyncResult ar)
+        {
+            System.Net.Sockets.Socket socket = (System.Net.Sockets.Socket)ar.AsyncState;
+            try
+            {
+                int n = socket.EndReceive(ar);
+                if (n > 0)
+                {
+                    byte[] data = new byte[n];
+                    System.Buffer.BlockCopy(receiveBuffer, 0, data, 0, data.Length);
+                    XCPFrame q;
+                    while (xcpReceiveBuffer.getFrameFromData(XCPType.TCP, null, data, out q))
+                    {
+                        data = null;
+                        // call XCP server command processor;
+                        if (!XCPSim.DispatchCommand(q, false))
+                        {
+                            throw new System.IO.IOException();
+                        }
+                    }
+                }
+            }
+            catch (System.ObjectDisposedException) { return; }
+            catch { RestartTcpListener(); }
+            // give back control
+            try
+            {
+                socket.BeginReceive(receiveBuffer, 0, receiveBuffer.Length, 0, ReceiveCallback, socket);
+            }
+            catch
+            {
+                RestartTcpListener();
+            }
+        }
+
+        private static void OnCanFrame(object sender, CANEventArgs e)
+        {
+            switch (simType)
+            {
+                case SimType.XCP:
+                    if (xcpOnCan == null)
+                    {
+                        return;
+                    }
+
+                    XCPFrame xf = new XCPFrame(XCPType.CAN, string.Empty, e.Frame.Data, false, headerLength);
+                    bool flag = e.Frame.ID == (xcpOnCan.CANIDBroadcast & 0x9FFFFFFF);
+                    if (((e.Frame.ID == (xcpOnCan.CANIDCmd & 0x9FFFFFFF)) || flag) && (!XCPSim.DispatchCommand(xf, flag)))
+                    {
+                        ResetDaqLists(false, false);
+                        connected = false;
+                    }
+                    break;
+                case SimType.CCP:
+                    if (e.Frame.ID != ccpTpBlob.CANIDCmd)
+                    {
+                        return;
+                    }
+
+                    CCP.CCPFrame ccp = new CCP.CCPFrame(ref e.Frame.BusID, ccpTpBlob.CANIDCmd, e.Frame.Data, false);
+                    if (!CCPSim.DispatchCommand(ccp))
+                    {
+                        ResetDaqLists(false, false);
+                        connected = false;
+                    }
+                    break;
+                case SimType.UDS:
+                    UDSSim.HandleFrame(e);
+                    break;
+            }
+        }
+
+        private static void OnSxIFrame(object sender, XCP.SxI.SxIEventArgs e)
+        {
+            XCPFrame f;
+            if (sxiProvider.getFrameFromData(XCPType.SXI, ((XCP.SxI.ISxIProvider)sender).Port, e.Data, out f))
+            {
+                if (!XCPSim.DispatchCommand(f, false))
+                {
+                    sxiProvider.reset();
+                }
+            }
+        }
+
+        private static uint MapAddress(uint address, bool reverse)
+        {
+            uint num = address;
+            bravelia.ASAP2.A2LMODULE a2lmodule = asap2Parser.Project.getNode<bravelia.ASAP2.A2LMODULE>(false);
+            bravelia.ASAP2.A2LMOD_PAR a2lmod_PAR = a2lmodule != null ? a2lmodule.RefModPar : null;
+            if (a2lmod_PAR != null)
+            {
+                address = a2lmod_PAR.mapAddress(address, reverse, true);
+            }
+            if (num != address && log.IsDebugEnabled)
+            {
+                log.Debug(string.Format(global::ECUSimulator.Properties.Resources.addrMapping, num, address));
+            }
+            return address;
+        }
+
+        private static bool SendEvent<T>(T evt) where T : bravelia.Comm.XCP.EventBase
+        {
+            if (xcpType == XCPType.NONE || !global::ECUSimulator.Properties.Settings.Default.SendStatusEvents && evt.EventCode != EventCodes.STATUS_UPD)
+            {
+                return true;
+            }
+            bravelia.ASAP2.XCP.XCP_HEADER_LEN header = headerLength;
+            ushort counter = frameCounter;
+            frameCounter = (ushort)(counter + 1);
+            return SendResponse(XCPFrame.toByteArray<T>(header, counter, evt));
+        }
+
+        private static bool CreateCanProvider(string name)
+        {
+            switch (name.ToLower())
+            {
+                case "kvaser":
+                    canProvider = new Comm.CAN.Kvaser.KvaserCAN();
+                    break;
+#if VENDOR_CAN_DRIVERS // providers not yet in the build (README)
+                case "vector":
+                    canProvider = new Comm.CAN.Vector.VectorCAN();
+                    break;
+                case "ni":
+                    canProvider = new Comm.CAN.NI.NICAN();
+                    break;
+                case "nixnet":
+                    canProvider = new Comm.CAN.NIXNET.NIXNET();
+                    break;
+                case "esd":
+                    canProvider = new Comm.CAN.ESD.ESDCAN();
+                    break;
+                case "ixxat":
+                    canProvider = new Comm.CAN.IXXAT.IXXATCAN();
+                    break;
+                case "lawicel":
+                    canProvider = new Comm.CAN.Lawicel.LawicelCAN();
+                    break;
+                case "softing":
+                    canProvider = new Comm.CAN.Softing.SoftingCAN();
+                    break;
+                case "ebel":
+                    canProvider = new Comm.CAN.EbEl.EbElCAN();
+                    break;
+                case "advantech":
+                    canProvider = new Comm.CAN.Advantech.AdvantechCAN();
+                    break;
+                case "peak":
+                    canProvider = new Comm.CAN.Peak.PeakCAN();
+                    break;
+                case "8devices":
+                    canProvider = new Comm.CAN._8Devices._8DevicesCAN();
+                    break;
+                case "mhs":
+                    canProvider = new Comm.CAN.MHS.MHSCAN();
+                    break;
+                case "intrepid":
+                    canProvider = new Comm.CAN.Intrepid.IntrepidCAN();
+                    break;
+#endif
+                case "etas":
+                    canProvider = new Comm.CAN.ETAS.ETASCAN();
+                    break;
+                case "imeactia":
+                    canProvider = new Comm.CAN.IMEActia.IMEActiaCAN();
+                    break;
+                case "simulator":
+                    canProvider = new Stubs.Bus.SimulatorCAN();
+                    break;
+                default:
+                    return false;
+            }
+            return true;
+        }
+        private static void Shutdown()
+        {
+            try
+            {
+                ResetDaqLists(false, false);
+                if (canProvider != null)
+                {
+                    canProvider.unregisterClient(OnCanFrame);
+                    canProvider.Dispose();
+                }
+                if (tcpClient?.Connected ?? false)
+                {
+                    try { tcpClient?.Client.Shutdown(System.Net.Sockets.SocketShutdown.Both); } catch {}
+                    try { tcpClient?.Client.Disconnect(false); } catch { }
+                }
+                tcpClient?.Close();
+                udpClient?.Close();
+                if (log.IsInfoEnabled)
+                {
+                    log.Info(global::ECUSimulator.Properties.Resources.shutdown);
+                }
+                System.Diagnostics.Process current = System.Diagnostics.Process.GetCurrentProcess();
+                if (log.IsInfoEnabled)
+                {
+                    log.InfoFormat(global::ECUSimulator.Properties.Resources.statisticShut,
+                        bravelia.Helpers.Extensions.AppName,
+                        bravelia.Helpers.Extensions.AppVersion,
+                        System.DateTime.Now.Subtract(current.StartTime).TotalHours,
+                        current.TotalProcessorTime.TotalHours,
+                        System.TimeSpan.FromMilliseconds(System.Environment.TickCount).TotalHours);
+                }
+                return;
+            }
+            catch (System.Exception ex)
+            {
+                log.Warn(global::ECUSimulator.Properties.Resources.errorOnShutdownSim, ex);
+                return;
+            }
+            finally
+            {
+                if (asap2Parser != null)
+                {
+                    asap2Parser.Dispose();
+                    asap2Parser = null;
+                }
+            }
+        }
+
+        private static int ParseArguments(string[] args)
+        {
+            if (args.Length < 1)
+            {
+                return -1;
+            }
+            int b = 0;
+            if (args[0].Equals("-log", System.StringComparison.OrdinalIgnoreCase))
+            {
+                ConfigureLogging();
+                ++b;
+            }
+            if (args.Length - b < 1)
+            {
+                return -1;
+            }
+            string[] array = args[b].ToUpper().Split(new char[]
+            {
+                ':'
+            });
+            try
+            {
+                Enum.TryParse<XCPType>(array[0], true, out xcpType);
+                switch (xcpType)
+                {
+                    case XCPType.CAN:
+                        canConfiguration = new Comm.CAN.CANConfiguration();
+                        if (array.Length > 2)
+                        {
+                            canConfiguration.Channel = int.Parse(array[2]);
+                        }
+                        simType = SimType.XCP;
+                        if (array.Length < 2)
+                        {
+                            return -1;
+                        }
+                        connectionTarget = array[1];
+                        break;
+                    case XCPType.UDP:
+                    case XCPType.TCP:
+                        simType = SimType.XCP;
+                        headerLength = ASAP2.XCP.XCP_HEADER_LEN.HEADER_LEN_CTR_WORD;
+                        if (array.Length < 2)
+                        {
+                            return -1;
+                        }
+                        connectionTarget = array[1];
+                        break;
+                    case XCPType.SXI:
+                        simType = SimType.XCP;
+                        // the port's name keeps its case (device names on Linux)
+                        connectionTarget = args[b].Split(':')[1];
+                        if (array.Length > 2)
+                        {
+                            Enum.TryParse<System.IO.Ports.Handshake>(array[2], true, out handshake);
+                        }
+                        if (array.Length > 3)
+                        {
+                            handshakeDelay = int.Parse(array[3]);
+                        }
+                        break;
+                    case XCPType.NONE:
+                        if (array.Length < 2)
+                        {
+                            return -1;
+                        }
+                        switch (array[0])
+                        {
+                            case "CCP":
+                                connectionTarget = array[1];
+                                simType = SimType.CCP;
+                                canConfiguration = new Comm.CAN.CANConfiguration();
+                                canConfiguration.Channel = ((array.Length > 2) ? int.Parse(array[2]) : 0);
+                                break;
+                            case "UDS":
+                                if (args[b].ToLower().Contains("doip"))
+                                {
+                                    string[] targets = args[b].Split(new char[]{',', ' '});
+                                    simType = SimType.UDS_DOIP;
+                                    ipAddress = System.Net.IPAddress.Parse(targets[1]);
+                                }
+                                else
+                                {
+                                    connectionTarget = array[1];
+                                    simType = SimType.UDS;
+                                    canConfiguration = new Comm.CAN.CANConfiguration();
+                                    canConfiguration.Channel = ((array.Length > 2) ? int.Parse(array[2]) : 0);
+                                    physReqCanId = (array.Length > 3) ? uint.Parse(array[3], System.Globalization.NumberStyles.HexNumber) : uint.MaxValue;
+                                    physRespCanId = (array.Length > 4) ? uint.Parse(array[4], System.Globalization.NumberStyles.HexNumber) : uint.MaxValue;
+                                }
+                                break;
+                            default:
+                                return -1;
+                        }
+                        break;
+                }
+            }
+            catch
+            {
+                return -1;
+            }
+            if (args.Length - b > 1)
+            {
+                a2lFilePath = args[1 + b];
+            }
+            if (args.Length - b > 2)
+            {
+                calibrationFilePath = args[2 + b];
+            }
+            return b;
+        }
+
+        private static void ConfigureLogging()
+        {
+            string directoryName = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location);
+            string repository = System.IO.Path.Combine(directoryName, "log4net.config");
+            string appPath = System.IO.Path.Combine(System.Windows.Forms.Application.LocalUserAppDataPath, $"{bravelia.Helpers.Extensions.AppName}.log");
+            bravelia.Logging.LogManager.configureLogOutput(repository, appPath);
+            bravelia.Logging.LogManager.addColoredConsoleAppender();
+        }
+
+        private static bool OnStopSignal(CtrlSignal signal)
+        {
+            try { SetConsoleCtrlHandler(consoleCtrlHandler, false); } catch (DllNotFoundException) { }
+            exitEvent.Set();
+            return true;
+        }
+        #endregion Methods
+
+        private delegate bool ConsoleCtrlHandler(CtrlSignal signal);
+
+        /// <summary>
+        /// The console control events SetConsoleCtrlHandler hands to its handler.
+        /// </summary>
+        private enum CtrlSignal
+        {
+            CTRL_C_EVENT = 0,
+            CTRL_BREAK_EVENT = 1,
+            CTRL_CLOSE_EVENT = 2,
+            CTRL_LOGOFF_EVENT = 5,
+            CTRL_SHUTDOWN_EVENT = 6,
+        }
+
+        private enum SimType
+        {
+            Unknown,
+            XCP,
+            CCP,
+            UDS,
+            UDS_DOIP,
+        }
     }
 }
