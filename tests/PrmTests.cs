@@ -141,6 +141,60 @@ namespace Tests
         }
 
         /// <summary>
+        /// A CCP ECU (command 0x6F0, response 0x6F1, station 0x20) with erase, program and
+        /// diagnostic services, its memory 16 bytes at 0x1000 as in Hex.
+        /// </summary>
+        const string A2l = @"ASAP2_VERSION 1 61
+/begin PROJECT P """"
+  /begin MODULE Ecu """"
+    /begin MOD_PAR """"
+      /begin MEMORY_SEGMENT Cal """" DATA FLASH INTERN 0x1000 0x10 -1 -1 -1 -1 -1 /end MEMORY_SEGMENT
+    /end MOD_PAR
+    /begin IF_DATA ASAP1B_CCP
+      /begin TP_BLOB 0x201 0x205 0x6F0 0x6F1 0x20 1
+        OPTIONAL_CMD 0x10
+        OPTIONAL_CMD 0x18
+        OPTIONAL_CMD 0x20
+      /end TP_BLOB
+    /end IF_DATA
+  /end MODULE
+/end PROJECT";
+        const string Hex = ":101000000102030405060708090A0B0C0D0E0F1058\n:00000001FF\n";
+
+        /// <summary>
+        /// A script flashes the data file into the ECU simulator over CCP.
+        /// </summary>
+        [Fact]
+        public void ScriptFlashesTheSimulatorOverCCP()
+        {
+            string a2l = Path.GetTempFileName(), hex = Path.ChangeExtension(Path.GetTempFileName(), ".hex");
+            File.WriteAllText(a2l, A2l);
+            File.WriteAllText(hex, Hex);
+            try
+            {
+                withSimulator("CCP:simulator:22 \"" + a2l + "\" \"" + hex + "\"", 22, 0x6F0, 0x6F1, new byte[] { 0x05, 0, 0x20, 0 }, tool =>
+                {
+                    var messages = run(string.Join("\n",
+                        "INIT_FLASH_PROGRAMMING(0x20, 1, \"BAUDRATE=500000\")",
+                        "CCPB_SET_CANIDS(0x6F0, 0x6F1, 0x20)",
+                        "CCPX_START_ECU_COMMUNICATION()",
+                        "CCPX_DIAG_SERVICE(0x1234, 1, 2)",
+                        "CCPX_ERASE_MEMORY(0, 1000)",
+                        "CCPX_PROGRAM_MEMORY(#_DATAFILE, 0, 0, 1, 1000)",
+                        "CCP_DISCONNECT(1)"), tool, out bool result, hex);
+                    Assert.True(result);
+                    Assert.Equal(new[] { "Message: Programming ECU 0x20 (MCD)", "Message: Connected to station 0x0020", "Message: DIAG_SERVICE 0x1234: done",
+                        "Message: Erased 0x10 bytes at 0x00001000", "Message: Programmed 0x10 bytes at 0x00001000", "Message: Disconnected from station 0x0020" }, messages);
+                });
+            }
+            finally
+            {
+                File.Delete(a2l);
+                File.Delete(hex);
+            }
+        }
+
+        /// <summary>
         /// An unknown command and a wrong argument count are reported with their lines before
         /// anything runs.
         /// </summary>

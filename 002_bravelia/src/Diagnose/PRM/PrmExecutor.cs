@@ -467,7 +467,7 @@ namespace bravelia.Diagnose.PRM
         /// Sends a CRO (filled to 8 bytes) and waits for the command return with its counter;
         /// throws when none comes or it is not an acknowledge.
         /// </summary>
-        byte[] ccp(CmdBase cmd, byte[] data = null, int timeout = 0)
+        byte[] ccp<T>(T cmd, byte[] data = null, int timeout = 0) where T : CmdBase
         {
             if (mCmdId == uint.MaxValue)
                 throw new PrmException("no CCP CAN IDs set (CCPB_SET_CANIDS)");
