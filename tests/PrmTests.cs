@@ -13,6 +13,13 @@ using Xunit;
 
 namespace Tests
 {
+    /// <summary>
+    /// The ECU simulator's start takes the machine for a moment: these tests run on their own.
+    /// </summary>
+    [CollectionDefinition(nameof(PrmTests), DisableParallelization = true)]
+    public class PrmCollection { }
+
+    [Collection(nameof(PrmTests))]
     public class PrmTests
     {
         /// <summary>
