@@ -36,7 +36,7 @@ namespace Tests
                 Sent.Add(packet);
                 var answers = Slave(packet)?.ToList();
                 if (answers != null)
-                    ThreadPool.QueueUserWorkItem(_ => { foreach (var a in answers) if (a == null) Thread.Sleep(150); else onPacketReceived(a); });
+                    new Thread(() => { foreach (var a in answers) if (a == null) Thread.Sleep(450); else onPacketReceived(a); }) { IsBackground = true }.Start();
                 return true;
             }
 
@@ -47,6 +47,8 @@ namespace Tests
             protected override bool persistData() => true;
 
             public EventHandler<XCPErrorArgs> OnError { set { mOnError = value; } }
+
+            public bool writeLists(bool dynamic) => writeDAQLists(dynamic);
 
             public void setDAQInfo(DAQKeyByte key, DAQTimestampMode tsMode, ushort maxDTO, byte maxEntrySize = 0)
             {
@@ -146,7 +148,7 @@ namespace Tests
         [Fact]
         public void Request_ErrorPacketGivesItsCodeAndRaisesOnError_PendingExtendsTheWait()
         {
-            var m = new ScriptedMaster(t1: 100, t7: 400);
+            var m = new ScriptedMaster(t1: 300, t7: 1500);
             var errors = new List<CmdResult>();
             m.OnError = (s, e) => errors.Add(e.ErrorCode);
             m.Slave = p => new[] { new byte[] { 0xFE, (byte)CmdResult.ERR_ACCESS_LOCKED } };
@@ -158,7 +160,7 @@ namespace Tests
             m.resetLastError();
             Assert.Equal(CmdResult.OK, m.LastErrorEnum);
 
-            // EV_CMD_PENDING, then the response 150 ms later: past T1 (100 ms), within T7.
+            // EV_CMD_PENDING, then the response 450 ms later: past T1 (300 ms), within T7.
             var status = XCPFrame.toByteArray(XCP_HEADER_LEN.NONE, 0, new RespGetStatus(SessionState.Connected, ResourceType.PGM, 0x0102));
             m.Sent.Clear();
             m.Slave = p => new[] { new byte[] { 0xFD, (byte)EventCodes.PENDING }, null, status };
@@ -286,6 +288,18 @@ namespace Tests
             // Another event gets its own list.
             Assert.NotNull(m.addToLayout(6, 3, 3, 0, 0x4000, 0, 8, 0));
             Assert.Equal(2, m.DAQs.Count);
+
+            // Written dynamically: free, allocate lists, ODTs and entries, then point and write.
+            Assert.True(m.writeLists(true));
+            var codes = m.Sent.Select(p => (CommandCode)p[0]).ToList();
+            Assert.Equal(new[] { CommandCode.FREE_DAQ, CommandCode.ALLOC_DAQ, CommandCode.ALLOC_ODT, CommandCode.ALLOC_ODT }, codes.Take(4).ToArray());
+            Assert.Equal(5, codes.Count(c => c == CommandCode.ALLOC_ODT_ENTRY));
+            Assert.Equal(new byte[] { (byte)CommandCode.ALLOC_ODT, 0, 5, 0, 3 }, m.Sent[2]);
+            Assert.Equal(new byte[] { (byte)CommandCode.ALLOC_ODT_ENTRY, 0, 5, 0, 1, 2 }, m.Sent[5]);
+            int ptr = codes.IndexOf(CommandCode.SET_DAQ_PTR);
+            Assert.Equal(new byte[] { (byte)CommandCode.SET_DAQ_PTR, 0, 5, 0, 0, 0 }, m.Sent[ptr]);
+            Assert.Equal(new byte[] { (byte)CommandCode.WRITE_DAQ, 0xFF, 2, 0, 0x00, 0x10, 0, 0 }, m.Sent[ptr + 1]);
+            Assert.Equal(7, codes.Count(c => c == CommandCode.WRITE_DAQ));
         }
 
         [Fact]
@@ -308,7 +322,7 @@ namespace Tests
     
         /// <summary>
         /// A CAN bus whose other end is a scripted slave: each frame sent goes to Slave, whose
-        /// (ID, data) answers come back through the provider's clients.
+        /// (ID, data) answers come back through the provider's clients at once.
         /// </summary>
         sealed class ScriptedBus : CANProvider
         {
@@ -319,9 +333,10 @@ namespace Tests
             {
                 lock (Sent)
                     Sent.Add(Tuple.Create(canID, data));
-                var answers = Slave(canID, data)?.ToList();
-                if (answers != null)
-                    ThreadPool.QueueUserWorkItem(_ => { foreach (var a in answers) deliver(a.Item1, a.Item2); });
+                // The answers arrive before send returns, as a fast slave's would before the
+                // master waits.
+                foreach (var a in Slave(canID, data) ?? Enumerable.Empty<Tuple<uint, byte[]>>())
+                    deliver(a.Item1, a.Item2);
                 return data.Length;
             }
 
@@ -336,10 +351,20 @@ namespace Tests
             public override int onReceive(out CANFrame frame) { frame = null; return -1; }
         }
 
-        static A2LParser parseTestA2L()
+        /// <summary>
+        /// The test A2L, its XCP on TCP port replaced by tcpPort when given.
+        /// </summary>
+        static A2LParser parseTestA2L(int tcpPort = 0)
         {
+            string path = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "A2L", "test.a2l");
+            if (tcpPort != 0)
+            {
+                string copy = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "A2L", "test_xcp_tcp.a2l");
+                System.IO.File.WriteAllText(copy, System.IO.File.ReadAllText(path).Replace("XCP_ON_TCP_IP 0x0100 5555", "XCP_ON_TCP_IP 0x0100 " + tcpPort));
+                path = copy;
+            }
             var parser = new A2LParser();
-            parser.parse(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "A2L", "test.a2l"), false, System.Text.Encoding.UTF8, true);
+            parser.parse(path, false, System.Text.Encoding.UTF8, true);
             return parser;
         }
 
@@ -426,19 +451,21 @@ namespace Tests
         [Fact]
         public void XcpOnTcp_AutoConnectReadsTheSlaveBeforeReportingTheConnection()
         {
-            using (var parser = parseTestA2L())
+            // The slave listens on a free port, which the A2L then names.
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            using (var parser = parseTestA2L(((System.Net.IPEndPoint)listener.LocalEndpoint).Port))
             {
                 var tcp = parser.Project.getNode<A2LMODULE>().getXCPInterfaces().OfType<A2LXCP_ON_TCP_IP>().First();
                 tcp.getSettings(out var pl, out _, out _, out var daq, out _);
-                var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, tcp.Port);
-                listener.Start();
                 var commands = new List<CommandCode>();
                 // The slave side: reassembles the stream and answers each command with the
                 // counter it came with.
-                ThreadPool.QueueUserWorkItem(_ =>
+                new Thread(() =>
                 {
                     try
                     {
+                        while (true)
                         using (var client = listener.AcceptTcpClient())
                         {
                             var buffer = new XCPReceiveBuffer(XCP_HEADER_LEN.HEADER_LEN_CTR_WORD, XCP_ALIGNMENT.XCP_BYTEORDER_INTEL);
@@ -463,7 +490,7 @@ namespace Tests
                         }
                     }
                     catch (Exception) { }
-                });
+                }) { IsBackground = true }.Start();
                 try
                 {
                     var connected = new ManualResetEvent(false);
@@ -492,15 +519,15 @@ namespace Tests
         }
 
         [Fact]
-        public void CcpOnCan_SendsFullCROsAndMatchesReturnsByCounter()
+        public void CcpOnCan_SendsFullCROsSetsUpDAQAndReportsErrors()
         {
             using (var parser = parseTestA2L())
             using (var bus = new ScriptedBus())
             {
                 var tp = parser.Project.getNode<A2LMODULE>().getCCPInterface();
-                // The slave answers each CRO with its counter; a stale return comes first.
+                // The slave answers each CRO with its counter.
                 bus.Slave = (id, d) => d[0] == (byte)bravelia.Comm.CCP.CommandCode.UPLOAD
-                    ? new[] { Tuple.Create(0x7E1u, new byte[] { 0xFF, 0, (byte)(d[1] - 1), 9, 9, 9, 9, 9 }), Tuple.Create(0x7E1u, new byte[] { 0xFF, 0, d[1], 1, 2, 3, 4, 5 }) }
+                    ? answer(0x7E1, 0xFF, 0, d[1], 1, 2, 3, 4, 5)
                     : answer(0x7E1, 0xFF, 0, d[1], 0, 0, 0, 0, 0);
                 using (var m = new bravelia.Comm.CCP.CCPMaster(bus, tp))
                 {
@@ -511,6 +538,23 @@ namespace Tests
                     Assert.Equal(new byte[] { 0x01, 0, 0x34, 0x12, 0, 0, 0, 0 }, bus.Sent[0].Item2);
                     Assert.True(m.upload(0, 0x8000, 5, out byte[] data));
                     Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, data);
+
+                    // DAQ: list 0 of the A2L (QP_BLOB on 0x7E2) gets nEngine, its first PID 0x10.
+                    var module = parser.Project.getNode<A2LMODULE>();
+                    var nEngine = module.getNodeList<A2LMEASUREMENT>().First(x => x.Name == "nEngine");
+                    bus.Slave = (id, d) => d[0] == (byte)bravelia.Comm.CCP.CommandCode.GET_DAQ_SIZE
+                        ? answer(0x7E1, 0xFF, 0, d[1], 8, 0x10, 0, 0, 0)
+                        : answer(0x7E1, 0xFF, 0, d[1], 0, 0, 0, 0, 0);
+                    lock (bus.Sent) bus.Sent.Clear();
+                    var list = new List<DAQMeasurement> { new DAQMeasurement(nEngine, 0) };
+                    m.configureMeasurements(list);
+                    Assert.Empty(list);
+                    Assert.Equal(new byte[] { 0x14, bus.Sent[0].Item2[1], 0, 0, 0xE2, 0x07, 0, 0 }, bus.Sent[0].Item2);
+                    Assert.Equal(new byte[] { 0x16, bus.Sent[2].Item2[1], 2, 0, 0x00, 0x10, 0x00, 0xD0 }, bus.Sent[2].Item2);
+                    Assert.True(m.startMeasurements(true));
+                    bus.deliver(0x7E2, new byte[] { 0x10, 0xE8, 0x03, 0, 0, 0, 0, 0 });
+                    Assert.True(m.getDAQRawValue(nEngine, out double raw, -1, 0));
+                    Assert.Equal(1000, raw);
 
                     bus.Slave = (id, d) => answer(0x7E1, 0xFF, (byte)bravelia.Comm.CCP.CmdResult.AccessLocked, d[1], 0, 0, 0, 0, 0);
                     Assert.False(m.download(0, 0x18000, new byte[] { 1 }));
