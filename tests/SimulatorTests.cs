@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using bravelia.ASAP2;
+using bravelia.ASAP2.XCP;
+using bravelia.Comm;
+using bravelia.Comm.XCP;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The masters against the ECU simulator, started as its own process the way the README says:
+    /// [mono] ECUSimulator.exe [-log] TRANSPORT[:target] file.a2l [file.hex].
+    /// </summary>
+    public class SimulatorTests
+    {
+        static string dataPath(string name) => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Simulator", name);
+
+        /// <summary>
+        /// The simulator process; disposing it gives it the stop signal (SIGINT) and waits for
+        /// its end.
+        /// </summary>
+        sealed class Simulator : IDisposable
+        {
+            public readonly Process Process;
+
+            public Simulator(params string[] args)
+            {
+                string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ECUSimulator.exe");
+                string line = string.Join(" ", args.Select(a => "\"" + a + "\""));
+                bool mono = Type.GetType("Mono.Runtime") != null;
+                Process = Process.Start(new ProcessStartInfo(mono ? "mono" : exe, mono ? "\"" + exe + "\" " + line : line)
+                {
+                    UseShellExecute = false,
+                    RedirectStandardOutput = true,
+                });
+                Process.OutputDataReceived += (s, e) => { };
+                Process.BeginOutputReadLine();
+            }
+
+            public void Dispose()
+            {
+                if (!Process.HasExited)
+                {
+                    using (var kill = Process.Start("kill", "-INT " + Process.Id))
+                        kill.WaitForExit();
+                    if (!Process.WaitForExit(5000))
+                        Process.Kill();
+                }
+                Process.Dispose();
+            }
+        }
+
+        static T retry<T>(Func<T> action, Func<T, bool> done, int ms = 10000)
+        {
+            var sw = Stopwatch.StartNew();
+            T result;
+            while (!done(result = action()) && sw.ElapsedMilliseconds < ms)
+                Thread.Sleep(200);
+            return result;
+        }
+
+        /// <summary>
+        /// An XCP master on the simulator's Ethernet transport: connect, GET_ID, upload and
+        /// download of kGain, the checksum of the calibration segment and a dynamic DAQ list
+        /// with two measurements.
+        /// </summary>
+        static void xcpOnEthernet<T>(string transport) where T : A2LXCP_ON_ETHERNET
+        {
+            using (new Simulator(transport, dataPath("sim.a2l"), dataPath("sim.hex")))
+            using (var parser = new A2LParser())
+            {
+                Assert.True(parser.parse(dataPath("sim.a2l"), false));
+                var module = parser.Project.getNode<A2LMODULE>(false);
+                var eth = module.getXCPInterfaces().OfType<T>().First();
+                eth.getSettings(out var pl, out _, out _, out var daq, out _);
+                using (var m = new XCPMaster(ConnectBehaviourType.Active, eth, pl, daq, null, null, null, null))
+                {
+                    Assert.Equal(CmdResult.OK, retry(() => m.Connect(ConnectMode.Normal, out _), r => r == CmdResult.OK));
+
+                    Assert.True(m.getID(GetIDType.WITHOUT_EXT_A2L, out byte[] id));
+                    Assert.Equal("sim", System.Text.Encoding.ASCII.GetString(id));
+
+                    // kGain holds 0x1234 in the hex file (Intel byte order).
+                    Assert.True(m.upload(0, 0x80010000, 2, out byte[] gain));
+                    Assert.Equal(new byte[] { 0x34, 0x12 }, gain);
+                    Assert.True(m.download(0, 0x80010000, new byte[] { 0x78, 0x56 }));
+                    Assert.True(m.upload(0, 0x80010000, 2, out gain));
+                    Assert.Equal(new byte[] { 0x78, 0x56 }, gain);
+
+                    // XCP_ADD_11: the byte sum of the block, over the data as it is now.
+                    Assert.True(m.upload(0, 0x80010000, 0x40, out byte[] block));
+                    uint checksum = 0;
+                    Assert.True(m.getChecksum(0, 0x80010000, 0x40, ref checksum));
+                    Assert.Equal((uint)(block.Sum(b => b) & 0xFF), checksum);
+
+                    // A dynamic DAQ list with nEngine and tOil delivers samples.
+                    Assert.Equal(CmdResult.OK, m.readDAQInfo());
+                    var samples = new List<ValuesReceivedEventArgs>();
+                    m.OnValuesReceived += (s, e) => { lock (samples) samples.Add(e); };
+                    m.configureMeasurements(module.getNodeList<A2LMEASUREMENT>(false).Select(x => new DAQMeasurement(x, 0)).ToList());
+                    Assert.True(m.startMeasurements(false));
+                    Assert.True(retry(() => { lock (samples) return samples.Count; }, n => n >= 5) >= 5);
+                    Assert.True(m.stopMeasurements(false));
+                    lock (samples)
+                    {
+                        Assert.All(samples, e => Assert.Equal(0, e.DAQListNo));
+                        // The values follow a curve: not all samples are alike.
+                        Assert.True(samples.Select(e => BitConverter.ToString(e.Data)).Distinct().Count() > 1);
+                    }
+                    m.Disconnect(-1);
+                }
+            }
+        }
+
+        [Fact]
+        public void XcpOnUdp_MasterConnectsReadsWritesChecksAndMeasures() => xcpOnEthernet<A2LXCP_ON_UDP_IP>("UDP:15556");
+
+        [Fact]
+        public void XcpOnTcp_MasterConnectsReadsWritesChecksAndMeasures() => xcpOnEthernet<A2LXCP_ON_TCP_IP>("TCP:15555");
+    }
+}
