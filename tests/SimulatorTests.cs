@@ -7,6 +7,7 @@ using System.Threading;
 using bravelia.ASAP2;
 using bravelia.ASAP2.XCP;
 using bravelia.Comm;
+using bravelia.Comm.CAN;
 using bravelia.Comm.XCP;
 using Xunit;
 
@@ -122,5 +123,34 @@ namespace Tests
 
         [Fact]
         public void XcpOnTcp_MasterConnectsReadsWritesChecksAndMeasures() => xcpOnEthernet<A2LXCP_ON_TCP_IP>("TCP:15555");
+
+        /// <summary>
+        /// The bus stand-in, opened on channel (its partner channel is channel ^ 1).
+        /// </summary>
+        static Stubs.Bus.SimulatorCAN openBus(int channel)
+        {
+            var bus = new Stubs.Bus.SimulatorCAN();
+            Assert.True(bus.open(new CANConfiguration { Channel = channel }));
+            return bus;
+        }
+
+        [Fact]
+        public void CcpOnCan_MasterConnectsAndUploads()
+        {
+            using (new Simulator("CCP:simulator:7", dataPath("sim.a2l"), dataPath("sim.hex")))
+            using (var parser = new A2LParser())
+            using (var bus = openBus(6))
+            {
+                Assert.True(parser.parse(dataPath("sim.a2l"), false));
+                var tp = parser.Project.getNode<A2LMODULE>(false).getCCPInterface();
+                using (var m = new bravelia.Comm.CCP.CCPMaster(bus, tp))
+                {
+                    Assert.Equal(bravelia.Comm.CCP.CmdResult.Acknowledge, retry(() => m.Connect(), r => r == bravelia.Comm.CCP.CmdResult.Acknowledge));
+                    // The working page (RAM) holds the data file's reference page.
+                    Assert.True(m.upload(0, 0x18000, 2, out byte[] gain));
+                    Assert.Equal(new byte[] { 0x34, 0x12 }, gain);
+                }
+            }
+        }
     }
 }
