@@ -9,6 +9,9 @@ using bravelia.ASAP2.XCP;
 using bravelia.Comm;
 using bravelia.Comm.CAN;
 using bravelia.Comm.XCP;
+using bravelia.Diagnose.Comm;
+using bravelia.Diagnose.Comm.UDS;
+using bravelia.Diagnose.ODX;
 using Xunit;
 
 namespace Tests
@@ -137,9 +140,9 @@ namespace Tests
         [Fact]
         public void CcpOnCan_MasterConnectsAndUploads()
         {
-            using (new Simulator("CCP:simulator:7", dataPath("sim.a2l"), dataPath("sim.hex")))
+            using (new Simulator("CCP:simulator:41", dataPath("sim.a2l"), dataPath("sim.hex")))
             using (var parser = new A2LParser())
-            using (var bus = openBus(6))
+            using (var bus = openBus(40))
             {
                 Assert.True(parser.parse(dataPath("sim.a2l"), false));
                 var tp = parser.Project.getNode<A2LMODULE>(false).getCCPInterface();
@@ -150,6 +153,38 @@ namespace Tests
                     Assert.True(m.upload(0, 0x18000, 2, out byte[] gain));
                     Assert.Equal(new byte[] { 0x34, 0x12 }, gain);
                 }
+            }
+        }
+
+        /// <summary>
+        /// A UDS tester on the simulator's ECU from the ODX file: extended session, the DTCs the
+        /// file lists, its identifier and security access (the simulator takes any key).
+        /// </summary>
+        [Fact]
+        public void UdsOnCan_TesterOpensSessionReadsDtcsAndIdentifierAndUnlocks()
+        {
+            using (new Simulator("UDS:simulator:43", dataPath("sim.odx")))
+            using (var bus = openBus(42))
+            using (var client = new UDSClient(bus, 0x700, 0x708, false, 500, 0, false, 0, null))
+            {
+                RespSession session;
+                Assert.Equal(MsgState.Success, retry(() => client.DiagnosticSessionControl(out session, DiagnosticSessionType.ExtendedDiagnosticSession, true), r => r == MsgState.Success));
+                Assert.Equal((byte)DiagnosticSessionType.ExtendedDiagnosticSession, client.CurrentDiagSession);
+
+                RespDTCRecords dtcs = null;
+                Assert.Equal(MsgState.Success, client.ReadDTCInformationRecords(ref dtcs, ReportDTCType.reportDTCByStatusMask, DTCStatusMaskType.all));
+                Assert.Equal(new uint[] { 4352, 8704 }, dtcs.DTCs.Select(d => d.DTC).OrderBy(d => d));
+
+                var record = ODXFile.open(dataPath("sim.odx")).ODX.getService(0x22, null, 0, 0xF190, true).Identifiers.Single();
+                client.addIdentifier(record, 50);
+                byte[] answer = retry(() => client.getResponse(0xF190).LastResponse, a => a != null);
+                Assert.Equal(new byte[] { 0x62, 0xF1, 0x90, (byte)'A', (byte)'B' }, answer);
+
+                RespSecurityAccess access;
+                Assert.Equal(MsgState.Success, client.SecurityAccessRequestSeed(out access, 1, null));
+                Assert.Equal(new byte[] { 1, 2, 3, 4 }, access.SecuritySeed);
+                Assert.Equal(MsgState.Success, client.SecurityAccessSendKey(ref access, 2, new byte[] { 4, 3, 2, 1 }, true));
+                Assert.Equal(0, access.ErrorCode);
             }
         }
     }
