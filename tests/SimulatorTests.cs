@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using bravelia.ASAP2;
 using bravelia.ASAP2.XCP;
@@ -10,6 +12,7 @@ using bravelia.Comm;
 using bravelia.Comm.CAN;
 using bravelia.Comm.XCP;
 using bravelia.Diagnose.Comm;
+using bravelia.Diagnose.Comm.DoIp;
 using bravelia.Diagnose.Comm.UDS;
 using bravelia.Diagnose.ODX;
 using Xunit;
@@ -185,6 +188,40 @@ namespace Tests
                 Assert.Equal(new byte[] { 1, 2, 3, 4 }, access.SecuritySeed);
                 Assert.Equal(MsgState.Success, client.SecurityAccessSendKey(ref access, 2, new byte[] { 4, 3, 2, 1 }, true));
                 Assert.Equal(0, access.ErrorCode);
+            }
+        }
+
+        /// <summary>
+        /// The simulator's DoIP entity on 127.0.0.5 answers a vehicle identification request
+        /// with its VIN and activates routing for a tester.
+        /// </summary>
+        [Fact]
+        public void DoIP_EntityIdentifiesItselfAndActivatesRouting()
+        {
+            var entity = IPAddress.Parse("127.0.0.5");
+            using (new Simulator("UDS:DoIP,127.0.0.5"))
+            using (var udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            {
+                udp.Client.ReceiveTimeout = 500;
+                // Vehicle identification request: ISO 13400-2:2019 header without payload.
+                byte[] answer = retry(() =>
+                {
+                    udp.Send(new byte[] { 0x03, 0xFC, 0x00, 0x01, 0, 0, 0, 0 }, 8, new IPEndPoint(entity, 13400));
+                    try
+                    {
+                        var from = new IPEndPoint(IPAddress.Any, 0);
+                        return udp.Receive(ref from);
+                    }
+                    catch (SocketException) { return null; }
+                }, a => a != null);
+                Assert.Equal(new byte[] { 0x03, 0xFC, 0x00, 0x04 }, answer.Take(4));
+                Assert.Equal("SOP5406", System.Text.Encoding.ASCII.GetString(answer, 8, 17).TrimEnd('\0'));
+
+                using (var client = new DoIPClient(entity, IPAddress.Loopback, Activation.Default, DoIPClient.DefaultSrcAdr, 0x1000, ProtocolVersion.Iso_13400_2_2019))
+                {
+                    Assert.Equal(ResponseState.Ok, client.RoutingActivation(out RoutingActivationResponse activation));
+                    Assert.Equal(ActivationCode.Success, activation.ActivationResult);
+                }
             }
         }
     }
