@@ -48,50 +48,12 @@ namespace Tests
         }
 
         /// <summary>
-        /// An ECU on UDS (physical request 0x700, response 0x708): extended session, identifier
-        /// 0xF190 of two bytes.
-        /// </summary>
-        const string Odx = @"<?xml version='1.0' encoding='UTF-8'?>
-<ODX MODEL-VERSION='2.2.0' xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance'>
- <DIAG-LAYER-CONTAINER ID='DLC'>
-  <SHORT-NAME>Test</SHORT-NAME>
-  <PROTOCOLS><PROTOCOL ID='P1'><SHORT-NAME>UDS_CAN</SHORT-NAME><COMPARAM-REFS>
-   <COMPARAM-REF ID-REF='ISO_15765_2.CP_UniqueRespIdTable'><COMPLEX-VALUE><SIMPLE-VALUE>0</SIMPLE-VALUE><SIMPLE-VALUE>1792</SIMPLE-VALUE><SIMPLE-VALUE>0</SIMPLE-VALUE><SIMPLE-VALUE>0</SIMPLE-VALUE><SIMPLE-VALUE>1800</SIMPLE-VALUE></COMPLEX-VALUE></COMPARAM-REF>
-   <COMPARAM-REF ID-REF='ISO_11898_2_DWCAN.CP_Baudrate'><SIMPLE-VALUE>500000</SIMPLE-VALUE></COMPARAM-REF>
-  </COMPARAM-REFS></PROTOCOL></PROTOCOLS>
-  <BASE-VARIANTS><BASE-VARIANT ID='BV'><SHORT-NAME>Engine</SHORT-NAME>
-   <DIAG-DATA-DICTIONARY-SPEC><DATA-OBJECT-PROPS><DATA-OBJECT-PROP ID='DOP_V'><SHORT-NAME>Voltage</SHORT-NAME>
-    <COMPU-METHOD><CATEGORY>IDENTICAL</CATEGORY></COMPU-METHOD>
-    <DIAG-CODED-TYPE BASE-DATA-TYPE='A_UINT32' xsi:type='STANDARD-LENGTH-TYPE'><BIT-LENGTH>16</BIT-LENGTH></DIAG-CODED-TYPE>
-    <PHYSICAL-TYPE BASE-DATA-TYPE='A_UINT32'/></DATA-OBJECT-PROP></DATA-OBJECT-PROPS></DIAG-DATA-DICTIONARY-SPEC>
-   <DIAG-COMMS>
-    <DIAG-SERVICE ID='S_Extended'><SHORT-NAME>ExtendedSession</SHORT-NAME><REQUEST-REF ID-REF='R_Extended'/></DIAG-SERVICE>
-    <DIAG-SERVICE ID='S_Volt'><SHORT-NAME>ReadVoltage</SHORT-NAME><REQUEST-REF ID-REF='R_Volt'/><POS-RESPONSE-REFS><POS-RESPONSE-REF ID-REF='PR_Volt'/></POS-RESPONSE-REFS></DIAG-SERVICE>
-   </DIAG-COMMS>
-   <REQUESTS>
-    <REQUEST ID='R_Extended'><SHORT-NAME>R3</SHORT-NAME><PARAMS>
-     <PARAM xsi:type='CODED-CONST'><SHORT-NAME>SID</SHORT-NAME><BYTE-POSITION>0</BYTE-POSITION><CODED-VALUE>16</CODED-VALUE><DIAG-CODED-TYPE BASE-DATA-TYPE='A_UINT32' xsi:type='STANDARD-LENGTH-TYPE'><BIT-LENGTH>8</BIT-LENGTH></DIAG-CODED-TYPE></PARAM>
-     <PARAM xsi:type='CODED-CONST'><SHORT-NAME>Type</SHORT-NAME><BYTE-POSITION>1</BYTE-POSITION><CODED-VALUE>3</CODED-VALUE><DIAG-CODED-TYPE BASE-DATA-TYPE='A_UINT32' xsi:type='STANDARD-LENGTH-TYPE'><BIT-LENGTH>8</BIT-LENGTH></DIAG-CODED-TYPE></PARAM></PARAMS></REQUEST>
-    <REQUEST ID='R_Volt'><SHORT-NAME>R22</SHORT-NAME><PARAMS>
-     <PARAM xsi:type='CODED-CONST'><SHORT-NAME>SID</SHORT-NAME><BYTE-POSITION>0</BYTE-POSITION><CODED-VALUE>34</CODED-VALUE><DIAG-CODED-TYPE BASE-DATA-TYPE='A_UINT32' xsi:type='STANDARD-LENGTH-TYPE'><BIT-LENGTH>8</BIT-LENGTH></DIAG-CODED-TYPE></PARAM>
-     <PARAM xsi:type='CODED-CONST'><SHORT-NAME>DID</SHORT-NAME><BYTE-POSITION>1</BYTE-POSITION><CODED-VALUE>61840</CODED-VALUE><DIAG-CODED-TYPE BASE-DATA-TYPE='A_UINT32' xsi:type='STANDARD-LENGTH-TYPE'><BIT-LENGTH>16</BIT-LENGTH></DIAG-CODED-TYPE></PARAM></PARAMS></REQUEST>
-   </REQUESTS>
-   <POS-RESPONSES><POS-RESPONSE ID='PR_Volt'><SHORT-NAME>PR22</SHORT-NAME><PARAMS>
-     <PARAM xsi:type='CODED-CONST'><SHORT-NAME>SID</SHORT-NAME><BYTE-POSITION>0</BYTE-POSITION><CODED-VALUE>98</CODED-VALUE><DIAG-CODED-TYPE BASE-DATA-TYPE='A_UINT32' xsi:type='STANDARD-LENGTH-TYPE'><BIT-LENGTH>8</BIT-LENGTH></DIAG-CODED-TYPE></PARAM>
-     <PARAM xsi:type='MATCHING-REQUEST-PARAM'><SHORT-NAME>DID</SHORT-NAME><BYTE-POSITION>1</BYTE-POSITION><REQUEST-BYTE-POS>1</REQUEST-BYTE-POS><BYTE-LENGTH>2</BYTE-LENGTH></PARAM>
-     <PARAM xsi:type='VALUE'><SHORT-NAME>Battery</SHORT-NAME><BYTE-POSITION>3</BYTE-POSITION><DOP-REF ID-REF='DOP_V'/></PARAM></PARAMS></POS-RESPONSE></POS-RESPONSES>
-   <PARENT-REFS><PARENT-REF ID-REF='P1' xsi:type='PROTOCOL-REF'/></PARENT-REFS>
-  </BASE-VARIANT></BASE-VARIANTS>
- </DIAG-LAYER-CONTAINER>
-</ODX>";
-
-        /// <summary>
         /// Runs the ECU simulator with args on channel ch of the bus stand-in while test runs
         /// with a provider on channel ch + 1, once a probe on reqId gets an answer on rspId.
         /// </summary>
         static void withSimulator(string args, int ch, uint reqId, uint rspId, byte[] probe, Action<SimulatorCAN> test)
         {
-            string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../004_ECUSimulator/bin/Debug/net48/ECUSimulator.exe"));
+            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ECUSimulator.exe");
             using (var tool = new SimulatorCAN())
             using (Process sim = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + args) { UseShellExecute = false }))
             {
@@ -119,32 +81,25 @@ namespace Tests
         }
 
         /// <summary>
-        /// A script connects to the ECU simulator over UDS, reads and writes an identifier.
+        /// A script connects to the ECU simulator over UDS (the ECU of Simulator/sim.odx), reads
+        /// and writes an identifier.
         /// </summary>
         [Fact]
         public void ScriptReadsAndWritesTheSimulatorsIdentifier()
         {
-            string odx = Path.GetTempFileName();
-            File.WriteAllText(odx, Odx);
-            try
+            string odx = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Simulator", "sim.odx");
+            withSimulator("UDS:simulator:20 \"" + odx + "\"", 20, 0x700, 0x708, new byte[] { 2, 0x3E, 0 }, tool =>
             {
-                withSimulator("UDS:simulator:20 \"" + odx + "\"", 20, 0x700, 0x708, new byte[] { 2, 0x3E, 0 }, tool =>
-                {
-                    var messages = run(string.Join("\n",
-                        "INIT_FLASH_PROGRAMMING(0, 2, \"BAUDRATE=500000;REQID=0x700;RSPID=0x708\")",
-                        "UDSB_INIT_COMMUNICATION()",
-                        "UDS_DIAGNOSTIC_SESSION_CONTROL(3)",
-                        "UDS_READ_DATA_BY_IDENTIFIER(\"F190\")",
-                        "UDS_WRITE_DATA_BY_IDENTIFIER(0xF190, \"12 34\")"), tool, out bool result);
-                    Assert.True(result);
-                    Assert.Equal(new[] { "Message: Programming ECU 0x0 (PowerUp)", "Message: UDS on 0x700/0x708", "Message: Session 0x03",
-                        "Message: DID 0xF190: 41 42", "Message: DID 0xF190 written: 12 34" }, messages);
-                });
-            }
-            finally
-            {
-                File.Delete(odx);
-            }
+                var messages = run(string.Join("\n",
+                    "INIT_FLASH_PROGRAMMING(0, 2, \"BAUDRATE=500000;REQID=0x700;RSPID=0x708\")",
+                    "UDSB_INIT_COMMUNICATION()",
+                    "UDS_DIAGNOSTIC_SESSION_CONTROL(3)",
+                    "UDS_READ_DATA_BY_IDENTIFIER(\"F190\")",
+                    "UDS_WRITE_DATA_BY_IDENTIFIER(0xF190, \"12 34\")"), tool, out bool result);
+                Assert.True(result);
+                Assert.Equal(new[] { "Message: Programming ECU 0x0 (PowerUp)", "Message: UDS on 0x700/0x708", "Message: Session 0x03",
+                    "Message: DID 0xF190: 41 42", "Message: DID 0xF190 written: 12 34" }, messages);
+            });
         }
 
         /// <summary>
