@@ -129,7 +129,7 @@ namespace Tests
         [Fact]
         public void ScriptFlashesTheSimulatorOverCCP()
         {
-            string a2l = Path.GetTempFileName(), hex = Path.ChangeExtension(Path.GetTempFileName(), ".hex");
+            string a2l = Path.GetTempFileName(), hex = a2l + ".hex";
             File.WriteAllText(a2l, A2l);
             File.WriteAllText(hex, Hex);
             try
