@@ -253,9 +253,9 @@ namespace ASAP2Demo
 		/// </summary>
 		static ColoredTextBox()
 		{
-			StringBuilder sb = new StringBuilder(@"</*SHORT_IDENTIFIER|REF_MEASUREMENT|REF_CHARACTERISTIC|COMPARISON_QUANTITY|"
+			StringBuilder sb = new StringBuilder(@"(SHORT_IDENTIFIER|REF_MEASUREMENT|REF_CHARACTERISTIC|COMPARISON_QUANTITY|"
 				+ @"BYTE_ORDER|LEFT_SHIFT|REF_MEMORY_SEGMENT|LOWER_LIMIT|UPPER_LIMIT|MEMORY_SEGMENT|BIT_INDEX|LONG_IDENTIFIER|"
-				+ @"NO_OF_INTERFACES|OUT_MEASUREMENT");
+				+ @"NO_OF_INTERFACES|OUT_MEASUREMENT|");
 			List<string> types = Enum.GetNames(typeof(A2LType)).ToList();
 			types.Sort((s1, s2) => { return s2.Length.CompareTo(s1.Length); });
 			sb.Append(types.Aggregate((x, n) => x + "|" + n));
