@@ -62,12 +62,35 @@ namespace AppBase
     }
 
     /// <summary>
-    /// A list box whose right mouse button selects the item under it (unless
-    /// <see cref="RightMouseButtonSelection"/> is off) and which can sort its items again.
+    /// An owner-drawn list box (derived lists draw their items in OnDrawItem, others leave it to
+    /// DrawItem handlers with <see cref="HasExternalDrawMethod"/>) whose right mouse button
+    /// selects the item under it (unless <see cref="RightMouseButtonSelection"/> is off) and which
+    /// can sort its items again.
     /// </summary>
     public class ExListBox : ListBox
     {
+        public ExListBox()
+        {
+            DrawMode = DrawMode.OwnerDrawFixed;
+        }
+
         public bool RightMouseButtonSelection { get; set; } = true;
+
+        /// <summary>
+        /// True leaves drawing the items to the DrawItem handlers.
+        /// </summary>
+        public bool HasExternalDrawMethod { get; set; }
+
+        protected override void OnDrawItem(DrawItemEventArgs e)
+        {
+            if (!HasExternalDrawMethod && e.Index >= 0 && e.Index < Items.Count)
+            {
+                e.DrawBackground();
+                TextRenderer.DrawText(e.Graphics, GetItemText(Items[e.Index]), e.Font, e.Bounds, e.ForeColor, TextFormatFlags.Left | TextFormatFlags.VerticalCenter | TextFormatFlags.NoPrefix);
+                e.DrawFocusRectangle();
+            }
+            base.OnDrawItem(e);
+        }
 
         protected override void OnMouseDown(MouseEventArgs e)
         {
