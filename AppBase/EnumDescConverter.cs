@@ -10,7 +10,7 @@ namespace AppBase
     /// </summary>
     public static class EnumDescConverter
     {
-        public static string GetDescription(Enum value) => GetDescription<Enum>(value);
+        public static string GetDescription(this Enum value) => GetDescription<Enum>(value);
 
         public static string GetDescription<T>(T value)
         {
