@@ -353,7 +353,7 @@ namespace ASAP2Demo.ODX
                 try
                 {
                     secDll = new NativeSKDLL(fileName);
-                    if ((secDll.Type & NativeSKDLL.SKType.OnlineSystemActive) == 0)
+                    if ((secDll.Type & SKType.UDS) == 0)
                     {
                         MessageBox.Show(this, Properties.Resources.strInvalidSK, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Stop);
                         secDll.Dispose(); secDll = null;
@@ -457,7 +457,7 @@ namespace ASAP2Demo.ODX
                         String args = "/m:CAN /s:" + config.AssemblyName + " \"" + candb.SourceFile + StringTable.aho(-1570948294);
                         if (Properties.Settings.Default.ECUSimProcessMode != ProcessWindowStyle.Hidden)
                             args = "/k " + args;
-                        process = Extensions.executeProcess(this, AppState.ConfigFilePath, args, Properties.Settings.Default.ECUSimProcessMode);
+                        process = AppBase.Extensions.executeProcess(this, AppState.ConfigFilePath, args, Properties.Settings.Default.ECUSimProcessMode);
                         this.getParent<IBaseForm>().addLogEntry(LogCtrl.LogLevel.Success, string.Format(Properties.Resources.strUDSStartedSim, candb.SourceFile), null);
                         Thread.Sleep(2000); //wait for tester application start ...
                     }
@@ -792,7 +792,7 @@ namespace ASAP2Demo.ODX
         {
             foreach (IdentifierRow row in rows)
             {
-                row.setChecked(!row.IsChecked);
+                row.SetChecked(!row.IsChecked);
                 if (row.IsChecked)
                     udsClient.addIdentifier(row.identifier, 1000);
                 else
@@ -861,7 +861,7 @@ namespace ASAP2Demo.ODX
                 return;
             }
             byte[] key;
-            if (securityDLL.ComputeKeyFromSeed(subfunction, null, respAccess.SecuritySeed, out key) != NativeSKDLL.VKeyGenResultEx.KGRE_Ok)
+            if (securityDLL.ComputeKeyFromSeed(subfunction, null, respAccess.SecuritySeed, out key) != NativeSKDLL.VKeyGenResultEx.Ok)
             {
                 logCommReqError(state, respAccess, StringTable.aho(-1570933398));
                 return;

@@ -5,7 +5,9 @@ using bravelia.ASAP2;
 using bravelia.ASAP2.CCP;
 using bravelia.ASAP2.Helpers;
 using bravelia.Comm.CCP;
-using bravelia.Comm.XCP;
+using DAQListXCP = bravelia.Comm.XCP.DAQListXCP;
+using ODT = bravelia.Comm.XCP.ODT;
+using StartStopMode = bravelia.Comm.XCP.StartStopMode;
 using bravelia.Logging;
 
 namespace bravelia.Comm.ECUSimulator
@@ -156,7 +158,7 @@ namespace bravelia.Comm.ECUSimulator
 
                 // The address is built from the address extension of the active calibration page
                 // and the chosen memory transfer address.
-                mta0addr = ccpTpBlob.computeAddress(ActiveCalPage.AddressExt, MemoryPointers[number], ECUPage.ECUP_NO); // muss vor findMemSeg aufgerufen werden
+                mta0addr = ccpTpBlob.computeAddress(ActiveCalPage.AddressExt, MemoryPointers[number], ECUPage.NotSet); // muss vor findMemSeg aufgerufen werden
 
                 // Which data file is used depends on the page type of the active calibration page.
                 int calpage = (int)ActiveCalPage.PageType & 4 | 2;
@@ -190,7 +192,7 @@ namespace bravelia.Comm.ECUSimulator
                     return sendResponse(CmdResult.OutOfRange, ctr);
                 }
 
-                mta0addr = ccpTpBlob.computeAddress(ActiveCalPage.AddressExt, addr, ECUPage.ECUP_NO);
+                mta0addr = ccpTpBlob.computeAddress(ActiveCalPage.AddressExt, addr, ECUPage.NotSet);
 
                 // The page type bits select the data file to search.
                 int resourcePage = (int)ActiveCalPage.PageType & 6;
@@ -669,11 +671,11 @@ namespace bravelia.Comm.ECUSimulator
                 }
 
                 uint chksum;
-                byte chksumSize;
+                byte chksumSize = 0;
                 // The checksum covers Size bytes starting at MTA0's offset within the segment.
                 // chksumSize receives the width of the result.
                 chksum = Checksum.buildChecksum(checksumParam.ChecksumType, ms.Data, (int)(MemoryPointers[0] - ms.Address),
-                    (int)cmdBuildChksum.Size, out chksumSize);
+                    (int)cmdBuildChksum.Size, ref chksumSize);
 
                 RespBuildChecksum resp = new RespBuildChecksum(cmdData[1], chksumSize, chksum);
                 if (swapEndianness)
@@ -823,8 +825,8 @@ namespace bravelia.Comm.ECUSimulator
                 foreach (DAQListXCP daqList in daqLists)
                 {
                     // Any mode other than start-selected stops every list.
-                    daqList.State = cmd.Mode == StartStopMode.daqList_start_selected ? // started
-                                        StartStopMode.daqList_start_selected : StartStopMode.daqList_stop; // stopped
+                    daqList.State = cmd.Mode == StartStopMode.START ? // started
+                                        StartStopMode.START : StartStopMode.STOP; // stopped
                 }
 
                 bool done = sendResponse(CmdResult.Acknowledge, cmdData[1]);
@@ -916,7 +918,7 @@ namespace bravelia.Comm.ECUSimulator
 
                     // Until connected, only CONNECT and TEST are handled. Every other command is
                     // dropped with no reply, and true is returned.
-                    if (!connected && cmdCode != CommandCode.Connect && cmdCode != CommandCode.TestSlaveAvailability)
+                    if (!connected && cmdCode != CommandCode.CONNECT && cmdCode != CommandCode.TEST)
                     {
                         return true;
                     }
