@@ -76,6 +76,9 @@ namespace bravelia.Comm.XCP.SxI
                 if (!mPort.IsOpen)
                 {
                     mPort.Open();
+                    // Mono's SerialPort never raises DataReceived: a reader polls for it.
+                    if (Type.GetType("Mono.Runtime") != null)
+                        new Thread(pollReceived) { IsBackground = true, Name = "SxI " + mPort.PortName }.Start();
                     if (mPort.Handshake != Handshake.None && mHandshakeDelay > 0)
                         Thread.Sleep(mHandshakeDelay);
                 }
@@ -84,6 +87,23 @@ namespace bravelia.Comm.XCP.SxI
             catch (Exception)
             {
                 return false;
+            }
+        }
+
+        void pollReceived()
+        {
+            try
+            {
+                while (mPort.IsOpen)
+                {
+                    if (mPort.BytesToRead > 0)
+                        onDataReceived(mPort, null);
+                    else
+                        Thread.Sleep(1);
+                }
+            }
+            catch (Exception)
+            {
             }
         }
 

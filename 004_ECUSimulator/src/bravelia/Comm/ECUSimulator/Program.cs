@@ -966,9 +966,11 @@ namespace bravelia.Comm.ECUSimulator
                 case "ixxat":
                     canProvider = new Comm.CAN.IXXAT.IXXATCAN();
                     break;
+#endif
                 case "lawicel":
                     canProvider = new Comm.CAN.Lawicel.LawicelCAN();
                     break;
+#if VENDOR_CAN_DRIVERS
                 case "softing":
                     canProvider = new Comm.CAN.Softing.SoftingCAN();
                     break;
