@@ -757,12 +757,13 @@ namespace bravelia.Comm.ECUSimulator
                     if (!xcpReceiveBuffer.getFrameFromData(XCPType.UDP, null, data, out frame))
                         break;
                     data = null;
-                    // A rejected command is turned into a SocketException, so it takes the same
-                    // reset path as a socket error.
+                    // A rejected command (or DISCONNECT) ends the session. UDP has no connection
+                    // to drop, so the port keeps listening: a socket closed in its own callback
+                    // stays bound under Mono, and a new one would hear nothing.
                     if (running && !XCPSim.DispatchCommand(frame, false))
                     {
-                        udpClient.Client.Disconnect(false);
-                        throw new SocketException();
+                        ResetDaqLists(false, false);
+                        connected = false;
                     }
                 }
                 udpClient.BeginReceive(OnUdpReceived, udpClient);
@@ -852,9 +853,15 @@ namespace bravelia.Comm.ECUSimulator
                         }
                     }
                 }
+                else
+                {
+                    // the master closed the connection
+                    RestartTcpListener();
+                    return;
+                }
             }
             catch (System.ObjectDisposedException) { return; }
-            catch { RestartTcpListener(); }
+            catch { RestartTcpListener(); return; }
             // give back control
             try
             {
@@ -1017,7 +1024,7 @@ namespace bravelia.Comm.ECUSimulator
                     canProvider.unregisterClient(OnCanFrame);
                     canProvider.Dispose();
                 }
-                if (tcpClient?.Connected ?? false)
+                if (tcpClient?.Client?.Connected ?? false)
                 {
                     try { tcpClient?.Client.Shutdown(System.Net.Sockets.SocketShutdown.Both); } catch {}
                     try { tcpClient?.Client.Disconnect(false); } catch { }
