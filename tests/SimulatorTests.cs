@@ -121,6 +121,9 @@ namespace Tests
                     }
                     m.Disconnect(-1);
                 }
+                // After DISCONNECT the simulator takes the next master.
+                using (var m = new XCPMaster(ConnectBehaviourType.Active, eth, pl, daq, null, null, null, null))
+                    Assert.Equal(CmdResult.OK, retry(() => m.Connect(ConnectMode.Normal, out _), r => r == CmdResult.OK, 3000));
             }
         }
 
