@@ -167,6 +167,20 @@ namespace AppBase
                 string.IsNullOrEmpty(Name) ? null : new ToolTipInfo(Name, null, ToolTipIcon.None), this);
 
             public override string ToString() => Content.Text;
+
+            /// <summary>
+            /// This node or the first one below it (depth first) that wraps node, else null.
+            /// </summary>
+            public BaseNode searchNode(object node)
+            {
+                if (Equals(Node, node))
+                    return this;
+                if (Childs != null)
+                    foreach (BaseNode child in Childs)
+                        if (child.searchNode(node) is BaseNode found)
+                            return found;
+                return null;
+            }
         }
 
         /// <summary>

@@ -20,7 +20,7 @@ sealed class MdfExportDialog : DialogForm
     {
         InitializeComponent();
         Icon = Icon.FromHandle(AppBase.Properties.Resources.export.GetHicon());
-        getButton(ButtonsType.OKCancel).Text = "An_zeigen";
+        getButton(ButtonsType.OK).Text = "An_zeigen";
         // radioButton1 is always set to the opposite of radioButton0, which takes the stored
         // "export all" choice.
         radioButton1.Checked = !(radioButton0.Checked = Settings.Default.MDFExportALL);

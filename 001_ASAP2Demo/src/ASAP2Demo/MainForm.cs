@@ -255,6 +255,11 @@ namespace ASAP2Demo
             this.ResumeLayout(false);
         }
 
+        // Image index of a block by its kind: ID, HD, DG, CG, SI, CN, CC, CE, CD; -1 for others.
+        private static readonly Type[] BlockKinds = { typeof(IDBLOCK), typeof(IHDBLOCK), typeof(IDGBLOCK), typeof(ICGBLOCK), typeof(SIBLOCKV4), typeof(ICNBLOCK), typeof(ICCBLOCK), typeof(CEBLOCK), typeof(CDBLOCK) };
+
+        private static int ana(object block) => Array.FindIndex(BlockKinds, t => t.IsInstanceOfType(block));
+
         private sealed class MdfTreeNode : AppBase.FastTree.BaseNode
         {
             /// <summary>
@@ -327,7 +332,7 @@ namespace ASAP2Demo
             // Events collected while parsing are replayed into the log, so the log form must be
             // created before this.
             foreach (var Pe in Reader.ParserEvents)
-                AppendLogEntry(Pe.TimeStamp, Pe.Type, Pe.Message, Pe.Source);
+                AppendLogEntry(Pe.TimeStamp, (LogCtrl.LogLevel)Pe.Type, Pe.Message, Pe.Source);
 
             secMaster = Reader.getLength();
             // A NaN length leaves DocMDFsig null, and the status bar text then stays unset.
@@ -630,6 +635,7 @@ namespace ASAP2Demo
             // 
             this.dockPanel.Dock = DockStyle.Fill;
             this.dockPanel.DocumentStyle = DocumentStyle.DockingWindow;
+            this.dockPanel.Theme = new Stubs.DockTheme();
             this.dockPanel.Location = new Point(0, 25);
             this.dockPanel.Name = StringTable.aho(-1570938135);
             this.dockPanel.Size = new Size(624, 394);

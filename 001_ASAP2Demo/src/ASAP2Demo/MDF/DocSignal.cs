@@ -571,6 +571,7 @@ namespace ASAP2Demo.MDF
 				                                      this.getAllopenChannelsToolStripMenuItem});
 				this.signalContextMenu.Name = "signalContextMenu";
 				this.signalContextMenu.Size = new System.Drawing.Size(196, 54);
+				this.signalContextMenu.Opening += new System.ComponentModel.CancelEventHandler(this.contextMenuStrip1_Opening);
 				// 
 				// filterSignalsToolStripMenuItem
 				// 
