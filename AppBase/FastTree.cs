@@ -338,12 +338,15 @@ namespace AppBase
         }
 
         /// <summary>
-        /// Scrolls so that the node's row is shown.
+        /// Scrolls so that the node's row is shown, expanding (and loading) the nodes above it.
         /// </summary>
         public void EnsureVisible(object node)
         {
-            if (node == null || !items.TryGetValue(node, out var item))
+            if (node == null || !items.TryGetValue(node, out var item) && (root == null || (item = find(root, node)) == null))
                 return;
+            for (var p = item.Parent; p != null; p = p.Parent)
+                p.Expanded = true;
+            updateRows();
             int index = rows.IndexOf(item);
             if (index < 0)
                 return;
@@ -361,6 +364,24 @@ namespace AppBase
             if (node != null)
                 items[node] = item;
             return item;
+        }
+
+        /// <summary>
+        /// Item or the first one below it that holds node, loading children (collapsed) on the way.
+        /// </summary>
+        private Item find(Item item, object node)
+        {
+            if (Equals(item.Node, node))
+                return item;
+            if (item.Children == null)
+            {
+                expand(item);
+                item.Expanded = false;
+            }
+            foreach (var child in item.Children)
+                if (find(child, node) is Item found)
+                    return found;
+            return null;
         }
 
         private void expand(Item item, bool recursive = false)
