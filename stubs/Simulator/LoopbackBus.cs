@@ -43,6 +43,9 @@ namespace Stubs.Bus
                 {
                     var client = new TcpClient { NoDelay = true };
                     client.Connect(IPAddress.Loopback, mPort);
+                    // The relay answers with an empty packet once it hands this end the others' packets.
+                    if (Relay.read(client.GetStream()) == null)
+                        throw new SocketException();
                     mClient = client;
                     return;
                 }
@@ -155,7 +158,10 @@ namespace Stubs.Bus
                     client.NoDelay = true;
                     var stream = client.GetStream();
                     lock (mEnds)
+                    {
                         mEnds.Add(stream);
+                        write(stream, new byte[0]);
+                    }
                     new Thread(() => relayLoop(client, stream)) { IsBackground = true }.Start();
                 }
             }
