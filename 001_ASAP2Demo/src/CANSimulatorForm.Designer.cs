@@ -299,7 +299,7 @@ internal sealed class CanSimulatorForm: AppBase.DialogForm
 
     if ( page is BLFSimulatorTabPage ) // Verify license!
     {
-      if ( !AppBase.Licensing.LV.isL<ASAP2Demo.License>( (IWin32Window)this, Properties.Resources.ResourceManager, "BLF" ) )
+      if ( !AppBase.Licensing.LV.isL<ASAP2Demo.License>( (IWin32Window)this, Properties.Resources.ResourceManager, "BLFFileSupport" ) )
         return;
     }
 

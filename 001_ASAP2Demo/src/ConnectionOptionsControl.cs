@@ -95,7 +95,7 @@ internal sealed class ConnectionOptionsControl : UserControl, AppBase.IOptionVie
         bravelia.Comm.CAN.J1939FrameQueue.Instance.updateFileLogSetting(ASAP2Demo.Properties.Settings.Default.LogJ1939FramesToFile, ASAP2Demo.Properties.Settings.Default.LogFramesFilePath);
         bravelia.Comm.CAN.CANFrameQueue.Instance.updateFileLogSetting(ASAP2Demo.Properties.Settings.Default.LogCANFramesToFile, ASAP2Demo.Properties.Settings.Default.LogFramesFilePath);
 
-        FrameLogRegistry.dt.aou().updateFileLogSetting(ASAP2Demo.Properties.Settings.Default.LogCANFramesToFile, ASAP2Demo.Properties.Settings.Default.LogFramesFilePath);
+        bravelia.Comm.CAN.CANFrameQueue.Instance.updateFileLogSetting(ASAP2Demo.Properties.Settings.Default.LogCANFramesToFile, ASAP2Demo.Properties.Settings.Default.LogFramesFilePath);
     }
 
     void AppBase.IOptionView.reset()

@@ -282,7 +282,7 @@ namespace ASAP2Demo {
         // The licence check applies only to real hardware. Runs with "None" or on the simulator
         // skip it.
         if(cnf!=null && !chkOnSim.Checked) {
-            if(!Licensing.LV.isL<License>(this,Properties.Resources.ResourceManager,Licensing.LicensedFeature.ProgrammPRM)) return;
+            if(!Licensing.LV.isL<License>(this,Properties.Resources.ResourceManager,"ECUProgramming")) return;
         }
         //Disable gui
         btnFlash.Enabled=getButton(ButtonsType.OK).Enabled=btnSelect.Enabled=false;

@@ -2181,7 +2181,7 @@ namespace ASAP2Demo
 
         internal bool IsLicensed()
         {
-            return LV.isL<global::License>(this, Properties.Resources.ResourceManager, "Edit A2L Features");
+            return LV.isL<global::License>(this, Properties.Resources.ResourceManager, "CreateAndEditA2L");
         }
 
         private void tcA2L_SelectedIndexChanged(object sender, EventArgs e)

@@ -6,7 +6,7 @@ using System.Drawing;
 using System.Reflection;
 using AppBase;
 using bravelia.Comm.LIN;
-using ASAP2Demo.Drivers;
+using ASAP2Demo;
 using ASAP2Demo.Properties;
 
 namespace ASAP2Demo.Options
@@ -36,9 +36,11 @@ namespace ASAP2Demo.Options
         public LINConfView()
         {
             InitializeComponent();
-            lnkUsage.Text = Resources.strCANUsageDesc;
+            lnkUsage.Text = Resources.strLINUsageDesc;
             lnkUsage.Links.Clear();
             lnkUsage.setLink(Resources.strLINUsageDesc.Substring(Resources.strLINUsageDesc.LastIndexOf("http")), Resources.strLINUsageLink, StringComparison.OrdinalIgnoreCase);
+            // The saved list gets the default entries it lacks (none saved yet: all of them).
+            Settings.Default.LINProviders = LINProviderConfigurationList.createDefaults(Settings.Default.LINProviders ?? new LINProviderConfigurationList());
             LINProviderConfigurationList providers = Settings.Default.LINProviders;
             // The rows are filled in this sorted order, so a row index matches the sorted list
             // position that _changed refers to.

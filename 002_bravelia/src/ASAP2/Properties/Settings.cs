@@ -19,6 +19,26 @@ namespace bravelia.ASAP2.Properties
             set { this[nameof(CCPAddressTranslation)] = value; }
         }
 
+        /// <summary>
+        /// CCP: the command timeout in steps of 25 ms.
+        /// </summary>
+        [UserScopedSetting, DefaultSettingValue("40")]
+        public int CCPTimeoutFact
+        {
+            get { return (int)this[nameof(CCPTimeoutFact)]; }
+            set { this[nameof(CCPTimeoutFact)] = value; }
+        }
+
+        /// <summary>
+        /// CCP: the cycle in ms to test a connected slave.
+        /// </summary>
+        [UserScopedSetting, DefaultSettingValue("1000")]
+        public int CCPConnectionTestCycle
+        {
+            get { return (int)this[nameof(CCPConnectionTestCycle)]; }
+            set { this[nameof(CCPConnectionTestCycle)] = value; }
+        }
+
         [UserScopedSetting, DefaultSettingValue("255.255.255.255")]
         public string DoIPV4BroadcastMask
         {

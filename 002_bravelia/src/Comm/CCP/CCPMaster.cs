@@ -30,11 +30,12 @@ namespace bravelia.Comm.CCP
         byte mCtr;
         bool mConnected;
         bool mSwap;
+        Timer mTestTimer;
 
         /// <summary>
-        /// Wait for a command return in ms.
+        /// Wait for a command return in ms (the timeout factor of the settings times 25 ms).
         /// </summary>
-        public int Timeout = 1000;
+        public int Timeout = ASAP2.Properties.Settings.Default.CCPTimeoutFact * 25;
 
         public CmdResult LastErrorEnum { get; private set; } = CmdResult.Acknowledge;
         public RespExchangeID ExchangeIDResponse { get; private set; }
@@ -58,6 +59,11 @@ namespace bravelia.Comm.CCP
             if (mConnected == connected)
                 return;
             mConnected = connected;
+            // While connected, TEST asks for the slave each connection test cycle; no answer ends
+            // the connection.
+            mTestTimer?.Dispose();
+            int cycle = ASAP2.Properties.Settings.Default.CCPConnectionTestCycle;
+            mTestTimer = connected ? new Timer(state => { if (request(new CmdTest(0, mTpBlob.StationAddress), out _) == CmdResult.Timeout) setConnected(false); }, null, cycle, cycle) : null;
             mOnStateChanged?.Invoke(this, EventArgs.Empty);
         }
 
@@ -450,6 +456,7 @@ namespace bravelia.Comm.CCP
 
         public override void Dispose()
         {
+            mTestTimer?.Dispose();
             mProvider.unregisterClient(onCanFrame);
             base.Dispose();
         }
