@@ -559,6 +559,16 @@ namespace Tests
                     bus.Slave = (id, d) => answer(0x7E1, 0xFF, (byte)bravelia.Comm.CCP.CmdResult.AccessLocked, d[1], 0, 0, 0, 0, 0);
                     Assert.False(m.download(0, 0x18000, new byte[] { 1 }));
                     Assert.Equal(bravelia.Comm.CCP.CmdResult.AccessLocked, m.LastErrorEnum);
+
+                    // The connection test (TEST each cycle) ends the connection once the slave is silent.
+                    bus.Slave = (id, d) => null;
+                    m.Timeout = 50;
+                    var until = DateTime.Now.AddSeconds(10);
+                    while (m.Connected && DateTime.Now < until)
+                        Thread.Sleep(50);
+                    Assert.False(m.Connected);
+                    lock (bus.Sent)
+                        Assert.Equal((byte)bravelia.Comm.CCP.CommandCode.TEST, bus.Sent.Last().Item2[0]);
                 }
             }
         }

@@ -53,7 +53,7 @@ sealed class ProviderConfigDialog : AppBase.DialogForm {
         finally {
             this.cbBR.EndUpdate();
         }
-        this.cbBR.SelectedItem = AppBase.EnumDescConverter.GetDescription<ushort>(cfg.Configuration.Baudrate);
+        this.cbBR.SelectedItem = AppBase.EnumDescConverter.GetDescription<LINBaudrate>((LINBaudrate)cfg.Configuration.Baudrate);
         this.cbHT.BeginUpdate();
         // Only these interface types get the hardware combo; Vector and Peak show it only when the
         // stored type is positive.

@@ -63,8 +63,22 @@ namespace bravelia.Comm.CCP
             // the connection.
             mTestTimer?.Dispose();
             int cycle = ASAP2.Properties.Settings.Default.CCPConnectionTestCycle;
-            mTestTimer = connected ? new Timer(state => { if (request(new CmdTest(0, mTpBlob.StationAddress), out _) == CmdResult.Timeout) setConnected(false); }, null, cycle, cycle) : null;
+            mTestTimer = connected ? new Timer(testConnection, null, cycle, cycle) : null;
             mOnStateChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        void testConnection(object state)
+        {
+            CmdResult res;
+            lock (mCmdLock)
+            {
+                // Not once the master is disposed.
+                if (mTestTimer == null)
+                    return;
+                res = request(new CmdTest(0, mTpBlob.StationAddress), out _);
+            }
+            if (res == CmdResult.Timeout)
+                setConnected(false);
         }
 
         #region Request engine
@@ -456,7 +470,11 @@ namespace bravelia.Comm.CCP
 
         public override void Dispose()
         {
-            mTestTimer?.Dispose();
+            lock (mCmdLock)
+            {
+                mTestTimer?.Dispose();
+                mTestTimer = null;
+            }
             mProvider.unregisterClient(onCanFrame);
             base.Dispose();
         }
