@@ -73,7 +73,7 @@ namespace ASAP2Demo.Options
                     case "ve": txt = Resources.strTTLINDescVector; break;
                     case "ku": txt = Resources.strTTLINDescKvaser; break;
                 }
-                nameCell.ToolTipText = txt + string.Format(Resources.strLINSimMesg, item.Supports64Bit ? AppBase.Properties.Resources.strYes : AppBase.Properties.Resources.strYes);
+                nameCell.ToolTipText = txt + string.Format(Resources.strLINSimMesg, item.Supports64Bit ? AppBase.Properties.Resources.strYes : AppBase.Properties.Resources.strNo);
                 brCell_Format(row, item.Configuration);
             }
             dgv.ResumeLayout();
