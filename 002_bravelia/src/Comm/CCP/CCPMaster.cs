@@ -30,11 +30,12 @@ namespace bravelia.Comm.CCP
         byte mCtr;
         bool mConnected;
         bool mSwap;
+        Timer mTestTimer;
 
         /// <summary>
-        /// Wait for a command return in ms.
+        /// Wait for a command return in ms (the timeout factor of the settings times 25 ms).
         /// </summary>
-        public int Timeout = 1000;
+        public int Timeout = ASAP2.Properties.Settings.Default.CCPTimeoutFact * 25;
 
         public CmdResult LastErrorEnum { get; private set; } = CmdResult.Acknowledge;
         public RespExchangeID ExchangeIDResponse { get; private set; }
@@ -58,7 +59,26 @@ namespace bravelia.Comm.CCP
             if (mConnected == connected)
                 return;
             mConnected = connected;
+            // While connected, TEST asks for the slave each connection test cycle; no answer ends
+            // the connection.
+            mTestTimer?.Dispose();
+            int cycle = ASAP2.Properties.Settings.Default.CCPConnectionTestCycle;
+            mTestTimer = connected ? new Timer(testConnection, null, cycle, cycle) : null;
             mOnStateChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        void testConnection(object state)
+        {
+            CmdResult res;
+            lock (mCmdLock)
+            {
+                // Not once the master is disposed.
+                if (mTestTimer == null)
+                    return;
+                res = request(new CmdTest(0, mTpBlob.StationAddress), out _);
+            }
+            if (res == CmdResult.Timeout)
+                setConnected(false);
         }
 
         #region Request engine
@@ -450,6 +470,11 @@ namespace bravelia.Comm.CCP
 
         public override void Dispose()
         {
+            lock (mCmdLock)
+            {
+                mTestTimer?.Dispose();
+                mTestTimer = null;
+            }
             mProvider.unregisterClient(onCanFrame);
             base.Dispose();
         }
