@@ -44,6 +44,9 @@ namespace ASAP2Demo
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
             Properties.Settings.Default.Save();
+            bravelia.ASAP2.Properties.Settings.Default.Save();
+            bravelia.VaMEditor.Properties.Settings.Default.Save();
+            AppBase.Properties.Settings.Default.Save();
             base.OnFormClosed(e);
         }
 
