@@ -187,6 +187,19 @@ namespace AppBase
     public class ExRichTextbox : RichTextBox
     {
         /// <summary>
+        /// Appends text in the given colour at the end and scrolls to it.
+        /// </summary>
+        public void AppendText(string text, Color color)
+        {
+            SelectionStart = TextLength;
+            SelectionLength = 0;
+            SelectionColor = color;
+            AppendText(text);
+            SelectionColor = ForeColor;
+            ScrollToCaret();
+        }
+
+        /// <summary>
         /// Shows data as lines of bytesPerLine bytes: address, hex bytes, ASCII.
         /// </summary>
         public void setHexData(ulong address, byte[] data, int bytesPerLine)

@@ -150,6 +150,11 @@ namespace AppBase
             public string Name { get; }
 
             /// <summary>
+            /// Text colour of this node; empty: the tree's ForeColor.
+            /// </summary>
+            public Color ForeColor { get; set; }
+
+            /// <summary>
             /// The children, null while there are none.
             /// </summary>
             public List<BaseNode> Childs { get; private set; }
@@ -460,7 +465,7 @@ namespace AppBase
                 }
                 var size = TextRenderer.MeasureText(e.Graphics, content.Text ?? string.Empty, Font);
                 var textBounds = new Rectangle(x, y, size.Width + 2, h);
-                var fore = ForeColor;
+                var fore = item.Node is BaseNode node && !node.ForeColor.IsEmpty ? node.ForeColor : ForeColor;
                 if (item == selected)
                 {
                     using (var brush = new SolidBrush(Focused || selectionColor != SystemColors.Highlight ? selectionColor : SystemColors.ControlLight))

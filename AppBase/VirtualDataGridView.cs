@@ -50,6 +50,13 @@ namespace AppBase
 
         public bool EnableOnDemandTooltip { get; set; }
 
+        private Point hotCell = new Point(-1, -1);
+
+        /// <summary>
+        /// Marks the cell under the mouse with a pale highlight.
+        /// </summary>
+        public bool CellHighlight { get; set; }
+
         /// <summary>
         /// Widens the last visible column to the grid's free width.
         /// </summary>
@@ -171,9 +178,35 @@ namespace AppBase
             }
         }
 
+        protected override void OnCellMouseEnter(DataGridViewCellEventArgs e)
+        {
+            base.OnCellMouseEnter(e);
+            setHotCell(new Point(e.ColumnIndex, e.RowIndex));
+        }
+
+        private void setHotCell(Point cell)
+        {
+            if (!CellHighlight || cell == hotCell)
+                return;
+            var old = hotCell;
+            hotCell = cell;
+            if (old.X >= 0 && old.Y >= 0 && old.Y < RowCount)
+                InvalidateCell(old.X, old.Y);
+            if (cell.X >= 0 && cell.Y >= 0)
+                InvalidateCell(cell.X, cell.Y);
+        }
+
+        protected override void OnCellPainting(DataGridViewCellPaintingEventArgs e)
+        {
+            if (CellHighlight && e.ColumnIndex == hotCell.X && e.RowIndex == hotCell.Y && e.RowIndex >= 0)
+                e.CellStyle.BackColor = ControlPaint.LightLight(SystemColors.Highlight);
+            base.OnCellPainting(e);
+        }
+
         protected override void OnMouseLeave(EventArgs e)
         {
             base.OnMouseLeave(e);
+            setHotCell(new Point(-1, -1));
             toolTipCell = new Point(-1, -1);
             toolTip.Hide(this);
         }

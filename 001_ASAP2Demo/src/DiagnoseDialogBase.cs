@@ -26,6 +26,11 @@ class DiagnoseDialogBase : DialogForm
         commMaster = cm;
     }
 
+    /// <summary>
+    /// The main window, for its output pane.
+    /// </summary>
+    protected ASAP2Demo.MainView getMainView() => AppState.GetMainView();
+
     void UDSRequestActionDlg_HandleDestroyed(object sender, EventArgs e)
     {
         BeginInvoke((Action)checkConnection);

@@ -251,6 +251,16 @@ namespace ASAP2Demo
 			return flag;
 		}
 
+		/// <summary>
+		/// Starts the ECU simulator on this interface's paired channel (the channel after this
+		/// one); null if it could not be started.
+		/// </summary>
+		public System.Diagnostics.Process getSimulator()
+		{
+			return AppBase.Extensions.executeProcess(null, AppState.ConfigFilePath,
+				"UDS:" + this.AssemblyName + ":" + (this.Configuration.Channel + 1), Settings.Default.ECUSimProcessMode);
+		}
+
 		public override string ToString()
 		{
 			// Returns empty when BusId is null. Configuration must be set.

@@ -29,6 +29,7 @@ namespace ASAP2Demo
         {
             InitializeComponent();
             addOptionsMenu();
+            addDiagMenu();
             Icon = Properties.Resources.app;
             Text = Application.ProductName;
             logDock = new LogDockContent();
@@ -52,6 +53,11 @@ namespace ASAP2Demo
         /// compile).
         /// </summary>
         partial void addOptionsMenu();
+
+        /// <summary>
+        /// Adds the diagnostics entries to File (MainView.Diag.cs).
+        /// </summary>
+        partial void addDiagMenu();
 
         /// <summary>
         /// Shows a text in the status bar, with a running progress bar while busy.

@@ -28,6 +28,11 @@ namespace ASAP2Demo
             {}
         }
 
+        /// <summary>
+        /// Image of the tree's image list: 0 for a folder (a list of ODX elements), 1 for an element.
+        /// </summary>
+        static int GetImageIndex(object value) => value is System.Collections.IEnumerable && !(value is string) ? 0 : 1;
+
         // Visual Studio needs the default constructor
         // ReSharper disable once UnusedMember.Local
         OdxTreeForm()

@@ -48,7 +48,7 @@ namespace ASAP2Demo {
         InitializeComponent();
 
         rtbResult.Padding = new Padding(6);
-        rtbResult.Font = Extensions.getMonospcedFont(8);
+        rtbResult.Font = AppBase.Extensions.getMonospcedFont(8);
         btnEditPrm.Image = AppBase.Properties.Resources.Edit;
         btnEditPrm.ImageAlign = ContentAlignment.MiddleCenter;
         btnCancel.Visible = false;
@@ -282,7 +282,7 @@ namespace ASAP2Demo {
         // The licence check applies only to real hardware. Runs with "None" or on the simulator
         // skip it.
         if(cnf!=null && !chkOnSim.Checked) {
-            if(!Licensing.LV.isL<License>(this,Properties.Resources.ResourceManager,Licensing.LicensedFeature.ProgrammPRM)) return;
+            if(!AppBase.Licensing.LV.isL<License>(this,Properties.Resources.ResourceManager,nameof(License.ECUProgramming))) return;
         }
         //Disable gui
         btnFlash.Enabled=getButton(ButtonsType.OK).Enabled=btnSelect.Enabled=false;

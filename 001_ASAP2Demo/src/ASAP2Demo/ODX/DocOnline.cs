@@ -454,9 +454,9 @@ namespace ASAP2Demo.ODX
                     try
                     {
                         Cursor.Current = Cursors.WaitCursor;
-                        String args = "/m:CAN /s:" + config.AssemblyName + " \"" + candb.SourceFile + StringTable.aho(-1570948294);
+                        String args = "UDS:" + config.AssemblyName + ":" + (config.Configuration.Channel + 1) + " \"" + candb.SourceFile + "\"";
                         if (Properties.Settings.Default.ECUSimProcessMode != ProcessWindowStyle.Hidden)
-                            args = "/k " + args;
+                            args = "-log " + args;
                         process = AppBase.Extensions.executeProcess(this, AppState.ConfigFilePath, args, Properties.Settings.Default.ECUSimProcessMode);
                         this.getParent<IBaseForm>().addLogEntry(LogCtrl.LogLevel.Success, string.Format(Properties.Resources.strUDSStartedSim, candb.SourceFile), null);
                         Thread.Sleep(2000); //wait for tester application start ...
