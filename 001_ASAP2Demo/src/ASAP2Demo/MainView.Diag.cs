@@ -34,18 +34,26 @@ namespace ASAP2Demo
         }
 
         /// <summary>
-        /// Asks for an ODX file and opens it on the first activated CAN provider.
+        /// Asks for an ODX file and opens it.
         /// </summary>
         internal void openODXFile()
         {
             OpenFileDialog dlg = ApplicationPaths.getOpenFileDlg();
             ApplicationPaths.initOpenDlg(dlg, Properties.Resources.strODXTitle, Properties.Settings.Default.AppLastODXFile, Properties.Resources.strODXFileFilter);
-            if (DialogResult.OK != dlg.ShowDialog(this))
-                return;
+            if (DialogResult.OK == dlg.ShowDialog(this))
+                openODXFile(dlg.FileName);
+        }
+
+        /// <summary>
+        /// Shows the ODX file's tree and its online document on the first activated CAN provider
+        /// (none: the document stays offline).
+        /// </summary>
+        internal void openODXFile(string path)
+        {
             ODXFile odx;
             try
             {
-                odx = openODX(dlg.FileName);
+                odx = openODX(path);
             }
             catch (Exception ex)
             {

@@ -1,0 +1,65 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using ASAP2Demo;
+using AppBase;
+using bravelia.Comm.CAN;
+using Xunit;
+
+namespace Tests
+{
+    public class DiagnosticsScreenTests
+    {
+        /// <summary>
+        /// File > Open ODX with the simulator bus activated: the online document connects over
+        /// UDS on CAN to the ECU simulator started with the same file, and its session request
+        /// succeeds (logged as success with the client).
+        /// </summary>
+        [Fact]
+        public void OpenOdxConnectsTheOnlineDocumentToTheSimulator()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory, odx = Path.Combine(dir, "Simulator", "sim.odx");
+            using (var sim = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(dir, "ECUSimulator.exe") + "\" UDS:simulator:61 \"" + odx + "\"") { UseShellExecute = false }))
+            {
+                var saved = ASAP2Demo.Properties.Settings.Default.CANProviders;
+                // the simulator runs already: no question whether to start it
+                ASAP2Demo.Properties.Settings.Default.AllowSimulatorConnections = false;
+                var cfg = new CANProviderConfiguration(CANProviderConfigurationList.Defaults.Single(c => c.AssemblyName == "Simulator")) { State = ProviderState.Activated };
+                cfg.Configuration.Channel = 60;
+                ASAP2Demo.Properties.Settings.Default.CANProviders = new CANProviderConfigurationList { cfg };
+                Thread.Sleep(3000);
+                bool connected = false;
+                var ui = new Thread(() =>
+                {
+                    var view = new MainView();
+                    var timer = new System.Windows.Forms.Timer { Interval = 200 };
+                    var until = DateTime.Now.AddSeconds(20);
+                    timer.Tick += (s, e) =>
+                    {
+                        var log = view.Controls.Find("dockPanel", false)[0].Controls.Find("-1570950462", true).OfType<LogCtrl>().Single();
+                        connected = log.Items.Cast<ListViewItem>().Any(i => i.Tag is LogCtrl.LogEntry entry && entry.Level == LogCtrl.LogLevel.Success && entry.Tag is bravelia.Diagnose.Comm.UDS.UDSClient);
+                        if (connected || DateTime.Now > until)
+                        {
+                            // restored before closing, which saves the settings
+                            ASAP2Demo.Properties.Settings.Default.CANProviders = saved;
+                            ASAP2Demo.Properties.Settings.Default.AllowSimulatorConnections = true;
+                            view.Close();
+                        }
+                    };
+                    view.Shown += (s, e) => { view.openODXFile(odx); timer.Start(); };
+                    Application.Run(view);
+                    timer.Dispose();
+                });
+                ui.SetApartmentState(ApartmentState.STA);
+                ui.Start();
+                ui.Join();
+                cfg.stop();
+                sim.Kill();
+                Assert.True(connected);
+            }
+        }
+    }
+}
