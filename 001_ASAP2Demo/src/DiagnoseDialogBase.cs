@@ -60,7 +60,7 @@ class DiagnoseDialogBase : DialogForm
         // Prefers an Abort button, then Close. The result is OK only when that button reads as
         // Close, otherwise Cancel.
         var a = getButton(ButtonsType.Abort) ?? getButton(ButtonsType.Close);
-        DialogResult = a.Text == AppBase.Properties.Resources.strClose ? System.Windows.Forms.DialogResult.OK : System.Windows.Forms.DialogResult.Cancel;
+        DialogResult = a?.Text == AppBase.Properties.Resources.strClose ? System.Windows.Forms.DialogResult.OK : System.Windows.Forms.DialogResult.Cancel;
     }
 
     protected override void Dispose(bool disposing)

@@ -30,7 +30,7 @@ internal sealed class DoIpClientDialog : DialogForm
     private void SetClient(DoIPClient client) => _client = client;
 
     private DoIpClientDialog()
-        : base(ButtonsType.Cancel, true, ButtonsType.None) 
+        : base(ButtonsType.OKCancel, true, ButtonsType.None) 
         => InitializeComponent();
 
     public DoIpClientDialog(EntityData e) : this() 

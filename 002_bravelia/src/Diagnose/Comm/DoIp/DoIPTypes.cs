@@ -356,6 +356,11 @@ namespace bravelia.Diagnose.Comm.DoIp
         public PowerModeResponse PowerMode;
         public DoIPClient Client;
 
+        /// <summary>
+        /// VIN and logical address, e.g. "WVW12345678901234 0x1000".
+        /// </summary>
+        public override string ToString() => VehicleId == null ? base.ToString() : VehicleId.VIN + " 0x" + VehicleId.LogicalAdr.ToString("X4");
+
         public void Dispose()
         {
             Client?.Dispose();
