@@ -130,7 +130,7 @@ sealed class UdsDownloadForm : DiagnoseDialogBase
         downloadTask?.Dispose();
         downloadTask = Task.Factory.StartNew(() =>
         {
-            byte count = 0;
+            int count = 0;
             foreach (DataGridViewRow row in dgvSegments.Rows)
             {
                 // The selected row is where the progress callback writes the sent byte count.
@@ -165,7 +165,7 @@ sealed class UdsDownloadForm : DiagnoseDialogBase
 
             BeginInvoke((Action)delegate
             {
-                btnBrowse.Enabled = dataFile.SegmentList.Count > 0;
+                btnBrowse.Enabled = btnDownload.Enabled = dataFile.SegmentList.Count > 0;
                 // Success needs every row reached and the last row marked Ok; stopping early
                 // always counts as an error.
                 lbInfoDn.Text = count != dgvSegments.Rows.Count ? ASAP2Demo.Properties.Resources.strDnErr :

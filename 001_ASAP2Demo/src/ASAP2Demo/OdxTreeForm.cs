@@ -156,7 +156,7 @@ namespace ASAP2Demo
                     }
                     if(info.LOGICAL_LINKS?.Length > 0)
                     {
-                        var lLinks = vehInf.AddChild(new DiagNode(info.LOGICAL_LINKS, AppBase.Properties.Resources.Strings.LLinks, null));
+                        var lLinks = vehi.AddChild(new DiagNode(info.LOGICAL_LINKS, AppBase.Properties.Resources.Strings.LLinks, null));
                         foreach(var lLink in info.LOGICAL_LINKS)
                         {
                             lLinks.AddChild(new DiagNode(lLink, null, null));
@@ -272,12 +272,12 @@ namespace ASAP2Demo
                     var envs = dDDSpec.AddChild(new DiagNode(ecu.DiagDataDictionarySpec.EnvDataDescs, AppBase.Properties.Resources.Strings.PkgInf_EnvDataDescs, null));
                     foreach(var env in ecu.DiagDataDictionarySpec.EnvDataDescs)
                     {
-                        envs.AddChild(new DiagNode(env, null, null));
+                        var nEnv = envs.AddChild(new DiagNode(env, null, null));
                         if(env.ENV_DATAS?.Count > 0)
                         {
                             foreach(var envData in env.ENV_DATAS)
                             {
-                                envs.AddChild(new DiagNode(envData, null, null));
+                                nEnv.AddChild(new DiagNode(envData, null, null));
                             }
                         }
                     }
@@ -292,7 +292,7 @@ namespace ASAP2Demo
                 }
                 if(ecu.DiagDataDictionarySpec.UnitSpec.PhysicalDimensions.Count > 0)
                 {
-                    var units = new DiagNode(ecu.DiagDataDictionarySpec.UnitSpec.PhysicalDimensions, AppBase.Properties.Resources.Strings.PkgInf_PHYSDIMS, null);
+                    var units = dDDSpec.AddChild(new DiagNode(ecu.DiagDataDictionarySpec.UnitSpec.PhysicalDimensions, AppBase.Properties.Resources.Strings.PkgInf_PHYSDIMS, null));
 
                     foreach(var unit in ecu.DiagDataDictionarySpec.UnitSpec.PhysicalDimensions)
                     {
@@ -388,7 +388,7 @@ namespace ASAP2Demo
             }
             if((ecu is bravelia.Diagnose.ODX.BaseVariant basev) && (basev.GLOBAL_NEG_RESPONSES?.Count > 0))
             {
-                var neg = eVar.AddChild(new DiagNode(ecu.NegResponses, AppBase.Properties.Resources.Strings.PkgInf_NEGRESPS, null));
+                var neg = eVar.AddChild(new DiagNode(basev.GLOBAL_NEG_RESPONSES, AppBase.Properties.Resources.Strings.PkgInf_NEGRESPS, null));
                 FillNodes(neg, basev.GLOBAL_NEG_RESPONSES);
             }
 

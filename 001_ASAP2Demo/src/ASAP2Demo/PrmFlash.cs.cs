@@ -173,7 +173,7 @@ namespace ASAP2Demo {
         // _Prm must be loaded here. The edit button is enabled only when a script path is shown.
         System.Collections.Generic.List<string> cmds = _Prm.GetCommands();
         using(var dlg = new PrmEditDlg(_Prm.SourceFile,cmds)) {
-            if(DialogResult.OK==dlg.ShowDialog(this)) initGUI();
+            if(DialogResult.OK==dlg.ShowDialog(this)) openPrmFile(_Prm.SourceFile);
         }
     }
     /// <summary>
@@ -251,6 +251,7 @@ namespace ASAP2Demo {
             BeginInvoke(new Action(()=> {
                 _CancelEvent=null;
                 btnCancel.Visible=false;
+                btnSelect.Enabled=getButton(ButtonsType.OK).Enabled=true;
                 initGUI();
             }));
         }
@@ -295,7 +296,7 @@ namespace ASAP2Demo {
         BYTEORDER_TYPE byteOrder = cmbByte.SelectedIndex==0?BYTEORDER_TYPE.MSB_LAST:BYTEORDER_TYPE.MSB_FIRST;
         // The task is kept in _CancelEvent until compileAndExecuteAsync clears it in its finally
         // block.
-        _CancelEvent=Task.Factory.StartNew(()=>compileAndExecuteAsync(cnf,cnf?.Configuration.Args,tbcDataFolder.Text,byteOrder,chkOnSim.Checked));
+        _CancelEvent=Task.Factory.StartNew(()=>compileAndExecuteAsync(cnf,tbcArgs.Text,tbcDataFolder.Text,byteOrder,chkOnSim.Checked));
     }
     /// <summary>
     /// Cancel click.
