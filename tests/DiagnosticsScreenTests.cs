@@ -25,6 +25,7 @@ namespace Tests
             using (var sim = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(dir, "ECUSimulator.exe") + "\" UDS:simulator:61 \"" + odx + "\"") { UseShellExecute = false }))
             {
                 var saved = ASAP2Demo.Properties.Settings.Default.CANProviders;
+                bool allow = ASAP2Demo.Properties.Settings.Default.AllowSimulatorConnections;
                 // the simulator runs already: no question whether to start it
                 ASAP2Demo.Properties.Settings.Default.AllowSimulatorConnections = false;
                 var cfg = new CANProviderConfiguration(CANProviderConfigurationList.Defaults.Single(c => c.AssemblyName == "Simulator")) { State = ProviderState.Activated };
@@ -45,7 +46,7 @@ namespace Tests
                         {
                             // restored before closing, which saves the settings
                             ASAP2Demo.Properties.Settings.Default.CANProviders = saved;
-                            ASAP2Demo.Properties.Settings.Default.AllowSimulatorConnections = true;
+                            ASAP2Demo.Properties.Settings.Default.AllowSimulatorConnections = allow;
                             view.Close();
                         }
                     };
