@@ -273,6 +273,22 @@ namespace AppBase
         /// </summary>
         public ContextMenuStrip HeaderContextMenuStrip { get; set; }
 
+        /// <summary>
+        /// The index of page among the pages of type T, or -1.
+        /// </summary>
+        public int getPageIndex<T>(TabPage page) where T : TabPage
+        {
+            int index = 0;
+            foreach (TabPage p in TabPages)
+            {
+                if (p == page)
+                    return p is T ? index : -1;
+                if (p is T)
+                    index++;
+            }
+            return -1;
+        }
+
         protected override void OnMouseUp(MouseEventArgs e)
         {
             base.OnMouseUp(e);

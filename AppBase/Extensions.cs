@@ -254,6 +254,20 @@ namespace AppBase
         }
 
         /// <summary>
+        /// Adds the child controls of type T to list, with their children's if recursive.
+        /// </summary>
+        public static void getChilds<T>(this Control parent, System.Collections.Generic.List<T> list, bool recursive) where T : Control
+        {
+            foreach (Control c in parent.Controls)
+            {
+                if (c is T t)
+                    list.Add(t);
+                if (recursive)
+                    c.getChilds(list, true);
+            }
+        }
+
+        /// <summary>
         /// The nearest parent control of type T.
         /// </summary>
         public static T getParent<T>(this Control ctrl) where T : class

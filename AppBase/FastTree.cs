@@ -18,7 +18,7 @@ namespace AppBase
             Icon = icon;
         }
 
-        public string Text { get; }
+        public string Text { get; set; }
 
         public string Title { get; }
 

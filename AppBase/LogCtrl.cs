@@ -41,6 +41,18 @@ namespace AppBase
             Columns.Add("Message", 600);
         }
 
+        /// <summary>
+        /// Lets the user save the entries to a file.
+        /// </summary>
+        public bool CanLogToFile { get; set; }
+
+        public void clearLog() => Items.Clear();
+
+        /// <summary>
+        /// The first selected entry, or null.
+        /// </summary>
+        public LogEntry getselectedItem() => SelectedItems.Count > 0 ? SelectedItems[0].Tag as LogEntry : null;
+
         public void addEntry(DateTime timeStamp, LogLevel level, string message, string name, object tag)
         {
             if (InvokeRequired)

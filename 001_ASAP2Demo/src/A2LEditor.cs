@@ -436,7 +436,7 @@ sealed partial class SyncPage : TabPage {
 
     internal void SaveA2L() {
         // Nothing is saved unless the license check passes.
-        if (!Licensing.LV.isL<ASAP2Demo.License>(this, ASAP2Demo.Properties.Resources.ResourceManager, ASAP2Demo.Properties.Settings.License))
+        if (!AppBase.Licensing.LV.isL<ASAP2Demo.License>(this, ASAP2Demo.Properties.Resources.ResourceManager, nameof(ASAP2Demo.License.SyncFromELFFile)))
             return;
         SaveFileDialog dlg = ApplicationPaths.getSaveFileDlg();
         dlg.Title = this.Text;

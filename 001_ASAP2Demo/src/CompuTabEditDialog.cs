@@ -52,7 +52,7 @@ internal sealed class CompuTabEditDialog : CreateAndEditBaseDlg
     btnAdd.Enabled = false;
     // Runs validation once so the OK button starts out correct, for example disabled for an empty
     // table.
-    checkData( TBName );
+    TextBox_Name_TextChanged( TBName );
   }
 
   #region Methods (private)
@@ -178,15 +178,15 @@ internal sealed class CompuTabEditDialog : CreateAndEditBaseDlg
   {
     // Hides the base member so the designer's TextChanged wiring lands here. It always validates
     // through TBName.
-    checkData ( TBName );
+    TextBox_Name_TextChanged ( TBName );
   }
 
-  private protected override void checkData ( TextBox sender )
+  private protected override void TextBox_Name_TextChanged ( TextBox sender )
   {
     // False only while setProperties is filling the boxes.
     if ( !isModified )
       return;
-    base.checkData ( sender );
+    base.TextBox_Name_TextChanged ( sender );
 
     var btn = getButton ( ButtonsType.OK );
 
@@ -215,7 +215,7 @@ internal sealed class CompuTabEditDialog : CreateAndEditBaseDlg
     // adding 2 -> 5 and then 2 -> 7 leaves one pair, 2 -> 7.
     tabValues [Convert.ToSingle ( inValue )] = outValue;
     setupLBTabValues ();
-    checkData ( TBName );
+    TextBox_Name_TextChanged ( TBName );
   }
 
   private void setupLBTabValues ()
@@ -226,7 +226,7 @@ internal sealed class CompuTabEditDialog : CreateAndEditBaseDlg
       lbTabValues.Items.Add ( string.Format ( "{0}\t{1}", value.Key, value.Value ) );
     lbTabValues.EndUpdate ();
     // Revalidates so the empty-table error appears or clears with every change.
-    checkData ( TBName );
+    TextBox_Name_TextChanged ( TBName );
   }
 
   private void btnDelEntry_Click ( object sender, EventArgs e )

@@ -38,12 +38,12 @@ internal sealed class CompuVTabEditDialog : CreateAndEditBaseDlg
         Icon = System.Drawing.Icon.FromHandle(ASAP2Demo.Properties.Resources.Verbal.GetHicon());
 
         Init();
-        onTextChanged(c_tbName);
+        TextBox_Name_TextChanged(c_tbName);
     }
 
     void Init()
     {
-        // Keeps onTextChanged from validating while the fields are filled; each Text assignment
+        // Keeps TextBox_Name_TextChanged from validating while the fields are filled; each Text assignment
         // raises TextChanged.
         isModified = false;
         c_tbName.Text = CompuVTab.Name;
@@ -139,15 +139,15 @@ internal sealed class CompuVTabEditDialog : CreateAndEditBaseDlg
 
     void c_tbName_TextChanged(object sender, EventArgs e)
     {
-        onTextChanged(c_tbName);
+        TextBox_Name_TextChanged(c_tbName);
     }
 
-    private protected override void onTextChanged(TextBox sender)
+    private protected override void TextBox_Name_TextChanged(TextBox sender)
     {
         if (!isModified)
             return;
 
-        base.onTextChanged(sender);
+        base.TextBox_Name_TextChanged(sender);
         var btn_ok = getButton(ButtonsType.OK);
 
         // An empty table is an error, and it keeps OK disabled.
@@ -165,7 +165,7 @@ internal sealed class CompuVTabEditDialog : CreateAndEditBaseDlg
         m_SortedList[(long)c_nudInValue.Value] = c_tbStringIn.Text;
         UpdateListBox();
 
-        onTextChanged(c_tbName);
+        TextBox_Name_TextChanged(c_tbName);
     }
 
     void UpdateListBox()
@@ -176,7 +176,7 @@ internal sealed class CompuVTabEditDialog : CreateAndEditBaseDlg
             c_lbValues.Items.Add(string.Format("{0}\t{1}", p_kvp.Key, p_kvp.Value));
         c_lbValues.EndUpdate();
 
-        onTextChanged(c_tbName);
+        TextBox_Name_TextChanged(c_tbName);
     }
 
     void CompVerbDlg_ButtonDeleteClick(object sender, EventArgs e)

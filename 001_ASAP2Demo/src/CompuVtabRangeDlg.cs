@@ -28,7 +28,7 @@ internal sealed partial class CompuVtabRangeDlg : CreateAndEditBaseDlg
         Icon = Icon.FromHandle(ASAP2Demo.Properties.Resources.CompuVTAB.GetHicon());
         initControls();
         xButtonCreate.Enabled = false;
-        onTextChanged((TextBox)xBoxLongIdentifier);
+        TextBox_Name_TextChanged((TextBox)xBoxLongIdentifier);
     }
 
     /// <summary>
@@ -37,7 +37,7 @@ internal sealed partial class CompuVtabRangeDlg : CreateAndEditBaseDlg
     /// </summary>
     private void initControls()
     {
-        // While isModified is false, onTextChanged returns early, so filling the boxes triggers no
+        // While isModified is false, TextBox_Name_TextChanged returns early, so filling the boxes triggers no
         // validation.
         isModified = false;
         ((Control)xBoxLongIdentifier).Text = VtabRange.Name;
@@ -137,14 +137,14 @@ internal sealed partial class CompuVtabRangeDlg : CreateAndEditBaseDlg
 
     void check_Changed(object sender, EventArgs e)
     {
-        onTextChanged((TextBox)xBoxLongIdentifier);
+        TextBox_Name_TextChanged((TextBox)xBoxLongIdentifier);
     }
 
-    private protected override void onTextChanged(TextBox sender)
+    private protected override void TextBox_Name_TextChanged(TextBox sender)
     {
         if (!isModified)
             return;
-        base.onTextChanged(sender);
+        base.TextBox_Name_TextChanged(sender);
         var SubmitButton = getButton(ButtonsType.OK);
         // An empty range list sets an error, which keeps OK disabled.
         if (ranges == null || ranges.Count == 0)
@@ -161,7 +161,7 @@ internal sealed partial class CompuVtabRangeDlg : CreateAndEditBaseDlg
             // "Low" overwrites its old bounds.
             ranges[(((Control)textBoxValueText)).Text] = new sRange() { Min = rangeMinimum, Max = rangeMaximum };
             crRanges();
-            onTextChanged((TextBox)xBoxLongIdentifier);
+            TextBox_Name_TextChanged((TextBox)xBoxLongIdentifier);
         }
     }
 
@@ -178,7 +178,7 @@ internal sealed partial class CompuVtabRangeDlg : CreateAndEditBaseDlg
             xListRanges.Items.Add($"{kvRange.Value.Min} - {kvRange.Value.Max}  =>  {kvRange.Key}");
         }
         xListRanges.EndUpdate();
-        onTextChanged((TextBox)xBoxLongIdentifier);
+        TextBox_Name_TextChanged((TextBox)xBoxLongIdentifier);
     }
 
     private void menuItemDelete_Click(object sender, EventArgs e)

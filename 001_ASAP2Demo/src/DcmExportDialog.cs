@@ -484,6 +484,8 @@ internal sealed partial class DcmExportDialog : DialogForm
 		}
 
 		public bool IsChecked { get { return m_bChecked; } }
+
+		public void SetChecked(bool value) { m_bChecked = value; }
 	}
 
 	private sealed partial class CharacteristicGrid : UserControl

@@ -72,7 +72,7 @@ internal sealed partial class FunctionEditDialog : CreateAndEditBaseDlg
 		FillReferenceList<A2LLOC_MEASUREMENT>(locMeasurementListBox, function);
 		FillReferenceList<A2LOUT_MEASUREMENT>(outMeasurementListBox, function);
 		// Validate after loading so the error state matches the loaded name.
-		ValidateName(nameTextBox);
+		TextBox_Name_TextChanged(nameTextBox);
 	}
 
 	private void OnButtonClicked(object sender, EventArgs e)
@@ -126,7 +126,7 @@ internal sealed partial class FunctionEditDialog : CreateAndEditBaseDlg
 
 	private void OnNameTextChanged(object sender, EventArgs e)
 	{
-		ValidateName(nameTextBox);
+		TextBox_Name_TextChanged(nameTextBox);
 	}
 
 	private void OnAddClick(object sender, EventArgs e)

@@ -58,7 +58,7 @@ sealed partial class GroupEditDlg : CreateAndEditBaseDlg
         FillReferenceList<A2LREF_CHARACTERISTIC>(listBoxChar, group);
         FillReferenceList<A2LREF_MEASUREMENT>(listBoxMeas, group);
         FillReferenceList<A2LSUB_GROUP>(listBoxSubGroup, group);
-        updateButtons(textBoxName);
+        TextBox_Name_TextChanged(textBoxName);
     }
 
     private void selectExisting()
@@ -103,7 +103,7 @@ sealed partial class GroupEditDlg : CreateAndEditBaseDlg
 
     private void textBox_Validated(object sender, EventArgs e)
     {
-        updateButtons(textBoxName);
+        TextBox_Name_TextChanged(textBoxName);
     }
 
     private void buttonRemove_Click(object sender, EventArgs e)

@@ -396,7 +396,7 @@ internal sealed class ObjectLocatorForm : DockContent {
 
       // Image
       Rectangle imageRect = e.CellBounds;
-      Image image = ASAP2Demo.MainView.GetA2LNodeImages(node)[0];
+      Image image = ASAP2Demo.MainView.getImages(node)[0];
       // The icon is drawn as a square with the cell height, and the text starts after it. For
       // example, a 200x20 cell gives a 20x20 icon and a text area 180 wide at x+20.
       imageRect.Width = imageRect.Height;

@@ -100,7 +100,7 @@ namespace ASAP2Demo
 		{
             this.appView = App;
 
-            Font = Extensions.getUIFont(8.25f);
+            Font = AppBase.Extensions.getUIFont(8.25f);
 
             SetParseLog(new StringBuilder());
 
@@ -652,7 +652,7 @@ namespace ASAP2Demo
         private void createAndRunGoogleSearch(object sender, EventArgs e)
         {
             // The query uses the full selected text, not the shortened menu label.
-            Extensions.executeProcess(AppBase.Properties.Resources.strGoogleSearchURL + a2lTextPage?.GetTextBox().SelectedText);
+            AppBase.Extensions.executeProcess(AppBase.Properties.Resources.strGoogleSearchURL + a2lTextPage?.GetTextBox().SelectedText);
         }
 
 		private void saveTextFileExecute(object sender, EventArgs e)
@@ -727,10 +727,10 @@ namespace ASAP2Demo
                     appView.privateStatusProgress(Properties.Resources.strWaitWrite, true);
 
                     using (FileStream fs = new FileStream(saveFileDialog.FileName, FileMode.Create, FileAccess.ReadWrite))
-                    using (CZipArchive z = CZipArchive.Open(fs, FileMode.OpenOrCreate, FileAccess.ReadWrite, false))
+                    using (var z = new System.IO.Compression.ZipArchive(fs, System.IO.Compression.ZipArchiveMode.Create))
                     {
-                        CZipArchive.ZipEntry zEntry = z.AddFile(Path.GetFileName(saveFileDialog.FileName), ZipStoreMode.Compress);
-                        a2lParser.writeToXML(zEntry.GetStream(FileMode.Open, FileAccess.ReadWrite), Properties.Settings.Default.WriterSortMode, Properties.Settings.Default.WriterOptimize,
+                        using (Stream zs = z.CreateEntry(Path.GetFileName(saveFileDialog.FileName)).Open())
+                            a2lParser.writeToXML(zs, Properties.Settings.Default.WriterSortMode, Properties.Settings.Default.WriterOptimize,
                                                                         Properties.Settings.Default.WriterOptimizeCaseInsensitive);
 
                         ProjectTag tag = a2lParser.Project.Tag as ProjectTag;
@@ -743,8 +743,8 @@ namespace ASAP2Demo
                             IDataFile[] arrayDataFile = tag.DataFiles.Where(l => !string.IsNullOrEmpty(l.SourceFilename)).ToArray();
                             foreach (IDataFile df in arrayDataFile)
                             {
-                                zEntry = z.AddFile(Path.GetFileName(df.SourceFilename), ZipStoreMode.Compress);
-                                df.save(zEntry.GetStream(FileMode.Open, FileAccess.ReadWrite), fAllBytes, nBytesPerLine);
+                                using (Stream zs = z.CreateEntry(Path.GetFileName(df.SourceFilename)).Open())
+                                    df.save(zs, fAllBytes, nBytesPerLine);
                             }
                         }
                     }
@@ -1041,7 +1041,7 @@ namespace ASAP2Demo
 
             A2LNODE node = e.Source as A2LNODE;
             string name = node?.Name ?? string.Empty;
-            log.addEntry(e.TimeStamp, e.Type, e.Message, name, e.Source);
+            log.addEntry(e.TimeStamp, e.Type == MessageType.Error ? LogCtrl.LogLevel.Error : e.Type == MessageType.Warning ? LogCtrl.LogLevel.Warning : LogCtrl.LogLevel.Info, e.Message, name, e.Source);
         }
 
         private void fileSystemWatcher_Changed(object sender, FileSystemEventArgs e)
@@ -1718,10 +1718,10 @@ namespace ASAP2Demo
                 var daqDict = (a2lParser?.Project?.Tag as ProjectTag)?.Master?.DAQs;
                 if (daqDict != null)
                 {
-                    ODTEntry odtEntry = daqDict.getODTEntry(measurement, -1, 0);
+                    ODTEntry odtEntry = daqDict.getODTEntry(measurement);
                     if (odtEntry != null)
                     {
-                        DAQList list = daqDict.FirstOrDefault(l => l.DAQNo == odtEntry.DAQList);
+                        DAQList list = daqDict.FirstOrDefault(l => l == odtEntry.DAQList);
                         if (list != null)
                             e.DescriptionAddition = string.Format("DAQ list: {0}, event channel: {1}", list.DAQNo, list.TimeCycle);
                     }
@@ -2174,14 +2174,14 @@ namespace ASAP2Demo
             }
             // The same NodeContent instance is returned with its tooltip refreshed to the current
             // element count.
-            nodeContent.TTInfo.Text = string.Format("{0} element(s)", cnt);
+            nodeContent.ToolTip.Text = string.Format("{0} element(s)", cnt);
 
             e.Result = nodeContent;
 		}
 
         internal bool IsLicensed()
         {
-            return LV.isL<global::License>(this, Properties.Resources.ResourceManager, "Edit A2L Features");
+            return LV.isL<ASAP2Demo.License>(this, Properties.Resources.ResourceManager, nameof(ASAP2Demo.License.CreateAndEditA2L));
         }
 
         private void tcA2L_SelectedIndexChanged(object sender, EventArgs e)

@@ -149,7 +149,7 @@ namespace ASAP2Demo.CreateAndEdit
         mcbRefRecordLayout.SelectedItem = mChar.RefRecordLayout;
       //
       isModified = true;
-      OnTextChanged(mtxtName);
+      TextBox_Name_TextChanged(mtxtName);
     }
 
     private void OnSelectPointer(object sender, EventArgs e)
@@ -167,7 +167,7 @@ namespace ASAP2Demo.CreateAndEdit
         if (lFormat != null)
           mcbFormat.Text = lFormat;
       }
-      OnTextChanged(mtxtName);
+      TextBox_Name_TextChanged(mtxtName);
     }
 
     private void OnSelectCompuMethodEdit(object sender, EventArgs e)
@@ -189,7 +189,7 @@ namespace ASAP2Demo.CreateAndEdit
         {
           mcbRefCompuMethod.Items.Add(lDlg.CompuMethod);
           mcbRefCompuMethod.SelectedItem = lDlg.CompuMethod;
-          OnTextChanged(mtxtName);
+          TextBox_Name_TextChanged(mtxtName);
         }
     }
 
@@ -204,7 +204,7 @@ namespace ASAP2Demo.CreateAndEdit
         {
           mcbRefRecordLayout.Items.Add(lDlg.EditedLayout);
           mcbRefRecordLayout.SelectedItem = lDlg.EditedLayout;
-          OnTextChanged(mtxtName);
+          TextBox_Name_TextChanged(mtxtName);
         }
     }
 
@@ -257,11 +257,11 @@ namespace ASAP2Demo.CreateAndEdit
       mnudAPChanging = false;
     }
 
-    private protected override void OnTextChanged(TextBox a)
+    private protected override void TextBox_Name_TextChanged(TextBox a)
     {
       if (!isModified)
         return;
-      base.OnTextChanged(a);
+      base.TextBox_Name_TextChanged(a);
 
       var lOKButton = getButton(ButtonsType.OK);
       Double lMin, lMax;

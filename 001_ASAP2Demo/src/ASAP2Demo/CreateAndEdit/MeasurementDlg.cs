@@ -8,7 +8,7 @@ using bravelia.VaMEditor.Controls;
 
 namespace ASAP2Demo.CreateAndEdit
 {
-    internal sealed class MeasurementDlg : EditDialogBase
+    internal sealed class MeasurementDlg : ConversionRefDialog
     {
         private readonly A2LMOD_PAR mModPar;
         private A2LMEASUREMENT mMeasurement;
@@ -79,7 +79,7 @@ namespace ASAP2Demo.CreateAndEdit
             if (isNewNode)
             {
                 // uint.MaxValue counts as "no address" and becomes 0. Otherwise the memory-range
-                // check in ValidateInput would reject it at once.
+                // check in TextBox_Name_TextChanged would reject it at once.
                 mMeasurement.Address = mMeasurement.Address == uint.MaxValue ? 0 : mMeasurement.Address;
                 // New nodes start with roughly the full float range, so the lower < upper check
                 // passes without editing.
@@ -94,7 +94,7 @@ namespace ASAP2Demo.CreateAndEdit
 
         private void FillInfos()
         {
-            // Keeps ValidateInput and the format copy in control_Changed inactive while controls
+            // Keeps TextBox_Name_TextChanged and the format copy in control_Changed inactive while controls
             // are filled one by one. Validation runs once, at the end.
             isModified = false;
             mName.Text = mMeasurement.Name;
@@ -125,7 +125,7 @@ namespace ASAP2Demo.CreateAndEdit
                 mCmChooser.SelectedIndex = 0;
             }
             isModified = true;
-            ValidateInput(mName);
+            TextBox_Name_TextChanged(mName);
         }
 
         private void dlg_ButtonClicked(object sender, EventArgs e)
@@ -144,7 +144,7 @@ namespace ASAP2Demo.CreateAndEdit
                     ulong addrValue;
                     mVarAddr.parseToHexValue(out addrValue);
                     // Keeps only the low 32 bits, the same reduction the address check in
-                    // ValidateInput applies.
+                    // TextBox_Name_TextChanged applies.
                     var addr = (uint)addrValue;
                     valueChanged |= !(mMeasurement.Address == addr);
                     mMeasurement.Address = addr;
@@ -232,17 +232,17 @@ namespace ASAP2Demo.CreateAndEdit
                 if (format != null)
                     mFormatChooser.Text = format;
             }
-            ValidateInput(mName);
+            TextBox_Name_TextChanged(mName);
         }
 
         /// <summary>
         /// Sets per-field errors, then enables OK and the preview only when no error remains.
         /// </summary>
-        private protected override void ValidateInput(TextBox textBox)
+        private protected override void TextBox_Name_TextChanged(TextBox textBox)
         {
             if (!isModified)
                 return;
-            base.ValidateInput(textBox);
+            base.TextBox_Name_TextChanged(textBox);
             var okButton = getButton(ButtonsType.OK);
             double lower;
             if (!mLowerLimit.parseToNumeric(out lower))
@@ -310,7 +310,7 @@ namespace ASAP2Demo.CreateAndEdit
                     return;
                 mCmChooser.Items.Add(dlg.CompuMethod);
                 mCmChooser.SelectedItem = dlg.CompuMethod;
-                ValidateInput(mName);
+                TextBox_Name_TextChanged(mName);
             }
         }
 

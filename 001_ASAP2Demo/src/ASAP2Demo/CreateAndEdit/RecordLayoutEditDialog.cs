@@ -50,7 +50,7 @@ namespace ASAP2Demo.CreateAndEdit
             isModified = true;
 
             restoreObjects(EditedLayout);
-            changeText(tbName);
+            TextBox_Name_TextChanged(tbName);
         }
 
         private void OnButtonClicked(object sender, EventArgs e)
@@ -119,17 +119,17 @@ namespace ASAP2Demo.CreateAndEdit
 
         private void tbName_TextChanged(object sender, EventArgs e)
         {
-            changeText(tbName);
+            TextBox_Name_TextChanged(tbName);
         }
 
-        private protected override void changeText(TextBox sender)
+        private protected override void TextBox_Name_TextChanged(TextBox sender)
         {
             if (!isModified)
             {
                 return;
             }
 
-            base.changeText(sender);
+            base.TextBox_Name_TextChanged(sender);
             // OK stays disabled as long as any input error remains.
             getButton(ButtonsType.OK).Enabled = !HasErrors();
         }

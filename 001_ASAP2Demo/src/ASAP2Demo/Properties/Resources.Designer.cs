@@ -3248,5 +3248,85 @@ namespace ASAP2Demo.Properties {
                 return ResourceManager.GetString("strFailedToReqUpld", resourceCulture);
             }
         }
+        public static string strAddress {
+            get {
+                return ResourceManager.GetString("strAddress", resourceCulture);
+            }
+        }
+        public static string strAnalysisComplete {
+            get {
+                return ResourceManager.GetString("strAnalysisComplete", resourceCulture);
+            }
+        }
+        public static string strCompareHasNotBeenPerformed {
+            get {
+                return ResourceManager.GetString("strCompareHasNotBeenPerformed", resourceCulture);
+            }
+        }
+        public static string strELFAddress {
+            get {
+                return ResourceManager.GetString("strELFAddress", resourceCulture);
+            }
+        }
+        public static string strELFSynchronize {
+            get {
+                return ResourceManager.GetString("strELFSynchronize", resourceCulture);
+            }
+        }
+        public static string strHexAddress {
+            get {
+                return ResourceManager.GetString("strHexAddress", resourceCulture);
+            }
+        }
+        public static string strKeinSegmentVerfugbar {
+            get {
+                return ResourceManager.GetString("strKeinSegmentVerfugbar", resourceCulture);
+            }
+        }
+        public static string strMemSizeMultiply {
+            get {
+                return ResourceManager.GetString("strMemSizeMultiply", resourceCulture);
+            }
+        }
+        public static string strName {
+            get {
+                return ResourceManager.GetString("strName", resourceCulture);
+            }
+        }
+        public static string strPleaseWait {
+            get {
+                return ResourceManager.GetString("strPleaseWait", resourceCulture);
+            }
+        }
+        public static string strSize {
+            get {
+                return ResourceManager.GetString("strSize", resourceCulture);
+            }
+        }
+        public static string strSymLinkOffset {
+            get {
+                return ResourceManager.GetString("strSymLinkOffset", resourceCulture);
+            }
+        }
+        public static string strSynchronizeWith {
+            get {
+                return ResourceManager.GetString("strSynchronizeWith", resourceCulture);
+            }
+        }
+        public static string strType {
+            get {
+                return ResourceManager.GetString("strType", resourceCulture);
+            }
+        }
+        public static string strTypeToCompare {
+            get {
+                return ResourceManager.GetString("strTypeToCompare", resourceCulture);
+            }
+        }
+        public static string strValueToCompare {
+            get {
+                return ResourceManager.GetString("strValueToCompare", resourceCulture);
+            }
+        }
     }
 }
