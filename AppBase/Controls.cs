@@ -77,6 +77,11 @@ namespace AppBase
         public bool RightMouseButtonSelection { get; set; } = true;
 
         /// <summary>
+        /// A list box keeps its selection shown without the focus; kept for the designers that set it.
+        /// </summary>
+        public bool HideSelection { get; set; }
+
+        /// <summary>
         /// True leaves drawing the items to the DrawItem handlers.
         /// </summary>
         public bool HasExternalDrawMethod { get; set; }

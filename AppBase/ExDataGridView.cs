@@ -223,11 +223,17 @@ namespace AppBase
         /// </summary>
         public sealed class DataGridViewPreferredWidthArgs : EventArgs
         {
-            public DataGridViewPreferredWidthArgs(int columnIndex, int width)
+            public DataGridViewPreferredWidthArgs(int columnIndex, int width, DataGridViewAutoSizeColumnMode mode = DataGridViewAutoSizeColumnMode.AllCells)
             {
                 ColumnIndex = columnIndex;
                 Width = width;
+                Mode = mode;
             }
+
+            /// <summary>
+            /// Which cells the width is measured over.
+            /// </summary>
+            public DataGridViewAutoSizeColumnMode Mode { get; }
 
             public int ColumnIndex { get; }
 
@@ -257,7 +263,7 @@ namespace AppBase
             int width = base.GetPreferredWidth(autoSizeColumnMode, fixedHeight);
             if (PreferredWidthNeeded == null)
                 return width;
-            var args = new DataGridViewPreferredWidthArgs(Index, width);
+            var args = new DataGridViewPreferredWidthArgs(Index, width, autoSizeColumnMode);
             PreferredWidthNeeded(this, args);
             return args.Width;
         }

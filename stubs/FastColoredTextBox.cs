@@ -81,6 +81,9 @@ namespace FastColoredTextBoxNS
 		public Place Start { get; set; }
 		public Place End { get; set; }
 
+		/// <summary>The first line of the range.</summary>
+		public int FromLine => Math.Min(Start.iLine, End.iLine);
+
 		public Range(FastColoredTextBox tb, Place start, Place end)
 		{
 			this.tb = tb;
@@ -191,6 +194,18 @@ namespace FastColoredTextBoxNS
 		}
 
 		public Range GetRange(Place fromPlace, Place toPlace) => new Range(this, fromPlace, toPlace);
+
+		/// <summary>True while there are edits to undo.</summary>
+		public bool UndoEnabled => CanUndo;
+
+		/// <summary>The selected text as a range.</summary>
+		public Range Selection => new Range(this, placeOf(SelectionStart), placeOf(SelectionStart + SelectionLength));
+
+		Place placeOf(int index)
+		{
+			int line = GetLineFromCharIndex(index);
+			return new Place(index - GetFirstCharIndexFromLine(line), line);
+		}
 
 		public int Zoom
 		{

@@ -32,7 +32,7 @@ internal sealed partial class CompuVtabRangeDlg
         var labelDefaultValue = new System.Windows.Forms.Label();
         var labelKeyValues = new System.Windows.Forms.Label();
         var labelRanges = new System.Windows.Forms.Label();
-        ((System.ComponentModel.ISupportInitialize)xErrorProvider).BeginInit();
+        ((System.ComponentModel.ISupportInitialize)errorProvider1).BeginInit();
         xTableLayoutPanel.SuspendLayout();
         this.SuspendLayout();
         // 
@@ -232,7 +232,7 @@ internal sealed partial class CompuVtabRangeDlg
         this.ButtonClicked += new System.EventHandler(this.buttonsClicked);
         this.Click += new System.EventHandler(this.menuItemDelete_Click);
         this.Controls.SetChildIndex(this.xTableLayoutPanel, 0);
-        ((System.ComponentModel.ISupportInitialize)xErrorProvider).EndInit();
+        ((System.ComponentModel.ISupportInitialize)errorProvider1).EndInit();
         xTableLayoutPanel.ResumeLayout(false);
         xTableLayoutPanel.PerformLayout();
         this.ResumeLayout(false);

@@ -9,6 +9,7 @@ using bravelia.ASAP2;
 using bravelia.ASAP2.CCP;
 using bravelia.ASAP2.XCP;
 using bravelia.Comm.XCP.SxI;
+using bravelia.Comm.CAN;
 using bravelia.Helpers;
 using bravelia.Logging;
 
@@ -169,7 +170,7 @@ static class ConnectionHelper
       uint br = a2lN is A2LXCP_ON_CAN ? (a2lN as A2LXCP_ON_CAN).Baudrate : (a2lN as A2LCCP_TP_BLOB).Baudrate;
 
       // A baud rate of 0 in the node means none is required, so no warning is shown.
-      if (br > 0 && canPrider.Configuration.Baudrate != br)
+      if (br > 0 && (uint)canPrider.Configuration.Baudrate != br)
         MessageBox.Show(owner, string.Format(Properties.Resources.strChgBr, br), Application.ProductName,
           MessageBoxButtons.OK, MessageBoxIcon.Warning);
     }

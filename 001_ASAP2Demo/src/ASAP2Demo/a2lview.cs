@@ -1101,7 +1101,7 @@ namespace ASAP2Demo
                     dlg = new CreateAndEdit.CharacteristicDlg(this, (A2LCHARACTERISTIC)nn, DATA_TYPE.UBYTE);
                     break;
 	            case A2LType.RECORD_LAYOUT:
-                    dlg = new RecordLayoutEditDialog(this, (A2LRECORD_LAYOUT)nn, null);
+                    dlg = new CreateAndEdit.RecordLayoutEditDialog(this, (A2LRECORD_LAYOUT)nn, null);
                     break;
 	            case A2LType.MEMORY_SEGMENT:
                     dlg = new MemorySegmentDialog(this, (A2LMEMORY_SEGMENT)nn, null);

@@ -34,7 +34,7 @@ namespace bravelia.Helpers
         /// A designator is made of identifiers joined by dots. An empty part, such as in "a..b" or
         /// a leading or trailing dot, rejects the whole name.
         /// </summary>
-        public static bool isValidDesignator(string name)
+        public static bool isValidDesignator(this string name)
         {
             foreach (string part in name.Split(DESIGNATOR_SPLIT_CHARS))
             {

@@ -120,7 +120,7 @@ namespace ASAP2Demo.CreateAndEdit
       FillUnitCombo(mcbUnit);
       mtxtAddress.Text = mChar.Address.ToString(StringTable.Get(-1570952398));
       // The value is clamped to match the Maximum of 0xff set in the constructor.
-      mtxtAddressExt.Value = Math.Min(mChar.AddressExtension, 255);
+      mtxtAddressExt.Value = Math.Min(mChar.AddressExtension, (byte)255);
       mtxtBitmask.Text = mChar.Bitmask.ToString(StringTable.Get(-1570952398));
       mcbCharType.SelectedItem = EnumDescConverter.GetDescription(mChar.CharType);
       // Index 1 means MOTOROLA and anything else INTEL. The OK handler relies on the same mapping.
@@ -247,7 +247,7 @@ namespace ASAP2Demo.CreateAndEdit
       if (!GetProject().CompDict.TryGetValue(mcbRefCompuMethod.Text.Trim(), out lCM))
         lCM = A2LCOMPU_METHOD.mDefaultCompuMethod;
       Byte lDispFormat;
-      ParseToByte(mcbFormat.Text, out lDispFormat);
+      getAttribute(mcbFormat.Text, out lDispFormat);
 
       UInt64 lBitMask;
       mtxtBitmask.parseToHexValue(out lBitMask);
@@ -287,7 +287,7 @@ namespace ASAP2Demo.CreateAndEdit
       if (!mtxtBitmask.parseToHexValue(out lBitMask))
         SetError(mtxtBitmask, Resources.strEditBitMaskFailed);
       Byte lOutVal;
-      if (!ParseToByte(mcbFormat.Text, out lOutVal))
+      if (!getAttribute(mcbFormat.Text, out lOutVal))
         SetError(mcbFormat, String.Format(bravelia.ASAP2.Properties.Resources.strErrFmtStr, mcbFormat.Text));
 
       String lCM = mcbRefCompuMethod.Text.Trim();
@@ -348,7 +348,7 @@ namespace ASAP2Demo.CreateAndEdit
             lModified |= mChar.Address != lAddr;
             mChar.Address = lAddr;
             lModified |= mChar.AddressExtension != (Int32)mtxtAddressExt.Value;
-            mChar.AddressExtension = (Int32)mtxtAddressExt.Value;
+            mChar.AddressExtension = (byte)mtxtAddressExt.Value;
             //
             CHAR_TYPE lCT = EnumDescConverter.GetValue<CHAR_TYPE>((String)mcbCharType.SelectedItem);
             lModified |= mChar.CharType != lCT;

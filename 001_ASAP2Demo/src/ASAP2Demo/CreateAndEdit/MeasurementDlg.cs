@@ -103,7 +103,7 @@ namespace ASAP2Demo.CreateAndEdit
             this.FillUnitCombo(mUnitChooser);
             // Hex without a prefix, e.g. 0x1A2B shows as "1A2B". parseToHexValue reads it back.
             mVarAddr.Text = mMeasurement.Address.ToString("X");
-            mVarAddrMask.Value = Math.Min(mMeasurement.AddressExtension, 255);
+            mVarAddrMask.Value = Math.Min(mMeasurement.AddressExtension, (byte)255);
             mBitMask.Text = mMeasurement.BitMask.ToString("X");
             mErrorMask.Text = mMeasurement.ErrorMask.ToString("X");
             mDataTypeChooser.SelectedItem = AppBase.EnumDescConverter.GetDescription(mMeasurement.DataType);
@@ -149,7 +149,7 @@ namespace ASAP2Demo.CreateAndEdit
                     valueChanged |= !(mMeasurement.Address == addr);
                     mMeasurement.Address = addr;
                     valueChanged |= !(mMeasurement.AddressExtension == (int)mVarAddrMask.Value);
-                    mMeasurement.AddressExtension = (int)mVarAddrMask.Value;
+                    mMeasurement.AddressExtension = (byte)mVarAddrMask.Value;
                     {
                         ulong mask;
                         if (!mBitMask.parseToHexValue(out mask))
@@ -282,7 +282,7 @@ namespace ASAP2Demo.CreateAndEdit
             if (!mErrorMask.parseToHexValue(out mask))
                 SetError(mErrorMask, Properties.Resources.strEditErrorMaskFailed);
             byte format;
-            if (!TryParseFormat(mFormatChooser.Text, out format))
+            if (!getAttribute(mFormatChooser.Text, out format))
                 SetError(mFormatChooser, string.Format(bravelia.ASAP2.Properties.Resources.strErrFmtStr, mFormatChooser.Text));
             var cmName = mCmChooser.Text.Trim();
             // An empty entry and the "no method" text are both accepted. Any other name must exist
@@ -344,7 +344,7 @@ namespace ASAP2Demo.CreateAndEdit
             if (!this.GetProject().CompDict.TryGetValue(mCmChooser.Text.Trim(), out cm))
                 cm = A2LCOMPU_METHOD.mDefaultCompuMethod;
             byte format;
-            TryParseFormat(mFormatChooser.Text, out format);
+            getAttribute(mFormatChooser.Text, out format);
             ulong mask;
             mBitMask.parseToHexValue(out mask);
             var dt = AppBase.EnumDescConverter.GetValue<DATA_TYPE>((string)mDataTypeChooser.SelectedItem);

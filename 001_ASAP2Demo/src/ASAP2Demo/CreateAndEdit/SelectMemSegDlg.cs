@@ -68,7 +68,7 @@ namespace ASAP2Demo.CreateAndEdit
             this.segCBox.Items.AddRange(itemList.ToArray());
             // Skip(1) leaves the placeholder out of the search, so it is chosen only when no
             // segment starts at or below the address.
-            var itemSeg = itemList.Skip(1).FirstOrDefault(k => address >= k.Address());
+            var itemSeg = itemList.Skip(1).LastOrDefault(k => address >= k.Address());
 
             if (itemSeg != null)
             {

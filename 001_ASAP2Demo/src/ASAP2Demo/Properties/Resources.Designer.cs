@@ -3328,5 +3328,10 @@ namespace ASAP2Demo.Properties {
                 return ResourceManager.GetString("strValueToCompare", resourceCulture);
             }
         }
+        public static string strXCPSlave {
+            get {
+                return ResourceManager.GetString("strXCPSlave", resourceCulture);
+            }
+        }
     }
 }

@@ -26,6 +26,31 @@ namespace bravelia.Comm
         public uint Address => Measurement.Address + (uint)(Index * Size);
     }
 
+}
+
+namespace bravelia.ASAP2
+{
+    using bravelia.Comm;
+
+    public partial class A2LMEASUREMENT
+    {
+        /// <summary>
+        /// One DAQ measurement for each element of each measurement, in order; the event
+        /// channels (XCP) or rasters (CCP) are the master's to assign.
+        /// </summary>
+        public static IList<DAQMeasurement> buildDAQMeasurements(IList<A2LMEASUREMENT> measurements, DAQEventType eventType)
+        {
+            var result = new List<DAQMeasurement>();
+            foreach (A2LMEASUREMENT m in measurements)
+                for (int i = 0; i < m.getArraySize(); i++)
+                    result.Add(new DAQMeasurement(m, i));
+            return result;
+        }
+    }
+}
+
+namespace bravelia.Comm
+{
     public partial class DAQDict
     {
         /// <summary>
