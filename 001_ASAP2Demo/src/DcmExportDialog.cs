@@ -502,6 +502,7 @@ internal sealed partial class DcmExportDialog : DialogForm
 
 		public CharacteristicGrid()
 		{
+			InitializeComponent();
 		}
 
 		protected override void OnLoad(EventArgs e)

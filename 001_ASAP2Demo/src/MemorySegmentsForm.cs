@@ -25,7 +25,7 @@ internal sealed partial class MemorySegmentsForm : DialogForm
 		#region Constructor
 		public SegmentGridControl()
 		{
-			
+			InitializeComponent();
 		}
 		#endregion
 
@@ -313,14 +313,14 @@ internal sealed partial class MemorySegmentsForm : DialogForm
 		List<SegmentRow> list = new List<SegmentRow>();
 
 		List<AddressRange> rlist = new List<AddressRange>();
-		var segments = project.getNode<A2LMODULE>(false)?.RefModPar.getNodeList<A2LMEMORY_SEGMENT>(false); 
+		var segments = project.getNode<A2LMODULE>(false)?.RefModPar?.getNodeList<A2LMEMORY_SEGMENT>(false); 
 		foreach (MemorySegment seg in dataFile.SegmentList)
 		{
 			var cl = seg;
 			rlist.Add(new AddressRange(cl.Address, (uint)(cl.Address + cl.Size)));
 			// The owner is the A2L segment whose RelativeAddress equals this segment's address. It
 			// is null when none matches.
-			list.Add(new SegmentRow(cl, cl.getUsageInPercent(ranges), segments.FirstOrDefault(x => x.RelativeAddress == cl.Address)?.Name));
+			list.Add(new SegmentRow(cl, cl.getUsageInPercent(ranges), segments?.FirstOrDefault(x => x.RelativeAddress == cl.Address)?.Name));
 		}
 		segmentsDataGrid.setSegmentList(list);
 	}
