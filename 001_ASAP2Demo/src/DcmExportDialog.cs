@@ -106,7 +106,7 @@ internal sealed partial class DcmExportDialog : DialogForm
 		dlg.Title = Text;
 		dlg.Filter = bravelia.ASAP2.Properties.Resources.strCalExportFileFilter;
 		dlg.FilterIndex = Properties.Settings.Default.CalExportFilterIndex;
-		dlg.InitialDirectory = m_InitialDirectory;
+		dlg.InitialDirectory = Path.GetDirectoryName(m_InitialDirectory);
 		dlg.CheckFileExists = false;
 		// The suggested name is the source file's name without its extension. CheckFileExists is
 		// false so a new file can be named.

@@ -91,7 +91,7 @@ namespace ASAP2Demo.CreateAndEdit {
 			pictureBox2.Image = AppBase.Properties.Resources.Filter2HS;
 			switch(type) {
 				case A2LType.CHARACTERISTIC:
-					nodes = new HashSet<A2LNAMEDNODE>(project.CharDict.Values.Where(node => !references.Items.Contains(node)));
+					nodes = new HashSet<A2LNAMEDNODE>(project.CharDict.Values.Where(node => references == null || !references.Items.Contains(node)));
 					break;
 				case A2LType.AXIS_PTS:
 					nodes = new HashSet<A2LNAMEDNODE>(project.CharDict.Values.Where(node => node is A2LAXIS_PTS));
@@ -108,6 +108,9 @@ namespace ASAP2Demo.CreateAndEdit {
 					break;
 				case A2LType.COMPU_VTAB:
 					nodes = new HashSet<A2LNAMEDNODE>(project.CompVTabDict.Values);
+					break;
+				case A2LType.COMPU_VTAB_RANGE:
+					nodes = new HashSet<A2LNAMEDNODE>(project.CompVTabRangeDict.Values);
 					break;
 				case A2LType.COMPU_METHOD:
 					nodes = new HashSet<A2LNAMEDNODE>(project.CompDict.Values);
