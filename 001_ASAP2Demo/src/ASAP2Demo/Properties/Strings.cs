@@ -11,5 +11,8 @@ namespace ASAP2Demo.Properties
         internal static string strDllIntrepid { get { return "icsneo40"; } }
         internal static string strDllSofting { get { return "strDllSofting"; } }
         internal static string strDllVector { get { return "vxlapi"; } }
+        // Hidden texts without a key (DWARFSymbolsTab): their own names stand in.
+        internal static string cj { get { return "cj"; } }
+        internal static string bw { get { return "bw"; } }
     }
 }

@@ -187,7 +187,7 @@ namespace ASAP2Demo.Symbols
     #endregion
 
 
-    public DWARFSymbolsTab(bravelia.Symbols.ELF.ELFFile elf) : base(Strings.cj)
+    public DWARFSymbolsTab(bravelia.Symbols.ELF.ELFFile elf) : base(ASAP2Demo.Properties.Strings.cj)
     {
       this.elfFile = elf;
       this.InitializeComponent();
@@ -319,16 +319,16 @@ namespace ASAP2Demo.Symbols
       }
       ev.Handled = true;
       this.filteredSymbols.Clear();
-      var stringComparison = Settings.Default.SearchModeCaseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
+      var stringComparison = ASAP2Demo.Properties.Settings.Default.SearchModeCaseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
       // String.Contains has no comparison overload here, so a case-insensitive contains search
       // lowers both strings, while StartsWith takes the comparison directly. An empty filter
       // matches every symbol.
-      var flag = Settings.Default.SearchModeContainsOnly && stringComparison == StringComparison.OrdinalIgnoreCase;
+      var flag = ASAP2Demo.Properties.Settings.Default.SearchModeContainsOnly && stringComparison == StringComparison.OrdinalIgnoreCase;
       var filter = flag ? filterCtrl.Filtertext.ToLower() : filterCtrl.Filtertext;
       foreach (var symbol in this.allSymbols)
       {
         var str = flag ? symbol.symbolValue.Name.ToLower() : symbol.symbolValue.Name;
-        if (Settings.Default.SearchModeContainsOnly ? str.Contains(filter) : str.StartsWith(filter, stringComparison))
+        if (ASAP2Demo.Properties.Settings.Default.SearchModeContainsOnly ? str.Contains(filter) : str.StartsWith(filter, stringComparison))
         {
           this.filteredSymbols.Add(symbol);
         }
@@ -464,7 +464,7 @@ namespace ASAP2Demo.Symbols
       // 
       this.showStructureTypeToolStripMenuItem.Name = "showStructureTypeToolStripMenuItem";
       this.showStructureTypeToolStripMenuItem.Size = new Size(206, 22);
-      this.showStructureTypeToolStripMenuItem.Text = Strings.bw;
+      this.showStructureTypeToolStripMenuItem.Text = ASAP2Demo.Properties.Strings.bw;
       this.showStructureTypeToolStripMenuItem.Click += this.OnShowStructureTypeClick;
       // 
       // filterCtrl1
