@@ -254,6 +254,20 @@ namespace AppBase
         }
 
         /// <summary>
+        /// Starts the dialog at file (its folder and name), or in dir when no file is given.
+        /// </summary>
+        public static void setInitialFile(this FileDialog dlg, string file, string dir)
+        {
+            if (string.IsNullOrEmpty(file))
+            {
+                dlg.InitialDirectory = dir;
+                return;
+            }
+            dlg.InitialDirectory = System.IO.Path.GetDirectoryName(file);
+            dlg.FileName = System.IO.Path.GetFileName(file);
+        }
+
+        /// <summary>
         /// Adds the child controls of type T to list, with their children's if recursive.
         /// </summary>
         public static void getChilds<T>(this Control parent, System.Collections.Generic.List<T> list, bool recursive) where T : Control
