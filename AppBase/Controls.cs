@@ -77,6 +77,11 @@ namespace AppBase
         public bool RightMouseButtonSelection { get; set; } = true;
 
         /// <summary>
+        /// A list box keeps its selection shown without the focus; kept for the designers that set it.
+        /// </summary>
+        public bool HideSelection { get; set; }
+
+        /// <summary>
         /// True leaves drawing the items to the DrawItem handlers.
         /// </summary>
         public bool HasExternalDrawMethod { get; set; }
@@ -285,6 +290,22 @@ namespace AppBase
         /// Shown on a right click on a tab header.
         /// </summary>
         public ContextMenuStrip HeaderContextMenuStrip { get; set; }
+
+        /// <summary>
+        /// The index of page among the pages of type T, or -1.
+        /// </summary>
+        public int getPageIndex<T>(TabPage page) where T : TabPage
+        {
+            int index = 0;
+            foreach (TabPage p in TabPages)
+            {
+                if (p == page)
+                    return p is T ? index : -1;
+                if (p is T)
+                    index++;
+            }
+            return -1;
+        }
 
         protected override void OnMouseUp(MouseEventArgs e)
         {

@@ -8,7 +8,7 @@ using bravelia.VaMEditor.Controls;
 
 namespace ASAP2Demo.CreateAndEdit
 {
-    internal sealed class MeasurementDlg : EditDialogBase
+    internal sealed class MeasurementDlg : ConversionRefDialog
     {
         private readonly A2LMOD_PAR mModPar;
         private A2LMEASUREMENT mMeasurement;
@@ -79,7 +79,7 @@ namespace ASAP2Demo.CreateAndEdit
             if (isNewNode)
             {
                 // uint.MaxValue counts as "no address" and becomes 0. Otherwise the memory-range
-                // check in ValidateInput would reject it at once.
+                // check in TextBox_Name_TextChanged would reject it at once.
                 mMeasurement.Address = mMeasurement.Address == uint.MaxValue ? 0 : mMeasurement.Address;
                 // New nodes start with roughly the full float range, so the lower < upper check
                 // passes without editing.
@@ -94,7 +94,7 @@ namespace ASAP2Demo.CreateAndEdit
 
         private void FillInfos()
         {
-            // Keeps ValidateInput and the format copy in control_Changed inactive while controls
+            // Keeps TextBox_Name_TextChanged and the format copy in control_Changed inactive while controls
             // are filled one by one. Validation runs once, at the end.
             isModified = false;
             mName.Text = mMeasurement.Name;
@@ -103,7 +103,7 @@ namespace ASAP2Demo.CreateAndEdit
             this.FillUnitCombo(mUnitChooser);
             // Hex without a prefix, e.g. 0x1A2B shows as "1A2B". parseToHexValue reads it back.
             mVarAddr.Text = mMeasurement.Address.ToString("X");
-            mVarAddrMask.Value = Math.Min(mMeasurement.AddressExtension, 255);
+            mVarAddrMask.Value = Math.Min(mMeasurement.AddressExtension, (byte)255);
             mBitMask.Text = mMeasurement.BitMask.ToString("X");
             mErrorMask.Text = mMeasurement.ErrorMask.ToString("X");
             mDataTypeChooser.SelectedItem = AppBase.EnumDescConverter.GetDescription(mMeasurement.DataType);
@@ -125,7 +125,7 @@ namespace ASAP2Demo.CreateAndEdit
                 mCmChooser.SelectedIndex = 0;
             }
             isModified = true;
-            ValidateInput(mName);
+            TextBox_Name_TextChanged(mName);
         }
 
         private void dlg_ButtonClicked(object sender, EventArgs e)
@@ -144,12 +144,12 @@ namespace ASAP2Demo.CreateAndEdit
                     ulong addrValue;
                     mVarAddr.parseToHexValue(out addrValue);
                     // Keeps only the low 32 bits, the same reduction the address check in
-                    // ValidateInput applies.
+                    // TextBox_Name_TextChanged applies.
                     var addr = (uint)addrValue;
                     valueChanged |= !(mMeasurement.Address == addr);
                     mMeasurement.Address = addr;
                     valueChanged |= !(mMeasurement.AddressExtension == (int)mVarAddrMask.Value);
-                    mMeasurement.AddressExtension = (int)mVarAddrMask.Value;
+                    mMeasurement.AddressExtension = (byte)mVarAddrMask.Value;
                     {
                         ulong mask;
                         if (!mBitMask.parseToHexValue(out mask))
@@ -232,17 +232,17 @@ namespace ASAP2Demo.CreateAndEdit
                 if (format != null)
                     mFormatChooser.Text = format;
             }
-            ValidateInput(mName);
+            TextBox_Name_TextChanged(mName);
         }
 
         /// <summary>
         /// Sets per-field errors, then enables OK and the preview only when no error remains.
         /// </summary>
-        private protected override void ValidateInput(TextBox textBox)
+        private protected override void TextBox_Name_TextChanged(TextBox textBox)
         {
             if (!isModified)
                 return;
-            base.ValidateInput(textBox);
+            base.TextBox_Name_TextChanged(textBox);
             var okButton = getButton(ButtonsType.OK);
             double lower;
             if (!mLowerLimit.parseToNumeric(out lower))
@@ -282,7 +282,7 @@ namespace ASAP2Demo.CreateAndEdit
             if (!mErrorMask.parseToHexValue(out mask))
                 SetError(mErrorMask, Properties.Resources.strEditErrorMaskFailed);
             byte format;
-            if (!TryParseFormat(mFormatChooser.Text, out format))
+            if (!getAttribute(mFormatChooser.Text, out format))
                 SetError(mFormatChooser, string.Format(bravelia.ASAP2.Properties.Resources.strErrFmtStr, mFormatChooser.Text));
             var cmName = mCmChooser.Text.Trim();
             // An empty entry and the "no method" text are both accepted. Any other name must exist
@@ -310,7 +310,7 @@ namespace ASAP2Demo.CreateAndEdit
                     return;
                 mCmChooser.Items.Add(dlg.CompuMethod);
                 mCmChooser.SelectedItem = dlg.CompuMethod;
-                ValidateInput(mName);
+                TextBox_Name_TextChanged(mName);
             }
         }
 
@@ -344,7 +344,7 @@ namespace ASAP2Demo.CreateAndEdit
             if (!this.GetProject().CompDict.TryGetValue(mCmChooser.Text.Trim(), out cm))
                 cm = A2LCOMPU_METHOD.mDefaultCompuMethod;
             byte format;
-            TryParseFormat(mFormatChooser.Text, out format);
+            getAttribute(mFormatChooser.Text, out format);
             ulong mask;
             mBitMask.parseToHexValue(out mask);
             var dt = AppBase.EnumDescConverter.GetValue<DATA_TYPE>((string)mDataTypeChooser.SelectedItem);
