@@ -16,6 +16,16 @@ using Resources = ASAP2Demo.Properties.Resources;
 
 sealed partial class CanSimulatorView : BackgroundTabPage
 {
+    /// <summary>
+    /// Tree depths of the signal tree: the root, a message, a signal.
+    /// </summary>
+    enum TreeLevel
+    {
+        ROOT,
+        MESSAGE,
+        SIGNAL,
+    }
+
     static readonly ILog _logger = LogManager.GetLogger(typeof(CanSimulatorView));
 
     readonly CANSimRoot _simRoot;

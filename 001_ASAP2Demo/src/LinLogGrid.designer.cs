@@ -219,6 +219,12 @@ internal sealed class LinLogGrid : LogViewControl {
         case 5: text = Frame.getDataASCIIStr('\0'); break;
       }
     }
+    public void getCellPaintData(int col, out string text, out Image image, out Color foreColor, out Color backColor) {
+      text = string.Empty;
+      getText(col, ref text);
+      image = null;
+      foreColor = backColor = Color.Empty;
+    }
     /// <summary>The <see cref="LINFrame"/> associated to this entry</summary>
     public LINFrame Frame { get { return m_Frame; } }
   } // LinLogRow

@@ -84,6 +84,7 @@ class LogViewControl : UserControl
         SetGridSuspended(true);
     }
 
+    internal virtual void ApplyLayout() { }
     internal virtual void OnViewRefresh(object sender, EventArgs e) { }
     internal virtual void OnContentReset() {}
     internal virtual void UpdateRowHeights() { }

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Numerics;
 using System.Windows.Forms;
-using bravelia.Asap2;
+using bravelia.ASAP2;
 using WeifenLuo.WinFormsUI.Docking;
 using bravelia.DBC;
 using bravelia.VaMEditor;
@@ -666,6 +666,13 @@ sealed partial class SignalListForm : DockContent
                     res = dt == DateTime.MinValue ? string.Empty : dt.ToString(AppBase.Properties.Resources.strTimeFmt);
                     break;
             }
+        }
+        public void getCellPaintData(int colIndex, out string text, out Image image, out Color foreColor, out Color backColor)
+        {
+            text = string.Empty;
+            getText(colIndex, ref text);
+            image = null;
+            foreColor = backColor = Color.Empty;
         }
     }
 

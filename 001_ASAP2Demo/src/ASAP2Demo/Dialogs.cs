@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
+using ASAP2Demo.Properties;
 
 namespace ASAP2Demo
 {

@@ -68,7 +68,7 @@ namespace bravelia.Helpers
             }
         }
 
-        public static ulong changeEndianess(ulong value)
+        public static ulong changeEndianess(this ulong value)
         {
             // Swaps each 32-bit half and exchanges the halves. For example, 0x0102030405060708
             // becomes 0x0807060504030201.
@@ -98,7 +98,7 @@ namespace bravelia.Helpers
         /// <summary>
         /// Only 4- and 8-byte lengths are supported. Any other length throws ArgumentException.
         /// </summary>
-        public static byte[] changeEndianess(byte[] data, int offset, int len)
+        public static byte[] changeEndianess(this byte[] data, int offset, int len)
         {
             switch (len)
             {

@@ -16,6 +16,16 @@ namespace ASAP2Demo.CAN
 {
     internal sealed partial class BLFSimulatorTabPage : BackgroundTabPage
     {
+        /// <summary>
+        /// Tree depths of the frame tree: the root (all channels), a channel, an ID in a channel.
+        /// </summary>
+        enum NodeLevel
+        {
+            Channel,
+            MessageId,
+            DBCMessageId,
+        }
+
         public enum SendType
         {
             [Description("Only Once")]

@@ -1,7 +1,7 @@
 using AppBase;
 using bravelia.Comm;
 using bravelia.Comm.CAN;
-using bravelia.Comm.CAN.CANConfiguration;
+using static bravelia.Comm.CAN.CANConfiguration;
 using bravelia.Comm.CAN.ELM327;
 using bravelia.Comm.CAN.ETAS;
 using bravelia.Comm.CAN.Peak;

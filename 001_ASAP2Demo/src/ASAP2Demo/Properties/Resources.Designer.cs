@@ -3248,5 +3248,110 @@ namespace ASAP2Demo.Properties {
                 return ResourceManager.GetString("strFailedToReqUpld", resourceCulture);
             }
         }
+        public static string strKvaser {
+            get {
+                return ResourceManager.GetString("strKvaser", resourceCulture);
+            }
+        }
+        public static string strPEAK {
+            get {
+                return ResourceManager.GetString("strPEAK", resourceCulture);
+            }
+        }
+        public static string strVector {
+            get {
+                return ResourceManager.GetString("strVector", resourceCulture);
+            }
+        }
+        public static string strETAS {
+            get {
+                return ResourceManager.GetString("strETAS", resourceCulture);
+            }
+        }
+        public static string strSimulator {
+            get {
+                return ResourceManager.GetString("strSimulator", resourceCulture);
+            }
+        }
+        public static string strLAWICEL {
+            get {
+                return ResourceManager.GetString("strLAWICEL", resourceCulture);
+            }
+        }
+        public static string strELM327 {
+            get {
+                return ResourceManager.GetString("strELM327", resourceCulture);
+            }
+        }
+        public static string strCANMsgTN06120 {
+            get {
+                return ResourceManager.GetString("strCANMsgTN06120", resourceCulture);
+            }
+        }
+        public static string strDBCSimSigfText {
+            get {
+                return ResourceManager.GetString("strDBCSimSigfText", resourceCulture);
+            }
+        }
+        public static string strDBCSimUnText {
+            get {
+                return ResourceManager.GetString("strDBCSimUnText", resourceCulture);
+            }
+        }
+        public static string strDBCSimExcText {
+            get {
+                return ResourceManager.GetString("strDBCSimExcText", resourceCulture);
+            }
+        }
+        public static string strMng {
+            get {
+                return ResourceManager.GetString("strMng", resourceCulture);
+            }
+        }
+        public static string strSim {
+            get {
+                return ResourceManager.GetString("strSim", resourceCulture);
+            }
+        }
+        public static string strOnlyLeftBrackets {
+            get {
+                return ResourceManager.GetString("strOnlyLeftBrackets", resourceCulture);
+            }
+        }
+        public static string strMsgLogCount {
+            get {
+                return ResourceManager.GetString("strMsgLogCount", resourceCulture);
+            }
+        }
+        public static string strMsgLogTimeHeader {
+            get {
+                return ResourceManager.GetString("strMsgLogTimeHeader", resourceCulture);
+            }
+        }
+        public static string strMsgLogSourceHeader {
+            get {
+                return ResourceManager.GetString("strMsgLogSourceHeader", resourceCulture);
+            }
+        }
+        public static string strMsgLogIdHeader {
+            get {
+                return ResourceManager.GetString("strMsgLogIdHeader", resourceCulture);
+            }
+        }
+        public static string strMsgLogLenHeader {
+            get {
+                return ResourceManager.GetString("strMsgLogLenHeader", resourceCulture);
+            }
+        }
+        public static string strMsgLogDataHeader {
+            get {
+                return ResourceManager.GetString("strMsgLogDataHeader", resourceCulture);
+            }
+        }
+        public static string strMsgLogASCIIHeader {
+            get {
+                return ResourceManager.GetString("strMsgLogASCIIHeader", resourceCulture);
+            }
+        }
     }
 }

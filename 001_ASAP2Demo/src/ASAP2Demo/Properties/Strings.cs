@@ -11,5 +11,6 @@ namespace ASAP2Demo.Properties
         internal static string strDllIntrepid { get { return "icsneo40"; } }
         internal static string strDllSofting { get { return "strDllSofting"; } }
         internal static string strDllVector { get { return "vxlapi"; } }
+        internal static string QuestionDeleteEnvVar { get { return "QuestionDeleteEnvVar"; } }
     }
 }
