@@ -177,7 +177,7 @@ internal sealed class CanSimulatorForm: AppBase.DialogForm
       sendTabControl.SuspendLayout();
       Cursor.Current = Cursors.WaitCursor;
 
-      var fileName = dlg.FileName.ToLower();
+      var fileName = dlg.FileName;
 
       // Already exists?
       foreach ( TabPage it in sendTabControl.TabPages )

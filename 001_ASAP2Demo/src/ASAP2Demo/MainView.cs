@@ -29,6 +29,7 @@ namespace ASAP2Demo
         {
             InitializeComponent();
             addOptionsMenu();
+            addCANMenu();
             Icon = Properties.Resources.app;
             Text = Application.ProductName;
             logDock = new LogDockContent();

@@ -306,8 +306,8 @@ namespace ASAP2Demo.CAN
         void OnButtonClicked(object sender, EventArgs ea)
         {
             var btn = (Button)sender;
-            // Values are written back only for the button tagged ButtonsType.OkCancel.
-            if ((ButtonsType)btn.Tag == ButtonsType.OkCancel)
+            // Values are written back only for the OK button.
+            if ((ButtonsType)btn.Tag == ButtonsType.OK)
             {
                 if (Configuration.AssemblyName.ToLower() == "elm327")
                 {
@@ -319,9 +319,12 @@ namespace ASAP2Demo.CAN
                     // CAN fields below are skipped.
                     return;
                 }
-                // Reverses the "Ch{0,2}" format: "Ch 3" gives " 3", Int32.Parse ignores the
-                // leading space, and the stored channel is 2.
-                Configuration.Configuration.Channel = Int32.Parse(((string)cbPort.SelectedItem).Substring(3)) - 1;
+                // Reverses the "Ch{0,2}" format: "Ch 3" gives " 3", Int32.TryParse ignores the
+                // leading space, and the stored channel is 2. The simulator's "Sim" item has no
+                // number and keeps the configured channel.
+                int channel;
+                if (Int32.TryParse(((string)cbPort.SelectedItem).Substring(3), out channel))
+                    Configuration.Configuration.Channel = channel - 1;
                 Configuration.Configuration.Baudrate = EnumDescConverter.GetValue<CANBaudrate>((string)cbCANBaud.SelectedItem);
                 Configuration.Configuration.BaudrateFD = EnumDescConverter.GetValue<CANFDBaudrate>((string)cbCANFDBaud.SelectedItem);
                 // Unticking ISO discards the configured bit rate on save.
