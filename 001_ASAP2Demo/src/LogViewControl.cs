@@ -32,8 +32,9 @@ class LogViewControl : UserControl
     {
         if (e.PropertyName == "ViewLogFont")
         {
-            // Only a size change is applied, so equal sizes skip the row height update.
-            if (GetDataGridView().Font.Size == Settings.Default.ViewLogFont.Size) return;
+            // Only a size change is applied, so equal sizes skip the row height update. With no
+            // stored font the grid keeps the one ConfigureGrid gave it.
+            if (Settings.Default.ViewLogFont == null || GetDataGridView().Font.Size == Settings.Default.ViewLogFont.Size) return;
 
             this.GetDataGridView().Font = Settings.Default.ViewLogFont;
             // Rows are kept exactly one text line high.

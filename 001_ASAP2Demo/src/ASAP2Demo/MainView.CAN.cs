@@ -10,14 +10,17 @@ namespace ASAP2Demo
     internal sealed partial class MainView
     {
         /// <summary>
-        /// Starts the CAN providers the settings keep activated (the simulator window, connections
-        /// and flashing take only activated ones) and adds the CAN/LIN windows that nothing else
-        /// opens to the View menu: the CAN interfaces, the CAN simulator and the LIN log.
+        /// Sets up the CAN lists of the settings that have no default, starts the CAN providers the
+        /// settings keep activated (the simulator window, connections and flashing take only
+        /// activated ones) and adds the CAN/LIN windows that nothing else opens to the View menu:
+        /// the CAN interfaces, the CAN simulator and the LIN log.
         /// </summary>
         private void addCANMenu()
         {
             if (Settings.Default.CANProviders == null)
                 Settings.Default.CANProviders = new CANProviderConfigurationList();
+            if (Settings.Default.CANSimulatorDBCs == null)
+                Settings.Default.CANSimulatorDBCs = new System.Collections.Specialized.StringCollection();
             foreach (var cp in Settings.Default.CANProviders)
                 if (cp.State == ProviderState.Activated)
                     cp.reConfigure(true, null);
