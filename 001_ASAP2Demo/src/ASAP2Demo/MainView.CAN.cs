@@ -1,9 +1,13 @@
+using System;
+using System.Linq;
 using System.Windows.Forms;
 using AppBase;
 using ASAP2Demo.CAN;
 using ASAP2Demo.Logs;
 using ASAP2Demo.Properties;
 using bravelia.Comm.CAN;
+using bravelia.DBC;
+using WeifenLuo.WinFormsUI.Docking;
 
 namespace ASAP2Demo
 {
@@ -13,7 +17,8 @@ namespace ASAP2Demo
         /// Sets up the CAN lists of the settings that have no default, starts the CAN providers the
         /// settings keep activated (the simulator window, connections and flashing take only
         /// activated ones) and adds the CAN/LIN windows that nothing else opens to the View menu:
-        /// the CAN interfaces, the CAN simulator and the LIN log.
+        /// the CAN interfaces, the CAN simulator and the LIN log; File > Open DBC file (the DBC file
+        /// filter) shows a DBC file's signals.
         /// </summary>
         private void addCANMenu()
         {
@@ -37,6 +42,48 @@ namespace ASAP2Demo
             }));
             viewMenu.DropDownItems.Add(new ToolStripMenuItem("CAN Simulator", Resources.CANSim, (sender, e) => new CanSimulatorForm().Show(this)));
             viewMenu.DropDownItems.Add(new ToolStripMenuItem("LIN Log", null, (sender, e) => new LogsDlg().Show(this)));
+            fileMenu.DropDownItems.Insert(fileMenu.DropDownItems.IndexOf(exitMenuItem), new ToolStripMenuItem("Open &DBC file...", AppBase.Properties.Resources.openHS, (sender, e) =>
+            {
+                using (var dlg = ApplicationPaths.getOpenFileDlg())
+                {
+                    dlg.Filter = Resources.strDBCFileFilter;
+                    if (DialogResult.OK == dlg.ShowDialog(this))
+                        openDBCFile(dlg.FileName);
+                }
+            }));
+        }
+
+        /// <summary>
+        /// Shows a DBC file as its tree, signal list and property grid; the signal values follow
+        /// the frames of the activated CAN providers, the list refreshing twice a second.
+        /// </summary>
+        internal void openDBCFile(string path)
+        {
+            var dbc = DBCFile.open(path);
+            if (dbc == null)
+            {
+                showError(string.Format(Resources.strFailedToLoadFile, path, "DBC"));
+                return;
+            }
+            var list = new SignalListForm(dbc) { Text = System.IO.Path.GetFileName(path) };
+            EventHandler<CANEventArgs> onFrame = (sender, e) => dbc.update(e.Frame.ID, e.Frame.Data, DateTime.Now);
+            var providers = Settings.Default.CANProviders.Where(cp => cp.Activated).Select(cp => cp.Provider).ToList();
+            providers.ForEach(p => p.registerClient(onFrame));
+            var timer = new Timer { Interval = 500 };
+            timer.Tick += list.RefreshValues;
+            var tree = new DbcTreeDockForm(dbc);
+            var properties = new PropertyGridDockForm();
+            list.FormClosed += (sender, e) =>
+            {
+                timer.Dispose();
+                providers.ForEach(p => p.unregisterClient(onFrame));
+                tree.Close();
+                properties.Close();
+            };
+            tree.Show(dockPanel, DockState.DockLeft);
+            properties.Show(dockPanel, DockState.DockRight);
+            list.Show(dockPanel, DockState.Document);
+            timer.Start();
         }
     }
 }
