@@ -3,6 +3,7 @@ namespace ASAP2Demo.Properties
     /// <summary>
     /// The names of the native libraries some CAN providers need (the provider list and its
     /// install checks use them); "ntcan", "icsneo40" and "vxlapi" are those libraries' own names.
+    /// QuestionDeleteEnvVar is the DBC environment list's delete question.
     /// </summary>
     internal static class Strings
     {
