@@ -30,6 +30,7 @@ namespace ASAP2Demo
             InitializeComponent();
             addOptionsMenu();
             addDiagMenu();
+            addCANMenu();
             Icon = Properties.Resources.app;
             Text = Application.ProductName;
             logDock = new LogDockContent();
