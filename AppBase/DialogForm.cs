@@ -25,7 +25,10 @@ namespace AppBase
             Copy = 32,
             Generate = 64,
             Abort = 128,
+            Load = 256,
+            Save = 512,
             OKCancel = OK | Cancel,
+            LOADSAVE = Load | Save,
         }
 
         /// <summary>
@@ -34,7 +37,7 @@ namespace AppBase
         private static readonly ButtonsType[] buttonOrder =
         {
             ButtonsType.Close, ButtonsType.Apply, ButtonsType.Cancel, ButtonsType.OK, ButtonsType.Abort,
-            ButtonsType.Generate, ButtonsType.Copy, ButtonsType.Reset,
+            ButtonsType.Generate, ButtonsType.Copy, ButtonsType.Reset, ButtonsType.Save, ButtonsType.Load,
         };
 
         private readonly Dictionary<ButtonsType, Button> buttons = new Dictionary<ButtonsType, Button>();

@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using bravelia.ASAP2;
 using bravelia.ASAP2.CCP;
 using bravelia.ASAP2.XCP;
+using bravelia.Comm.CAN;
 using bravelia.Comm.XCP.SxI;
 using bravelia.Helpers;
 using bravelia.Logging;
@@ -169,7 +170,7 @@ static class ConnectionHelper
       uint br = a2lN is A2LXCP_ON_CAN ? (a2lN as A2LXCP_ON_CAN).Baudrate : (a2lN as A2LCCP_TP_BLOB).Baudrate;
 
       // A baud rate of 0 in the node means none is required, so no warning is shown.
-      if (br > 0 && canPrider.Configuration.Baudrate != br)
+      if (br > 0 && (uint)canPrider.Configuration.Baudrate != br)
         MessageBox.Show(owner, string.Format(Properties.Resources.strChgBr, br), Application.ProductName,
           MessageBoxButtons.OK, MessageBoxIcon.Warning);
     }
@@ -249,21 +250,21 @@ static class ConnectionHelper
 
   /// <summary>
   /// Builds the simulator command line and starts it. For example, project "p.a2l", no simulator
-  /// file, provider "vector" on channel 2 gives "\"p.a2l\" CAN=\"vector:2\"". Returns null if the
+  /// file, provider "vector" on channel 2 gives "CAN:vector:2 \"p.a2l\"". Returns null if the
   /// port query is cancelled or no argument could be built.
   /// </summary>
   static Process simulateECU(MainView owner, A2LNODE a2lConnection, string strProjectFile, string strECUSimFile, CANProviderConfiguration prvd, IList<string> COMPorts)
   {
-    string strCon = a2lConnection is A2LXCP_ON_SxI ? "SxI" : a2lConnection is A2LXCP_ON_CAN ? "CAN" : a2lConnection is A2LXCP_ON_TCP_IP ? "TCPIP" : a2lConnection is A2LXCP_ON_UDP_IP ? "UDPIP" : "Unknown";
-    // With no simulator file, the project file is passed as the first argument instead.
-    string strFmt = strECUSimFile == null ? "\"{2}\" {0}={1}" : "\"{3}\" {0}={1}";
+    string strCon = a2lConnection is A2LXCP_ON_SxI ? "SXI" : a2lConnection is A2LXCP_ON_CAN ? "CAN" : a2lConnection is A2LXCP_ON_TCP_IP ? "TCP" : a2lConnection is A2LXCP_ON_UDP_IP ? "UDP" : a2lConnection is A2LCCP_TP_BLOB ? "CCP" : "Unknown";
+    // The simulator reads TYPE:target, then the project file and, if given, the simulator file.
+    string strFmt = strECUSimFile == null ? "{0}:{1} \"{2}\"" : "{0}:{1} \"{2}\" \"{3}\"";
 
     string s = null;
 
     if (a2lConnection is A2LXCP_ON_CAN || a2lConnection is A2LCCP_TP_BLOB)
     {
       _log.Info(strCon + ": using prospective config of: " + strProjectFile + " [" + strECUSimFile + "]");
-      s = string.Format(strFmt, strCon, string.Format("\"{0}:{1}\"", 
+      s = string.Format(strFmt, strCon, string.Format("{0}:{1}", 
         prvd.AssemblyName, getBaudrateForProvider(prvd)), strProjectFile, strECUSimFile);
     }
     else if (a2lConnection is A2LXCP_ON_ETHERNET xcpOnETH)
@@ -279,14 +280,12 @@ static class ConnectionHelper
 
       _log.InfoFormat("{0}: opening port {1} [{2}{3}] for: {4} [{5}]", strCon, cp, 
         Properties.Settings.Default.COMPortHandshake, Properties.Settings.Default.COMPortTimeout, strProjectFile, strECUSimFile);
-      string strAdd = string.Format("\"{0},{1},{2}\"", cp, Properties.Settings.Default.COMPortHandshake, Properties.Settings.Default.COMPortTimeout);
+      string strAdd = string.Format("{0}:{1}:{2}", cp, Properties.Settings.Default.COMPortHandshake, Properties.Settings.Default.COMPortTimeout);
       s = string.Format(strFmt, strCon, strAdd, strProjectFile, strECUSimFile);
     }
 
     if (s != null)
     {
-      if (Properties.Settings.Default.ECUSimProcessMode != ProcessWindowStyle.Hidden)
-        s = "/nogui /port " + s;
       return AppBase.Extensions.executeProcess(owner, AppState.ConfigFilePath, s, Properties.Settings.Default.ECUSimProcessMode);
     }
 

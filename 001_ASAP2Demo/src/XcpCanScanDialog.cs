@@ -49,7 +49,7 @@ sealed class XcpCanScanDialog : DialogForm {
 		_xcpoc.getSettings ( out _xcppl, out cs, out pag, out _xcpDAQ, out pgm );
 		// The maximum is at least 5000, or higher if the stored timeout is higher, so that value
 		// can always be shown.
-		_eudTimeout.Maximum = Math.Max ( 5000, Properties.Settings.Default.XCPGetSlaveIDsTimeout );
+		_eudTimeout.Maximum = Math.Max ( 5000, (int)Properties.Settings.Default.XCPGetSlaveIDsTimeout );
 		_eudTimeout.Minimum = _xcppl.Timings[0];
 		// The stored timeout is never shown below the first protocol timing, e.g. Timings[0] = 25
 		// with 10 stored gives 25.

@@ -3248,5 +3248,10 @@ namespace ASAP2Demo.Properties {
                 return ResourceManager.GetString("strFailedToReqUpld", resourceCulture);
             }
         }
+        public static string strXCPSlave {
+            get {
+                return ResourceManager.GetString("strXCPSlave", resourceCulture);
+            }
+        }
     }
 }

@@ -35,7 +35,7 @@ namespace ASAP2Demo.XCP
         private static readonly TextFormatFlags mCenterTextFlags = TextFormatFlags.NoPrefix | TextFormatFlags.SingleLine | TextFormatFlags.EndEllipsis | TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter;
         private static readonly TextFormatFlags mRightTextFlags = TextFormatFlags.NoPrefix | TextFormatFlags.SingleLine | TextFormatFlags.EndEllipsis | TextFormatFlags.Right | TextFormatFlags.VerticalCenter;
 
-        private readonly ApplicationBase mAppBase;
+        private readonly A2LView mAppBase;
         private readonly TabPage mTabPage;
         private readonly A2LMODULE mModule;
         private readonly A2LXCP_MEDIA mMaster;
@@ -44,7 +44,7 @@ namespace ASAP2Demo.XCP
         private readonly A2LXCP_PGM mPgManager;
         private readonly A2LXCP_CHECKSUM mChecksum;
 
-        private BaseHandler mBaseHandler;
+        private A2LNodeTabHelper mBaseHandler;
         private System.UInt32 mUIWatchDogCounter;
         private System.String mStrDevice;
         private System.String mStrId;
@@ -157,7 +157,7 @@ namespace ASAP2Demo.XCP
         /// The media type chosen here decides which master is created in OnHandleCreated and which
         /// Ethernet-only buttons are shown.
         /// </summary>
-        internal XCPDataCtrl(ApplicationBase inApp, TabPage inPage, A2LPROJECT inProject, A2LXCP_MEDIA inMedia, A2LXCP_PROTOCOL_LAYER inProtocol, A2LXCP_DAQ inDAQ, A2LXCP_PGM inPgm, A2LXCP_CHECKSUM inChecksum)
+        internal XCPDataCtrl(A2LView inApp, TabPage inPage, A2LPROJECT inProject, A2LXCP_MEDIA inMedia, A2LXCP_PROTOCOL_LAYER inProtocol, A2LXCP_DAQ inDAQ, A2LXCP_PGM inPgm, A2LXCP_CHECKSUM inChecksum)
             : this()
         {
             mAppBase = inApp;
@@ -271,7 +271,7 @@ namespace ASAP2Demo.XCP
             }
             // mBaseHandler exists only from here on. The event handlers use null checks because
             // the master created above may raise events before this line.
-            mBaseHandler = new BaseHandler(this, mAppBase, this.mTabPage, mProtocolLayer.Parent);
+            mBaseHandler = new A2LNodeTabHelper(this, mAppBase, this.mTabPage, mProtocolLayer.Parent);
 
             // converter is null when GET_SEED is unsupported, no library path is set, the file is
             // missing or loading failed.
@@ -286,18 +286,18 @@ namespace ASAP2Demo.XCP
         }
         void onServiceRequest(System.Object inSender, XCPServiceRequestArgs inEventArgs)
         {
-            mBaseHandler?.logMessage(MessageType.Info, string.Format(Resources.strMsgServiceRequestReceived, EnumDescConverter.GetDescription(inEventArgs.ReceivedServiceRequest.ServiceRequestCode)));
+            mBaseHandler?.ShowMessage(MessageType.Info, string.Format(Resources.strMsgServiceRequestReceived, EnumDescConverter.GetDescription(inEventArgs.ReceivedServiceRequest.ServiceRequestCode)), null);
         }
         void onEvent(System.Object inSender, XCPEventArgs inEventArgs)
         {
             // DAQ overrun events are logged only when XCPLogMissingDAQ is set.
             if (inEventArgs.ReceivedEvent.EventCode == EventCodes.DAQ_STOP_OVERRUN && !Properties.Settings.Default.XCPLogMissingDAQ) return;
 
-            mBaseHandler?.logMessage(MessageType.Info, string.Format(Resources.strMsgEventReceived, EnumDescConverter.GetDescription(inEventArgs.ReceivedEvent.EventCode)));
+            mBaseHandler?.ShowMessage(MessageType.Info, string.Format(Resources.strMsgEventReceived, EnumDescConverter.GetDescription(inEventArgs.ReceivedEvent.EventCode)), null);
         }
         void onError(System.Object inSender, XCPErrorArgs inEventArgs)
         {
-            mBaseHandler?.logMessage(MessageType.Error, string.Format(Resources.strMsgErrorReceived, EnumDescConverter.GetDescription(inEventArgs.ErrorCode)));
+            mBaseHandler?.ShowMessage(MessageType.Error, string.Format(Resources.strMsgErrorReceived, EnumDescConverter.GetDescription(inEventArgs.ErrorCode)), null);
         }
         void onTimer(System.Object inSender, System.EventArgs inEventArgs)
         {
@@ -487,7 +487,7 @@ namespace ASAP2Demo.XCP
                                     str = Resources.strECURate;
                                     break;
                                 case 1:
-                                    str = mBaseHandler.GetLoad();
+                                    str = mBaseHandler.GetTransmissionRateText();
                                     break;
                             }
                         }
@@ -593,11 +593,11 @@ namespace ASAP2Demo.XCP
                 if(oldPage != ECUPage.RAM && !onSetPage(ECUPage.RAM)) return;
                 if (GetMaster().copyPage2Page(ECUPage.RAM, ECUPage.FLASH))
                 {
-                    mBaseHandler?.logMessage(MessageType.Info, Resources.strCopiedRamToFlash);
+                    mBaseHandler?.ShowMessage(MessageType.Info, Resources.strCopiedRamToFlash, null);
                 }
                 else
                 {
-                    mBaseHandler?.logMessage(MessageType.Error, control.Text + ": " + EnumDescConverter.GetDescription(GetMaster().LastErrorEnum) + " ");
+                    mBaseHandler?.ShowMessage(MessageType.Error, control.Text + ": " + EnumDescConverter.GetDescription(GetMaster().LastErrorEnum) + " ", null);
                 }
                 // The page that was active before is restored whether or not the copy succeeded.
                 // The result of this switch is only logged.
@@ -616,9 +616,9 @@ namespace ASAP2Demo.XCP
                 var control = (Control)inSender;
                 // Unlike the RAM to flash copy, this does not switch the active page first.
                 if (GetMaster().copyPage2Page(ECUPage.FLASH, ECUPage.RAM))
-                    mBaseHandler?.logMessage(MessageType.Info, Resources.strCopiedFlashToRam);
+                    mBaseHandler?.ShowMessage(MessageType.Info, Resources.strCopiedFlashToRam, null);
                 else
-                    mBaseHandler?.logMessage(MessageType.Error, control.Text + ": " + EnumDescConverter.GetDescription(GetMaster().LastErrorEnum) + " ");
+                    mBaseHandler?.ShowMessage(MessageType.Error, control.Text + ": " + EnumDescConverter.GetDescription(GetMaster().LastErrorEnum) + " ", null);
             }
             finally
             {
@@ -628,7 +628,7 @@ namespace ASAP2Demo.XCP
 
         void onUploadTab(System.Object inSender, System.EventArgs inEventArgs)
         {
-            mBaseHandler.upload(this, mModule);
+            mBaseHandler.UploadCalibData(this, mModule);
         }
         void onDownloadTab(System.Object inSender, System.EventArgs inEventArgs)
         {
@@ -638,12 +638,12 @@ namespace ASAP2Demo.XCP
             if (!onSetPage(ECUPage.RAM)) return;
             RespGetPAGProcessorInfo info = GetMaster().PAGProcInfo;
             bool diff = info != null && mPageFeature && (info.Properties & PAGProperties.CAL_PAGEs_FROZEN) > 0;
-            mBaseHandler.download(this, mModule, diff);
+            mBaseHandler.DownloadCalibData(this, mModule, diff);
         }
         void onFlashTab(object sender, EventArgs e)
         {
             var method = mFlashProgram.Text.Replace("&&", String.Empty);
-            mBaseHandler.flash(this, method, mModule, GetMaster() as XCPMaster, mPgManager);
+            mBaseHandler.ShowNotImplemented(this, method, mModule, GetMaster() as XCPMaster, mPgManager);
         }
         void onSetPageBtn(System.Object inSender, System.EventArgs inEventArgs)
         {
@@ -665,7 +665,7 @@ namespace ASAP2Demo.XCP
             loadFileDlg.Title = Resources.strSeedKeyTitle;
             loadFileDlg.CheckFileExists = true;
             loadFileDlg.Filter = Resources.strDLLFileFilter;
-            loadFileDlg.setInitialFile(Properties.Settings.Default.SeedAndKeyPathXCP, mAppBase.getProjectPath());
+            loadFileDlg.setInitialFile(Properties.Settings.Default.SeedAndKeyPathXCP, Path.GetDirectoryName(mAppBase.GetFilePath()));
             // Show the open file dialog
             if (DialogResult.OK != loadFileDlg.ShowDialog(this))
             {
@@ -707,7 +707,7 @@ namespace ASAP2Demo.XCP
                 }
                 GetMaster().SeedAndKeyDLL = converter;
                 this.mPutSeed.ForeColor = System.Drawing.Color.Green;
-                mBaseHandler?.logMessage(MessageType.Info, string.Format(Resources.strMsgSetSeeKeyDLL, loadFileDlg.FileName));
+                mBaseHandler?.ShowMessage(MessageType.Info, string.Format(Resources.strMsgSetSeeKeyDLL, loadFileDlg.FileName), null);
                 // restart master if connected
                 if (mStart.Text != Resources.strPaused)
                 {
@@ -764,7 +764,7 @@ namespace ASAP2Demo.XCP
             {
                 if (!client.Connect())
                 {
-                    mBaseHandler?.logMessage(MessageType.Warning, Resources.strConnectTelnetFail);
+                    mBaseHandler?.ShowMessage(MessageType.Warning, Resources.strConnectTelnetFail, null);
                     return;
                 }
                 // The reset command is sent only after waiting the configured telnet timeout
@@ -773,11 +773,11 @@ namespace ASAP2Demo.XCP
                 // The command is terminated with CR LF.
                 if (!client.sendSync(Properties.Settings.Default.TelnetResetCmd + "\r\n"))
                 {
-                    mBaseHandler?.logMessage( MessageType.Warning, Resources.strTelnetRestFail);
+                    mBaseHandler?.ShowMessage(MessageType.Warning, Resources.strTelnetRestFail, null);
                     return;
                 }
 
-                mBaseHandler?.logMessage(MessageType.Info, Resources.strTelnetResetSucc);
+                mBaseHandler?.ShowMessage(MessageType.Info, Resources.strTelnetResetSucc, null);
             }
         }
 
@@ -787,8 +787,8 @@ namespace ASAP2Demo.XCP
         bool onSetPage(ECUPage inPage)
         {
             bool success = GetMaster().setPage(inPage);
-            if (success) mBaseHandler?.logMessage(MessageType.Info, String.Format(Resources.strMsgSetActivePage, EnumDescConverter.GetDescription(inPage)));
-            else mBaseHandler?.logMessage(MessageType.Error, String.Format(Resources.strMsgFailedToSetActivePage, EnumDescConverter.GetDescription(inPage)));
+            if (success) mBaseHandler?.ShowMessage(MessageType.Info, String.Format(Resources.strMsgSetActivePage, EnumDescConverter.GetDescription(inPage)), null);
+            else mBaseHandler?.ShowMessage(MessageType.Error, String.Format(Resources.strMsgFailedToSetActivePage, EnumDescConverter.GetDescription(inPage)), null);
             return success;
         }
 
@@ -823,7 +823,7 @@ namespace ASAP2Demo.XCP
             // A click toggles the Use checkbox and restarts measurement. The cell value must
             // already hold a bool.
             row.Cells[0].Value = !(bool)row.Cells[0].Value;
-            mBaseHandler.startMeasurement(true);
+            mBaseHandler.ApplyChildState(true);
             onDAQCellContentClick(((List<DAQToEvtMap>)mDAQView.DataSource)[row.Index]);
         }
         void onDAQSelectionChanged(object sender, EventArgs e)
@@ -893,7 +893,7 @@ namespace ASAP2Demo.XCP
             // cannot reopen the connection.
             GetMaster().ConnectBehaviour = ConnectBehaviourType.STOP;
             GetMaster().Disconnect(0);
-            mAppBase.onViewClosed();
+            mAppBase.StopConnectionProcess();
         }
 
         void onConnectionChanged()
@@ -907,23 +907,23 @@ namespace ASAP2Demo.XCP
                 // Image index 2 then makes the CAL_PAG path below report an invalid connection.
                 if (GetMaster()?.Connected == false)
                 {
-                    mBaseHandler?.logMessage(MessageType.Info, Resources.strMsgDisconnected);
+                    mBaseHandler?.ShowMessage(MessageType.Info, Resources.strMsgDisconnected, null);
                     mCopyRAM2Flash.Enabled = mCopyFlash2RAM.Enabled = mSetPage.Enabled = mCompare.Enabled = mUpload.Enabled = mDownload.Enabled = mFlashProgram.Enabled = false;
                     mConnectionValid = false;
                     mStrDevice = mStrId = null;
                     mTabPage.ImageIndex = 2;
                     return;
                 }
-                mBaseHandler?.logMessage(MessageType.Info, Resources.strMsgConnected);
+                mBaseHandler?.ShowMessage(MessageType.Info, Resources.strMsgConnected, null);
                 RespConnect connectInfo = GetMaster().ConnectResponse;
                 if (connectInfo != null)
                 {
                     // A mismatch between the description file and the unit's connect response is
                     // only logged as a warning. The connection continues.
                     if (mProtocolLayer.MaxCTO != connectInfo.MaxCTO)
-                        mBaseHandler?.logMessage(MessageType.Warning, string.Format(Resources.strWarningXCP_CTO_DTO_Difference, Environment.NewLine, "MAX_CTO", mProtocolLayer.MaxCTO, connectInfo.MaxCTO));
+                        mBaseHandler?.ShowMessage(MessageType.Warning, string.Format(Resources.strWarningXCP_CTO_DTO_Difference, Environment.NewLine, "MAX_CTO", mProtocolLayer.MaxCTO, connectInfo.MaxCTO), null);
                     if (mProtocolLayer.MaxDTO != connectInfo.MaxDTO)
-                        mBaseHandler?.logMessage(MessageType.Warning, string.Format(Resources.strWarningXCP_CTO_DTO_Difference, Environment.NewLine, "MAX_DTO", mProtocolLayer.MaxDTO, connectInfo.MaxDTO));
+                        mBaseHandler?.ShowMessage(MessageType.Warning, string.Format(Resources.strWarningXCP_CTO_DTO_Difference, Environment.NewLine, "MAX_DTO", mProtocolLayer.MaxDTO, connectInfo.MaxDTO), null);
 
                     // The DAQ view is rebound to a fresh list on every connect, one entry per
                     // mapping the master built.
@@ -955,9 +955,9 @@ namespace ASAP2Demo.XCP
                     if ((connectInfo.Resource & ResourceType.CAL_PAG) > 0)
                     {
                         if (statusInfo != null && (statusInfo.ResourceProtectionState & ResourceType.CAL_PAG) == 0)
-                            mBaseHandler?.logMessage(MessageType.Info, string.Format(Resources.strResourceUnlockedMsg, ResourceType.CAL_PAG));
-                        mStrDevice = mBaseHandler?.getDeviceInfo(mModule.RefModPar);
-                        mBaseHandler?.logMessage(MessageType.Info, string.Format(Resources.strMsgActivePage, EnumDescConverter.GetDescription(GetMaster().ActivePage)));
+                            mBaseHandler?.ShowMessage(MessageType.Info, string.Format(Resources.strResourceUnlockedMsg, ResourceType.CAL_PAG), null);
+                        mStrDevice = mBaseHandler?.CheckEpk(mModule.RefModPar);
+                        mBaseHandler?.ShowMessage(MessageType.Info, string.Format(Resources.strMsgActivePage, EnumDescConverter.GetDescription(GetMaster().ActivePage)), null);
                         // The connection counts as valid only while the tab image index is below
                         // 2. The disconnect branch sets it to 2.
                         mConnectionValid = mTabPage.ImageIndex < 2;
@@ -989,20 +989,20 @@ namespace ASAP2Demo.XCP
                     if (mConnectionValid && (connectInfo.Resource & ResourceType.DAQ) > 0)
                     {
                         if (statusInfo != null && (statusInfo.ResourceProtectionState & ResourceType.DAQ) == 0)
-                            mBaseHandler?.logMessage(MessageType.Info, string.Format(Resources.strResourceUnlockedMsg, ResourceType.DAQ));
+                            mBaseHandler?.ShowMessage(MessageType.Info, string.Format(Resources.strResourceUnlockedMsg, ResourceType.DAQ), null);
                         if (Properties.Settings.Default.OnlineMeasuring)
-                            mBaseHandler?.startMeasurement(true);
+                            mBaseHandler?.ApplyChildState(true);
                     }
                     // Program is enabled only when the PGM resource is offered and reported as
                     // unlocked. A missing status response keeps it disabled.
                     if (mConnectionValid && (connectInfo.Resource & ResourceType.PGM) > 0 && statusInfo != null && (statusInfo.ResourceProtectionState & ResourceType.PGM) == 0)
                     {
                         mFlashProgram.Enabled = mConnectionValid;
-                        mBaseHandler?.logMessage(MessageType.Info, string.Format(Resources.strResourceUnlockedMsg, ResourceType.PGM));
+                        mBaseHandler?.ShowMessage(MessageType.Info, string.Format(Resources.strResourceUnlockedMsg, ResourceType.PGM), null);
                     }
                     if (mConnectionValid && (connectInfo.Resource & ResourceType.STIM) > 0 && statusInfo != null && (statusInfo.ResourceProtectionState & ResourceType.STIM) == 0)
                     {
-                        mBaseHandler?.logMessage(MessageType.Info, string.Format(Resources.strResourceUnlockedMsg, ResourceType.STIM));
+                        mBaseHandler?.ShowMessage(MessageType.Info, string.Format(Resources.strResourceUnlockedMsg, ResourceType.STIM), null);
                     }
                 }
             }
