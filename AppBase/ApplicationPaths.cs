@@ -35,6 +35,20 @@ namespace AppBase
             return path;
         }
 
+        /// <summary>
+        /// Starts the dialog at file if one is given, else in folder.
+        /// </summary>
+        public static void setInitialFile(this FileDialog dlg, string file, string folder)
+        {
+            if (string.IsNullOrEmpty(file))
+            {
+                dlg.InitialDirectory = folder;
+                return;
+            }
+            dlg.InitialDirectory = Path.GetDirectoryName(file);
+            dlg.FileName = Path.GetFileName(file);
+        }
+
         public static OpenFileDialog getOpenFileDlg() => new OpenFileDialog { RestoreDirectory = true, CheckFileExists = true };
 
         public static SaveFileDialog getSaveFileDlg() => new SaveFileDialog { RestoreDirectory = true, OverwritePrompt = true };

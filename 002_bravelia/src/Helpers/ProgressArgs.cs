@@ -18,6 +18,14 @@ namespace bravelia.Helpers
         /// </summary>
         public readonly long BytesTransferred;
 
+        /// <summary>
+        /// Programming: the section being written (Name, Data), bytes written and read back of
+        /// TotalCount.
+        /// </summary>
+        public int ReadCount, WriteCount, TotalCount;
+        public string Name;
+        public byte[] Data;
+
         public ProgressArgs(int percent)
         {
             Percent = percent;

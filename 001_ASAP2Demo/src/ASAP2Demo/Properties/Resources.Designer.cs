@@ -3253,5 +3253,250 @@ namespace ASAP2Demo.Properties {
                 return ResourceManager.GetString("strXCPSlave", resourceCulture);
             }
         }
+        public static string lblAddressGranularity {
+            get {
+                return ResourceManager.GetString("lblAddressGranularity", resourceCulture);
+            }
+        }
+        public static string lblByte {
+            get {
+                return ResourceManager.GetString("lblByte", resourceCulture);
+            }
+        }
+        public static string lblDevice {
+            get {
+                return ResourceManager.GetString("lblDevice", resourceCulture);
+            }
+        }
+        public static string lblSerialNo {
+            get {
+                return ResourceManager.GetString("lblSerialNo", resourceCulture);
+            }
+        }
+        public static string lblVersion {
+            get {
+                return ResourceManager.GetString("lblVersion", resourceCulture);
+            }
+        }
+        public static string lblWord {
+            get {
+                return ResourceManager.GetString("lblWord", resourceCulture);
+            }
+        }
+        public static string strAddressingMode {
+            get {
+                return ResourceManager.GetString("strAddressingMode", resourceCulture);
+            }
+        }
+        public static string strAvailableResources {
+            get {
+                return ResourceManager.GetString("strAvailableResources", resourceCulture);
+            }
+        }
+        public static string strCopyRAMToFlashWarning {
+            get {
+                return ResourceManager.GetString("strCopyRAMToFlashWarning", resourceCulture);
+            }
+        }
+        public static string strDAQClock {
+            get {
+                return ResourceManager.GetString("strDAQClock", resourceCulture);
+            }
+        }
+        public static string strDAQRange {
+            get {
+                return ResourceManager.GetString("strDAQRange", resourceCulture);
+            }
+        }
+        public static string strDataDownloadFailed {
+            get {
+                return ResourceManager.GetString("strDataDownloadFailed", resourceCulture);
+            }
+        }
+        public static string strDataDownloadFailedDesc {
+            get {
+                return ResourceManager.GetString("strDataDownloadFailedDesc", resourceCulture);
+            }
+        }
+        public static string strECUErrors {
+            get {
+                return ResourceManager.GetString("strECUErrors", resourceCulture);
+            }
+        }
+        public static string strECUEvents {
+            get {
+                return ResourceManager.GetString("strECUEvents", resourceCulture);
+            }
+        }
+        public static string strECUFrameRcv {
+            get {
+                return ResourceManager.GetString("strECUFrameRcv", resourceCulture);
+            }
+        }
+        public static string strECUFrameSnt {
+            get {
+                return ResourceManager.GetString("strECUFrameSnt", resourceCulture);
+            }
+        }
+        public static string strECUPage {
+            get {
+                return ResourceManager.GetString("strECUPage", resourceCulture);
+            }
+        }
+        public static string strECUServices {
+            get {
+                return ResourceManager.GetString("strECUServices", resourceCulture);
+            }
+        }
+        public static string strElement {
+            get {
+                return ResourceManager.GetString("strElement", resourceCulture);
+            }
+        }
+        public static string strKeyByte {
+            get {
+                return ResourceManager.GetString("strKeyByte", resourceCulture);
+            }
+        }
+        public static string strMaxBSCST {
+            get {
+                return ResourceManager.GetString("strMaxBSCST", resourceCulture);
+            }
+        }
+        public static string strMaxEvents {
+            get {
+                return ResourceManager.GetString("strMaxEvents", resourceCulture);
+            }
+        }
+        public static string strMaxSegment {
+            get {
+                return ResourceManager.GetString("strMaxSegment", resourceCulture);
+            }
+        }
+        public static string strMeasurementsConfigured {
+            get {
+                return ResourceManager.GetString("strMeasurementsConfigured", resourceCulture);
+            }
+        }
+        public static string strMinMaxDAQ {
+            get {
+                return ResourceManager.GetString("strMinMaxDAQ", resourceCulture);
+            }
+        }
+        public static string strMsgByteOrder {
+            get {
+                return ResourceManager.GetString("strMsgByteOrder", resourceCulture);
+            }
+        }
+        public static string strMsgDAQRes {
+            get {
+                return ResourceManager.GetString("strMsgDAQRes", resourceCulture);
+            }
+        }
+        public static string strMsgDurationValue {
+            get {
+                return ResourceManager.GetString("strMsgDurationValue", resourceCulture);
+            }
+        }
+        public static string strMsgMaxBS {
+            get {
+                return ResourceManager.GetString("strMsgMaxBS", resourceCulture);
+            }
+        }
+        public static string strMsgMinST {
+            get {
+                return ResourceManager.GetString("strMsgMinST", resourceCulture);
+            }
+        }
+        public static string strMsgSequenceNumber {
+            get {
+                return ResourceManager.GetString("strMsgSequenceNumber", resourceCulture);
+            }
+        }
+        public static string strMsgTelnetFile {
+            get {
+                return ResourceManager.GetString("strMsgTelnetFile", resourceCulture);
+            }
+        }
+        public static string strNoDataSectionsSelected {
+            get {
+                return ResourceManager.GetString("strNoDataSectionsSelected", resourceCulture);
+            }
+        }
+        public static string strNoMeasurementsToConfigure {
+            get {
+                return ResourceManager.GetString("strNoMeasurementsToConfigure", resourceCulture);
+            }
+        }
+        public static string strNotListed {
+            get {
+                return ResourceManager.GetString("strNotListed", resourceCulture);
+            }
+        }
+        public static string strPAGMethods {
+            get {
+                return ResourceManager.GetString("strPAGMethods", resourceCulture);
+            }
+        }
+        public static string strPGMInfo {
+            get {
+                return ResourceManager.GetString("strPGMInfo", resourceCulture);
+            }
+        }
+        public static string strProperties {
+            get {
+                return ResourceManager.GetString("strProperties", resourceCulture);
+            }
+        }
+        public static string strQueryRemoveSeedAndKey {
+            get {
+                return ResourceManager.GetString("strQueryRemoveSeedAndKey", resourceCulture);
+            }
+        }
+        public static string strResourceUnlockedMsg {
+            get {
+                return ResourceManager.GetString("strResourceUnlockedMsg", resourceCulture);
+            }
+        }
+        public static string strSessionStatus {
+            get {
+                return ResourceManager.GetString("strSessionStatus", resourceCulture);
+            }
+        }
+        public static string strStatic {
+            get {
+                return ResourceManager.GetString("strStatic", resourceCulture);
+            }
+        }
+        public static string strTTOpenFTPSession {
+            get {
+                return ResourceManager.GetString("strTTOpenFTPSession", resourceCulture);
+            }
+        }
+        public static string strTTOpenTelnetSession {
+            get {
+                return ResourceManager.GetString("strTTOpenTelnetSession", resourceCulture);
+            }
+        }
+        public static string strTTResetECU {
+            get {
+                return ResourceManager.GetString("strTTResetECU", resourceCulture);
+            }
+        }
+        public static string strVariable {
+            get {
+                return ResourceManager.GetString("strVariable", resourceCulture);
+            }
+        }
+        public static string strWarningXCP_CTO_DTO_Difference {
+            get {
+                return ResourceManager.GetString("strWarningXCP_CTO_DTO_Difference", resourceCulture);
+            }
+        }
+        public static string strYes {
+            get {
+                return ResourceManager.GetString("strYes", resourceCulture);
+            }
+        }
     }
 }

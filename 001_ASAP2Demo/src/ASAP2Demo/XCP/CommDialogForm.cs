@@ -36,7 +36,8 @@ namespace ASAP2Demo.XCP
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
             base.OnFormClosing(e);
-            if (activate != null && !activate.IsCompleted)
+            // The task itself closes the dialog with OK when it is done.
+            if (activate != null && !activate.IsCompleted && DialogResult != DialogResult.OK)
                 e.Cancel = true;
         }
 
