@@ -3496,6 +3496,8 @@ namespace ASAP2Demo.Properties {
         public static string strYes {
             get {
                 return ResourceManager.GetString("strYes", resourceCulture);
+            }
+        }
         public static string strAddress {
             get {
                 return ResourceManager.GetString("strAddress", resourceCulture);
