@@ -223,13 +223,19 @@ namespace AppBase
         /// </summary>
         public sealed class DataGridViewPreferredWidthArgs : EventArgs
         {
-            public DataGridViewPreferredWidthArgs(int columnIndex, int width)
+            public DataGridViewPreferredWidthArgs(int columnIndex, int width, DataGridViewAutoSizeColumnMode mode)
             {
                 ColumnIndex = columnIndex;
                 Width = width;
+                Mode = mode;
             }
 
             public int ColumnIndex { get; }
+
+            /// <summary>
+            /// The rows (and header) the width is measured over.
+            /// </summary>
+            public DataGridViewAutoSizeColumnMode Mode { get; }
 
             public int Width { get; set; }
         }
@@ -257,7 +263,7 @@ namespace AppBase
             int width = base.GetPreferredWidth(autoSizeColumnMode, fixedHeight);
             if (PreferredWidthNeeded == null)
                 return width;
-            var args = new DataGridViewPreferredWidthArgs(Index, width);
+            var args = new DataGridViewPreferredWidthArgs(Index, width, autoSizeColumnMode);
             PreferredWidthNeeded(this, args);
             return args.Width;
         }
