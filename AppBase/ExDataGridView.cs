@@ -223,19 +223,13 @@ namespace AppBase
         /// </summary>
         public sealed class DataGridViewPreferredWidthArgs : EventArgs
         {
-            public DataGridViewPreferredWidthArgs(int columnIndex, int width, DataGridViewAutoSizeColumnMode mode)
+            public DataGridViewPreferredWidthArgs(int columnIndex, int width)
             {
                 ColumnIndex = columnIndex;
                 Width = width;
-                Mode = mode;
             }
 
             public int ColumnIndex { get; }
-
-            /// <summary>
-            /// The rows (and header) the width is measured over.
-            /// </summary>
-            public DataGridViewAutoSizeColumnMode Mode { get; }
 
             public int Width { get; set; }
         }
@@ -263,7 +257,7 @@ namespace AppBase
             int width = base.GetPreferredWidth(autoSizeColumnMode, fixedHeight);
             if (PreferredWidthNeeded == null)
                 return width;
-            var args = new DataGridViewPreferredWidthArgs(Index, width, autoSizeColumnMode);
+            var args = new DataGridViewPreferredWidthArgs(Index, width);
             PreferredWidthNeeded(this, args);
             return args.Width;
         }

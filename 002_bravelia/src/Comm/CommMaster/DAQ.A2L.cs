@@ -96,22 +96,3 @@ namespace bravelia.Comm
         }
     }
 }
-
-namespace bravelia.ASAP2
-{
-    public partial class A2LMEASUREMENT
-    {
-        /// <summary>
-        /// One DAQ measurement for each element of each measurement, for the event channels (XCP)
-        /// or rasters (CCP) of eventType.
-        /// </summary>
-        public static IList<Comm.DAQMeasurement> buildDAQMeasurements(IEnumerable<A2LMEASUREMENT> measurements, Comm.DAQEventType eventType)
-        {
-            var list = new List<Comm.DAQMeasurement>();
-            foreach (A2LMEASUREMENT m in measurements)
-                for (int i = 0; i < m.getArraySize(); i++)
-                    list.Add(new Comm.DAQMeasurement(m, i));
-            return list;
-        }
-    }
-}
