@@ -8,8 +8,8 @@ using System.Windows.Forms;
 using bravelia.ASAP2;
 using bravelia.ASAP2.CCP;
 using bravelia.ASAP2.XCP;
-using bravelia.Comm.CAN;
 using bravelia.Comm.XCP.SxI;
+using bravelia.Comm.CAN;
 using bravelia.Helpers;
 using bravelia.Logging;
 

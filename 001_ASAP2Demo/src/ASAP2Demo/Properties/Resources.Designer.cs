@@ -3248,11 +3248,6 @@ namespace ASAP2Demo.Properties {
                 return ResourceManager.GetString("strFailedToReqUpld", resourceCulture);
             }
         }
-        public static string strXCPSlave {
-            get {
-                return ResourceManager.GetString("strXCPSlave", resourceCulture);
-            }
-        }
         public static string lblAddressGranularity {
             get {
                 return ResourceManager.GetString("lblAddressGranularity", resourceCulture);
@@ -3576,6 +3571,11 @@ namespace ASAP2Demo.Properties {
         public static string strValueToCompare {
             get {
                 return ResourceManager.GetString("strValueToCompare", resourceCulture);
+            }
+        }
+        public static string strXCPSlave {
+            get {
+                return ResourceManager.GetString("strXCPSlave", resourceCulture);
             }
         }
     }
