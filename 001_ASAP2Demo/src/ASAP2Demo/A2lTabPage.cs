@@ -35,7 +35,7 @@ namespace ASAP2Demo
             bool isVariant)
             : base(isVariant ? XName(xcpMedia.ToString()) + ASAP2Demo.Properties.Resources.strSimulated : XName(xcpMedia.ToString()))
         {
-            A2lXcpPanel yen = new A2lXcpPanel(form1, this, project, xcpMedia, protocolLayerX, pagProcessorX, daqProcessorX, pgmProcessorX, checksumX);
+            XCP.XCPDataCtrl yen = new XCP.XCPDataCtrl(form1, this, project, xcpMedia, protocolLayerX, daqProcessorX, pgmProcessorX, checksumX);
             ImageIndex = 2;
             Controls.Add(yen);
         }
@@ -64,7 +64,7 @@ namespace ASAP2Demo
         {
             // Each constructor adds exactly one panel, so Controls[0] is that panel. Anything that
             // is not the XCP panel is treated as the CCP panel.
-            if(Controls[0] is A2lXcpPanel media)
+            if(Controls[0] is XCP.XCPDataCtrl media)
                 return media.GetMaster();
             else
                 return ((A2lCcpPanel)Controls[0]).GetMaster();

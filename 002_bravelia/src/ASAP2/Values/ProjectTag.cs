@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using bravelia.ASAP2.CCP;
 using bravelia.ASAP2.XCP;
 using bravelia.Comm;
 using bravelia.Comm.CAN;
+using bravelia.Comm.CCP;
 using bravelia.Comm.XCP;
 using bravelia.Comm.XCP.SxI;
 
@@ -42,6 +44,12 @@ namespace bravelia.ASAP2
             EventHandler<XCPEventArgs> onEvent, EventHandler<XCPServiceRequestArgs> onServiceRequest, EventHandler<XCPErrorArgs> onError)
         {
             setMaster(new XCPMaster(ConnectBehaviourType.STOP, sxi, protocolLayer, daq, sxiProvider, stateChanged, onEvent, onServiceRequest, onError));
+        }
+
+        /// <summary>The CCP master over CAN through canProvider.</summary>
+        public void createCCPMaster(A2LCCP_TP_BLOB tpBlob, ICANProvider canProvider, EventHandler stateChanged)
+        {
+            setMaster(new CCPMaster(canProvider, tpBlob, stateChanged));
         }
 
         void setMaster(CommMaster master)

@@ -281,6 +281,9 @@ namespace bravelia.Comm.CCP
                 {
                     foreach (var kvp in map.OrderBy(k => k.Key))
                     {
+                        // Sources the user switched off (DAQ view) take no measurements.
+                        if (!kvp.Value.Source.Active)
+                            continue;
                         var qp = kvp.Value.Source.getNode<A2LCCP_QP_BLOB>();
                         var list = DAQs.find(kvp.Key);
                         if (list == null)
