@@ -577,9 +577,9 @@ namespace bravelia.ASAP2.XCP
 
         /// <summary>
         /// A copy beside the original (same parent, not added to it), e.g. for a simulated
-        /// connection.
+        /// connection; StartLine int.MaxValue marks it as the simulator's.
         /// </summary>
-        protected A2LXCP_MEDIA(A2LXCP_MEDIA src) : base(src, src.Parent) { }
+        protected A2LXCP_MEDIA(A2LXCP_MEDIA src) : base(src, src.Parent) { StartLine = int.MaxValue; }
 
         [Category("Transport")]
         public ushort Version => parUShort(0);
