@@ -127,6 +127,8 @@ namespace ASAP2Demo.XCP
             tableColStatus.MinimumWidth = tableColStatus.Width = 16;
       
             gridTable = new VirtualDataGridViewOwnerDraw<TableEntry>(gridContent);
+            // No new-row line while the columns are added (Mono sizes its missing cells).
+            gridTable.AllowUserToAddRows = false;
             gridTable.AllowUserToOrderColumns = true;
             gridTable.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
             gridTable.BackgroundColor = SystemColors.Window;

@@ -24,26 +24,26 @@ namespace bravelia.ASAP2
 
         /// <summary>
         /// Creates the XCP master over Ethernet (TCP or UDP) as Master, replacing (and disposing)
-        /// the one before; it starts stopped.
+        /// the one before; it connects at once and again after a loss (the online panel's pause stops it).
         /// </summary>
         public void createXCPMaster(A2LXCP_ON_ETHERNET ethernet, A2LXCP_PROTOCOL_LAYER protocolLayer, A2LXCP_DAQ daq, EventHandler stateChanged,
             EventHandler<XCPEventArgs> onEvent, EventHandler<XCPServiceRequestArgs> onServiceRequest, EventHandler<XCPErrorArgs> onError)
         {
-            setMaster(new XCPMaster(ConnectBehaviourType.STOP, ethernet, protocolLayer, daq, stateChanged, onEvent, onServiceRequest, onError));
+            setMaster(new XCPMaster(ConnectBehaviourType.AUTOCONNECT_DISCONNECT, ethernet, protocolLayer, daq, stateChanged, onEvent, onServiceRequest, onError));
         }
 
         /// <summary>The XCP master over CAN through canProvider.</summary>
         public void createXCPMaster(A2LXCP_ON_CAN xcpOnCan, A2LXCP_PROTOCOL_LAYER protocolLayer, A2LXCP_DAQ daq, ICANProvider canProvider, EventHandler stateChanged,
             EventHandler<XCPEventArgs> onEvent, EventHandler<XCPServiceRequestArgs> onServiceRequest, EventHandler<XCPErrorArgs> onError)
         {
-            setMaster(new XCPMaster(ConnectBehaviourType.STOP, canProvider, xcpOnCan, protocolLayer, daq, stateChanged, onEvent, onServiceRequest, onError));
+            setMaster(new XCPMaster(ConnectBehaviourType.AUTOCONNECT_DISCONNECT, canProvider, xcpOnCan, protocolLayer, daq, stateChanged, onEvent, onServiceRequest, onError));
         }
 
         /// <summary>The XCP master over a serial interface through sxiProvider.</summary>
         public void createXCPMaster(A2LXCP_ON_SxI sxi, A2LXCP_PROTOCOL_LAYER protocolLayer, A2LXCP_DAQ daq, ISxIProvider sxiProvider, EventHandler stateChanged,
             EventHandler<XCPEventArgs> onEvent, EventHandler<XCPServiceRequestArgs> onServiceRequest, EventHandler<XCPErrorArgs> onError)
         {
-            setMaster(new XCPMaster(ConnectBehaviourType.STOP, sxi, protocolLayer, daq, sxiProvider, stateChanged, onEvent, onServiceRequest, onError));
+            setMaster(new XCPMaster(ConnectBehaviourType.AUTOCONNECT_DISCONNECT, sxi, protocolLayer, daq, sxiProvider, stateChanged, onEvent, onServiceRequest, onError));
         }
 
         /// <summary>The CCP master over CAN through canProvider.</summary>
