@@ -12,8 +12,8 @@ namespace ASAP2Demo.XCP
     /// </summary>
     class CommDialogForm : DialogForm
     {
-        protected readonly A2LMODULE module;
-        protected readonly CommMaster comm;
+        protected A2LMODULE module;
+        protected CommMaster comm;
         protected Task activate;
         /// <summary>
         /// Progress text in the footer, shown only when the dialog asks for it.

@@ -18,7 +18,7 @@ namespace ASAP2Demo.XCP
 
         internal MemorySegmentList Segments { get; private set; }
 
-        internal DlgCalibDataUpload(A2LMODULE m, CommMaster c) : base(ButtonsType.OKCancel, m, c, true)
+        internal DlgCalibDataUpload(A2LMODULE m, CommMaster c) : base(ButtonsType.Cancel, m, c, true)
         {
             Text = HeaderText = Resources.strDataUpload;
             HeaderImage = Resources.moveLeft;
@@ -31,6 +31,7 @@ namespace ASAP2Demo.XCP
                 cbDataFile.Items.Add(Path.GetFileName(d.SourceFilename));
             cbDataFile.Items.Add(Resources.strUploadedFile);
             cbDataFile.SelectedIndex = 0;
+            getButton(ButtonsType.Cancel).Text = Resources.strDataUpload;
             ButtonClicked += onButtonClicked;
         }
 
@@ -38,10 +39,12 @@ namespace ASAP2Demo.XCP
 
         void onButtonClicked(object sender, EventArgs e)
         {
-            if ((ButtonsType)((Button)sender).Tag != ButtonsType.OK)
+            if (((Button)sender).Text != Resources.strDataUpload)
+            {
+                Close();
                 return;
+            }
             // The dialog stays open while reading; the task closes it on success.
-            DialogResult = DialogResult.None;
             DisabledButtons = true;
             cbDataFile.Enabled = false;
             MemorySegmentList segments = module.createInitialMemorySegments(true);

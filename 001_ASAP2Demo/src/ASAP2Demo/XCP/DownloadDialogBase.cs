@@ -18,11 +18,15 @@ namespace ASAP2Demo.XCP
             : base(buttons, showProgress)
         {
             aLog = new LogFile(GetType());
+            // The cancel button starts the transfer (renamed) or closes the dialog itself.
+            if (getButton(ButtonsType.Cancel) is System.Windows.Forms.Button b)
+                b.DialogResult = System.Windows.Forms.DialogResult.None;
         }
         protected DownloadDialogBase(ButtonsType buttons, A2LMODULE m, CommMaster c, bool showProgress)
-            : base(buttons, m, c, showProgress)
+            : this(buttons, showProgress)
         {
-            aLog = new LogFile(GetType());
+            module = m;
+            comm = c;
         }
 
         protected CommMaster commMaster => comm;
