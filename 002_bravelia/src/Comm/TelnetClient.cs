@@ -7,29 +7,31 @@ using System.Text;
 namespace bravelia.Comm
 {
     /// <summary>
-    /// A plain Telnet (TCP) connection to an ECU that sends text commands.
+    /// A telnet connection to an ECU that sends lines of text, such as a reset command.
     /// </summary>
     public sealed class TelnetClient : IDisposable
     {
-        readonly IPEndPoint mRemote;
-        readonly TcpClient mClient;
+        readonly IPEndPoint endPoint;
+        readonly int timeout;
+        readonly short ttl;
+        TcpClient client;
 
-        /// <param name="localPort">0 for any local port</param>
-        /// <param name="ttl">time to live of the sent packets</param>
-        public TelnetClient(IPAddress address, int port, int localPort, short ttl)
+        /// <param name="timeout">send timeout in ms, 0 for none</param>
+        /// <param name="ttl">the IP time to live of the packets sent</param>
+        public TelnetClient(IPAddress address, int port, int timeout, short ttl)
         {
-            mRemote = new IPEndPoint(address, port);
-            mClient = new TcpClient(address.AddressFamily);
-            if (localPort != 0)
-                mClient.Client.Bind(new IPEndPoint(address.AddressFamily == AddressFamily.InterNetworkV6 ? IPAddress.IPv6Any : IPAddress.Any, localPort));
-            mClient.Client.Ttl = ttl;
+            endPoint = new IPEndPoint(address, port);
+            this.timeout = timeout;
+            this.ttl = ttl;
         }
 
         public bool Connect()
         {
             try
             {
-                mClient.Connect(mRemote);
+                client = new TcpClient(endPoint.AddressFamily) { SendTimeout = timeout };
+                client.Client.Ttl = ttl;
+                client.Connect(endPoint);
                 return true;
             }
             catch (SocketException)
@@ -39,17 +41,17 @@ namespace bravelia.Comm
         }
 
         /// <summary>
-        /// Sends text (ASCII) and returns when it is written.
+        /// Sends text (ASCII) and returns once it is written.
         /// </summary>
         public bool sendSync(string text)
         {
             try
             {
                 byte[] data = Encoding.ASCII.GetBytes(text);
-                mClient.GetStream().Write(data, 0, data.Length);
+                client.GetStream().Write(data, 0, data.Length);
                 return true;
             }
-            catch (Exception e) when (e is IOException || e is InvalidOperationException)
+            catch (Exception e) when (e is IOException || e is InvalidOperationException || e is ObjectDisposedException)
             {
                 return false;
             }
@@ -57,7 +59,7 @@ namespace bravelia.Comm
 
         public void Dispose()
         {
-            mClient.Close();
+            client?.Close();
         }
     }
 }

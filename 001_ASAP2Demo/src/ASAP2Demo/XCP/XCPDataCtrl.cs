@@ -665,7 +665,7 @@ namespace ASAP2Demo.XCP
             loadFileDlg.Title = Resources.strSeedKeyTitle;
             loadFileDlg.CheckFileExists = true;
             loadFileDlg.Filter = Resources.strDLLFileFilter;
-            loadFileDlg.setInitialFile(Properties.Settings.Default.SeedAndKeyPathXCP, Path.GetDirectoryName(mAppBase.GetFilePath()));
+            loadFileDlg.setInitialFile(Properties.Settings.Default.SeedAndKeyPathXCP, System.IO.Path.GetDirectoryName(mAppBase.GetFilePath()));
             // Show the open file dialog
             if (DialogResult.OK != loadFileDlg.ShowDialog(this))
             {
