@@ -3248,6 +3248,21 @@ namespace ASAP2Demo.Properties {
                 return ResourceManager.GetString("strFailedToReqUpld", resourceCulture);
             }
         }
+        public static string strDataDownloadFailed {
+            get {
+                return ResourceManager.GetString("strDataDownloadFailed", resourceCulture);
+            }
+        }
+        public static string strDataDownloadFailedDesc {
+            get {
+                return ResourceManager.GetString("strDataDownloadFailedDesc", resourceCulture);
+            }
+        }
+        public static string strNoDataSectionsSelected {
+            get {
+                return ResourceManager.GetString("strNoDataSectionsSelected", resourceCulture);
+            }
+        }
         public static string strAddress {
             get {
                 return ResourceManager.GetString("strAddress", resourceCulture);
