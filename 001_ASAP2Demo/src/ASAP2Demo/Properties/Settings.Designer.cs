@@ -1884,7 +1884,7 @@ namespace ASAP2Demo.Properties {
         }
         
         [global::System.Configuration.UserScopedSettingAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("Default")]
+        [global::System.Configuration.DefaultSettingValueAttribute("us-ascii")]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         public string A2LEncoding {
             get {
