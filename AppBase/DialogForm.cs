@@ -214,4 +214,12 @@ namespace AppBase
             base.Dispose(disposing);
         }
     }
+
+    /// <summary>
+    /// Texts of the dialog buttons, as DialogForm labels them.
+    /// </summary>
+    public static class SR
+    {
+        public static readonly string OK = DialogForm.ButtonsType.OK.ToString();
+    }
 }

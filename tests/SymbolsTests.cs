@@ -28,7 +28,7 @@ int main(void) { return g_arr[0][0] + g_color + g_bss; }
         /// <summary>
         /// Builds the source with gcc into dir; returns the ELF path, the map file is beside it.
         /// </summary>
-        static string Build(string dir, string flags)
+        internal static string Build(string dir, string flags)
         {
             File.WriteAllText(Path.Combine(dir, "t.c"), Source);
             var psi = new ProcessStartInfo("gcc", "-g -O0 " + flags + " -Wl,-Map=t.map -o t.out t.c")

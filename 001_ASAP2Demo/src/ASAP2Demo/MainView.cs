@@ -31,6 +31,7 @@ namespace ASAP2Demo
             addOptionsMenu();
             addDiagMenu();
             addCANMenu();
+            addSymbolsMenu();
             Icon = Properties.Resources.app;
             Text = Application.ProductName;
             logDock = new LogDockContent();

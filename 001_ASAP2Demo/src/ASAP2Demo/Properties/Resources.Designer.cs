@@ -3683,5 +3683,25 @@ namespace ASAP2Demo.Properties {
                 return ResourceManager.GetString("strMsgLogASCIIHeader", resourceCulture);
             }
         }
+        public static string strNewProject {
+            get {
+                return ResourceManager.GetString("strNewProject", resourceCulture);
+            }
+        }
+        public static string strChoiceA2LProject {
+            get {
+                return ResourceManager.GetString("strChoiceA2LProject", resourceCulture);
+            }
+        }
+        public static string strAddMeasurementError {
+            get {
+                return ResourceManager.GetString("strAddMeasurementError", resourceCulture);
+            }
+        }
+        public static string strHeader {
+            get {
+                return ResourceManager.GetString("strHeader", resourceCulture);
+            }
+        }
     }
 }

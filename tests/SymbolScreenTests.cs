@@ -1,0 +1,45 @@
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using ASAP2Demo;
+using ASAP2Demo.Symbols;
+using Xunit;
+
+namespace Tests
+{
+    public class SymbolScreenTests
+    {
+        /// <summary>
+        /// A program built by gcc, opened from the main window with a new project active, shows
+        /// the symbol viewer with the synchronize, sections, symbols and both DWARF tabs.
+        /// </summary>
+        [Fact]
+        public void OpenSymbolFileShowsTheViewerWithItsTabs()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "symbolscreen");
+            Directory.CreateDirectory(dir);
+            var elf = SymbolsTests.Build(dir, "-gdwarf-4");
+            using (var main = new MainView())
+            {
+                main.Show();
+                main.newProjectButton_Click(main.newProjectButton, System.EventArgs.Empty);
+                Assert.NotNull(main.getActView());
+                main.openSymbolFile(elf);
+                var viewer = Application.OpenForms.OfType<SymbolViewerForm>().Single();
+                try
+                {
+                    var tabs = viewer.Controls.OfType<AppBase.ExTabControl>().Single().TabPages.Cast<TabPage>().ToList();
+                    Assert.IsType<SyncPage>(tabs[0]);
+                    Assert.IsType<ElfSectionsPage>(tabs[1]);
+                    Assert.IsType<DWARFStructureTab>(tabs[4]);
+                    var symbols = (ElfSymbolsPage)tabs[2];
+                    Assert.Contains(symbols.splitContainer.Panel1.Controls.OfType<ListView>().Single().Items.Cast<ListViewItem>(), i => i.Text == "g_point");
+                }
+                finally
+                {
+                    viewer.Close();
+                }
+            }
+        }
+    }
+}
