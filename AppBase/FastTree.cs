@@ -208,7 +208,7 @@ namespace AppBase
         private Item root;
         private Item selected;
         private Item toolTipItem;
-        private bool showRootNode = true;
+        private bool showRootNode;
         private Color selectionColor = SystemColors.Highlight;
 
         public event EventHandler<NodeChildrenNeededEventArgs> NodeChildrenNeeded;

@@ -45,6 +45,11 @@ namespace AppBase
             delay.Tick += (s, e) => raise();
         }
 
+        /// <summary>
+        /// One line high, whatever the docked panel reports, so an auto-sized bar keeps its height.
+        /// </summary>
+        public override System.Drawing.Size GetPreferredSize(System.Drawing.Size proposedSize) => new System.Drawing.Size(Width, text.Height + 6);
+
         public string Filtertext => text.Text;
 
         public bool CaseSensitive

@@ -141,7 +141,7 @@ namespace Tests
             var asked = new List<object>();
             var contents = new List<object>();
             using (var form = new Form())
-            using (var tree = new FastTree { Dock = DockStyle.Fill })
+            using (var tree = new FastTree { Dock = DockStyle.Fill, ShowRootNode = true })
             {
                 form.Controls.Add(tree);
                 tree.NodeChildrenNeeded += (s, e) =>
