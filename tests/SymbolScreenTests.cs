@@ -11,7 +11,8 @@ namespace Tests
     {
         /// <summary>
         /// A program built by gcc, opened from the main window with a new project active, shows
-        /// the symbol viewer with the synchronize, sections, symbols and both DWARF tabs.
+        /// the symbol viewer with the synchronize, sections, symbols and both DWARF tabs; its
+        /// linker map shows its symbols.
         /// </summary>
         [Fact]
         public void OpenSymbolFileShowsTheViewerWithItsTabs()
@@ -39,6 +40,11 @@ namespace Tests
                 {
                     viewer.Close();
                 }
+                main.openSymbolFile(Path.Combine(dir, "t.map"));
+                viewer = Application.OpenForms.OfType<SymbolViewerForm>().Single();
+                var map = viewer.Controls.OfType<AppBase.ExTabControl>().Single().TabPages[1];
+                Assert.Contains(map.Controls.OfType<ListView>().Single().Items.Cast<ListViewItem>(), i => i.Text == "g_point");
+                viewer.Close();
             }
         }
     }
