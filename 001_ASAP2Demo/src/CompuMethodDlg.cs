@@ -29,14 +29,8 @@ internal sealed class CompuMethodDlg : CreateAndEditBaseDlg
         Icon = System.Drawing.Icon.FromHandle(ASAP2Demo.Properties.Resources.CompuMethod.GetHicon());
         ShowIcon = true;
         ClientSize = new System.Drawing.Size(420, 300);
-        foreach (var pair in new (string, Control)[] { ("Name", tbName), ("Description", tbDescription), ("Conversion", cbType),
-            ("Format", cbFormat), ("Unit", cbUnit), ("Coefficients", tbCoeffs), ("Table", cbCompuTab) })
-        {
-            table.Controls.Add(new Label { Text = pair.Item1, AutoSize = true, Anchor = AnchorStyles.Left });
-            table.Controls.Add(pair.Item2);
-        }
-        Controls.Add(table);
-        Controls.SetChildIndex(table, 0);
+        AddFieldTable(table, ("Name", tbName), ("Description", tbDescription), ("Conversion", cbType),
+            ("Format", cbFormat), ("Unit", cbUnit), ("Coefficients", tbCoeffs), ("Table", cbCompuTab));
         cbType.Items.AddRange(Enum.GetNames(typeof(CONVERSION_TYPE)));
         FillFormatCombo(cbFormat);
         FillUnitCombo(cbUnit);

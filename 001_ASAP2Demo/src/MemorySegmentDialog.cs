@@ -27,14 +27,8 @@ internal sealed class MemorySegmentDialog : CreateAndEditBaseDlg
         Icon = System.Drawing.Icon.FromHandle(ASAP2Demo.Properties.Resources.Memory.GetHicon());
         ShowIcon = true;
         ClientSize = new System.Drawing.Size(380, 280);
-        foreach (var pair in new (string, Control)[] { ("Name", tbName), ("Description", tbDescription), ("Program type", cbPrgType),
-            ("Memory type", cbMemoryType), ("Attribute", cbAttribute), ("Address", tbAddress), ("Size", tbSize) })
-        {
-            table.Controls.Add(new Label { Text = pair.Item1, AutoSize = true, Anchor = AnchorStyles.Left });
-            table.Controls.Add(pair.Item2);
-        }
-        Controls.Add(table);
-        Controls.SetChildIndex(table, 0);
+        AddFieldTable(table, ("Name", tbName), ("Description", tbDescription), ("Program type", cbPrgType),
+            ("Memory type", cbMemoryType), ("Attribute", cbAttribute), ("Address", tbAddress), ("Size", tbSize));
         cbPrgType.Items.AddRange(Enum.GetNames(typeof(MEMORYPRG_TYPE)));
         cbMemoryType.Items.AddRange(new object[] { "EEPROM", "EPROM", "FLASH", "RAM", "ROM", "REGISTER", "NOT_IN_ECU" });
         cbAttribute.Items.AddRange(new object[] { "INTERN", "EXTERN" });

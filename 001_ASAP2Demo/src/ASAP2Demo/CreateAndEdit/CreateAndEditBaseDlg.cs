@@ -116,6 +116,20 @@ namespace ASAP2Demo.CreateAndEdit
             e.Cancel = l_box.SelectedItems.Count == 0 ;
         }
 
+        /// <summary>
+        /// Fills the field table with a label and its control per row and puts it in front.
+        /// </summary>
+        private protected void AddFieldTable ( TableLayoutPanel table, params (string, Control)[] fields )
+        {
+            foreach ( var field in fields )
+            {
+                table.Controls.Add (new Label { Text = field.Item1, AutoSize = true, Anchor = AnchorStyles.Left }) ;
+                table.Controls.Add (field.Item2) ;
+            }
+            Controls.Add (table) ;
+            Controls.SetChildIndex (table, 0) ;
+        }
+
         private protected void FillFormatCombo ( ComboBox cb )
         {
             // The HashSet removes duplicate formats coming from both sources before they are
