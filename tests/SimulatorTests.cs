@@ -143,21 +143,41 @@ namespace Tests
             return bus;
         }
 
+        /// <summary>
+        /// A CCP master on the bus stand-in: connect, upload of kGain from the working page and
+        /// DAQ list 0 with two measurements, started in sync as the settings default asks: the
+        /// A2L lists no START_STOP_ALL, so each list is started by itself.
+        /// </summary>
         [Fact]
-        public void CcpOnCan_MasterConnectsAndUploads()
+        public void CcpOnCan_MasterConnectsUploadsAndMeasures()
         {
             using (new Simulator("CCP:simulator:41", dataPath("sim.a2l"), dataPath("sim.hex")))
             using (var parser = new A2LParser())
             using (var bus = openBus(40))
             {
                 Assert.True(parser.parse(dataPath("sim.a2l"), false));
-                var tp = parser.Project.getNode<A2LMODULE>(false).getCCPInterface();
+                var module = parser.Project.getNode<A2LMODULE>(false);
+                var tp = module.getCCPInterface();
                 using (var m = new bravelia.Comm.CCP.CCPMaster(bus, tp))
                 {
                     Assert.Equal(bravelia.Comm.CCP.CmdResult.Acknowledge, retry(() => m.Connect(), r => r == bravelia.Comm.CCP.CmdResult.Acknowledge));
                     // The working page (RAM) holds the data file's reference page.
                     Assert.True(m.upload(0, 0x18000, 2, out byte[] gain));
                     Assert.Equal(new byte[] { 0x34, 0x12 }, gain);
+
+                    var samples = new List<ValuesReceivedEventArgs>();
+                    m.OnValuesReceived += (s, e) => { lock (samples) samples.Add(e); };
+                    var measurements = module.getNodeList<A2LMEASUREMENT>(false).Select(x => new DAQMeasurement(x, 0)).ToList();
+                    m.configureMeasurements(measurements);
+                    Assert.Empty(measurements);
+                    Assert.True(m.startMeasurements(true));
+                    Assert.True(retry(() => { lock (samples) return samples.Count; }, n => n >= 5) >= 5);
+                    Assert.True(m.stopMeasurements(true));
+                    lock (samples)
+                    {
+                        Assert.All(samples, e => Assert.Equal(0, e.DAQListNo));
+                        Assert.True(samples.Select(e => BitConverter.ToString(e.Data)).Distinct().Count() > 1);
+                    }
                 }
             }
         }

@@ -1174,7 +1174,7 @@ namespace ASAP2Demo.XCP
             tlpInfo.Controls.Add(lblDevice, 0, 1);
             tlpInfo.Controls.Add(this.lbModelInfo, 1, 1);
             tlpInfo.Controls.Add(lblName, 0, 0);
-            tlpInfo.Dock = System.Windows.Forms.DockStyle.Fill;
+            tlpInfo.Dock = System.Windows.Forms.DockStyle.Top;
             tlpInfo.GrowStyle = System.Windows.Forms.TableLayoutPanelGrowStyle.FixedSize;
             tlpInfo.Location = new System.Drawing.Point(3, 18);
             tlpInfo.Name = "tlpInfo";

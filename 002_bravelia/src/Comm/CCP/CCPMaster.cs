@@ -21,6 +21,16 @@ namespace bravelia.Comm.CCP
         /// </summary>
         const int ODTSize = 7;
 
+        /// <summary>
+        /// Commands every slave must answer; all others must be listed as OPTIONAL_CMD.
+        /// </summary>
+        static readonly HashSet<CommandCode> MandatoryCmds = new HashSet<CommandCode>
+        {
+            CommandCode.CONNECT, CommandCode.GET_CCP_VERSION, CommandCode.EXCHANGE_ID, CommandCode.SET_MTA, CommandCode.DNLOAD,
+            CommandCode.UPLOAD, CommandCode.GET_DAQ_SIZE, CommandCode.SET_DAQ_PTR, CommandCode.WRITE_DAQ, CommandCode.START_STOP,
+            CommandCode.DISCONNECT,
+        };
+
         readonly ICANProvider mProvider;
         readonly A2LCCP_TP_BLOB mTpBlob;
         readonly EventHandler mOnStateChanged;
@@ -145,6 +155,15 @@ namespace bravelia.Comm.CCP
                     onDTO(data);
                     break;
             }
+        }
+
+        /// <summary>
+        /// True when the slave supports the command: a mandatory one, or an optional one the A2L
+        /// lists (any, while the RespectOptionalCmds setting is off).
+        /// </summary>
+        public bool isAllowedRequest(CommandCode cmd)
+        {
+            return MandatoryCmds.Contains(cmd) || !ASAP2.Properties.Settings.Default.RespectOptionalCmds || mTpBlob.OptionalCmds.Contains((byte)cmd);
         }
 
         public override void resetLastError()
@@ -402,6 +421,8 @@ namespace bravelia.Comm.CCP
         {
             if (!Connected)
                 return false;
+            // Started together only where the slave has START_STOP_ALL, else each list at once.
+            synchronous &= isAllowedRequest(CommandCode.START_STOP_ALL);
             List<DAQList> lists;
             lock (DAQs)
                 lists = DAQs.ToList();
@@ -419,7 +440,7 @@ namespace bravelia.Comm.CCP
         {
             if (!Connected)
                 return false;
-            if (synchronous)
+            if (synchronous && isAllowedRequest(CommandCode.START_STOP_ALL))
                 return request(new CmdStartStopAll(0, StartStopMode.STOP), out _) == CmdResult.Acknowledge;
             List<DAQList> lists;
             lock (DAQs)

@@ -404,11 +404,13 @@ namespace bravelia.Comm.XCP
         #region Services
 
         /// <summary>
-        /// True when the slave supports the command named cmdName (an XCP command name).
+        /// True when the slave supports the command named cmdName (an XCP command name): a
+        /// mandatory one, or an optional one the A2L lists (any, while the RespectOptionalCmds
+        /// setting is off).
         /// </summary>
         public bool isAllowedRequest(string cmdName)
         {
-            return MandatoryCmds.Contains(cmdName) || mProtocolLayer?.OptionalCmds.Contains(cmdName) == true;
+            return MandatoryCmds.Contains(cmdName) || !ASAP2.Properties.Settings.Default.RespectOptionalCmds || mProtocolLayer?.OptionalCmds.Contains(cmdName) == true;
         }
 
         protected override bool persistData()
