@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using ASAP2Demo;
 using ASAP2Demo.XCP;
 using bravelia.ASAP2;
 using bravelia.ASAP2.Values;
@@ -30,6 +31,43 @@ namespace Tests
         }
 
         static object field(object o, string name) => o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
+
+        /// <summary>
+        /// The XCP tab of an opened A2L file under Mono: its status group (connection, GET_ID and
+        /// the slave's properties) gets the room below the information group, also while no slave
+        /// answers.
+        /// </summary>
+        [Fact]
+        public void XcpTabShowsItsStatusWhileNoSlaveAnswers()
+        {
+            // A port no simulator listens on.
+            string a2l = Path.Combine(Path.GetTempPath(), "online-status-" + Process.GetCurrentProcess().Id + ".a2l");
+            File.WriteAllText(a2l, File.ReadAllText(dataPath("sim.a2l")).Replace("15556", "15732"));
+            try
+            {
+                var parser = new A2LParser();
+                Assert.True(parser.parse(a2l, false));
+                using (var main = new MainView())
+                using (var view = new A2LView(main, parser))
+                {
+                    var udp = parser.Project.getNode<A2LMODULE>(false).getXCPInterfaces().OfType<A2LXCP_ON_UDP_IP>().First();
+                    udp.getSettings(out var pl, out var cs, out var pag, out var daq, out var pgm);
+                    var tabs = (TabControl)field(view, "tcA2L");
+                    tabs.TabPages.Add(new A2lTabPage(view, parser.Project, udp, pl, pag, daq, pgm, cs, false));
+                    tabs.SelectedIndex = tabs.TabCount - 1;
+                    view.Show();
+                    Application.DoEvents();
+                    var status = (DataGridView)tabs.SelectedTab.Controls.Find("mDataGridViewStatus", true).Single();
+                    Assert.True(status.Parent.Height > 0 && status.DisplayedRowCount(false) > 0);
+                    Assert.False(((ProjectTag)parser.Project.Tag).Master.Connected);
+                    view.Close();
+                }
+            }
+            finally
+            {
+                File.Delete(a2l);
+            }
+        }
 
         /// <summary>
         /// Compare: the project's master (as the XCP panel creates it) connects by itself; the
