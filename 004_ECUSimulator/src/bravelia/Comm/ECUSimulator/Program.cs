@@ -964,9 +964,11 @@ namespace bravelia.Comm.ECUSimulator
                 case "ni":
                     canProvider = new Comm.CAN.NI.NICAN();
                     break;
+#endif
                 case "nixnet":
                     canProvider = new Comm.CAN.NIXNET.NIXNET();
                     break;
+#if VENDOR_CAN_DRIVERS
                 case "esd":
                     canProvider = new Comm.CAN.ESD.ESDCAN();
                     break;
