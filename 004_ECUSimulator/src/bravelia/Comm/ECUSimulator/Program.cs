@@ -957,10 +957,10 @@ namespace bravelia.Comm.ECUSimulator
                 case "kvaser":
                     canProvider = new Comm.CAN.Kvaser.KvaserCAN();
                     break;
-#if VENDOR_CAN_DRIVERS // providers not yet in the build (README)
                 case "vector":
                     canProvider = new Comm.CAN.Vector.VectorCAN();
                     break;
+#if VENDOR_CAN_DRIVERS // providers not yet in the build (README)
                 case "ni":
                     canProvider = new Comm.CAN.NI.NICAN();
                     break;
