@@ -998,10 +998,10 @@ namespace bravelia.Comm.ECUSimulator
                 case "mhs":
                     canProvider = new Comm.CAN.MHS.MHSCAN();
                     break;
+#endif
                 case "intrepid":
                     canProvider = new Comm.CAN.Intrepid.IntrepidCAN();
                     break;
-#endif
                 case "etas":
                     canProvider = new Comm.CAN.ETAS.ETASCAN();
                     break;
