@@ -6,6 +6,7 @@ using System.Threading;
 using System.Xml.Serialization;
 using ASAP2Demo;
 using bravelia.Comm.CAN;
+using bravelia.Comm.LIN;
 using Stubs.Bus;
 using Xunit;
 
@@ -106,6 +107,30 @@ namespace Tests
             kvaser.State = ProviderState.Configured;
             Assert.False(kvaser.reConfigure(true, null));
             Assert.Equal(ProviderState.Configured, kvaser.State);
+        }
+
+        /// <summary>
+        /// The vendor entries of the CAN and LIN provider lists create their providers by assembly
+        /// and type name; each fails on its vendor library, which is missing here, not on its type.
+        /// </summary>
+        [Fact]
+        public void VendorProvidersOfTheListsFailOnlyOnTheirMissingLibrary()
+        {
+            var types = new[] { "IntrepidCAN", "NIXNET", "VectorCAN", "KvaserLIN", "IXXATLIN" };
+            var entries = CANProviderConfigurationList.Defaults.Select(c => Tuple.Create(c.AssemblyName, c.TypeName))
+                .Concat(LINProviderConfigurationList.createDefaults(new LINProviderConfigurationList()).Select(c => Tuple.Create(c.AssemblyName, c.TypeName)))
+                .Where(e => types.Contains(e.Item2.Split('.').Last())).ToList();
+            Assert.Equal(types.Length, entries.Count);
+            foreach (var entry in entries)
+            {
+                Exception ex = Record.Exception(() =>
+                {
+                    // The CAN providers and Kvaser LIN load their library when created, IXXAT LIN when opened.
+                    var provider = (ILINProvider)Activator.CreateInstance(entry.Item1, entry.Item2).Unwrap();
+                    provider.open(new LINConfiguration());
+                });
+                Assert.IsType<DllNotFoundException>(ex is System.Reflection.TargetInvocationException ? ex.InnerException : ex);
+            }
         }
     }
 }
