@@ -957,16 +957,18 @@ namespace bravelia.Comm.ECUSimulator
                 case "kvaser":
                     canProvider = new Comm.CAN.Kvaser.KvaserCAN();
                     break;
-#if VENDOR_CAN_DRIVERS // providers not yet in the build (README)
                 case "vector":
                     canProvider = new Comm.CAN.Vector.VectorCAN();
                     break;
+#if VENDOR_CAN_DRIVERS // providers not yet in the build (README)
                 case "ni":
                     canProvider = new Comm.CAN.NI.NICAN();
                     break;
+#endif
                 case "nixnet":
                     canProvider = new Comm.CAN.NIXNET.NIXNET();
                     break;
+#if VENDOR_CAN_DRIVERS
                 case "esd":
                     canProvider = new Comm.CAN.ESD.ESDCAN();
                     break;
@@ -996,10 +998,10 @@ namespace bravelia.Comm.ECUSimulator
                 case "mhs":
                     canProvider = new Comm.CAN.MHS.MHSCAN();
                     break;
+#endif
                 case "intrepid":
                     canProvider = new Comm.CAN.Intrepid.IntrepidCAN();
                     break;
-#endif
                 case "etas":
                     canProvider = new Comm.CAN.ETAS.ETASCAN();
                     break;
