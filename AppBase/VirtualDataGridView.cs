@@ -27,9 +27,9 @@ namespace AppBase
     }
 
     /// <summary>
-    /// A virtual grid over a list the caller keeps: rows are list indices. Selection can be kept
-    /// across a new order of the list, tool tips are asked for on demand, and the last column
-    /// can fill the grid's width.
+    /// A grid over a list the caller keeps: rows are list indices (the caller sets VirtualMode, or
+    /// adds its rows). Selection can be kept across a new order of the list, tool tips are asked
+    /// for on demand, and the last column can fill the grid's width.
     /// </summary>
     public class VirtualDataGridView : ExDataGridView
     {
@@ -44,7 +44,6 @@ namespace AppBase
 
         public VirtualDataGridView()
         {
-            VirtualMode = true;
             ShowCellToolTips = false;
         }
 

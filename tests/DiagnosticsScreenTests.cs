@@ -16,10 +16,11 @@ namespace Tests
         /// <summary>
         /// File > Open ODX with the simulator bus activated: the online document connects over
         /// UDS on CAN to the ECU simulator started with the same file, and its session request
-        /// succeeds (logged as success with the client).
+        /// succeeds (logged as success with the client); Read DTCs on the DTC tab lists the
+        /// simulator's active DTCs with their ODX texts.
         /// </summary>
         [Fact]
-        public void OpenOdxConnectsTheOnlineDocumentToTheSimulator()
+        public void OpenOdxConnectsTheOnlineDocumentToTheSimulatorAndReadsDTCs()
         {
             string dir = AppDomain.CurrentDomain.BaseDirectory, odx = Path.Combine(dir, "Simulator", "sim.odx");
             using (var sim = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(dir, "ECUSimulator.exe") + "\" UDS:simulator:61 \"" + odx + "\"") { UseShellExecute = false }))
@@ -33,6 +34,7 @@ namespace Tests
                 ASAP2Demo.Properties.Settings.Default.CANProviders = new CANProviderConfigurationList { cfg };
                 Thread.Sleep(3000);
                 bool connected = false;
+                string[] dtcs = null;
                 var ui = new Thread(() =>
                 {
                     var view = new MainView();
@@ -42,6 +44,14 @@ namespace Tests
                     {
                         var log = view.Controls.Find("dockPanel", false)[0].Controls.Find("-1570950462", true).OfType<LogCtrl>().Single();
                         connected = log.Items.Cast<ListViewItem>().Any(i => i.Tag is LogCtrl.LogEntry entry && entry.Level == LogCtrl.LogLevel.Success && entry.Tag is bravelia.Diagnose.Comm.UDS.UDSClient);
+                        if (connected)
+                            try
+                            {
+                                view.Controls.Find("-1570950493", true).OfType<TabControl>().Single().SelectedIndex = 1;
+                                view.Controls.Find("-1570936770", true).OfType<Button>().Single().PerformClick();
+                                dtcs = view.Controls.Find("-1570936489", true).OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + " " + r.Cells[1].Value).ToArray();
+                            }
+                            catch (Exception ex) { dtcs = new[] { ex.Message }; }
                         if (connected || DateTime.Now > until)
                         {
                             // restored before closing, which saves the settings
@@ -60,6 +70,7 @@ namespace Tests
                 cfg.stop();
                 sim.Kill();
                 Assert.True(connected);
+                Assert.Equal(new[] { "P0100 Air flow", "P0200 Injector" }, dtcs);
             }
         }
     }
