@@ -73,5 +73,41 @@ namespace Tests
                 Assert.Equal(new[] { "P0100 Air flow", "P0200 Injector" }, dtcs);
             }
         }
+
+        /// <summary>
+        /// PRM Flash's edit button: the editor opens on the PRM file with its text, and its Save
+        /// button (Apply) waits for an edit.
+        /// </summary>
+        [Fact]
+        public void PrmEditorOpensOnAPrmFileAndAnEditEnablesSave()
+        {
+            string path = Path.GetTempFileName(), text = null;
+            File.WriteAllText(path, "UDSB_INIT_COMMUNICATION()\n");
+            bool before = true, after = false;
+            var ui = new Thread(() =>
+            {
+                try
+                {
+                    using (var dlg = new PrmEditDlg(path, bravelia.Diagnose.PRM.PRMFile.open(path).GetCommands()))
+                    {
+                        dlg.Show();
+                        var editor = dlg.Controls.Find("tbEditor", true).OfType<FastColoredTextBoxNS.FastColoredTextBox>().Single();
+                        var save = dlg.getButton(DialogForm.ButtonsType.Apply);
+                        text = editor.Text;
+                        before = save.Enabled;
+                        editor.AppendText("UDS_DIAGNOSTIC_SESSION_CONTROL(3)\n");
+                        after = save.Enabled && save.Text == "&Save";
+                    }
+                }
+                catch (Exception ex) { text = ex.Message; }
+            });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
+            ui.Join();
+            File.Delete(path);
+            Assert.Equal("UDSB_INIT_COMMUNICATION()\n", text);
+            Assert.False(before);
+            Assert.True(after);
+        }
     }
 }

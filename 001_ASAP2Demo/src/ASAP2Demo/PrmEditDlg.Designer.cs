@@ -18,6 +18,7 @@ namespace ASAP2Demo
         ColoredTextBox tbEditor;
 
         PrmEditDlg()
+            : base(AppBase.DialogForm.ButtonsType.OKCancel | AppBase.DialogForm.ButtonsType.Apply)
         {
             InitializeComponent();
             tbEditor.Font = AppBase.Extensions.getMonospcedFont(8f);
