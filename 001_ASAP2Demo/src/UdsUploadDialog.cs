@@ -135,8 +135,8 @@ sealed class UdsUploadDialog : DiagnoseDialogBase
     // BeginInvoke does not wait for the UI, so slow repaints do not hold up the transfer.
     this.BeginInvoke((Action)(() =>
     {
-      // With the bar's default 0–100 range, Percent is a fraction: 0.25 shows 25.
-      this.progressBar1.Value = (int)(e.Percent * 100);
+      // Percent (0..100) fits the bar's default 0–100 range.
+      this.progressBar1.Value = e.Percent;
       this.progressBar1.Invalidate();
     }));
   }
