@@ -16,10 +16,11 @@ namespace Tests
         /// <summary>
         /// File > Open ODX with the simulator bus activated: the online document connects over
         /// UDS on CAN to the ECU simulator started with the same file, and its session request
-        /// succeeds (logged as success with the client).
+        /// succeeds (logged as success with the client); Read DTCs on the DTC tab lists the
+        /// simulator's active DTCs with their ODX texts.
         /// </summary>
         [Fact]
-        public void OpenOdxConnectsTheOnlineDocumentToTheSimulator()
+        public void OpenOdxConnectsTheOnlineDocumentToTheSimulatorAndReadsDTCs()
         {
             string dir = AppDomain.CurrentDomain.BaseDirectory, odx = Path.Combine(dir, "Simulator", "sim.odx");
             using (var sim = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(dir, "ECUSimulator.exe") + "\" UDS:simulator:61 \"" + odx + "\"") { UseShellExecute = false }))
@@ -33,6 +34,7 @@ namespace Tests
                 ASAP2Demo.Properties.Settings.Default.CANProviders = new CANProviderConfigurationList { cfg };
                 Thread.Sleep(3000);
                 bool connected = false;
+                string[] dtcs = null;
                 var ui = new Thread(() =>
                 {
                     var view = new MainView();
@@ -42,6 +44,14 @@ namespace Tests
                     {
                         var log = view.Controls.Find("dockPanel", false)[0].Controls.Find("-1570950462", true).OfType<LogCtrl>().Single();
                         connected = log.Items.Cast<ListViewItem>().Any(i => i.Tag is LogCtrl.LogEntry entry && entry.Level == LogCtrl.LogLevel.Success && entry.Tag is bravelia.Diagnose.Comm.UDS.UDSClient);
+                        if (connected)
+                            try
+                            {
+                                view.Controls.Find("-1570950493", true).OfType<TabControl>().Single().SelectedIndex = 1;
+                                view.Controls.Find("-1570936770", true).OfType<Button>().Single().PerformClick();
+                                dtcs = view.Controls.Find("-1570936489", true).OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + " " + r.Cells[1].Value).ToArray();
+                            }
+                            catch (Exception ex) { dtcs = new[] { ex.Message }; }
                         if (connected || DateTime.Now > until)
                         {
                             // restored before closing, which saves the settings
@@ -60,7 +70,44 @@ namespace Tests
                 cfg.stop();
                 sim.Kill();
                 Assert.True(connected);
+                Assert.Equal(new[] { "P0100 Air flow", "P0200 Injector" }, dtcs);
             }
+        }
+
+        /// <summary>
+        /// PRM Flash's edit button: the editor opens on the PRM file with its text, and its Save
+        /// button (Apply) waits for an edit.
+        /// </summary>
+        [Fact]
+        public void PrmEditorOpensOnAPrmFileAndAnEditEnablesSave()
+        {
+            string path = Path.GetTempFileName(), text = null;
+            File.WriteAllText(path, "UDSB_INIT_COMMUNICATION()\n");
+            bool before = true, after = false;
+            var ui = new Thread(() =>
+            {
+                try
+                {
+                    using (var dlg = new PrmEditDlg(path, bravelia.Diagnose.PRM.PRMFile.open(path).GetCommands()))
+                    {
+                        dlg.Show();
+                        var editor = dlg.Controls.Find("tbEditor", true).OfType<FastColoredTextBoxNS.FastColoredTextBox>().Single();
+                        var save = dlg.getButton(DialogForm.ButtonsType.Apply);
+                        text = editor.Text;
+                        before = save.Enabled;
+                        editor.AppendText("UDS_DIAGNOSTIC_SESSION_CONTROL(3)\n");
+                        after = save.Enabled && save.Text == "&Save";
+                    }
+                }
+                catch (Exception ex) { text = ex.Message; }
+            });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
+            ui.Join();
+            File.Delete(path);
+            Assert.Equal("UDSB_INIT_COMMUNICATION()\n", text);
+            Assert.False(before);
+            Assert.True(after);
         }
     }
 }
