@@ -31,7 +31,7 @@ namespace Tests
         /// The simulator process; disposing it gives it the stop signal (SIGINT) and waits for
         /// its end.
         /// </summary>
-        sealed class Simulator : IDisposable
+        internal sealed class Simulator : IDisposable
         {
             public readonly Process Process;
 

@@ -6,14 +6,14 @@ using WeifenLuo.WinFormsUI.Docking;
 
 /// <summary>
 /// The tree of a DBC file beside its signal list: sources, their messages, the messages'
-/// signals and signal groups. A source, message or signal group filters the list to its
+/// signals and signal groups. A source, message or signal group filters the file's list to its
 /// signals; a signal lists its message and selects the signal's row.
 /// </summary>
 internal sealed class DbcTreeDockForm : DockContent
 {
     readonly TreeView tree = new TreeView { Dock = DockStyle.Fill, HideSelection = false };
 
-    internal DbcTreeDockForm(DBCFile f)
+    internal DbcTreeDockForm(DBCFile f, SignalListForm list)
     {
         Text = Path.GetFileName(f.SourceFile);
         CloseButtonVisible = false;
@@ -33,9 +33,6 @@ internal sealed class DbcTreeDockForm : DockContent
         }
         tree.AfterSelect += (sender, e) =>
         {
-            var list = DockPanel?.Contents.OfType<SignalListForm>().FirstOrDefault();
-            if (list == null)
-                return;
             var sig = e.Node.Tag as DBCFile.SignalType;
             var grp = e.Node.Tag as DBCFile.SignalGroupType;
             list.PopulateRows(e.Node.Tag as DBCFile.SourceType, sig?.Msg ?? e.Node.Tag as DBCFile.MsgType ?? (grp != null ? (DBCFile.MsgType)e.Node.Parent.Tag : null), grp);
@@ -45,8 +42,14 @@ internal sealed class DbcTreeDockForm : DockContent
         Controls.Add(tree);
     }
 
-    internal void SelectSignalNode(DBCFile.SignalType sig)
+    /// <summary>
+    /// Selects the signal's node; false, selecting nothing, if the signal is not in this file.
+    /// </summary>
+    internal bool SelectSignalNode(DBCFile.SignalType sig)
     {
-        tree.SelectedNode = tree.Nodes.Cast<TreeNode>().SelectMany(s => s.Nodes.Cast<TreeNode>()).SelectMany(m => m.Nodes.Cast<TreeNode>()).FirstOrDefault(n => n.Tag == sig);
+        var node = tree.Nodes.Cast<TreeNode>().SelectMany(s => s.Nodes.Cast<TreeNode>()).SelectMany(m => m.Nodes.Cast<TreeNode>()).FirstOrDefault(n => n.Tag == sig);
+        if (node != null)
+            tree.SelectedNode = node;
+        return node != null;
     }
 }

@@ -192,7 +192,7 @@ sealed partial class SignalListForm : DockContent
         // Returning true stops Ctrl+Shift+Space from reaching the grid.
         if (keyData == (Keys.Shift | Keys.Space | Keys.Control))
         {
-            restoreToolStripMenuItem_Click(mShowSignalProps, EventArgs.Empty);
+            mShowSignalProps_Click(mShowSignalProps, EventArgs.Empty);
             return true;
         }
 
@@ -490,9 +490,8 @@ sealed partial class SignalListForm : DockContent
             foreach (WeifenLuo.WinFormsUI.Docking.IDockContent il in DockPanel.Contents)
             {
                 DbcTreeDockForm dlg = il as DbcTreeDockForm;
-                if (dlg != null)
+                if (dlg != null && dlg.SelectSignalNode(sig))
                 {
-                    dlg.SelectSignalNode(sig);
                     break;
                 }
             }
@@ -578,7 +577,7 @@ sealed partial class SignalListForm : DockContent
         this.refreshToolStripMenuItem.Name = "refreshToolStripMenuItem";
         this.refreshToolStripMenuItem.Size = new System.Drawing.Size(184, 22);
         this.refreshToolStripMenuItem.Text = "Restore original width";
-        this.refreshToolStripMenuItem.Click += new System.EventHandler(this.mShowSignalProps_Click);
+        this.refreshToolStripMenuItem.Click += new System.EventHandler(this.restoreToolStripMenuItem_Click);
         // 
         // mShowSignalProps
         // 
@@ -587,7 +586,7 @@ sealed partial class SignalListForm : DockContent
         this.mShowSignalProps.Size = new System.Drawing.Size(184, 22);
         this.mShowSignalProps.Text = "Show signal propeties";
         this.mShowSignalProps.ToolTipText = "Show signal propeties";
-        this.mShowSignalProps.Click += new System.EventHandler(this.restoreToolStripMenuItem_Click);
+        this.mShowSignalProps.Click += new System.EventHandler(this.mShowSignalProps_Click);
         // 
         // splitter
         // 

@@ -96,13 +96,13 @@ namespace ASAP2Demo
 
 		/// <summary>
 		/// AssemblyName is set equal to userName. NativeDLL stays null and the CAN FD flag stays
-		/// false.
+		/// false. The serial configuration starts on the first protocol the dialog offers.
 		/// </summary>
 		internal CANProviderConfiguration(string userName, string typeName)
 		{
 			this.UserName = this.AssemblyName = userName;
 			this.TypeName = typeName;
-			this.Configuration = new CANConfiguration(null, true, 200, 0);
+			this.Configuration = new CANConfiguration(null, true, 200, (int)bravelia.Comm.CAN.ELM327.ELM327Protocols.ISO15765_500k_11Bit);
 		}
 
 		/// <summary>
@@ -152,7 +152,7 @@ namespace ASAP2Demo
 			{
 				item = File.Exists(IMEActiaCAN.BasePath);
 			}
-			else if (lower == "ema.dll")
+			else if (lower == "bravelia.comm.can.elm327")
 			{
 				item = Extensions.getAvailableCOMPorts(false).Count > 0;
 			}

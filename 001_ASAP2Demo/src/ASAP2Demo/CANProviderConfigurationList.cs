@@ -15,7 +15,7 @@ namespace ASAP2Demo
 		/// <summary>
 		/// The arguments are user name, assembly name, native DLL, type name, simulator allowed and
 		/// CAN FD support. The entries are shared instances, so changing one changes it for every
-		/// user of Defaults. The two-argument entry sets up an ETAS-style bus configuration
+		/// user of Defaults. The two-argument entry (ELM327) sets up a serial-port configuration
 		/// instead.
 		/// </summary>
 		public static readonly IList<CANProviderConfiguration> Defaults = new List<CANProviderConfiguration>() {
@@ -23,7 +23,7 @@ namespace ASAP2Demo
 			new CANProviderConfiguration(Resources.strCANDescAdvantech, "ACISNPort", "AdxPcm", "bravelia.Comm.CAN.ACI_SN1000.ACISNPort", false),
 			new CANProviderConfiguration(Resources.strCANDescEbEl, "EBELCAN", "emacan", "bravelia.Comm.CAN.EBELCAN.EBELCAN", false),
 			new CANProviderConfiguration(Resources.strCANDescESD, "c101_64", Strings.strDllESD_CAN, "bravelia.Comm.CAN.ESD_CAN.ESD_CAN", true, true),
-			new CANProviderConfiguration(Resources.strCANDescELM327, "EMA.dll"),
+			new CANProviderConfiguration(Resources.strCANDescELM327, "bravelia.Comm.CAN.ELM327.ELM327CAN") { AssemblyName = "bravelia.Comm.CAN.ELM327" },
 			new CANProviderConfiguration(Resources.strCANDescETAS, "vxlapi64", "vxlapi", "bravelia.Comm.CAN.ETAS.ETASCAN", false, true),
 			new CANProviderConfiguration(Resources.strCANDescIMEActia, Strings.strDllIMEActia, string.Empty, "bravelia.Comm.CAN.IMEActia.IMEActiaCAN", false),
 			new CANProviderConfiguration(Resources.strCANDescIntrepid, "bravelia.Comm.Intrepid", "icsneo40", "bravelia.Comm.CAN.Intrepid.IntrepidCAN", false, true),

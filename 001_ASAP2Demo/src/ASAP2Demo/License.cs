@@ -142,7 +142,7 @@ namespace ASAP2Demo
         {
             // Only the top level of the Windows system directory is searched for NativeDLL plus
             // ".dll"; a driver placed anywhere else counts as not installed.
-            var result = Environment.SystemDirectory.Length > 0 && System.IO.Directory.GetFiles(Environment.SystemDirectory, NativeDLL + ".dll", System.IO.SearchOption.TopDirectoryOnly).Length > 0;
+            var result = AssemblyName.ToLower() == "simulator" || Environment.SystemDirectory.Length > 0 && System.IO.Directory.GetFiles(Environment.SystemDirectory, NativeDLL + ".dll", System.IO.SearchOption.TopDirectoryOnly).Length > 0;
             mLogger.Info(UserName + ": Provider with Type: " + TypeName + " is" + (result ? string.Empty : " NOT") + " installed.");
             return result;
         }

@@ -55,7 +55,8 @@ namespace ASAP2Demo
 
         /// <summary>
         /// Shows a DBC file as its tree, signal list and property grid; the signal values follow
-        /// the frames of the activated CAN providers, the list refreshing twice a second.
+        /// the frames of the activated CAN providers, the list refreshing twice a second. The DBC
+        /// files share one property grid (each list shows its signal in the first one).
         /// </summary>
         internal void openDBCFile(string path)
         {
@@ -71,17 +72,19 @@ namespace ASAP2Demo
             providers.ForEach(p => p.registerClient(onFrame));
             var timer = new Timer { Interval = 500 };
             timer.Tick += list.RefreshValues;
-            var tree = new DbcTreeDockForm(dbc);
-            var properties = new PropertyGridDockForm();
+            var tree = new DbcTreeDockForm(dbc, list);
+            var properties = dockPanel.Contents.OfType<PropertyGridDockForm>().FirstOrDefault();
+            if (properties == null)
+                (properties = new PropertyGridDockForm()).Show(dockPanel, DockState.DockRight);
             list.FormClosed += (sender, e) =>
             {
                 timer.Dispose();
                 providers.ForEach(p => p.unregisterClient(onFrame));
                 tree.Close();
-                properties.Close();
+                if (!dockPanel.Contents.OfType<SignalListForm>().Any(l => l != list))
+                    properties.Close();
             };
             tree.Show(dockPanel, DockState.DockLeft);
-            properties.Show(dockPanel, DockState.DockRight);
             list.Show(dockPanel, DockState.Document);
             timer.Start();
         }

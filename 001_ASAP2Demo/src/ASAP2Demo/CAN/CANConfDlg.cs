@@ -167,11 +167,10 @@ namespace ASAP2Demo.CAN
             cbCANBaud.BeginUpdate();
             cbCANBaud.Items.Clear();
             var arr = new List<string>(EnumDescConverter.GetDescriptions<ELM327Protocols>());
-            // Keeps original entries 6–9 and 14 onward. After the first removal the old index 10
-            // sits at 4, so the second call drops old 10–13. The description list needs at least
-            // 14 entries.
-            arr.RemoveRange(0, 6);
-            arr.RemoveRange(4, 4);
+            // Keeps the four CAN protocols (ISO 15765, entries 7-10 after NONE and the protocols
+            // 0-5); the second call drops the three after them.
+            arr.RemoveRange(0, 7);
+            arr.RemoveRange(4, 3);
             cbCANBaud.Items.AddRange(arr.ToArray());
             cbCANBaud.SelectedItem = EnumDescConverter.GetDescription((ELM327Protocols)Configuration.Configuration.ELM327Protocol);
             cbCANBaud.EndUpdate();
@@ -201,7 +200,7 @@ namespace ASAP2Demo.CAN
             {
                 tlpMain.SuspendLayout();
 
-                if (Configuration.AssemblyName.ToLower() == "elm327")
+                if (Configuration.AssemblyName.ToLower() == "bravelia.comm.can.elm327")
                 {
                     // ELM327
                     UpdateELM327Port();
@@ -230,7 +229,7 @@ namespace ASAP2Demo.CAN
                 btnConfFD.Visible = chkFDISO.Visible = false;
                 switch (Configuration.AssemblyName.ToLower())
                 {
-                    case "vector":
+                    case "bravelia.comm.vector":
                         lbHardware.Visible = cbHardware.Visible = true;
                         {
                             var arr2 = new List<string>(EnumDescConverter.GetDescriptions<HWType>());
@@ -243,20 +242,20 @@ namespace ASAP2Demo.CAN
                         }
                         btnConfFD.Visible = chkFDISO.Visible = true;
                         break;
-                    case "peak":
+                    case "peakcan":
                         lbHardware.Visible = cbHardware.Visible = true;
                         cbHardware.Items.AddRange(EnumDescConverter.GetDescriptions<PeakHWType>());
                         cbHardware.SelectedItem = EnumDescConverter.GetDescription((PeakHWType)Configuration.Configuration.HardwareType);
                         btnConfFD.Visible = chkFDISO.Visible = true;
                         break;
-                    case "kvaser":
+                    case "bravelia.comm.kvaser":
                     case "socketcan":
                         btnConfFD.Visible = chkFDISO.Visible = true;
                         break;
                     case "simulator":
                         cbPort.Items.Add("Sim");
                         break;
-                    case "etas":
+                    case "vxlapi64":
                         lbHardware.Visible = cbHardware.Visible = true;
                         lbPort.Visible = cbPort.Visible = false;
                         Cursor.Current = Cursors.WaitCursor;
@@ -309,7 +308,7 @@ namespace ASAP2Demo.CAN
             // Values are written back only for the OK button.
             if ((ButtonsType)btn.Tag == ButtonsType.OK)
             {
-                if (Configuration.AssemblyName.ToLower() == "elm327")
+                if (Configuration.AssemblyName.ToLower() == "bravelia.comm.can.elm327")
                 {
                     Configuration.Configuration.COMPort = cbPort.SelectedItem as string;
                     Configuration.Configuration.ELM327Protocol = (int)EnumDescConverter.GetValue<ELM327Protocols>((string)cbCANBaud.SelectedItem);
@@ -331,13 +330,13 @@ namespace ASAP2Demo.CAN
                 Configuration.Configuration.FDBitRateConfig = chkFDISO.Checked ? brconf : null;
                 switch (Configuration.AssemblyName.ToLower())
                 {
-                    case "vector":
+                    case "bravelia.comm.vector":
                         Configuration.Configuration.HardwareType = (int)EnumDescConverter.GetValue<HWType>((string)cbHardware.SelectedItem);
                         break;
-                    case "peak":
+                    case "peakcan":
                         Configuration.Configuration.HardwareType = (int)EnumDescConverter.GetValue<PeakHWType>((string)cbHardware.SelectedItem);
                         break;
-                    case "etas":
+                    case "vxlapi64":
                         Configuration.Configuration.BusId = cbHardware.SelectedItem as string;
                         break;
                 }
@@ -403,7 +402,7 @@ namespace ASAP2Demo.CAN
             {
                 switch (cur.AssemblyName.ToLower())
                 {
-                    case "etas":
+                    case "vxlapi64":
                     case "simulator":
                         labCANinfo.Text = String.Format(Res.strCANSwitchProcDesc, Application.ProductName);
                         labCANinfo.Links.Clear();

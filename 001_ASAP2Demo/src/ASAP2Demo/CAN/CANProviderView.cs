@@ -98,7 +98,7 @@ namespace ASAP2Demo.CAN
                 if (bitrateFd != null)
                 {
                     str = String.Format(
-                        "[toc]Mbit/s / [tod]Mbit/s",
+                        "{0}Mbit/s / {1}Mbit/s",
                         bitrateFd.Nominal.Brp / 1e6,
                         bitrateFd.Data.Brp / 1e6
                     );
@@ -106,7 +106,7 @@ namespace ASAP2Demo.CAN
                 else if (item.Configuration.BaudrateFD != 0)
                 {
                     str = String.Format(
-                        "[toc]Mbit/s / [tod]Mbit/s",
+                        "{0}Mbit/s / {1}Mbit/s",
                         (uint)item.Configuration.Baudrate / 1e6,
                         (uint)item.Configuration.BaudrateFD / 1e6
                     );
