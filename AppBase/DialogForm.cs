@@ -118,7 +118,7 @@ namespace AppBase
                 {
                     if ((value & type) == 0)
                         continue;
-                    var btn = new Button { Text = type.ToString(), Tag = type, AutoSize = true, MinimumSize = new Size(75, 23), UseVisualStyleBackColor = true, Enabled = !disabledButtons };
+                    var btn = new Button { Text = type.ToString(), Tag = type, AutoSize = true, MinimumSize = new Size(75, 23), UseVisualStyleBackColor = true };
                     switch (type)
                     {
                         case ButtonsType.OK: btn.DialogResult = DialogResult.OK; AcceptButton = btn; break;
@@ -126,6 +126,7 @@ namespace AppBase
                         case ButtonsType.Close: btn.DialogResult = DialogResult.Cancel; CancelButton = btn; break;
                         case ButtonsType.Abort: btn.DialogResult = DialogResult.Abort; break;
                     }
+                    btn.Enabled = !disabledButtons || btn.DialogResult != DialogResult.None;
                     btn.Click += onButtonClick;
                     buttons[type] = btn;
                     ((leftButtonTypes & type) != 0 ? footerLeftPanel : footerPanel).Controls.Add(btn);
@@ -159,7 +160,8 @@ namespace AppBase
         }
 
         /// <summary>
-        /// True disables all footer buttons, false enables them.
+        /// True disables the footer buttons that don't close the dialog (Apply, Save, ...), false
+        /// enables them; OK, Cancel, Close and Abort stay enabled.
         /// </summary>
         public bool DisabledButtons
         {
@@ -168,7 +170,7 @@ namespace AppBase
             {
                 disabledButtons = value;
                 foreach (var b in buttons.Values)
-                    b.Enabled = !value;
+                    b.Enabled = !value || b.DialogResult != DialogResult.None;
             }
         }
 

@@ -76,7 +76,7 @@ namespace Tests
 
         /// <summary>
         /// PRM Flash's edit button: the editor opens on the PRM file with its text, and its Save
-        /// button (Apply) waits for an edit.
+        /// button (Apply) waits for an edit, while OK (which reloads the script) and Cancel can be pressed.
         /// </summary>
         [Fact]
         public void PrmEditorOpensOnAPrmFileAndAnEditEnablesSave()
@@ -94,7 +94,7 @@ namespace Tests
                         var editor = dlg.Controls.Find("tbEditor", true).OfType<FastColoredTextBoxNS.FastColoredTextBox>().Single();
                         var save = dlg.getButton(DialogForm.ButtonsType.Apply);
                         text = editor.Text;
-                        before = save.Enabled;
+                        before = save.Enabled || !dlg.getButton(DialogForm.ButtonsType.OK).Enabled || !dlg.getButton(DialogForm.ButtonsType.Cancel).Enabled;
                         editor.AppendText("UDS_DIAGNOSTIC_SESSION_CONTROL(3)\n");
                         after = save.Enabled && save.Text == "&Save";
                     }

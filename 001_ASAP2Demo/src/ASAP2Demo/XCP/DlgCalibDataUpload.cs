@@ -45,7 +45,7 @@ namespace ASAP2Demo.XCP
                 return;
             }
             // The dialog stays open while reading; the task closes it on success.
-            DisabledButtons = true;
+            SetButtonState(ButtonsType.Cancel, false);
             cbDataFile.Enabled = false;
             MemorySegmentList segments = module.createInitialMemorySegments(true);
             downloadTask = Task.Factory.StartNew(() =>
@@ -70,7 +70,7 @@ namespace ASAP2Demo.XCP
                     SetError(Resources.strFailedToReqUpld, ex.Message);
                     BeginInvoke(new Action(() =>
                     {
-                        DisabledButtons = false;
+                        SetButtonState(ButtonsType.Cancel, true);
                         cbDataFile.Enabled = true;
                     }));
                 }
