@@ -22,14 +22,15 @@ namespace AppBase
         }
 
         /// <summary>
-        /// The descriptions of all values of T in declaration order.
+        /// The descriptions of all values of T in the order of Enum.GetValues (by value; negative
+        /// values last, as the callers that drop entries by index expect).
         /// </summary>
         public static string[] GetDescriptions<T>()
         {
-            var fields = typeof(T).GetFields(BindingFlags.Public | BindingFlags.Static);
-            var result = new string[fields.Length];
-            for (int i = 0; i < fields.Length; i++)
-                result[i] = GetDescription((T)fields[i].GetValue(null));
+            var values = Enum.GetValues(typeof(T));
+            var result = new string[values.Length];
+            for (int i = 0; i < values.Length; i++)
+                result[i] = GetDescription((T)values.GetValue(i));
             return result;
         }
 

@@ -167,10 +167,11 @@ namespace ASAP2Demo.CAN
             cbCANBaud.BeginUpdate();
             cbCANBaud.Items.Clear();
             var arr = new List<string>(EnumDescConverter.GetDescriptions<ELM327Protocols>());
-            // Keeps the four CAN protocols (ISO 15765, entries 7-10 after NONE and the protocols
-            // 0-5); the second call drops the three after them.
-            arr.RemoveRange(0, 7);
-            arr.RemoveRange(4, 3);
+            // Keeps original entries 6–9 and 14 onward. After the first removal the old index 10
+            // sits at 4, so the second call drops old 10–13. The description list needs at least
+            // 14 entries.
+            arr.RemoveRange(0, 6);
+            arr.RemoveRange(4, 4);
             cbCANBaud.Items.AddRange(arr.ToArray());
             cbCANBaud.SelectedItem = EnumDescConverter.GetDescription((ELM327Protocols)Configuration.Configuration.ELM327Protocol);
             cbCANBaud.EndUpdate();
