@@ -107,8 +107,12 @@ namespace FastColoredTextBoxNS
 			if (textStyle == null || regex == null)
 				return;
 			int offset = startIndex;
-			foreach (Match m in regex.Matches(Text))
-				tb.applyStyle(offset + m.Index, m.Length, textStyle);
+			var matches = regex.Matches(Text);
+			tb.styleRanges(() =>
+			{
+				foreach (Match m in matches)
+					tb.applyStyle(offset + m.Index, m.Length, textStyle);
+			});
 		}
 
 		public void SetFoldingMarkers(string startFoldingPattern, string finishFoldingPattern)
@@ -166,7 +170,9 @@ namespace FastColoredTextBoxNS
 			mDelayedTextChanged.Tick += (s, e) =>
 			{
 				mDelayedTextChanged.Stop();
-				OnTextChangedDelayed(Range);
+				// Formatting made before the box has its window is lost: OnHandleCreated starts the timer again.
+				if (IsHandleCreated)
+					OnTextChangedDelayed(Range);
 			};
 			mDelayedEvents.Tick += (s, e) =>
 			{
@@ -259,6 +265,12 @@ namespace FastColoredTextBoxNS
 			mDelayedTextChanged.Start();
 		}
 
+		protected override void OnHandleCreated(EventArgs e)
+		{
+			base.OnHandleCreated(e);
+			mDelayedTextChanged.Start();
+		}
+
 		protected override void OnVScroll(EventArgs e)
 		{
 			base.OnVScroll(e);
@@ -273,6 +285,9 @@ namespace FastColoredTextBoxNS
 
 		void checkVisibleRange()
 		{
+			// Styling selects text, which scrolls the box; only the user's scrolling of a shown box counts.
+			if (mUpdating > 0 || !IsHandleCreated)
+				return;
 			int first = VisibleRange.Start.iLine;
 			if (first == mLastFirstVisibleLine)
 				return;
@@ -297,23 +312,32 @@ namespace FastColoredTextBoxNS
 		/// <summary>Sets all text back to the box's own colours and font; the styles are applied again by SetStyle.</summary>
 		public void ClearStylesBuffer()
 		{
-			styleRange(0, TextLength, () =>
+			styleRanges(() =>
 			{
-				SelectionColor = ForeColor;
-				SelectionFont = Font;
+				if (select(0, TextLength))
+				{
+					SelectionColor = ForeColor;
+					SelectionFont = Font;
+				}
 			});
 		}
 
+		/// <summary>Styles the text between start and start + length; called within styleRanges.</summary>
 		internal void applyStyle(int start, int length, TextStyle style)
 		{
-			styleRange(start, length, () =>
-			{
-				if (style.ForeBrush is SolidBrush fore)
-					SelectionColor = fore.Color;
-				if (style.BackgroundBrush is SolidBrush back)
-					SelectionBackColor = back.Color;
+			// Selecting scrolls to the caret a line at a time: a match out of sight is brought to the top,
+			// so the matches that follow on that page need no scrolling.
+			Point at = GetPositionFromCharIndex(start);
+			if (at.Y < 0 || at.Y > ClientSize.Height - 2 * Font.Height)
+				showAtTop(start);
+			if (!select(start, length))
+				return;
+			if (style.ForeBrush is SolidBrush fore)
+				SelectionColor = fore.Color;
+			if (style.BackgroundBrush is SolidBrush back)
+				SelectionBackColor = back.Color;
+			if (style.FontStyle != Font.Style)
 				SelectionFont = new Font(Font, style.FontStyle);
-			});
 		}
 
 		internal Brush getLineBrush(int iLine) => mLineBrushes.TryGetValue(iLine, out var brush) ? brush : null;
@@ -333,7 +357,11 @@ namespace FastColoredTextBoxNS
 					(color.R * color.A + BackColor.R * (255 - color.A)) / 255,
 					(color.G * color.A + BackColor.G * (255 - color.A)) / 255,
 					(color.B * color.A + BackColor.B * (255 - color.A)) / 255);
-			styleRange(start, end - start, () => SelectionBackColor = color);
+			styleRanges(() =>
+			{
+				if (select(start, end - start))
+					SelectionBackColor = color;
+			});
 		}
 
 		internal void setFoldingMarkers(int fromLine, int toLine, string startPattern, string finishPattern)
@@ -363,23 +391,43 @@ namespace FastColoredTextBoxNS
 			return index < 0 ? TextLength : Math.Min(TextLength, index + place.iChar);
 		}
 
-		/// <summary>Runs a selection-based formatting change without moving the user's selection or raising text events.</summary>
-		void styleRange(int start, int length, Action apply)
+		bool select(int start, int length)
 		{
 			if (length <= 0)
-				return;
+				return false;
+			Select(start, length);
+			return true;
+		}
+
+		/// <summary>
+		/// Runs selection-based formatting changes without raising text or scroll events, then gives back the
+		/// user's selection and first visible line (the view is kept over a selection that is out of sight).
+		/// </summary>
+		internal void styleRanges(Action apply)
+		{
 			int selStart = SelectionStart, selLength = SelectionLength;
+			int top = GetCharIndexFromPosition(new Point(1, 1));
 			BeginUpdate();
 			try
 			{
-				Select(start, length);
 				apply();
 			}
 			finally
 			{
+				showAtTop(top);
 				Select(selStart, selLength);
+				if (GetLineFromCharIndex(GetCharIndexFromPosition(new Point(1, 1))) != GetLineFromCharIndex(top))
+					showAtTop(top);
 				EndUpdate();
+				Invalidate();
 			}
+		}
+
+		/// <summary>Scrolls the character to the first visible line: selecting scrolls just far enough to show the caret.</summary>
+		void showAtTop(int index)
+		{
+			Select(TextLength, 0);
+			Select(index, 0);
 		}
 
 		public void OpenBindingFile(string fileName, Encoding encoding)

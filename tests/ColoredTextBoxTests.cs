@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.IO;
 using System.Text;
@@ -55,6 +56,58 @@ namespace Tests
             Assert.Equal(Color.Green.ToArgb(), str.ToArgb());
             Assert.True(highlighted);
             Assert.Equal("  /begin MODULE M \"module\"\n  /end MODULE\n", rangeText);
+        }
+
+        /// <summary>
+        /// The text tab's editor, loaded before it is shown as the A2L view does, colours a file taller
+        /// than itself once and then stays idle: a colour set afterwards by hand is not coloured over.
+        /// </summary>
+        [Fact]
+        public void A2LTextIsColouredOnceAndThenLeftIdle()
+        {
+            string file = Path.GetTempFileName();
+            var text = new StringBuilder("/begin PROJECT P \"project\"\n");
+            for (int i = 0; i < 60; i++)
+                text.Append($"  /begin MEASUREMENT m{i} \"value\" UBYTE NO_COMPU_METHOD 0 0 0 255 /end MEASUREMENT\n");
+            File.WriteAllText(file, text.Append("/end PROJECT\n").ToString());
+            Color last = Color.Empty, marked = Color.Empty;
+            var thread = new Thread(() =>
+            {
+                using (var form = new Form { ClientSize = new Size(400, 150) })
+                {
+                    var box = new ColoredTextBox { Dock = DockStyle.Fill };
+                    box.OpenFile(file, Encoding.UTF8);
+                    form.Controls.Add(box);
+                    form.Show();
+                    void pump(int ms)
+                    {
+                        for (var until = DateTime.Now.AddMilliseconds(ms); DateTime.Now < until; Thread.Sleep(10))
+                            Application.DoEvents();
+                    }
+                    Color colorAt(int index)
+                    {
+                        box.Select(index, 1);
+                        return box.SelectionColor;
+                    }
+                    pump(3000);
+                    box.BeginUpdate();
+                    box.Select(0, 6);
+                    box.SelectionColor = Color.Orange;
+                    box.EndUpdate();
+                    pump(1500);
+                    box.BeginUpdate();
+                    last = colorAt(box.Text.LastIndexOf("/begin"));
+                    marked = colorAt(0);
+                    box.EndUpdate();
+                }
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            thread.Join();
+            File.Delete(file);
+
+            Assert.Equal(Color.Magenta.ToArgb(), last.ToArgb());
+            Assert.Equal(Color.Orange.ToArgb(), marked.ToArgb());
         }
     }
 }
