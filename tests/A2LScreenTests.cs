@@ -1,9 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
+using ASAP2Demo;
 using bravelia.ASAP2;
+using bravelia.ASAP2.Values;
+using bravelia.Helpers;
 using Xunit;
 
 namespace Tests
@@ -28,6 +33,52 @@ namespace Tests
                 Assert.All(found, n => Assert.StartsWith("n", n.Name, StringComparison.OrdinalIgnoreCase));
                 Assert.DoesNotContain(found, n => n.Type == A2LType.COMPU_METHOD || n.Type == A2LType.UNIT);
                 Assert.Equal(found.Count, ((DataGridView)form.Controls.Find("dataGridView", true)[0]).RowCount);
+            }
+        }
+
+        static IEnumerable<Control> controls(Control parent)
+            => parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(controls(c)));
+
+        /// <summary>
+        /// An A2L file opened with its S-record file: its ASCII characteristic (NO_COMPU_METHOD)
+        /// shows its text in the calibration view's editor, and a text confirmed there with Enter is
+        /// written to the data file.
+        /// </summary>
+        [Fact]
+        public void AsciiCharacteristicIsShownAndWrittenByTheCalibrationView()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "asciiscreen" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            foreach (string name in new[] { "test.a2l", "test_part.a2l" })
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "A2L", name), Path.Combine(dir, name));
+            // "Hello ECU" at txtName's address
+            File.WriteAllLines(Path.Combine(dir, "test.s19"), new[] { "S3158001020048656C6C6F204543550000000000000076", "S705800000007A" });
+            var settings = ASAP2Demo.Properties.Settings.Default;
+            bool ask = settings.AskToConnectToECU;
+            settings.AskToConnectToECU = false;
+            try
+            {
+                using (var main = new MainView())
+                {
+                    main.Show();
+                    A2LView view = main.projectOpen(Path.Combine(dir, "test.a2l"));
+                    CalibrationView calib = controls(view).OfType<CalibrationView>().Single();
+                    var txtName = (A2LCHARACTERISTIC)view.GetParser().Project.CharDict["txtName"];
+                    calib.SelectNode(txtName);
+                    var box = controls(calib).OfType<AppBase.ExTextBox>().Single(b => b.Parent.Parent is AsciiValueEditor);
+                    Assert.Equal("Hello ECU", box.Text);
+
+                    box.Text = "Bye";
+                    typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { new KeyPressEventArgs('\r') });
+                    IDataFile df = calib.GetDataFile();
+                    Assert.Equal("Bye", CharacteristicValue.createValue(df, txtName, ValueObjectFormat.Physical).Value);
+                    Assert.Contains(txtName, df.ChangedValues);
+                }
+            }
+            finally
+            {
+                settings.AskToConnectToECU = ask;
+                Directory.Delete(dir, true);
             }
         }
     }

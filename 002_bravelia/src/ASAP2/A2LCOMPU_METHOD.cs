@@ -15,9 +15,10 @@ namespace bravelia.ASAP2
     public partial class A2LCOMPU_METHOD : A2LNAMEDNODE
     {
         /// <summary>
-        /// The conversion used where an object names none (NO_COMPU_METHOD): identical, "%.15".
+        /// The conversion of an object that names none (NO_COMPU_METHOD): identical, with no format of its
+        /// own, so the object's format and decimals stay its own.
         /// </summary>
-        public static readonly A2LCOMPU_METHOD mDefaultCompuMethod = new A2LCOMPU_METHOD("NO_COMPU_METHOD \"\" IDENTICAL \"%.15\" \"\"");
+        public static readonly A2LCOMPU_METHOD mDefaultCompuMethod = new A2LCOMPU_METHOD("NO_COMPU_METHOD \"\" IDENTICAL \"\" \"\"");
 
         /// <summary>
         /// Matches a display format: "%" length "." decimals (e.g. "%8.3").

@@ -107,7 +107,7 @@ namespace bravelia.ASAP2
             {
                 A2LCOMPU_METHOD cm = null;
                 Project?.CompDict.TryGetValue(Conversion ?? string.Empty, out cm);
-                return cm;
+                return cm ?? (Conversion == "NO_COMPU_METHOD" ? A2LCOMPU_METHOD.mDefaultCompuMethod : null);
             }
         }
 
@@ -577,7 +577,7 @@ namespace bravelia.ASAP2
             {
                 A2LCOMPU_METHOD cm = null;
                 Project?.CompDict.TryGetValue(Conversion ?? string.Empty, out cm);
-                return cm;
+                return cm ?? (Conversion == "NO_COMPU_METHOD" ? A2LCOMPU_METHOD.mDefaultCompuMethod : null);
             }
         }
 
