@@ -40,18 +40,15 @@ namespace Tests
             => parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(controls(c)));
 
         /// <summary>
-        /// An A2L file opened with its S-record file: its ASCII characteristic (NO_COMPU_METHOD)
-        /// shows its text in the calibration view's editor, and a text confirmed there with Enter is
-        /// written to the data file.
+        /// Opens test.a2l, with an S-record file holding "Hello ECU" at txtName's address, from a
+        /// main window, as File > Open... does (no connection asked for).
         /// </summary>
-        [Fact]
-        public void AsciiCharacteristicIsShownAndWrittenByTheCalibrationView()
+        static void withOpenFile(Action<A2LView> test)
         {
-            string dir = Path.Combine(Path.GetTempPath(), "asciiscreen" + Guid.NewGuid().ToString("N"));
+            string dir = Path.Combine(Path.GetTempPath(), "a2lscreen" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             foreach (string name in new[] { "test.a2l", "test_part.a2l" })
                 File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "A2L", name), Path.Combine(dir, name));
-            // "Hello ECU" at txtName's address
             File.WriteAllLines(Path.Combine(dir, "test.s19"), new[] { "S3158001020048656C6C6F204543550000000000000076", "S705800000007A" });
             var settings = ASAP2Demo.Properties.Settings.Default;
             bool ask = settings.AskToConnectToECU;
@@ -61,18 +58,7 @@ namespace Tests
                 using (var main = new MainView())
                 {
                     main.Show();
-                    A2LView view = main.projectOpen(Path.Combine(dir, "test.a2l"));
-                    CalibrationView calib = controls(view).OfType<CalibrationView>().Single();
-                    var txtName = (A2LCHARACTERISTIC)view.GetParser().Project.CharDict["txtName"];
-                    calib.SelectNode(txtName);
-                    var box = controls(calib).OfType<AppBase.ExTextBox>().Single(b => b.Parent.Parent is AsciiValueEditor);
-                    Assert.Equal("Hello ECU", box.Text);
-
-                    box.Text = "Bye";
-                    typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { new KeyPressEventArgs('\r') });
-                    IDataFile df = calib.GetDataFile();
-                    Assert.Equal("Bye", CharacteristicValue.createValue(df, txtName, ValueObjectFormat.Physical).Value);
-                    Assert.Contains(txtName, df.ChangedValues);
+                    test(main.projectOpen(Path.Combine(dir, "test.a2l")));
                 }
             }
             finally
@@ -80,6 +66,52 @@ namespace Tests
                 settings.AskToConnectToECU = ask;
                 Directory.Delete(dir, true);
             }
+        }
+
+        /// <summary>
+        /// The ASCII characteristic (NO_COMPU_METHOD) shows its text in the calibration view's
+        /// editor, and a text confirmed there with Enter is written to the data file.
+        /// </summary>
+        [Fact]
+        public void AsciiCharacteristicIsShownAndWrittenByTheCalibrationView()
+        {
+            withOpenFile(view =>
+            {
+                CalibrationView calib = controls(view).OfType<CalibrationView>().Single();
+                var txtName = (A2LCHARACTERISTIC)view.GetParser().Project.CharDict["txtName"];
+                calib.SelectNode(txtName);
+                var box = controls(calib).OfType<AppBase.ExTextBox>().Single(b => b.Parent.Parent is AsciiValueEditor);
+                Assert.Equal("Hello ECU", box.Text);
+
+                box.Text = "Bye";
+                typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { new KeyPressEventArgs('\r') });
+                IDataFile df = calib.GetDataFile();
+                Assert.Equal("Bye", CharacteristicValue.createValue(df, txtName, ValueObjectFormat.Physical).Value);
+                Assert.Contains(txtName, df.ChangedValues);
+            });
+        }
+
+        /// <summary>
+        /// The compu method dialog opens on a LINEAR method with its name, type and coefficients in
+        /// their rows, the coefficients open to editing and the table not.
+        /// </summary>
+        [Fact]
+        public void CompuMethodDialogOpensOnTheMethodsFields()
+        {
+            withOpenFile(view =>
+            {
+                using (var dlg = new CompuMethodDlg(view, view.GetParser().Project.CompDict["CM_Linear"], null))
+                {
+                    dlg.Show();
+                    var table = controls(dlg).OfType<TableLayoutPanel>().First();
+                    Assert.Equal("CM_Linear", table.GetControlFromPosition(1, 0).Text);
+                    Assert.Equal("LINEAR", table.GetControlFromPosition(1, 2).Text);
+                    Assert.Equal("0.5 10", table.GetControlFromPosition(1, 5).Text);
+                    Assert.True(table.GetControlFromPosition(1, 5).Enabled);
+                    Assert.False(table.GetControlFromPosition(1, 6).Enabled);
+                    Assert.True(controls(dlg).OfType<Button>().Single(b => b.Tag is AppBase.DialogForm.ButtonsType t && t == AppBase.DialogForm.ButtonsType.OK).Enabled);
+                }
+            });
         }
     }
 }

@@ -46,9 +46,10 @@ internal sealed class CompuMethodDlg : CreateAndEditBaseDlg
 
     private void Init()
     {
+        // The type first: the name's change handler reads it.
+        cbType.SelectedItem = CompuMethod.ConversionType.ToString();
         tbName.Text = CompuMethod.Name;
         tbDescription.Text = CompuMethod.Description;
-        cbType.SelectedItem = CompuMethod.ConversionType.ToString();
         cbFormat.Text = CompuMethod.Format;
         cbUnit.Text = CompuMethod.Unit;
         double[] coeffs = CompuMethod.ConversionType == CONVERSION_TYPE.LINEAR ? CompuMethod.CoeffsLinear : CompuMethod.Coeffs;

@@ -121,10 +121,12 @@ namespace ASAP2Demo.CreateAndEdit
         /// </summary>
         private protected void AddFieldTable ( TableLayoutPanel table, params (string, Control)[] fields )
         {
-            foreach ( var field in fields )
+            // Each row is set: Mono's ErrorProvider puts its icon window into the control's parent,
+            // where it would take a cell of the flow and shift the fields after it.
+            for ( int row = 0 ; row < fields.Length ; row++ )
             {
-                table.Controls.Add (new Label { Text = field.Item1, AutoSize = true, Anchor = AnchorStyles.Left }) ;
-                table.Controls.Add (field.Item2) ;
+                table.Controls.Add (new Label { Text = fields[row].Item1, AutoSize = true, Anchor = AnchorStyles.Left }, 0, row) ;
+                table.Controls.Add (fields[row].Item2, 1, row) ;
             }
             Controls.Add (table) ;
             Controls.SetChildIndex (table, 0) ;
