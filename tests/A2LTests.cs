@@ -207,8 +207,8 @@ namespace Tests
         }
 
         /// <summary>
-        /// The tree written as A2L, and as XML inside an .a2lz, reads back to the same tree; the
-        /// optimized A2L drops what nothing names.
+        /// The tree written as A2L, as XML for an .xml name, and as XML inside an .a2lz, reads back
+        /// to the same tree; the optimized A2L drops what nothing names.
         /// </summary>
         [Fact]
         public void WrittenFilesReadBackToSameTree()
@@ -222,6 +222,14 @@ namespace Tests
                 {
                     Assert.Empty(mMessages.Where(m => m.Type != MessageType.Info));
                     assertSameTree(parser.Project, again.Project);
+                }
+
+                string xmlFile = Path.Combine(mDir, "out.xml");
+                Assert.True(parser.write(xmlFile, WriterSortMode.None, false, false, true));
+                using (var xml = new A2LParser())
+                {
+                    Assert.True(xml.readFromXML(xmlFile));
+                    assertSameTree(parser.Project, xml.Project);
                 }
 
                 string a2lz = Path.Combine(mDir, "out.a2lz");

@@ -21,9 +21,10 @@ namespace bravelia.ASAP2
         private const string WriterVersion = "1 71";
 
         /// <summary>
-        /// Writes the project as A2L text. sortMode orders the module's objects; optimize leaves
-        /// out conversions, tables, record layouts and units no object names (names compared
-        /// ignoring case with caseInsensitive); useOriginalVersion keeps the file's ASAP2_VERSION.
+        /// Writes the project as A2L text, or as XML (writeToXML) for an .xml name. sortMode orders
+        /// the module's objects; optimize leaves out conversions, tables, record layouts and units
+        /// no object names (names compared ignoring case with caseInsensitive); useOriginalVersion
+        /// keeps the file's ASAP2_VERSION.
         /// </summary>
         public bool write(string fileName, WriterSortMode sortMode, bool optimize, bool caseInsensitive, bool useOriginalVersion)
         {
@@ -31,6 +32,12 @@ namespace bravelia.ASAP2
                 return false;
             try
             {
+                if (string.Equals(Path.GetExtension(fileName), ".xml", StringComparison.OrdinalIgnoreCase))
+                {
+                    using (var stream = File.Create(fileName))
+                        writeToXML(stream, sortMode, optimize, caseInsensitive);
+                    return true;
+                }
                 Encoding encoding = mEncoding ?? Encoding.Default;
                 using (var writer = new StreamWriter(fileName, false, encoding is UTF8Encoding ? new UTF8Encoding(false) : encoding))
                     write(writer, sortMode, optimize, caseInsensitive, useOriginalVersion);
