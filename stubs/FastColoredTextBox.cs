@@ -268,6 +268,7 @@ namespace FastColoredTextBoxNS
 		protected override void OnHandleCreated(EventArgs e)
 		{
 			base.OnHandleCreated(e);
+			mDelayedTextChanged.Stop();
 			mDelayedTextChanged.Start();
 		}
 
