@@ -1,9 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
+using ASAP2Demo;
 using bravelia.ASAP2;
+using bravelia.ASAP2.Values;
+using bravelia.Helpers;
 using Xunit;
 
 namespace Tests
@@ -29,6 +34,87 @@ namespace Tests
                 Assert.DoesNotContain(found, n => n.Type == A2LType.COMPU_METHOD || n.Type == A2LType.UNIT);
                 Assert.Equal(found.Count, ((DataGridView)form.Controls.Find("dataGridView", true)[0]).RowCount);
             }
+        }
+
+        static IEnumerable<Control> controls(Control parent)
+            => parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(controls(c)));
+
+        /// <summary>
+        /// Opens test.a2l, with an S-record file holding "Hello ECU" at txtName's address, from a
+        /// main window, as File > Open... does (no connection asked for, the system code page).
+        /// </summary>
+        static void withOpenFile(Action<A2LView> test)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "a2lscreen" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            foreach (string name in new[] { "test.a2l", "test_part.a2l" })
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "A2L", name), Path.Combine(dir, name));
+            File.WriteAllLines(Path.Combine(dir, "test.s19"), new[] { "S3158001020048656C6C6F204543550000000000000076", "S705800000007A" });
+            var settings = ASAP2Demo.Properties.Settings.Default;
+            bool ask = settings.AskToConnectToECU;
+            string encoding = settings.A2LEncoding;
+            settings.AskToConnectToECU = false;
+            settings.A2LEncoding = Encoding.ASCII.HeaderName;
+            try
+            {
+                using (var main = new MainView())
+                {
+                    main.Show();
+                    test(main.projectOpen(Path.Combine(dir, "test.a2l")));
+                }
+            }
+            finally
+            {
+                settings.AskToConnectToECU = ask;
+                settings.A2LEncoding = encoding;
+                Directory.Delete(dir, true);
+            }
+        }
+
+        /// <summary>
+        /// The ASCII characteristic (NO_COMPU_METHOD) shows its text in the calibration view's
+        /// editor, and a text confirmed there with Enter is written to the data file.
+        /// </summary>
+        [Fact]
+        public void AsciiCharacteristicIsShownAndWrittenByTheCalibrationView()
+        {
+            withOpenFile(view =>
+            {
+                CalibrationView calib = controls(view).OfType<CalibrationView>().Single();
+                var txtName = (A2LCHARACTERISTIC)view.GetParser().Project.CharDict["txtName"];
+                calib.SelectNode(txtName);
+                var box = controls(calib).OfType<AppBase.ExTextBox>().Single(b => b.Parent.Parent is AsciiValueEditor);
+                Assert.Equal("Hello ECU", box.Text);
+
+                box.Text = "Bye";
+                typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { new KeyPressEventArgs('\r') });
+                IDataFile df = calib.GetDataFile();
+                Assert.Equal("Bye", CharacteristicValue.createValue(df, txtName, ValueObjectFormat.Physical).Value);
+                Assert.Contains(txtName, df.ChangedValues);
+            });
+        }
+
+        /// <summary>
+        /// The compu method dialog opens on a LINEAR method with its name, type and coefficients in
+        /// their rows, the coefficients open to editing and the table not.
+        /// </summary>
+        [Fact]
+        public void CompuMethodDialogOpensOnTheMethodsFields()
+        {
+            withOpenFile(view =>
+            {
+                using (var dlg = new CompuMethodDlg(view, view.GetParser().Project.CompDict["CM_Linear"], null))
+                {
+                    dlg.Show();
+                    var table = controls(dlg).OfType<TableLayoutPanel>().First();
+                    Assert.Equal("CM_Linear", table.GetControlFromPosition(1, 0).Text);
+                    Assert.Equal("LINEAR", table.GetControlFromPosition(1, 2).Text);
+                    Assert.Equal("0.5 10", table.GetControlFromPosition(1, 5).Text);
+                    Assert.True(table.GetControlFromPosition(1, 5).Enabled);
+                    Assert.False(table.GetControlFromPosition(1, 6).Enabled);
+                    Assert.True(controls(dlg).OfType<Button>().Single(b => b.Tag is AppBase.DialogForm.ButtonsType t && t == AppBase.DialogForm.ButtonsType.OK).Enabled);
+                }
+            });
         }
     }
 }
