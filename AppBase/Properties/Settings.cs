@@ -11,6 +11,17 @@ namespace AppBase.Properties
 
         public static Settings Default => defaultInstance;
 
+        /// <summary>
+        /// Mono's settings provider writes a setting that still holds its default (or was never
+        /// read) as empty: each value is set to itself first, so that it is written as it stands.
+        /// </summary>
+        public override void Save()
+        {
+            foreach (SettingsPropertyValue value in PropertyValues)
+                value.PropertyValue = value.PropertyValue;
+            base.Save();
+        }
+
         [UserScopedSetting, DefaultSettingValue("")]
         public string OptionsActiveNode
         {

@@ -14,6 +14,17 @@ namespace bravelia.VaMEditor.Properties
         public static Settings Default => defaultInstance;
 
         /// <summary>
+        /// Mono's settings provider writes a setting that still holds its default (or was never
+        /// read) as empty: each value is set to itself first, so that it is written as it stands.
+        /// </summary>
+        public override void Save()
+        {
+            foreach (SettingsPropertyValue value in PropertyValues)
+                value.PropertyValue = value.PropertyValue;
+            base.Save();
+        }
+
+        /// <summary>
         /// Shows a node's description as a tool tip.
         /// </summary>
         [UserScopedSetting, DefaultSettingValue("True")]

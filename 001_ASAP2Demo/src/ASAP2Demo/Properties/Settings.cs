@@ -25,6 +25,17 @@ namespace ASAP2Demo.Properties
 			set { base[getPropertyName(propertyName)] = value; }
 		}
 
+		/// <summary>
+		/// Mono's settings provider writes a setting that still holds its default (or was never
+		/// read) as empty: each value is set to itself first, so that it is written as it stands.
+		/// </summary>
+		public override void Save()
+		{
+			foreach (SettingsPropertyValue value in PropertyValues)
+				value.PropertyValue = value.PropertyValue;
+			base.Save();
+		}
+
 		private string getPropertyName(string key)
 		{
 			if (mPropertyNames == null)

@@ -10,6 +10,17 @@ namespace bravelia.ASAP2.Properties
         public static Settings Default { get; } = (Settings)Synchronized(new Settings());
 
         /// <summary>
+        /// Mono's settings provider writes a setting that still holds its default (or was never
+        /// read) as empty: each value is set to itself first, so that it is written as it stands.
+        /// </summary>
+        public override void Save()
+        {
+            foreach (SettingsPropertyValue value in PropertyValues)
+                value.PropertyValue = value.PropertyValue;
+            base.Save();
+        }
+
+        /// <summary>
         /// CCP: translate data file addresses to the page addresses of the TP_BLOB.
         /// </summary>
         [UserScopedSetting, DefaultSettingValue("True")]
