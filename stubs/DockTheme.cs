@@ -95,6 +95,23 @@ namespace Stubs
 
             protected override int MeasureHeight() => Font.Height + 8;
 
+            // A middle click closes its tab on the release. Closed on the press (as the base
+            // does), the last document takes its pane and this strip away under the held button;
+            // Mono then drops the release and keeps the middle button down, so no later click is
+            // a plain left click and menus and tool bars stop reacting.
+            protected override void OnMouseDown(MouseEventArgs e)
+            {
+                if (e.Button != MouseButtons.Middle)
+                    base.OnMouseDown(e);
+            }
+
+            protected override void OnMouseUp(MouseEventArgs e)
+            {
+                base.OnMouseUp(e);
+                if (e.Button == MouseButtons.Middle)
+                    TryCloseTab(HitTest());
+            }
+
             protected override void EnsureTabVisible(IDockContent content) { }
 
             protected override int HitTest(Point point)

@@ -1583,7 +1583,7 @@ sealed partial class CalibrationView : UserControl, IDataProviderCtrl
     void EnableMDFRecord()
     {
         // Only the active dock document records, and only with a master.
-        if (!this.getParent<DockContent>().IsActivated || Project.Master is null)
+        if (AppState.GetMainView().getActView() != m_BaseView || Project.Master is null)
             return;
 
         m_MeasureRecorder = new MDFWriter(Settings.Default.MDFRecAuthor, Settings.Default.MDFRecOrganization, Settings.Default.MDFRecProject,

@@ -36,9 +36,14 @@ namespace ASAP2Demo
             Activated += (sender, args) => getActView()?.CheckReloadOnChange();
         }
 
+        /// <summary>
+        /// The project view shown in the documents' pane. Under Mono the dock panel tracks no
+        /// focus, so its ActiveDocument follows neither a new view nor a click on a tab, while
+        /// the pane's ActiveContent does.
+        /// </summary>
         internal A2LView getActView()
         {
-            return dockPanel.ActiveDocument as A2LView;
+            return dockPanel.ActiveDocumentPane?.ActiveContent as A2LView;
         }
 
         internal List<A2LView> getViews()

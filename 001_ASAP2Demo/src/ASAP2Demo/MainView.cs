@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using AppBase;
 using WeifenLuo.WinFormsUI.Docking;
@@ -20,6 +21,8 @@ namespace ASAP2Demo
         private ToolStripMenuItem logMenuItem;
         private ToolStrip toolStrip;
         private ToolStripButton btnLog;
+        private ToolStripButton btnMeasure;
+        private ToolStripButton btnRecord;
         private StatusStrip statusStrip;
         private ToolStripStatusLabel StBarText;
         private ToolStripProgressBar StBarProgress;
@@ -36,6 +39,19 @@ namespace ASAP2Demo
             Text = Application.ProductName;
             logDock = new LogDockContent();
             logDock.VisibleChanged += (sender, e) => logMenuItem.Checked = btnLog.Checked = logDock.Visible;
+            btnMeasure.Checked = Properties.Settings.Default.OnlineMeasuring;
+            btnRecord.Checked = Properties.Settings.Default.OnlineRecording;
+            Properties.Settings.Default.PropertyChanged += OnSettingChanged;
+        }
+
+        /// <summary>
+        /// The measuring and recording buttons show their settings, which the calibration views
+        /// follow (and set back themselves).
+        /// </summary>
+        private void OnSettingChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            btnMeasure.Checked = Properties.Settings.Default.OnlineMeasuring;
+            btnRecord.Checked = Properties.Settings.Default.OnlineRecording;
         }
 
         protected override void OnLoad(EventArgs e)
@@ -44,8 +60,28 @@ namespace ASAP2Demo
             logDock.Show(dockPanel, DockState.DockBottom);
         }
 
+        /// <summary>
+        /// The documents close first, each asking about its unsaved data as when its tab closes
+        /// it; one that stays open keeps the main window open.
+        /// </summary>
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            foreach (var document in dockPanel.Documents.ToArray())
+            {
+                document.DockHandler.Close();
+                if (!document.DockHandler.Form.IsDisposed)
+                {
+                    e.Cancel = true;
+                    break;
+                }
+            }
+            base.OnFormClosing(e);
+        }
+
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
+            Properties.Settings.Default.PropertyChanged -= OnSettingChanged;
+            Application.Idle -= OnIdleAfterBusy;
             Properties.Settings.Default.Save();
             bravelia.ASAP2.Properties.Settings.Default.Save();
             bravelia.VaMEditor.Properties.Settings.Default.Save();
@@ -65,13 +101,19 @@ namespace ASAP2Demo
         partial void addDiagMenu();
 
         /// <summary>
-        /// Shows a text in the status bar, with a running progress bar while busy.
+        /// Shows a text in the status bar, with a running progress bar while busy. The callers
+        /// work on the UI thread and only set the busy state: it ends once the thread is idle.
         /// </summary>
         internal void privateStatusProgress(string text, bool busy)
         {
             StBarText.Text = text;
             StBarProgress.Visible = busy;
+            Application.Idle -= OnIdleAfterBusy;
+            if (busy)
+                Application.Idle += OnIdleAfterBusy;
         }
+
+        private void OnIdleAfterBusy(object sender, EventArgs e) => privateStatusProgress(string.Empty, false);
 
         /// <summary>
         /// Writes a message to the application log.
@@ -124,6 +166,8 @@ namespace ASAP2Demo
             this.logMenuItem = new ToolStripMenuItem();
             this.toolStrip = new ToolStrip();
             this.btnLog = new ToolStripButton();
+            this.btnMeasure = new ToolStripButton();
+            this.btnRecord = new ToolStripButton();
             this.statusStrip = new StatusStrip();
             this.StBarText = new ToolStripStatusLabel();
             this.StBarProgress = new ToolStripProgressBar();
@@ -154,11 +198,17 @@ namespace ASAP2Demo
             // 
             // toolStrip
             // 
-            this.toolStrip.Items.Add(this.btnLog);
+            this.toolStrip.Items.AddRange(new ToolStripItem[] { this.btnLog, this.btnMeasure, this.btnRecord });
             this.toolStrip.Name = "toolStrip";
             this.btnLog.Image = Properties.Resources.Annotation;
             this.btnLog.ToolTipText = "Log";
             this.btnLog.Click += OnToggleLog;
+            this.btnMeasure.Image = AppBase.Properties.Resources.online;
+            this.btnMeasure.ToolTipText = "Measure";
+            this.btnMeasure.Click += (sender, e) => Properties.Settings.Default.OnlineMeasuring = !Properties.Settings.Default.OnlineMeasuring;
+            this.btnRecord.Image = AppBase.Properties.Resources.RecordHS;
+            this.btnRecord.ToolTipText = "Record";
+            this.btnRecord.Click += (sender, e) => Properties.Settings.Default.OnlineRecording = !Properties.Settings.Default.OnlineRecording;
             // 
             // statusStrip
             // 
