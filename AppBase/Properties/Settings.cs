@@ -80,6 +80,16 @@ namespace AppBase.Properties
             set => this[nameof(MRUDeleteFiles)] = value;
         }
 
+        /// <summary>
+        /// The recently used files, most recent first.
+        /// </summary>
+        [UserScopedSetting]
+        public System.Collections.Specialized.StringCollection MRUFiles
+        {
+            get => (System.Collections.Specialized.StringCollection)this[nameof(MRUFiles)];
+            set => this[nameof(MRUFiles)] = value;
+        }
+
         [UserScopedSetting, DefaultSettingValue("21")]
         public int FTPPort
         {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using AppBase;
 using bravelia.ASAP2;
@@ -20,8 +21,8 @@ namespace ASAP2Demo
         private readonly List<ToolStripMenuItem> mruItems = new List<ToolStripMenuItem>();
 
         /// <summary>
-        /// Adds File > Open (A2L), the tool bar's save button and reloads changed files when the
-        /// window is activated.
+        /// Adds File > Open (A2L) with the recently used files kept in the settings, the tool
+        /// bar's save button and reloads changed files when the window is activated.
         /// </summary>
         protected override void OnHandleCreated(EventArgs e)
         {
@@ -34,6 +35,8 @@ namespace ASAP2Demo
             btnSave.Click += (sender, args) => getActView()?.ExportXml(btnSave.ToolTipText);
             toolStrip.Items.Insert(0, btnSave);
             Activated += (sender, args) => getActView()?.CheckReloadOnChange();
+            var recent = AppBase.Properties.Settings.Default.MRUFiles?.Cast<string>().Reverse().ToList();
+            recent?.FindAll(path => File.Exists(path) || !AppBase.Properties.Settings.Default.MRUDeleteFiles).ForEach(addMRUFile);
         }
 
         /// <summary>
@@ -78,7 +81,7 @@ namespace ASAP2Demo
             {
                 if (!view.LoadFile(path))
                 {
-                    showError(path);
+                    showError(string.Format("{0}: {1}", path, view.GetParseLog().ToString().TrimEnd()));
                     view.Dispose();
                     return null;
                 }

@@ -82,6 +82,8 @@ namespace ASAP2Demo
         {
             Properties.Settings.Default.PropertyChanged -= OnSettingChanged;
             Application.Idle -= OnIdleAfterBusy;
+            AppBase.Properties.Settings.Default.MRUFiles = new System.Collections.Specialized.StringCollection();
+            AppBase.Properties.Settings.Default.MRUFiles.AddRange(mruItems.Select(item => (string)item.Tag).ToArray());
             Properties.Settings.Default.Save();
             bravelia.ASAP2.Properties.Settings.Default.Save();
             bravelia.VaMEditor.Properties.Settings.Default.Save();

@@ -1,0 +1,128 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using ASAP2Demo;
+using ASAP2Demo.Properties;
+using bravelia.ASAP2;
+using bravelia.ASAP2.Values;
+using bravelia.ASAP2.XCP;
+using bravelia.MDF;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The main window as the program starts it (its entry point on a UI thread of its own).
+    /// </summary>
+    public class MainViewTests
+    {
+        static string dataPath(string name) => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Simulator", name);
+
+        static void waitFor(Func<bool> condition, int seconds, string what)
+        {
+            var until = DateTime.Now.AddSeconds(seconds);
+            while (!condition())
+            {
+                Assert.True(DateTime.Now < until, what);
+                Thread.Sleep(100);
+            }
+        }
+
+        static System.Collections.Generic.IEnumerable<Control> Descend(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(Descend(x)));
+
+        static T onUI<T>(Control control, Func<T> f) => (T)control.Invoke(f);
+
+        /// <summary>
+        /// The main window's record switch records the channels that the open calibration view
+        /// measures from the ECU simulator (XCP on UDP) into an MDF file, until the licence stops
+        /// the recording after 10 s and switches it off.
+        /// </summary>
+        [Fact]
+        public void RecordSwitchWritesTheMeasuredChannelsUntilTheLicenceStopsIt()
+        {
+            // A folder and port of its own, so other simulator runs don't answer.
+            string dir = Path.Combine(Path.GetTempPath(), "record-" + Process.GetCurrentProcess().Id);
+            Directory.CreateDirectory(dir);
+            string a2l = Path.Combine(dir, "rec.a2l");
+            File.WriteAllText(a2l, File.ReadAllText(dataPath("sim.a2l")).Replace("15556", "15733"));
+            File.Copy(dataPath("sim.hex"), Path.Combine(dir, "rec.hex"), true);
+            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ECUSimulator.exe");
+            var sim = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" UDP:15733 \"" + a2l + "\" \"" + Path.Combine(dir, "rec.hex") + "\"") { UseShellExecute = false });
+            var s = Settings.Default;
+            var kept = Tuple.Create(s.AskToConnectToECU, s.OnlineMeasuring, s.RecFramesFilePath, s.MDFRecAskToOpen, s.MDFRecAskInit, s.MDFRecAppendTimestamp);
+            // No connection choice (the master is made as the XCP tab makes it) and no question
+            // after saving.
+            s.AskToConnectToECU = false;
+            s.OnlineMeasuring = true;
+            s.RecFramesFilePath = dir;
+            s.MDFRecAskToOpen = false;
+            s.MDFRecAskInit = 2;
+            s.MDFRecAppendTimestamp = false;
+            MainView main = null;
+            var ui = new Thread(() => typeof(MainView).Assembly.EntryPoint.Invoke(null, null));
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
+            try
+            {
+                // InvokeRequired: the window's handle was made on the UI thread (IsHandleCreated turns true
+                // a moment earlier).
+                waitFor(() => (main = AppState.GetMainView()) != null && main.InvokeRequired && onUI(main, () => main.Visible), 60, "the main window was not shown");
+                var calibration = onUI(main, () =>
+                {
+                    var view = main.projectOpen(a2l);
+                    var page = view.Controls.Find("tcA2L", true).OfType<TabControl>().Single().TabPages.OfType<DataFileTabPage>().Single();
+                    ((TabControl)page.Parent).SelectedTab = page;
+                    var project = view.GetParser().Project;
+                    var udp = project.getNode<A2LMODULE>(false).getXCPInterfaces().OfType<A2LXCP_ON_UDP_IP>().First();
+                    udp.getSettings(out var pl, out _, out _, out var daq, out _);
+                    ((ProjectTag)project.Tag).createXCPMaster(udp, pl, daq, null, null, null, null);
+                    return (CalibrationView)page.Controls[0];
+                });
+                var tag = calibration.Project;
+                var grid = onUI(main, () => Descend(calibration).OfType<AppBase.VirtualDataGridView>().Single());
+                waitFor(() => tag.Master.Connected && onUI(main, () => grid.Rows.GetFirstRow(DataGridViewElementStates.Displayed) >= 0), 30, "the master did not connect");
+                // What the XCP tab does once connected: DAQ for the rows shown.
+                main.Invoke(new Action(() => calibration.ConfigureMeasurements(true)));
+                waitFor(() => tag.Master.DAQs.Count > 0, 10, "no DAQ list was configured");
+
+                var record = onUI(main, () => main.Controls.OfType<ToolStrip>().SelectMany(t => t.Items.OfType<ToolStripButton>()).Single(b => b.ToolTipText == "Record"));
+                main.Invoke(new Action(record.PerformClick));
+                var recording = Stopwatch.StartNew();
+                Assert.True(s.OnlineRecording, "the switch did not switch recording on");
+                string mf4 = Path.Combine(dir, "rec.mf4");
+                waitFor(() => File.Exists(mf4), 30, "no recording was written");
+                Assert.InRange(recording.Elapsed.TotalSeconds, 10, 15);
+                // The licence's notice is a message box over the main window.
+                waitFor(() => onUI(main, () =>
+                {
+                    var notice = Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.Modal);
+                    notice?.Close();
+                    return notice != null;
+                }), 10, "the licence gave no notice");
+                // The timer tick that showed it runs on once the box is gone.
+                Thread.Sleep(1000);
+                Assert.False(onUI(main, () => record.Checked));
+                using (var reader = new MDFReader(mf4))
+                {
+                    foreach (var name in new[] { "nEngine", "tOil" })
+                        Assert.True(reader.OpenChannels.Single(c => c.Name == name).CGBlock.RecordCount > 10);
+                }
+            }
+            finally
+            {
+                main?.Invoke(new Action(main.Close));
+                ui.Join(30000);
+                (s.AskToConnectToECU, s.OnlineMeasuring, s.RecFramesFilePath, s.MDFRecAskToOpen, s.MDFRecAskInit, s.MDFRecAppendTimestamp) = kept;
+                s.OnlineRecording = false;
+                s.Save();
+                if (!sim.HasExited)
+                    sim.Kill();
+                sim.Dispose();
+                Directory.Delete(dir, true);
+            }
+        }
+    }
+}
