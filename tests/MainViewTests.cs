@@ -124,5 +124,82 @@ namespace Tests
                 Directory.Delete(dir, true);
             }
         }
+
+        /// <summary>
+        /// The tool bar's Save and the symbol viewer take the project view shown: a new project's
+        /// view, then the one whose tab is clicked (the pane's active content; Mono's dock panel
+        /// tracks no focus, so its ActiveDocument follows neither).
+        /// </summary>
+        [Fact]
+        public void TheDocumentShownIsTheOneActedOn()
+        {
+            bool ask = Settings.Default.AskToConnectToECU;
+            Settings.Default.AskToConnectToECU = false;
+            try
+            {
+                using (var main = new MainView())
+                {
+                    main.Show();
+                    var first = main.projectOpen(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "A2L", "test.a2l"));
+                    main.newProjectButton.PerformClick();
+                    var created = main.getViews().Single(v => v != first);
+                    Assert.Same(created, main.getActView());
+                    first.Pane.ActiveContent = first;
+                    Assert.Same(first, main.getActView());
+                    main.Close();
+                }
+            }
+            finally
+            {
+                Settings.Default.AskToConnectToECU = ask;
+            }
+        }
+
+        /// <summary>
+        /// Closing the main window closes its documents first, each asking as when its tab
+        /// closes it: one that stays open keeps the main window open. A broken A2L file logs
+        /// the parser's errors; the files opened are offered again after a restart.
+        /// </summary>
+        [Fact]
+        public void ClosingAsksTheDocumentsAndKeepsTheRecentFiles()
+        {
+            bool ask = Settings.Default.AskToConnectToECU;
+            Settings.Default.AskToConnectToECU = false;
+            string a2l = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "A2L", "test.a2l");
+            string broken = Path.Combine(Path.GetTempPath(), "broken-" + Process.GetCurrentProcess().Id + ".a2l");
+            File.WriteAllText(broken, File.ReadAllText(a2l).Replace("/end MODULE", string.Empty));
+            try
+            {
+                using (var main = new MainView())
+                {
+                    main.Show();
+                    Assert.Null(main.projectOpen(broken));
+                    var log = Descend(main).OfType<AppBase.LogCtrl>().Single(l => l.Items.Count > 0);
+                    Assert.Contains("MODULE", ((AppBase.LogCtrl.LogEntry)log.Items[0].Tag).Message);
+
+                    var view = main.projectOpen(a2l);
+                    bool keep = true;
+                    view.FormClosing += (sender, e) => e.Cancel = keep;
+                    main.Close();
+                    Assert.False(main.IsDisposed);
+                    Assert.False(view.IsDisposed);
+                    keep = false;
+                    main.Close();
+                    Assert.True(view.IsDisposed);
+                }
+                using (var main = new MainView())
+                {
+                    main.Show();
+                    var file = main.Controls.OfType<MenuStrip>().Single().Items.OfType<ToolStripMenuItem>().First();
+                    Assert.Contains(file.DropDownItems.OfType<ToolStripMenuItem>(), i => (string)i.Tag == a2l);
+                    main.Close();
+                }
+            }
+            finally
+            {
+                Settings.Default.AskToConnectToECU = ask;
+                File.Delete(broken);
+            }
+        }
     }
 }
