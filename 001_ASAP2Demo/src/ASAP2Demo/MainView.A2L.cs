@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using AppBase;
 using bravelia.ASAP2;
@@ -20,8 +21,8 @@ namespace ASAP2Demo
         private readonly List<ToolStripMenuItem> mruItems = new List<ToolStripMenuItem>();
 
         /// <summary>
-        /// Adds File > Open (A2L), the tool bar's save button and reloads changed files when the
-        /// window is activated.
+        /// Adds File > Open (A2L) with the recently used files kept in the settings, the tool
+        /// bar's save button and reloads changed files when the window is activated.
         /// </summary>
         protected override void OnHandleCreated(EventArgs e)
         {
@@ -34,11 +35,18 @@ namespace ASAP2Demo
             btnSave.Click += (sender, args) => getActView()?.ExportXml(btnSave.ToolTipText);
             toolStrip.Items.Insert(0, btnSave);
             Activated += (sender, args) => getActView()?.CheckReloadOnChange();
+            var recent = AppBase.Properties.Settings.Default.MRUFiles?.Cast<string>().Reverse().ToList();
+            recent?.FindAll(path => File.Exists(path) || !AppBase.Properties.Settings.Default.MRUDeleteFiles).ForEach(addMRUFile);
         }
 
+        /// <summary>
+        /// The project view shown in the documents' pane. Under Mono the dock panel tracks no
+        /// focus, so its ActiveDocument follows neither a new view nor a click on a tab, while
+        /// the pane's ActiveContent does.
+        /// </summary>
         internal A2LView getActView()
         {
-            return dockPanel.ActiveDocument as A2LView;
+            return dockPanel.ActiveDocumentPane?.ActiveContent as A2LView;
         }
 
         internal List<A2LView> getViews()
@@ -73,7 +81,7 @@ namespace ASAP2Demo
             {
                 if (!view.LoadFile(path))
                 {
-                    showError(path);
+                    showError(string.Format("{0}: {1}", path, view.GetParseLog().ToString().TrimEnd()));
                     view.Dispose();
                     return null;
                 }
