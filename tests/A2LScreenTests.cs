@@ -41,7 +41,7 @@ namespace Tests
 
         /// <summary>
         /// Opens test.a2l, with an S-record file holding "Hello ECU" at txtName's address, from a
-        /// main window, as File > Open... does (no connection asked for, the system code page).
+        /// main window, as File > Open... does (no connection asked for).
         /// </summary>
         static void withOpenFile(Action<A2LView> test)
         {
@@ -52,9 +52,7 @@ namespace Tests
             File.WriteAllLines(Path.Combine(dir, "test.s19"), new[] { "S3158001020048656C6C6F204543550000000000000076", "S705800000007A" });
             var settings = ASAP2Demo.Properties.Settings.Default;
             bool ask = settings.AskToConnectToECU;
-            string encoding = settings.A2LEncoding;
             settings.AskToConnectToECU = false;
-            settings.A2LEncoding = Encoding.ASCII.HeaderName;
             try
             {
                 using (var main = new MainView())
@@ -66,7 +64,6 @@ namespace Tests
             finally
             {
                 settings.AskToConnectToECU = ask;
-                settings.A2LEncoding = encoding;
                 Directory.Delete(dir, true);
             }
         }
