@@ -28,23 +28,6 @@ namespace Tests
         }
 
         /// <summary>
-        /// Runs the action on a thread of its own for the dialogs, as the program's UI thread.
-        /// </summary>
-        private static void onUiThread(Action action)
-        {
-            Exception error = null;
-            var ui = new Thread(() =>
-            {
-                try { action(); }
-                catch (Exception e) { error = e; }
-            });
-            ui.SetApartmentState(ApartmentState.STA);
-            ui.Start();
-            ui.Join();
-            Assert.Null(error);
-        }
-
-        /// <summary>
         /// A new CAN interface as the user makes it: the provider "Simulator" and port "Ch 8" chosen
         /// in the CAN configuration dialog, OK, then activated as the CAN interfaces view does;
         /// its frames reach a node on the channel wired to it (channel 6 with 7).
@@ -52,7 +35,7 @@ namespace Tests
         [Fact]
         public void ConfigurationDialogSetsUpTheSimulatorWhoseFramesReachTheWiredChannel()
         {
-            onUiThread(() =>
+            UiThread.run(() =>
             {
                 CANProviderConfiguration cp;
                 using (var dlg = new CANConfDlg())
@@ -100,7 +83,7 @@ namespace Tests
                 {
                     for (int i = 0; i < 50 && !File.Exists(port); i++)
                         Thread.Sleep(100);
-                    onUiThread(() =>
+                    UiThread.run(() =>
                     {
                         CANProviderConfiguration cp;
                         using (var dlg = new CANConfDlg())

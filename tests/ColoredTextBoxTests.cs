@@ -24,7 +24,7 @@ namespace Tests
             Color begin = Color.Empty, end = Color.Empty, str = Color.Empty;
             string rangeText = null;
             bool highlighted = false;
-            var thread = new Thread(() =>
+            UiThread.run(() =>
             {
                 using (var form = new Form())
                 {
@@ -46,9 +46,6 @@ namespace Tests
                     rangeText = box.GetRange(new Place(0, 1), new Place(0, 3)).Text;
                 }
             });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
             File.Delete(file);
 
             Assert.Equal(Color.Magenta.ToArgb(), begin.ToArgb());
@@ -71,7 +68,7 @@ namespace Tests
                 text.Append($"  /begin MEASUREMENT m{i} \"value\" UBYTE NO_COMPU_METHOD 0 0 0 255 /end MEASUREMENT\n");
             File.WriteAllText(file, text.Append("/end PROJECT\n").ToString());
             Color last = Color.Empty, marked = Color.Empty;
-            var thread = new Thread(() =>
+            UiThread.run(() =>
             {
                 using (var form = new Form { ClientSize = new Size(400, 150) })
                 {
@@ -101,9 +98,6 @@ namespace Tests
                     box.EndUpdate();
                 }
             });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
             File.Delete(file);
 
             Assert.Equal(Color.Magenta.ToArgb(), last.ToArgb());

@@ -84,26 +84,19 @@ namespace Tests
             string path = Path.GetTempFileName(), text = null;
             File.WriteAllText(path, "UDSB_INIT_COMMUNICATION()\n");
             bool before = true, after = false;
-            var ui = new Thread(() =>
+            UiThread.run(() =>
             {
-                try
+                using (var dlg = new PrmEditDlg(path, bravelia.Diagnose.PRM.PRMFile.open(path).GetCommands()))
                 {
-                    using (var dlg = new PrmEditDlg(path, bravelia.Diagnose.PRM.PRMFile.open(path).GetCommands()))
-                    {
-                        dlg.Show();
-                        var editor = dlg.Controls.Find("tbEditor", true).OfType<FastColoredTextBoxNS.FastColoredTextBox>().Single();
-                        var save = dlg.getButton(DialogForm.ButtonsType.Apply);
-                        text = editor.Text;
-                        before = save.Enabled || !dlg.getButton(DialogForm.ButtonsType.OK).Enabled || !dlg.getButton(DialogForm.ButtonsType.Cancel).Enabled;
-                        editor.AppendText("UDS_DIAGNOSTIC_SESSION_CONTROL(3)\n");
-                        after = save.Enabled && save.Text == "&Save";
-                    }
+                    dlg.Show();
+                    var editor = dlg.Controls.Find("tbEditor", true).OfType<FastColoredTextBoxNS.FastColoredTextBox>().Single();
+                    var save = dlg.getButton(DialogForm.ButtonsType.Apply);
+                    text = editor.Text;
+                    before = save.Enabled || !dlg.getButton(DialogForm.ButtonsType.OK).Enabled || !dlg.getButton(DialogForm.ButtonsType.Cancel).Enabled;
+                    editor.AppendText("UDS_DIAGNOSTIC_SESSION_CONTROL(3)\n");
+                    after = save.Enabled && save.Text == "&Save";
                 }
-                catch (Exception ex) { text = ex.Message; }
             });
-            ui.SetApartmentState(ApartmentState.STA);
-            ui.Start();
-            ui.Join();
             File.Delete(path);
             Assert.Equal("UDSB_INIT_COMMUNICATION()\n", text);
             Assert.False(before);
