@@ -285,6 +285,29 @@ namespace Tests
         }
 
         /// <summary>
+        /// A token that is not a number where the format has one is an error with its line under
+        /// strict parsing, which refuses the file, else a warning.
+        /// </summary>
+        [Fact]
+        public void NonNumbersInNumberParametersAreReported()
+        {
+            string path = Path.Combine(mDir, "sim.a2l");
+            File.WriteAllText(path, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Simulator", "sim.a2l"))
+                .Replace("UBYTE CM_Ident 0 0 0 255", "UBYTE CM_Ident @@@ garbage").Replace("RL_UWORD 0 CM_Ident", "RL_UWORD xyz CM_Ident"));
+            var strict = new A2LParser { StrictParsing = true };
+            strict.ParserMessage += (s, e) => mMessages.Add(e);
+            Assert.False(strict.parse(path, false));
+            Assert.Contains(mMessages, m => m.Type == MessageType.Error && m.Message.StartsWith("Line 63: MEASUREMENT tOil") && m.Message.Contains("'@@@'"));
+            Assert.Contains(mMessages, m => m.Type == MessageType.Error && m.Message.StartsWith("Line 66: CHARACTERISTIC kGain") && m.Message.Contains("'xyz'"));
+            mMessages.Clear();
+            using (A2LParser lenient = parse(path))
+            {
+                Assert.Equal(0, lenient.CountErrors);
+                Assert.Contains(mMessages, m => m.Type == MessageType.Warning && m.Message.Contains("'garbage'"));
+            }
+        }
+
+        /// <summary>
         /// Added, renamed and deleted nodes keep the dictionaries and the ModelChanged listeners
         /// up to date.
         /// </summary>

@@ -81,7 +81,8 @@ namespace ASAP2Demo
             {
                 if (!view.LoadFile(path))
                 {
-                    showError(string.Format("{0}: {1}", path, view.GetParseLog().ToString().TrimEnd()));
+                    foreach (string message in view.GetParseLog().ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries))
+                        showError(string.Format("{0}: {1}", path, message));
                     view.Dispose();
                     return null;
                 }

@@ -708,7 +708,7 @@ namespace ASAP2Demo
             saveFileDialog.Title = title;
             saveFileDialog.Filter = Properties.Resources.strA2LXMLFileFilter;
             saveFileDialog.DefaultExt = Path.GetExtension(a2lParser.FileName);
-            saveFileDialog.FilterIndex = saveFileDialog.DefaultExt.Equals(".xml", StringComparison.OrdinalIgnoreCase) ? 0 : 1;
+            saveFileDialog.FilterIndex = saveFileDialog.DefaultExt.Equals("xml", StringComparison.OrdinalIgnoreCase) ? 2 : 1;
             saveFileDialog.InitialDirectory = Path.GetDirectoryName(a2lParser.FileName);
             saveFileDialog.FileName = Path.GetFileNameWithoutExtension(a2lParser.FileName);
             if (DialogResult.OK != saveFileDialog.ShowDialog(this))

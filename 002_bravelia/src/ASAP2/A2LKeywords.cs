@@ -34,6 +34,26 @@ namespace bravelia.ASAP2
         }
 
         /// <summary>
+        /// The fixed parameters of each block that are numbers (addresses, sizes, limits).
+        /// </summary>
+        private static readonly Dictionary<string, int[]> NumberParameters = new Dictionary<string, int[]>
+        {
+            { "MEASUREMENT", new[] { 4, 5, 6, 7 } }, { "CHARACTERISTIC", new[] { 3, 5, 7, 8 } },
+            { "AXIS_PTS", new[] { 2, 5, 7, 8, 9 } }, { "AXIS_DESCR", new[] { 3, 4, 5 } },
+            { "MEMORY_SEGMENT", new[] { 5, 6, 7, 8, 9, 10, 11 } }, { "MEMORY_LAYOUT", new[] { 1, 2, 3, 4, 5, 6, 7 } },
+            { "INSTANCE", new[] { 3 } }, { "BLOB", new[] { 2, 3 } }, { "FRAME", new[] { 2, 3 } },
+            { "TYPEDEF_MEASUREMENT", new[] { 4, 5, 6, 7 } }, { "TYPEDEF_CHARACTERISTIC", new[] { 4, 6, 7 } },
+            { "TYPEDEF_AXIS", new[] { 4, 6, 7, 8 } }, { "TYPEDEF_STRUCTURE", new[] { 2 } }, { "TYPEDEF_BLOB", new[] { 2 } },
+            { "STRUCTURE_COMPONENT", new[] { 2 } },
+        };
+
+        internal static int[] getNumberParameters(string keyword)
+        {
+            int[] indexes;
+            return NumberParameters.TryGetValue(keyword, out indexes) ? indexes : new int[0];
+        }
+
+        /// <summary>
         /// The optional keywords of the standard blocks.
         /// </summary>
         internal static readonly HashSet<string> Std = new HashSet<string>(expand(
