@@ -61,13 +61,20 @@ namespace AppBase
                 return;
             }
             var entry = new LogEntry { TimeStamp = timeStamp, Level = level, Name = name, Message = message, Tag = tag };
-            var item = new ListViewItem(new[] { timeStamp.ToString("HH:mm:ss.fff"), level.ToString(), name ?? string.Empty, message })
+            // A row shows one line of text, so each line of the message has its own row; time,
+            // level and name stand on the first.
+            string[] lines = (message ?? string.Empty).TrimEnd().Split('\n');
+            for (int i = 0; i < lines.Length; i++)
             {
-                Tag = entry,
-                ForeColor = level == LogLevel.Error ? Color.Red : level == LogLevel.Warning ? Color.DarkOrange : level == LogLevel.Success ? Color.Green : ForeColor
-            };
-            Items.Add(item);
-            item.EnsureVisible();
+                var item = new ListViewItem(i == 0 ? new[] { timeStamp.ToString("HH:mm:ss.fff"), level.ToString(), name ?? string.Empty, lines[i].TrimEnd('\r') }
+                    : new[] { string.Empty, string.Empty, string.Empty, lines[i].TrimEnd('\r') })
+                {
+                    Tag = entry,
+                    ForeColor = level == LogLevel.Error ? Color.Red : level == LogLevel.Warning ? Color.DarkOrange : level == LogLevel.Success ? Color.Green : ForeColor
+                };
+                Items.Add(item);
+                item.EnsureVisible();
+            }
         }
     }
 }

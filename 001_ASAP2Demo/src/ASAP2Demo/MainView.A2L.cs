@@ -81,8 +81,7 @@ namespace ASAP2Demo
             {
                 if (!view.LoadFile(path))
                 {
-                    foreach (string message in view.GetParseLog().ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries))
-                        showError(string.Format("{0}: {1}", path, message));
+                    showError(string.Format("{0}: {1}", path, view.GetParseLog().ToString().TrimEnd()));
                     view.Dispose();
                     return null;
                 }
