@@ -171,6 +171,19 @@ namespace AppBase
         public const string PayPalLink = "PayPal";
 
         /// <summary>
+        /// The label's text; setting it, even to the same text, removes the links of the text before.
+        /// </summary>
+        public override string Text
+        {
+            get => base.Text;
+            set
+            {
+                Links.Clear();
+                base.Text = value;
+            }
+        }
+
+        /// <summary>
         /// Makes the first occurrence of linkText in the label a link whose Tag is target. Nothing
         /// happens when the text holds no such part.
         /// </summary>

@@ -3,6 +3,8 @@ using System.Linq;
 using System.Windows.Forms;
 using ASAP2Demo;
 using ASAP2Demo.Symbols;
+using AppBase;
+using bravelia.Symbols.ELF.DWARF;
 using Xunit;
 
 namespace Tests
@@ -45,6 +47,44 @@ namespace Tests
                 var map = viewer.Controls.OfType<AppBase.ExTabControl>().Single().TabPages[1];
                 Assert.Contains(map.Controls.OfType<ListView>().Single().Items.Cast<ListViewItem>(), i => i.Text == "g_point");
                 viewer.Close();
+            }
+        }
+
+        /// <summary>
+        /// In the DWARF structure tab each node chosen after the compile unit selected on load
+        /// shows its own attributes.
+        /// </summary>
+        [Fact]
+        public void DwarfStructureShowsEachChosenNode()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "symbolscreen");
+            Directory.CreateDirectory(dir);
+            var elf = SymbolsTests.Build(dir, "-gdwarf-4");
+            using (var main = new MainView())
+            {
+                main.Show();
+                main.newProjectButton_Click(main.newProjectButton, System.EventArgs.Empty);
+                main.openSymbolFile(elf);
+                var viewer = Application.OpenForms.OfType<SymbolViewerForm>().Single();
+                try
+                {
+                    var tabs = viewer.Controls.OfType<AppBase.ExTabControl>().Single();
+                    tabs.SelectedIndex = 4;
+                    var tree = tabs.TabPages[4].getChilds<AppBase.FastTree>().Single();
+                    var info = tabs.TabPages[4].getChilds<AppBase.ExLinkLabel>().Single();
+                    var cu = (AbbrevEntry)tree.SelectedNode;
+                    Assert.NotEmpty(info.Links.Cast<LinkLabel.Link>());
+                    tree.ExpandNode(cu);
+                    foreach (var node in cu.Childs.Take(2))
+                    {
+                        tree.SelectNode(node, true);
+                        Assert.Equal(string.Concat(node.Attributes.Select(a => a.Item2 + System.Environment.NewLine)), info.Text);
+                    }
+                }
+                finally
+                {
+                    viewer.Close();
+                }
             }
         }
     }
