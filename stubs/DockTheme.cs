@@ -95,6 +95,9 @@ namespace Stubs
 
             protected override int MeasureHeight() => Font.Height + 8;
 
+            /// <summary>Tabs added, removed or renamed, or another one active: drawn again.</summary>
+            protected override void OnRefreshChanges() => Invalidate();
+
             // A middle click closes its tab on the release. Closed on the press (as the base
             // does), the last document takes its pane and this strip away under the held button;
             // Mono then drops the release and keeps the middle button down, so no later click is
@@ -242,6 +245,8 @@ namespace Stubs
             }
 
             protected override int MeasureHeight() => Font.Height + 6;
+
+            protected override void OnRefreshChanges() => Invalidate();
 
             protected override void OnPaint(PaintEventArgs e)
             {
