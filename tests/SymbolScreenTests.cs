@@ -63,15 +63,15 @@ namespace Tests
             using (var main = new MainView())
             {
                 main.Show();
-                main.newProjectButton_Click(main.newProjectButton, System.EventArgs.Empty);
                 main.openSymbolFile(elf);
                 var viewer = Application.OpenForms.OfType<SymbolViewerForm>().Single();
                 try
                 {
-                    var tabs = viewer.Controls.OfType<AppBase.ExTabControl>().Single();
-                    tabs.SelectedIndex = 4;
-                    var tree = tabs.TabPages[4].getChilds<AppBase.FastTree>().Single();
-                    var info = tabs.TabPages[4].getChilds<AppBase.ExLinkLabel>().Single();
+                    var tabs = viewer.Controls.OfType<ExTabControl>().Single();
+                    var tab = tabs.TabPages.OfType<DWARFStructureTab>().Single();
+                    tabs.SelectedTab = tab;
+                    var tree = tab.getChilds<FastTree>().Single();
+                    var info = tab.getChilds<ExLinkLabel>().Single();
                     var cu = (AbbrevEntry)tree.SelectedNode;
                     Assert.NotEmpty(info.Links.Cast<LinkLabel.Link>());
                     tree.ExpandNode(cu);
