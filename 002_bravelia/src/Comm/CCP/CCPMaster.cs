@@ -426,9 +426,13 @@ namespace bravelia.Comm.CCP
             List<DAQList> lists;
             lock (DAQs)
                 lists = DAQs.ToList();
+            // After a stop the DAQ time counts from 0 again, so the samples of the last measurement go.
+            TimeBase.resetDAQTime();
             foreach (var list in lists)
             {
                 list.CycleData = null;
+                foreach (var odt in list.ODTs.Values)
+                    odt.ForEach(entry => entry.clear());
                 var mode = synchronous ? StartStopMode.SELECT : StartStopMode.START;
                 if (request(new CmdStartStop(0, mode, (byte)list.DAQNo, (byte)(list.ODTs.Count - 1), (byte)list.EventChannel, list.Prescaler), out _) != CmdResult.Acknowledge)
                     return false;

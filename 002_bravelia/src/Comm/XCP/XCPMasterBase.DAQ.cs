@@ -328,9 +328,13 @@ namespace bravelia.Comm.XCP
             lock (DAQs)
                 lists = DAQs.ToList();
             mTimestampValid = false;
+            // After a stop the DAQ time counts from 0 again, so the samples of the last measurement go.
+            TimeBase.resetDAQTime();
             foreach (var list in lists)
             {
                 list.CycleData = null;
+                foreach (var odt in list.ODTs.Values)
+                    odt.ForEach(entry => entry.clear());
                 if (request(build(new CmdSetDAQListMode(list.Timestamp ? DAQ_MODE_TIMESTAMP : (byte)0, list.DAQNo, list.EventChannel, list.Prescaler, list.Priority)), out _) != CmdResult.OK)
                     return false;
                 if (request(build(new CmdStartStopDAQList(synchronous ? StartStopMode.SELECT : StartStopMode.START, list.DAQNo)), out byte[] data) != CmdResult.OK)
