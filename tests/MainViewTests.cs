@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -9,6 +10,7 @@ using ASAP2Demo.Properties;
 using bravelia.ASAP2;
 using bravelia.ASAP2.Values;
 using bravelia.ASAP2.XCP;
+using bravelia.Helpers;
 using bravelia.MDF;
 using Xunit;
 
@@ -35,22 +37,22 @@ namespace Tests
 
         static T onUI<T>(Control control, Func<T> f) => (T)control.Invoke(f);
 
+        static ToolStripButton button(MainView main, string toolTip) => onUI(main, () => main.Controls.OfType<ToolStrip>().SelectMany(t => t.Items.OfType<ToolStripButton>()).Single(b => b.ToolTipText == toolTip));
+
         /// <summary>
-        /// The main window's record switch records the channels that the open calibration view
-        /// measures from the ECU simulator (XCP on UDP) into an MDF file, until the licence stops
-        /// the recording after 10 s and switches it off.
+        /// Runs test with the main window as the program starts it and the calibration view of a copy
+        /// of sim.a2l (in the folder it is given) measuring the rows it shows from the ECU simulator
+        /// (XCP on UDP, on a port of its own so other simulator runs don't answer).
         /// </summary>
-        [Fact]
-        public void RecordSwitchWritesTheMeasuredChannelsUntilTheLicenceStopsIt()
+        static void withMeasuringView(int port, Action<MainView, CalibrationView, string> test)
         {
-            // A folder and port of its own, so other simulator runs don't answer.
             string dir = Path.Combine(Path.GetTempPath(), "record-" + Process.GetCurrentProcess().Id);
             Directory.CreateDirectory(dir);
             string a2l = Path.Combine(dir, "rec.a2l");
-            File.WriteAllText(a2l, File.ReadAllText(dataPath("sim.a2l")).Replace("15556", "15733"));
+            File.WriteAllText(a2l, File.ReadAllText(dataPath("sim.a2l")).Replace("15556", port.ToString()));
             File.Copy(dataPath("sim.hex"), Path.Combine(dir, "rec.hex"), true);
             string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ECUSimulator.exe");
-            var sim = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" UDP:15733 \"" + a2l + "\" \"" + Path.Combine(dir, "rec.hex") + "\"") { UseShellExecute = false });
+            var sim = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" UDP:" + port + " \"" + a2l + "\" \"" + Path.Combine(dir, "rec.hex") + "\"") { UseShellExecute = false });
             var s = Settings.Default;
             var kept = Tuple.Create(s.AskToConnectToECU, s.OnlineMeasuring, s.RecFramesFilePath, s.MDFRecAskToOpen, s.MDFRecAskInit, s.MDFRecAppendTimestamp);
             // No connection choice (the master is made as the XCP tab makes it) and no question
@@ -68,8 +70,8 @@ namespace Tests
             try
             {
                 // InvokeRequired: the window's handle was made on the UI thread (IsHandleCreated turns true
-                // a moment earlier).
-                waitFor(() => (main = AppState.GetMainView()) != null && main.InvokeRequired && onUI(main, () => main.Visible), 60, "the main window was not shown");
+                // a moment earlier). An earlier test's main window stays behind, closed.
+                waitFor(() => (main = AppState.GetMainView()) != null && !main.IsDisposed && main.InvokeRequired && onUI(main, () => main.Visible), 60, "the main window was not shown");
                 var calibration = onUI(main, () =>
                 {
                     var view = main.projectOpen(a2l);
@@ -87,11 +89,36 @@ namespace Tests
                 // What the XCP tab does once connected: DAQ for the rows shown.
                 main.Invoke(new Action(() => calibration.ConfigureMeasurements(true)));
                 waitFor(() => tag.Master.DAQs.Count > 0, 10, "no DAQ list was configured");
+                test(main, calibration, dir);
+            }
+            finally
+            {
+                main?.Invoke(new Action(main.Close));
+                ui.Join(30000);
+                (s.AskToConnectToECU, s.OnlineMeasuring, s.RecFramesFilePath, s.MDFRecAskToOpen, s.MDFRecAskInit, s.MDFRecAppendTimestamp) = kept;
+                s.OnlineRecording = false;
+                s.Save();
+                if (!sim.HasExited)
+                    sim.Kill();
+                sim.Dispose();
+                Directory.Delete(dir, true);
+            }
+        }
 
-                var record = onUI(main, () => main.Controls.OfType<ToolStrip>().SelectMany(t => t.Items.OfType<ToolStripButton>()).Single(b => b.ToolTipText == "Record"));
+        /// <summary>
+        /// The main window's record switch records the channels that the open calibration view
+        /// measures from the ECU simulator (XCP on UDP) into an MDF file, until the licence stops
+        /// the recording after 10 s and switches it off.
+        /// </summary>
+        [Fact]
+        public void RecordSwitchWritesTheMeasuredChannelsUntilTheLicenceStopsIt()
+        {
+            withMeasuringView(15733, (main, calibration, dir) =>
+            {
+                var record = button(main, "Record");
                 main.Invoke(new Action(record.PerformClick));
                 var recording = Stopwatch.StartNew();
-                Assert.True(s.OnlineRecording, "the switch did not switch recording on");
+                Assert.True(Settings.Default.OnlineRecording, "the switch did not switch recording on");
                 string mf4 = Path.Combine(dir, "rec.mf4");
                 waitFor(() => File.Exists(mf4), 30, "no recording was written");
                 Assert.InRange(recording.Elapsed.TotalSeconds, 10, 15);
@@ -110,19 +137,36 @@ namespace Tests
                     foreach (var name in new[] { "nEngine", "tOil" })
                         Assert.True(reader.OpenChannels.Single(c => c.Name == name).CGBlock.RecordCount > 10);
                 }
-            }
-            finally
+            });
+        }
+
+        /// <summary>
+        /// Measuring switched off and on again by the main window's measure switch: the DAQ time
+        /// that the open calibration view charts moves on again (the stop had frozen it), over the
+        /// new measurement's samples alone.
+        /// </summary>
+        [Fact]
+        public void MeasureSwitchedOffAndOnMovesTheChartedTimeOnAgain()
+        {
+            withMeasuringView(15734, (main, calibration, dir) =>
             {
-                main?.Invoke(new Action(main.Close));
-                ui.Join(30000);
-                (s.AskToConnectToECU, s.OnlineMeasuring, s.RecFramesFilePath, s.MDFRecAskToOpen, s.MDFRecAskInit, s.MDFRecAppendTimestamp) = kept;
-                s.OnlineRecording = false;
-                s.Save();
-                if (!sim.HasExited)
-                    sim.Kill();
-                sim.Dispose();
-                Directory.Delete(dir, true);
-            }
+                var entries = calibration.Project.Master.DAQs.SelectMany(l => l.ODTs.Values.SelectMany(o => o)).ToList();
+                waitFor(() => entries.All(e => e.Count > 0), 10, "nothing was measured");
+                var measure = button(main, "Measure");
+                main.Invoke(new Action(measure.PerformClick));
+                Assert.False(Settings.Default.OnlineMeasuring);
+                main.Invoke(new Action(measure.PerformClick));
+                Assert.True(Settings.Default.OnlineMeasuring);
+                double since = TimeBase.getDAQTime();
+                waitFor(() => TimeBase.getDAQTime() > since + 1, 10, "the charted DAQ time stood still");
+                // The samples kept are the new measurement's alone, so their times run in order.
+                var x = new List<double>();
+                foreach (var entry in entries)
+                {
+                    entry.getData(ValueObjectFormat.Physical, x, new List<double>(), double.MinValue, double.MaxValue, false);
+                    Assert.Equal(x.OrderBy(t => t), x);
+                }
+            });
         }
 
         /// <summary>
