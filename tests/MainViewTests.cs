@@ -42,9 +42,10 @@ namespace Tests
         /// <summary>
         /// Runs test with the main window as the program starts it and the calibration view of a copy
         /// of sim.a2l (in the folder it is given) measuring the rows it shows from the ECU simulator
-        /// (XCP on UDP, on a port of its own so other simulator runs don't answer).
+        /// (XCP on UDP, on a port of its own so other simulator runs don't answer). With measuring
+        /// off, the view is shown and connected while the tool bar's Measure switch is off.
         /// </summary>
-        static void withMeasuringView(int port, Action<MainView, CalibrationView, string> test)
+        static void withMeasuringView(int port, Action<MainView, CalibrationView, string> test, bool measuring = true)
         {
             string dir = Path.Combine(Path.GetTempPath(), "record-" + Process.GetCurrentProcess().Id);
             Directory.CreateDirectory(dir);
@@ -58,7 +59,7 @@ namespace Tests
             // No connection choice (the master is made as the XCP tab makes it) and no question
             // after saving.
             s.AskToConnectToECU = false;
-            s.OnlineMeasuring = true;
+            s.OnlineMeasuring = measuring;
             s.RecFramesFilePath = dir;
             s.MDFRecAskToOpen = false;
             s.MDFRecAskInit = 2;
@@ -86,9 +87,12 @@ namespace Tests
                 var tag = calibration.Project;
                 var grid = onUI(main, () => Descend(calibration).OfType<AppBase.VirtualDataGridView>().Single());
                 waitFor(() => tag.Master.Connected && onUI(main, () => grid.Rows.GetFirstRow(DataGridViewElementStates.Displayed) >= 0), 30, "the master did not connect");
-                // What the XCP tab does once connected: DAQ for the rows shown.
-                main.Invoke(new Action(() => calibration.ConfigureMeasurements(true)));
-                waitFor(() => tag.Master.DAQs.Count > 0, 10, "no DAQ list was configured");
+                if (measuring)
+                {
+                    // What the XCP tab does once connected: DAQ for the rows shown.
+                    main.Invoke(new Action(() => calibration.ConfigureMeasurements(true)));
+                    waitFor(() => tag.Master.DAQs.Count > 0, 10, "no DAQ list was configured");
+                }
                 test(main, calibration, dir);
             }
             finally
@@ -167,6 +171,26 @@ namespace Tests
                     Assert.Equal(x.OrderBy(t => t), x);
                 }
             });
+        }
+
+        /// <summary>
+        /// Measuring switched on by the main window's measure switch in a calibration view that was
+        /// shown and connected while it was off: DAQ lists are configured for the rows shown and
+        /// samples arrive.
+        /// </summary>
+        [Fact]
+        public void MeasureSwitchedOnInAViewShownWhileOffMeasuresTheRowsShown()
+        {
+            withMeasuringView(15735, (main, calibration, dir) =>
+            {
+                var master = calibration.Project.Master;
+                Assert.Empty(master.DAQs);
+                main.Invoke(new Action(button(main, "Measure").PerformClick));
+                Assert.True(Settings.Default.OnlineMeasuring);
+                waitFor(() => master.DAQs.Count > 0, 10, "no DAQ list was configured");
+                var entries = master.DAQs.SelectMany(l => l.ODTs.Values.SelectMany(o => o)).ToList();
+                waitFor(() => entries.Count > 0 && entries.All(e => e.Count > 0), 10, "nothing was measured");
+            }, false);
         }
 
         /// <summary>

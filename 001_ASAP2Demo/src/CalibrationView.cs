@@ -224,8 +224,12 @@ sealed partial class CalibrationView : UserControl, IDataProviderCtrl
     {
         base.OnParentVisibleChanged(e);
         // The rows come into display with the view; Mono raises no RowStateChanged for that.
-        if (Visible && m_LiveUpdate && Settings.Default.OnlineMeasuring)
-            m_LastDataTickCount = Environment.TickCount;
+        if (Visible)
+        {
+            m_DisplayRefresh = true;
+            if (m_LiveUpdate && Settings.Default.OnlineMeasuring)
+                m_LastDataTickCount = Environment.TickCount;
+        }
 
         // Runs once, the first time the view is shown with a size and a handle, and selects the
         // first displayed entry.
