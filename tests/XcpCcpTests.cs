@@ -321,6 +321,43 @@ namespace Tests
         }
     
         /// <summary>
+        /// The CCP tab as the program makes it (A2lTabPage for the module's TP_BLOB) keeps
+        /// connecting while the slave is silent: a slave answering CONNECT only from its second
+        /// try ends connected without Pause/Enable.
+        /// </summary>
+        [Fact]
+        public void CcpTab_KeepsConnectingUntilTheSlaveAnswers()
+        {
+            using (var parser = parseTestA2L())
+            using (var bus = new ScriptedBus())
+            using (var main = new ASAP2Demo.MainView())
+            using (var view = new ASAP2Demo.A2LView(main, parser))
+            {
+                int connects = 0;
+                bus.Slave = (id, d) => d[0] == (byte)bravelia.Comm.CCP.CommandCode.CONNECT && ++connects < 2
+                    ? null
+                    : answer(0x7E1, 0xFF, 0, d[1], 0, 0, 0, 0, 0);
+                var tp = parser.Project.getNode<A2LMODULE>().getCCPInterface();
+                tp.Tag = bus;
+                var tabs = (System.Windows.Forms.TabControl)view.GetType().GetField("tcA2L", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(view);
+                tabs.TabPages.Add(new ASAP2Demo.A2lTabPage(view, parser.Project, tp, false));
+                tabs.SelectedIndex = tabs.TabCount - 1;
+                view.Show();
+                var master = ((ProjectTag)parser.Project.Tag).Master;
+                var until = DateTime.Now.AddSeconds(15);
+                while ((master == null || !master.Connected) && DateTime.Now < until)
+                {
+                    System.Windows.Forms.Application.DoEvents();
+                    Thread.Sleep(50);
+                    master = ((ProjectTag)parser.Project.Tag).Master;
+                }
+                Assert.True(master.Connected);
+                Assert.Equal(2, connects);
+                view.Close();
+            }
+        }
+
+        /// <summary>
         /// A CAN bus whose other end is a scripted slave: each frame sent goes to Slave, whose
         /// (ID, data) answers come back through the provider's clients at once.
         /// </summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using AppBase;
@@ -30,6 +31,7 @@ namespace ASAP2Demo
         readonly Label mStatus = new Label { Dock = DockStyle.Fill, TextAlign = System.Drawing.ContentAlignment.MiddleLeft, Padding = new Padding(6, 0, 0, 0) };
         readonly DataGridView mDAQView = new DataGridView { Dock = DockStyle.Fill, AllowUserToAddRows = false, AllowUserToDeleteRows = false, RowHeadersVisible = false, SelectionMode = DataGridViewSelectionMode.FullRowSelect, AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells };
         bool mIsDisposed;
+        volatile int mConnectAttempt;
 
         internal A2lCcpPanel(A2LView view, TabPage page, A2LPROJECT project, A2LCCP_TP_BLOB tpBlob)
         {
@@ -67,19 +69,34 @@ namespace ASAP2Demo
             connect();
         }
 
+        /// <summary>
+        /// Connects as the XCP tab does: on a timeout CONNECT is sent again about once a second
+        /// (the timeout logged once) until it is acknowledged, another refusal comes, or the tab
+        /// is paused or closed.
+        /// </summary>
         void connect()
         {
             var master = (CCPMaster)GetMaster();
+            int attempt = ++mConnectAttempt;
             Task.Factory.StartNew(() =>
             {
-                CmdResult res = master.Connect();
-                if (res != CmdResult.Acknowledge && !mIsDisposed)
+                CmdResult res;
+                bool logged = false;
+                while ((res = master.Connect()) != CmdResult.Acknowledge && !mIsDisposed && attempt == mConnectAttempt)
+                {
+                    bool log = !logged;
                     BeginInvoke(new Action(() =>
                     {
                         mStatus.Text = res.ToString();
                         mTabPage.ImageIndex = 2;
-                        mBaseHandler.ShowMessage(MessageType.Error, mTpBlob + ": " + res, null);
+                        if (log)
+                            mBaseHandler.ShowMessage(MessageType.Error, mTpBlob + ": " + res, null);
                     }));
+                    if (res != CmdResult.Timeout)
+                        break;
+                    logged = true;
+                    Thread.Sleep(1000);
+                }
             });
         }
 
@@ -97,6 +114,8 @@ namespace ASAP2Demo
                 mStatus.Text = Resources.strMsgDisconnected;
                 mBaseHandler.ShowMessage(MessageType.Info, Resources.strMsgDisconnected, null);
                 mTabPage.ImageIndex = 2;
+                if (mStart.Text == Resources.strEnabled)
+                    connect();
                 return;
             }
             mBaseHandler.ShowMessage(MessageType.Info, Resources.strMsgConnected, null);
@@ -113,6 +132,7 @@ namespace ASAP2Demo
             var master = (CCPMaster)GetMaster();
             if (mStart.Text == Resources.strEnabled)
             {
+                mConnectAttempt++;
                 master.Disconnect();
                 mStart.Image = AppBase.Properties.Resources.PauseHS;
                 mStart.Text = Resources.strPaused;
