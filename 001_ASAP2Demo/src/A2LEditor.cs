@@ -73,7 +73,7 @@ sealed class ValueSelector : UserControl {
                     // is listed before "2".
                     lstValues.Items.AddRange(texts);
                 }
-                lstValues.SelectedItem = ctab.toPhysical((double)value.Value).ToString();
+                lstValues.SelectedItem = ctab.toPhysical((double)value.Value).ToString(System.Globalization.CultureInfo.InvariantCulture);
             }
         }
         finally {
