@@ -464,18 +464,19 @@ namespace ASAP2Demo.CAN
                         case DataType.BITFIELD:
                             {
                                 // A Len of 8 or less is left unswapped. Otherwise the bytes are
-                                // swapped in the smallest 16/32/64-bit container and the upper
-                                // part is shifted down. E.g. Len=12 and 0xABC become 0xBC0A, then
+                                // swapped in the smallest 16/32/64-bit container, cut to the
+                                // whole bytes Len fills, and all but the lowest byte are shifted
+                                // down to meet it. E.g. Len=12 and 0xABC become 0xBC0A, then
                                 // 0x0A | 0x0BC0 = 0x0BCA.
                                 if (Len > 32)
                                 {
-                                    val = Extensions.changeEndianess(val); //swap order
-                                    val = (val & 0x00000000FFFFFFFF) | ((val & 0xFFFFFFFF00000000) >> (64 - Len));
+                                    val = Extensions.changeEndianess(val) >> (64 - (Len + 7) / 8 * 8); //swap order
+                                    val = (val & 0x00000000000000FF) | ((val & 0xFFFFFFFFFFFFFF00) >> ((Len + 7) / 8 * 8 - Len));
                                 }
                                 else if (Len > 16)
                                 {
-                                    val = Extensions.changeEndianess(unchecked((uint)val)); //swap order
-                                    val = (val & 0x000000000000FFFF) | ((val & 0xFFFF0000) >> (32 - Len));
+                                    val = Extensions.changeEndianess(unchecked((uint)val)) >> (32 - (Len + 7) / 8 * 8); //swap order
+                                    val = (val & 0x00000000000000FF) | ((val & 0xFFFFFF00) >> ((Len + 7) / 8 * 8 - Len));
                                 }
                                 else if (Len > 8)
                                 {
@@ -507,8 +508,8 @@ namespace ASAP2Demo.CAN
                            
                     }
                 }
-                // Bytes touched, e.g. Start=12, Len=16 gives 1 + 1 + 1 = 3.
-                var usedLength = Start / 8 + (Len - 1) / 8 + 1;
+                // Bytes up to the last one touched, e.g. Start=12, Len=16 gives 27 / 8 + 1 = 4.
+                var usedLength = (Start + Len - 1) / 8 + 1;
                 // The length only ever grows, so the caller sets the starting value and it carries
                 // across all signals of a frame.
                 resultLength = Math.Max(resultLength, usedLength);
