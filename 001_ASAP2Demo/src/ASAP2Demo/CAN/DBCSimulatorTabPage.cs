@@ -317,8 +317,8 @@ namespace ASAP2Demo.CAN
             int lsb;// lsb byte
             lsb = sig.Start / 8;
             // The frame length in bytes is the highest byte any signal reaches. For example, Start
-            // 12 and Len 10 give byte 1 plus 2 bytes, so the length is at least 3.
-            end = Math.Max(end, lsb + ((sig.Len - 1) / 8 + 1));// highest signal 
+            // 12 and Len 10 end in bit 21, which is byte 2, so the length is at least 3.
+            end = Math.Max(end, sig.IsLittleEndian ? (sig.Start + sig.Len - 1) / 8 + 1 : lsb + ((sig.Len - 1) / 8 + 1));// highest signal 
 			// set raw data 
             x = x | ((v & sig.Mask) << sig.GetLsbStart());
             return v;
