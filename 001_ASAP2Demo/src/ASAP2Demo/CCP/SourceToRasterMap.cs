@@ -114,7 +114,7 @@ namespace ASAP2Demo.CCP
 		{
 			get
 			{
-				return (this.mSourceRaster?.NameLong.ToString() ?? string.Empty);
+				return (this.mSourceRaster?.NameLong?.ToString() ?? string.Empty);
 			}
 		}
 
