@@ -253,7 +253,8 @@ namespace ASAP2Demo.CreateAndEdit
       mtxtBitmask.parseToHexValue(out lBitMask);
       A2LRECORD_LAYOUT lRL;
       GetProject().RecLayDict.TryGetValue(mcbRefRecordLayout.Text.Trim(), out lRL);
-      BindNumericValue(lRL.FncValues.DataType, lCM, lBitMask, lDispFormat, mnudAddExt, lbMemorySize, mcbUnit.Text);
+      if (lRL?.FncValues != null)
+        BindNumericValue(lRL.FncValues.DataType, lCM, lBitMask, lDispFormat, mnudAddExt, lbMemorySize, mcbUnit.Text);
       mnudAPChanging = false;
     }
 
@@ -310,7 +311,7 @@ namespace ASAP2Demo.CreateAndEdit
 
       // The memory size is the element size of the layout's function values times every dimension
       // up-down. A 2-byte type with dimension 8 gives 16 bytes. With no layout it stays 0.
-      Int32 dataSize = lRLObj != null ? lRLObj.FncValues.DataType.getSizeInByte() : 0;
+      Int32 dataSize = lRLObj?.FncValues != null ? lRLObj.FncValues.DataType.getSizeInByte() : 0;
       //
       foreach (Control ctrl in mnudAxisPts.Controls)
       {
@@ -383,13 +384,13 @@ namespace ASAP2Demo.CreateAndEdit
             mChar.UpperLimit = lNum2;
             mtxtPhyLowerLimit.parseToNumeric(out lNum2);
             //
-            if (lNum2 != mChar.LowerLimit)
+            if (lNum2 != mChar.LowerLimitEx)
             {
               lModified |= mChar.LowerLimitEx != lNum2;
               mChar.LowerLimitEx = lNum2;
             }
             mtxtPhyUpperLimit.parseToNumeric(out lNum2);
-            if (lNum2 != mChar.UpperLimit)
+            if (lNum2 != mChar.UpperLimitEx)
             {
               lModified |= mChar.UpperLimitEx != lNum2;
               mChar.UpperLimitEx = lNum2;
