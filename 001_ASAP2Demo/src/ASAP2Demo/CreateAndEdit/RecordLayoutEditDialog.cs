@@ -98,7 +98,7 @@ namespace ASAP2Demo.CreateAndEdit
                     }
                     break;
 
-                case ButtonsType.Reset:
+                case ButtonsType.Copy:
                     using (var dlg = new SelectReferenceDlg(GetProject(), A2LType.RECORD_LAYOUT, null))
                     {
                         // If the selection is cancelled, the current fields stay as they are.
