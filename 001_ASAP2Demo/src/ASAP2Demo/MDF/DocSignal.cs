@@ -647,7 +647,7 @@ namespace ASAP2Demo.MDF
 					case 0:
 						// Column 0 shows the name, followed by the unit in brackets when one is
 						// set.
-						text = string.Format(GetName() + (string.IsNullOrEmpty(GetUnit()) ? string.Empty : " [" + GetUnit() + "]"));
+						text = GetName() + (string.IsNullOrEmpty(GetUnit()) ? string.Empty : " [" + GetUnit() + "]");
 						break;
 					case 1:
 						text = string.Empty; // don't remove -> binding issue with virtual content
