@@ -462,6 +462,8 @@ namespace ASAP2Demo
 
         private void OExDataClick(object sender, EventArgs e)
         {
+            if (DocMDFsig is null)
+                return;
             List<ICNBLOCK> cns = new List<ICNBLOCK>(DocMDFsig.GetCheckedBlocks());
             using (MdfExportDialog D = new MdfExportDialog(cns.ToArray()))
             {
@@ -563,7 +565,7 @@ namespace ASAP2Demo
 
         internal void SetCursorTime(double f)
         {
-            DocMDFsig.SetCursorSeconds(f);
+            DocMDFsig?.SetCursorSeconds(f);
         }
 
         internal void AppendLog(LogCtrl.LogLevel LogLevel, string Message, object Context)
