@@ -277,15 +277,13 @@ namespace ASAP2Demo.ODX
         }
 
         /// <summary>
-        /// Stops the timer before releasing the client, the seed-key library and the simulator
-        /// process. Kill exceptions are swallowed, since the process may have exited already.
+        /// Stops the timer before releasing the client and the simulator process. The seed-key
+        /// library is kept and released in Dispose. Kill exceptions are swallowed, since the
+        /// process may have exited already.
         /// </summary>
         private void disconnect()
         {
             cotUDSTimer.Stop();
-            if (securityDLL != null)
-                securityDLL.Dispose();
-            securityDLL = null;
             if (udsClient != null) udsClient.Dispose();
             udsClient = null;
             if (process != null)
@@ -912,6 +910,7 @@ namespace ASAP2Demo.ODX
             Properties.Settings.Default.UDSResetType = EnumDescConverter.GetValue<ResetType>((string)cocbUDSResetType.SelectedItem);
             Properties.Settings.Default.UDSEditParameter = cocbUDSEdit.Checked;
             disconnect();
+            SetSeedKeyDll(null);
             if (disposing && components != null)
                 components.Dispose();
             base.Dispose(disposing);
