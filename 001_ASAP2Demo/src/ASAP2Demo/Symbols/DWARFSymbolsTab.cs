@@ -62,7 +62,7 @@ namespace ASAP2Demo.Symbols
           else if (this.symbolValue.ArrayDim != null)
           {
             var indexes = this.symbolValue.buildArrayIndexes();
-            var entryOffset = 0UL;
+            var entryOffset = this.offset;
             var index = 0; var count = indexes.Count; while (index < count)
             {
               this.children.Add(new Symbol(this.symbolValue, this, entryOffset, indexes[index]));
@@ -74,7 +74,7 @@ namespace ASAP2Demo.Symbols
           else if (this.symbolValue.Childs != null)
           {
             var childs = this.symbolValue.Childs; var count = childs.Count; for (var i = 0; i < count; i++) { var child = childs[i];
-              this.children.Add(new Symbol(child, this));
+              this.children.Add(new Symbol(child, this, this.offset));
             }
           }
         }
@@ -249,7 +249,7 @@ namespace ASAP2Demo.Symbols
           byte[] data;
           // Size is in bits, so it is divided by 8 for the byte count. If the bytes cannot be
           // read, the hex view is cleared rather than keeping the previous symbol's data.
-          if (!this.elfFile.Sections.getData(this.elfFile.Reader, address, symbol.symbolValue.Size / 8, out data))
+          if (!this.elfFile.Sections.getData(this.elfFile.Reader, address, (symbol.indexName == null ? symbol.symbolValue.Size : symbol.symbolValue.EntrySize * 8) / 8, out data))
           {
             this.hexTextBox.ResetText();
             return;
