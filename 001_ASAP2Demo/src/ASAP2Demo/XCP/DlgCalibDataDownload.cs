@@ -49,7 +49,7 @@ namespace ASAP2Demo.XCP
                 return;
             }
             // Bit 0 of the mode offers Absolute and bit 1 offers Functional, added in that order;
-            // the selected index is later cast straight to ProgramClearMode.
+            // the selected item is later mapped back to its ProgramClearMode.
             if (((int)prg.Mode & 1) > 0)
             {
                 cbPrgMode.Items.Add(EnumDescConverter.GetDescription(ProgramClearMode.Absolute));
@@ -217,7 +217,7 @@ namespace ASAP2Demo.XCP
                 {
                     b.Enabled = false;
                     commMaster.resetLastError();
-                    startPrgDataDataThread(new XCPPrgParams((ProgramClearMode)cbPrgMode.SelectedIndex,
+                    startPrgDataDataThread(new XCPPrgParams(Equals(cbPrgMode.SelectedItem, EnumDescConverter.GetDescription(ProgramClearMode.Functional)) ? ProgramClearMode.Functional : (ProgramClearMode)cbPrgMode.SelectedIndex,
                         (ProgramVerifyMode)cbPrgVerifyMode.SelectedIndex,(ushort)nupPrgVeruficationType.Value, (uint)nupPrgVeruficationValue.Value, dataFile));
                 }
                 else Close();
