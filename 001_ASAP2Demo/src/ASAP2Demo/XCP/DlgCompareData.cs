@@ -102,16 +102,16 @@ namespace ASAP2Demo.XCP
             colName.MinimumWidth = colName.Width = 70;
             tableColType.AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells;
             tableColType.SortMode = DataGridViewColumnSortMode.Programmatic;
-            tableColType.HeaderText = "Page";
+            tableColType.HeaderText = bravelia.ASAP2.Properties.Resources.strType;
             tableColType.MinimumWidth = tableColType.Width = 20;
             tableColDec.AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells;
             tableColDec.SortMode = DataGridViewColumnSortMode.Programmatic;
-            tableColDec.HeaderText = bravelia.ASAP2.Properties.Resources.strType;
+            tableColDec.HeaderText = bravelia.ASAP2.Properties.Resources.strStartAddress;
             tableColDec.MinimumWidth = tableColDec.Width = 50;
             tableColDec.HeaderCell.Style.WrapMode = DataGridViewTriState.False;
             tableColLink.AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells;
             tableColLink.SortMode = DataGridViewColumnSortMode.Programmatic;
-            tableColLink.HeaderText = bravelia.ASAP2.Properties.Resources.strStartAddress;
+            tableColLink.HeaderText = "Length";
             tableColLink.MinimumWidth = tableColLink.Width = 110;
             tableColValue.AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells;
             tableColValue.SortMode = DataGridViewColumnSortMode.Programmatic;
@@ -123,7 +123,7 @@ namespace ASAP2Demo.XCP
             dataGridViewCellStyle = tableColStatus.DefaultCellStyle;
             // This chained assignment centers both the status cells and the start-address header.
             dataGridViewCellStyle.Alignment =
-            tableColLink.HeaderCell.Style.Alignment = DataGridViewContentAlignment.MiddleCenter;
+            tableColDec.HeaderCell.Style.Alignment = DataGridViewContentAlignment.MiddleCenter;
             tableColStatus.MinimumWidth = tableColStatus.Width = 16;
       
             gridTable = new VirtualDataGridViewOwnerDraw<TableEntry>(gridContent);
