@@ -2235,7 +2235,7 @@ namespace ASAP2Demo
 
                 if (selectedNode == null || selectedNode is A2LMOD_PAR)
                 {
-                    switch (A2LTree.SelectedNode.ToString())
+                    switch (A2LTree.SelectedNode?.ToString())
                     {
                         case "Functions":
                             this.addToolStripMenuItem1.Image = Properties.Resources.FunctionFolder;
