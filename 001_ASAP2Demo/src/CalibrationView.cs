@@ -306,7 +306,7 @@ sealed partial class CalibrationView : UserControl, IDataProviderCtrl
         // The change is routed through the setting's PropertyChanged handler. Turning it off stops
         // DAQ and recording, so the rebuild and reconfiguration run with DAQ idle. Turning it back
         // on either reconfigures, when rows were scrolled, or simply restarts DAQ.
-        bool _onlineMeasuring = Settings.Default.OnlineMeasuring;
+        bool _onlineMeasuring = _update && Settings.Default.OnlineMeasuring;
         if (_onlineMeasuring)
             Settings.Default.OnlineMeasuring = false;
 
@@ -1568,7 +1568,7 @@ sealed partial class CalibrationView : UserControl, IDataProviderCtrl
             // only while no mouse button is held, so dragging the scrollbar does not reconfigure
             // on every step. ConfigureMeasurements resets m_LastDataTickCount to -1, so this fires
             // once per change.
-            if (Project.Master.Connected && m_LastDataTickCount >= 0 && Control.MouseButtons == MouseButtons.None && Environment.TickCount - m_LastDataTickCount > 200)
+            if (Project.Master.Connected && m_LastDataTickCount != -1 && Control.MouseButtons == MouseButtons.None && Environment.TickCount - m_LastDataTickCount > 200)
             {
                 ConfigureMeasurements(false);
                 return;
