@@ -179,7 +179,7 @@ sealed partial class CanFdBitRateDialog
         label4.Name = "label4";
         label4.Size = new System.Drawing.Size(41, 13);
         label4.TabIndex = 4;
-        label4.Text = "TSeg1:";
+        label4.Text = "TSeg2:";
         // 
         // label3
         // 
@@ -189,7 +189,7 @@ sealed partial class CanFdBitRateDialog
         label3.Name = "label3";
         label3.Size = new System.Drawing.Size(41, 13);
         label3.TabIndex = 2;
-        label3.Text = "TSeg2:";
+        label3.Text = "TSeg1:";
         // 
         // label8
         // 
@@ -286,7 +286,7 @@ sealed partial class CanFdBitRateDialog
         label9.Name = "label9";
         label9.Size = new System.Drawing.Size(41, 13);
         label9.TabIndex = 4;
-        label9.Text = "TSeg1:";
+        label9.Text = "TSeg2:";
         // 
         // label6
         // 
@@ -296,7 +296,7 @@ sealed partial class CanFdBitRateDialog
         label6.Name = "label6";
         label6.Size = new System.Drawing.Size(41, 13);
         label6.TabIndex = 2;
-        label6.Text = "TSeg2:";
+        label6.Text = "TSeg1:";
         // 
         // label2
         // 
