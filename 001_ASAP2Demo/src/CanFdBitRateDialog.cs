@@ -86,9 +86,9 @@ sealed partial class CanFdBitRateDialog : DialogForm
 		m_iCntDataSjw.Value = BitRate.Data.Sjw;
 	}
 
-	private bool IsCANFD => _protocol == "VCTP";
+	private bool IsCANFD => _protocol == "vctp";
 
-	private bool IsCanFDNonIso => _protocol != "VCTP";
+	private bool IsCanFDNonIso => _protocol != "vctp";
 
     private void OnButtonClicked(object sender, EventArgs e)
     {
