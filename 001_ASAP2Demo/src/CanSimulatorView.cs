@@ -413,17 +413,17 @@ sealed partial class CanSimulatorView : BackgroundTabPage
     {
         try
         {
-            accessLock.EnterWriteLock();
             switch ((TreeLevel)signalTree.SelectedNode.Level)
             {
                 case TreeLevel.MESSAGE:
-                        // Answering No returns from inside the try, and the finally still releases
-                        // the write lock.
+                        // Answering No returns from inside the try before the write lock is taken.
                         if (DialogResult.Yes != MessageBox.Show(this, Resources.strDeleteQuery, ((ToolStripItem)sender).Text + @" '" + ((CANSimRoot.CANSimMsg)signalTree.SelectedNode.Tag).Name + @"'?", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1)) return;
+                        accessLock.EnterWriteLock();
                         ((CANSimRoot)signalTree.SelectedNode.Parent.Tag).Messages.Remove((CANSimRoot.CANSimMsg)signalTree.SelectedNode.Tag);
                         break;
                 case TreeLevel.SIGNAL:
                         if (DialogResult.Yes != MessageBox.Show(this, Resources.strDeleteQuery, ((ToolStripItem)sender).Text + @" '" + ((CANSimRoot.CANSimSignal)signalTree.SelectedNode.Tag).Name + @"'?", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1)) return;     
+                        accessLock.EnterWriteLock();
                         ((CANSimRoot.CANSimMsg)signalTree.SelectedNode.Parent.Tag).Signals.Remove((CANSimRoot.CANSimSignal)signalTree.SelectedNode.Tag);
                         break;
             }
@@ -433,7 +433,8 @@ sealed partial class CanSimulatorView : BackgroundTabPage
         }
         finally
         {
-            accessLock.ExitWriteLock();
+            if (accessLock.IsWriteLockHeld)
+                accessLock.ExitWriteLock();
         }
     }
 
@@ -608,8 +609,15 @@ sealed partial class CanSimulatorView : BackgroundTabPage
                 ts = TimeBase.Elapsed;
                 dMs1000 = dMs100 = dMs10 = dMs = 0;
                 if (_simRoot != null)
-                    foreach (var m in _simRoot.Messages)
-                        m.IsModified = false;
+                {
+                    accessLock.EnterReadLock();
+                    try
+                    {
+                        foreach (var m in _simRoot.Messages)
+                            m.IsModified = false;
+                    }
+                    finally { accessLock.ExitReadLock(); }
+                }
             }
             else
             {
