@@ -134,7 +134,7 @@ internal sealed class CompuTabEditDialog : CreateAndEditBaseDlg
         }
         else
         {
-          modified |= double.IsNaN ( CompuTab.DefaultValueNumeric );
+          modified |= !double.IsNaN ( CompuTab.DefaultValueNumeric );
           CompuTab.DefaultValueNumeric = double.NaN;
         }
         // Check values (if they have changed)
