@@ -52,7 +52,7 @@ internal partial class ConversionRefDialog : CreateAndEditBaseDlg
 	private protected static void BindNumericValue(DATA_TYPE dataType, A2LCOMPU_METHOD compuMethod, ulong mask, byte digits, NumericUpDown rawValue, Label physValue, string unit)
 	{
 		// Keep only the bits in mask. For example, mask 0x0F and a value of 0x3A give 0x0A.
-		long rawOld = (long)rawValue.Value & (long)mask;
+		decimal rawOld = MaskRawValue(rawValue.Value, mask, dataType);
 		// Zero lies inside every range set below, so changing Minimum and Maximum cannot move or
 		// reject the current value. The old value is already saved in rawOld.
 		rawValue.Value = decimal.Zero;
@@ -115,6 +115,17 @@ internal partial class ConversionRefDialog : CreateAndEditBaseDlg
 		rawValue.Value = Math.Max(min, Math.Min(max, rawOld));
 		// The physical text is computed from rawOld, followed by a space and the unit.
 		physValue.Text = A2LCONVERSION_REF.toStringValue(compuMethod.toPhysical((double)rawOld, digits), ValueObjectFormat.Physical, dataType, compuMethod, digits) + @" " + unit;
+	}
+
+	private static decimal MaskRawValue(decimal value, ulong mask, DATA_TYPE dataType)
+	{
+		// Float values and values outside the 64-bit integer range are kept as they are.
+		if (dataType == DATA_TYPE.FLOAT32_IEEE || dataType == DATA_TYPE.FLOAT64_IEEE || value > ulong.MaxValue || value < long.MinValue)
+		{
+			return value;
+		}
+
+		return value < 0 ? (long)value & (long)mask : (decimal)((ulong)value & mask);
 	}
 
 	private protected void SelectMemSegment(ExTextBox baseAddress, A2LMOD_PAR modPar, A2LADDRESS initAddress)
