@@ -135,6 +135,7 @@ sealed class ValueTableDialog : DialogForm
    void _cmTables_Opening(object sender, System.ComponentModel.CancelEventArgs e)
    {
       _cmDelete.Enabled = _lbVTabs.SelectedIndices.Count > 0;
+      _cmRename.Enabled = _lbVTabs.SelectedIndices.Count > 0;
    }
 
    void _cmEntries_Opening(object sender, System.ComponentModel.CancelEventArgs e)
