@@ -69,7 +69,7 @@ internal sealed class LinkEditor : UserControl
 
 			if (dlg.Annotations.Count > 0)
 			{
-				m_convRef.Childs = new List<A2LNODE>();
+				if (m_convRef.Childs == null) m_convRef.Childs = new List<A2LNODE>();
 				foreach (A2LANNOTATION anno in dlg.Annotations)
 				{
 					// Annotations that have a parent go through addChild. Ones created in the
