@@ -84,7 +84,7 @@ internal sealed partial class MemoryChecksumDialog : DiagnoseDialogBase
               if (str1.Length <= 0)
                 str2 = ((A2LNODE) a2LmemorySegment1).Name;
               else
-                str2 = " - " + ((A2LNODE) a2LmemorySegment1).Name;
+                str2 = str1 + " - " + ((A2LNODE) a2LmemorySegment1).Name;
               str1 = str2;
             }
             // Device rows come only from the first data file, two per segment (RAM, then Flash),
@@ -111,8 +111,8 @@ internal sealed partial class MemoryChecksumDialog : DiagnoseDialogBase
     DataGridViewTextBoxColumn addTextBox1 = MemoryChecksumDialog.CreateTextColumn(Resources.strName);
     DataGridViewTextBoxColumn addTextBox2 = MemoryChecksumDialog.CreateTextColumn(Resources.strType);
     DataGridViewTextBoxColumn addTextBox3 = MemoryChecksumDialog.CreateTextColumn(Resources.strTypeToCompare);
-    DataGridViewTextBoxColumn addTextBox4 = MemoryChecksumDialog.CreateTextColumn(Resources.strSize);
-    DataGridViewTextBoxColumn addTextBox5 = MemoryChecksumDialog.CreateTextColumn(Resources.strAddress);
+    DataGridViewTextBoxColumn addTextBox4 = MemoryChecksumDialog.CreateTextColumn(Resources.strAddress);
+    DataGridViewTextBoxColumn addTextBox5 = MemoryChecksumDialog.CreateTextColumn(Resources.strSize);
     DataGridViewTextBoxColumn addTextBox6 = MemoryChecksumDialog.CreateTextColumn(bravelia.VaMEditor.Properties.Resources.strValue);
     DataGridViewTextBoxColumn addTextBox7 = MemoryChecksumDialog.CreateTextColumn(Resources.strValueToCompare);
     this.dataGridView = new AppBase.VirtualDataGridViewOwnerDraw<MemoryChecksumDialog.SegmentRow>(this.compareCellDatas);
@@ -219,8 +219,8 @@ internal sealed partial class MemoryChecksumDialog : DiagnoseDialogBase
           this.commMaster.getChecksum(compareCellData.AddressExtension, address, compareCellData.Size, ref compareCellData.Checksum);
           if (compareCellData.Page == 0)
             compareCellData.IsOnline = true;
-          // This is called after every row that is read, not once at the end. Comparison, repaint
-          // and enabling Close therefore happen after each read.
+          // This is called after every row that is read, and once more at the end. Comparison,
+          // repaint and enabling Close therefore happen after each read.
           this.workerTaskActionFinished();
         }
       }
@@ -230,6 +230,7 @@ internal sealed partial class MemoryChecksumDialog : DiagnoseDialogBase
     }
     finally
     {
+      this.workerTaskActionFinished();
       // Restores the page that was active before the reads, but only when the link is still up and
       // the page actually changed.
       if (this.commMaster != null && this.commMaster.Connected && pageIndex != this.commMaster.ActivePage)
