@@ -99,9 +99,9 @@ internal sealed class OdxInfoDialog2 : global::AppBase.DialogForm
 		{
 			return null;
 		}
-		// Once a member has been added through the company dialog, that company is returned
-		// whichever member is selected.
-		if (mCompanyData != null)
+		// When the member last added through the company dialog is selected, that company is
+		// returned.
+		if (mCompanyData != null && mTeamMember.SelectedIndex == mTeamMember.Items.Count - 1)
 		{
 			return mCompanyData;
 		}
