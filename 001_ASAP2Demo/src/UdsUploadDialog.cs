@@ -71,6 +71,8 @@ sealed class UdsUploadDialog : DiagnoseDialogBase
 
   void onBtUploadClick(object sender, EventArgs e)
   {
+    if (this.downloadTask != null && !this.downloadTask.IsCompleted)
+      return;
     // All control values are read here on the UI thread, because the worker task must not touch
     // controls.
     SID u = (SID)this.cbUDSService.SelectedItem;
