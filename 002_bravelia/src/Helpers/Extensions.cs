@@ -212,14 +212,14 @@ namespace bravelia.Helpers
             switch (dataType)
             {
                 case DATA_TYPE.UBYTE:
-                case DATA_TYPE.SBYTE: bitSize = 8; return (byte)rawValue;
+                case DATA_TYPE.SBYTE: bitSize = 8; return (byte)(long)rawValue;
                 case DATA_TYPE.UWORD:
-                case DATA_TYPE.SWORD: bitSize = 16; return (ushort)rawValue;
+                case DATA_TYPE.SWORD: bitSize = 16; return (ushort)(long)rawValue;
                 case DATA_TYPE.ULONG:
-                case DATA_TYPE.SLONG: bitSize = 32; return (uint)rawValue;
+                case DATA_TYPE.SLONG: bitSize = 32; return (uint)(long)rawValue;
                 case DATA_TYPE.A_UINT64:
                 case DATA_TYPE.A_INT64:
-                case DATA_TYPE.BITFIELD: bitSize = 64; return (ulong)rawValue;
+                case DATA_TYPE.BITFIELD: bitSize = 64; return rawValue < 0 ? (ulong)(long)rawValue : (ulong)rawValue;
                 case DATA_TYPE.FLOAT32_IEEE: bitSize = 32; return BitConverter.ToUInt32(BitConverter.GetBytes(Convert.ToSingle(rawValue)), 0);
                 case DATA_TYPE.FLOAT64_IEEE: bitSize = 64; return BitConverter.ToUInt64(BitConverter.GetBytes(rawValue), 0);
                 default: throw new NotSupportedException(dataType.ToString());
@@ -536,9 +536,9 @@ namespace bravelia.Helpers
                 int iSize = (ushort)Marshal.SizeOf(typeof(T));
                 int iTotalSize = iSize + (additionalBytes != null ? additionalBytes.Length : 0);
                 ptr = Marshal.AllocHGlobal(iTotalSize);
-                // This call passes true for fDeleteOld, which asks the marshaller to free old
-                // contents at ptr.
-                Marshal.StructureToPtr(instance, ptr, true);
+                // This call passes false for fDeleteOld, as the memory at ptr holds no old
+                // contents to free.
+                Marshal.StructureToPtr(instance, ptr, false);
                 var res = new byte[iTotalSize];
                 Marshal.Copy(ptr, res, 0, iSize);
 
@@ -821,53 +821,53 @@ namespace bravelia.Helpers
             {
                 case DATA_TYPE.UBYTE:
                     b = (byte)Math.Max(0, Math.Min(rawValue, byte.MaxValue));
-                    setBitmask(b, dt, false, bm);
+                    b = (byte)setBitmask(b, dt, false, bm);
                     res = new byte[] { b };
                     break;
                 case DATA_TYPE.SBYTE:
-                    b = (byte)Math.Max(sbyte.MinValue, Math.Min(rawValue, sbyte.MaxValue));
-                    setBitmask(b, dt, false, bm);
+                    b = unchecked((byte)(sbyte)Math.Max(sbyte.MinValue, Math.Min(rawValue, sbyte.MaxValue)));
+                    b = (byte)setBitmask(b, dt, false, bm);
                     res = new byte[] { b };
                     break;
                 case DATA_TYPE.UWORD:
                     {
                         var w = (ushort)Math.Max(ushort.MinValue, Math.Min(rawValue, ushort.MaxValue));
-                        setBitmask(w, dt, false, bm);
+                        w = unchecked((ushort)setBitmask(w, dt, false, bm));
                         res = BitConverter.GetBytes(w);
                         break;
                     }
                 case DATA_TYPE.SWORD:
                     {
                         var w = (short)Math.Max(short.MinValue, Math.Min(rawValue, short.MaxValue));
-                        setBitmask(w, dt, false, bm);
+                        w = unchecked((short)setBitmask(w, dt, false, bm));
                         res = BitConverter.GetBytes(w);
                         break;
                     }
                 case DATA_TYPE.ULONG:
                     {
                         var dw = (uint)Math.Max(uint.MinValue, Math.Min(rawValue, uint.MaxValue));
-                        setBitmask(dw, dt, false, bm);
+                        dw = unchecked((uint)setBitmask(dw, dt, false, bm));
                         res = BitConverter.GetBytes(dw);
                         break;
                     }
                 case DATA_TYPE.SLONG:
                     {
                         var dw = (int)Math.Max(int.MinValue, Math.Min(rawValue, int.MaxValue));
-                        setBitmask(dw, dt, false, bm);
+                        dw = unchecked((int)setBitmask(dw, dt, false, bm));
                         res = BitConverter.GetBytes(dw);
                         break;
                     }
                 case DATA_TYPE.A_UINT64:
                     {
                         var dw = (long)Math.Max(ulong.MinValue, Math.Min(rawValue, ulong.MaxValue));
-                        setBitmask(dw, dt, false, bm);
+                        dw = setBitmask(dw, dt, false, bm);
                         res = BitConverter.GetBytes(dw);
                         break;
                     }
                 case DATA_TYPE.A_INT64:
                     {
                         var dw = (long)Math.Max(long.MinValue, Math.Min(rawValue, long.MaxValue));
-                        setBitmask(dw, dt, false, bm);
+                        dw = setBitmask(dw, dt, false, bm);
                         res = BitConverter.GetBytes(dw);
                         break;
                     }
@@ -875,7 +875,7 @@ namespace bravelia.Helpers
                     {
                         rawValue = Math.Max(float.MinValue, Math.Min(rawValue, float.MaxValue));
                         var dw = BitConverter.ToUInt32(BitConverter.GetBytes((float)rawValue), 0);
-                        setBitmask(dw, dt, false, bm);
+                        dw = unchecked((uint)setBitmask(dw, dt, false, bm));
                         res = BitConverter.GetBytes(dw);
                         break;
                     }
@@ -883,7 +883,7 @@ namespace bravelia.Helpers
                     {
                         rawValue = Math.Max(double.MinValue, Math.Min(rawValue, double.MaxValue));
                         var dw = BitConverter.ToUInt64(BitConverter.GetBytes(rawValue), 0);
-                        setBitmask((long)dw, dt, false, bm);
+                        dw = unchecked((ulong)setBitmask(unchecked((long)dw), dt, false, bm));
                         res = BitConverter.GetBytes(dw);
                         break;
                     }
