@@ -40,9 +40,9 @@ namespace bravelia.Helpers
             }
 
             Sort((a, b) => a.Start.CompareTo(b.Start));
-            // Iterates backwards so that each merged item can be removed while the predecessor
+            // Iterates forwards so that each merged item can be removed while the predecessor
             // keeps growing.
-            for (int i = this.Count - 1; i >= 1; i--)
+            for (int i = 1; i < this.Count; i++)
             {
                 MemoryRange predecessor = this[i - 1];
                 MemoryRange item = this[i];
@@ -51,6 +51,7 @@ namespace bravelia.Helpers
                     predecessor.Start = Math.Min(predecessor.Start, item.Start);
                     predecessor.Next = Math.Max(predecessor.Next, item.Next);
                     this.RemoveAt(i);
+                    i--;
                 }
             }
             _bReduced = true;
