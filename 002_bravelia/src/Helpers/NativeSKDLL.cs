@@ -269,12 +269,12 @@ namespace bravelia.Helpers
             if (ccpComputeKeyFromSeedString != null)
             {
                 // Build the string for the function call trick.
-                var functionCallString = new StringBuilder("1111");
+                var functionCallString = new StringBuilder("1111 ");
                 // Builds "1111" followed by a space and the decimal value of each seed byte.
                 foreach (var value in seed)
-                    functionCallString.Append(string.Format(" {0}", value));
-                // Drops the last character of the string; with an empty seed this removes the
-                // final '1' of the prefix.
+                    functionCallString.Append(string.Format("{0} ", value));
+                // Drops the last character of the string, the trailing space; with an empty seed
+                // this removes the space after the prefix.
                 functionCallString.Remove(functionCallString.Length - 1, 1);
 
                 // Make the unsigned int to host the key...
