@@ -43,7 +43,10 @@ namespace bravelia.Helpers
                 IAsyncResult c = BeginConnect(endPoint, null, null);
                 // Any exception from BeginConnect is swallowed and reported as false; a pending
                 // connect is not cancelled after a timeout.
-                return c.AsyncWaitHandle.WaitOne(timeout) && c.IsCompleted;
+                if (!c.AsyncWaitHandle.WaitOne(timeout) || !c.IsCompleted)
+                    return false;
+                EndConnect(c);
+                return true;
             }
             catch
             {}
