@@ -63,7 +63,7 @@ namespace bravelia.Logging
                 {
                     // Creates the log directory first so the file appender can open the file.
                     string path = Path.GetDirectoryName(logFileName);
-                    if (!Directory.Exists(path))
+                    if (!string.IsNullOrEmpty(path) && !Directory.Exists(path))
                         Directory.CreateDirectory(path);
 
                     // Must be set before configuring, so the config can refer to LogFileName as a
