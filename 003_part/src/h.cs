@@ -353,7 +353,7 @@ sealed partial class CanDriver : DLLWrapper
 		if (deviceID == 0 || deviceHandle == IntPtr.Zero)
 			return 0;
 
-		if (USB1800PMC_CAN_sendMessage(deviceHandle, channel, 0, datagram, (byte)1, (byte)0) == CanStatus.OK)
+		if (USB1800PMC_CAN_sendMessage(deviceHandle, channel, id, datagram, (byte)datagram.Length, (byte)0) == CanStatus.OK)
 			return datagram.Length;
 		return 0;
 	}
