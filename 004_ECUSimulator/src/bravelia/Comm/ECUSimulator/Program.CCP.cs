@@ -162,7 +162,7 @@ namespace bravelia.Comm.ECUSimulator
                 mta0addr = ccpTpBlob.computeAddress(ActiveCalPage.AddressExt, MemoryPointers[number], ECUPage.NotSet); // muss vor findMemSeg aufgerufen werden
 
                 // Which data file is used depends on the page type of the active calibration page.
-                int calpage = (int)ActiveCalPage.PageType & 4 | 2;
+                int calpage = (int)ActiveCalPage.PageType & (4 | 2);
                 IDataFile df = (calpage > 0) ? dataFile : clonedDataFile;
 
                 if (df == null)
@@ -255,7 +255,7 @@ namespace bravelia.Comm.ECUSimulator
                 MemorySegment ms;
 
                 bool done = TryGetSegment(0, cmdData[1], out mta0addr, out ms);
-                if (!done) return done;
+                if (!done || ms == null) return done;
 
                 // The range is checked before copying, so BlockCopy never reads past the segment
                 // data.
@@ -308,7 +308,7 @@ namespace bravelia.Comm.ECUSimulator
                 MemorySegment ms;
 
                 bool done = TryGetSegmentAt(addr, 0, cmdData[1], out mta0addr, out ms);
-                if (!done) return done;
+                if (!done || ms == null) return done;
 
                 if (!FitsInSegment(ms, mta0addr, cmdShortUp.Size))
                 {
@@ -350,7 +350,7 @@ namespace bravelia.Comm.ECUSimulator
                 MemorySegment ms;
 
                 bool done = TryGetSegment(0, cmdData[1], out mta0addr, out ms);
-                if (!done) return done;
+                if (!done || ms == null) return done;
 
                 if (!FitsInSegment(ms, mta0addr, cmdDownload.Size))
                 {
@@ -402,7 +402,7 @@ namespace bravelia.Comm.ECUSimulator
                 MemorySegment ms;
 
                 bool done = TryGetSegment(0, cmdData[1], out mta0addr, out ms);
-                if (!done) return done;
+                if (!done || ms == null) return done;
 
                 byte[] data = new byte[6];
                 // The payload is copied before the range check so its length can be used for that
@@ -447,12 +447,12 @@ namespace bravelia.Comm.ECUSimulator
                 // Both memory transfer addresses are resolved: MTA0 is the source and MTA1 the
                 // destination. Neither one is advanced by a move.
                 bool done = TryGetSegment(0, cmdData[1], out mta0addr, out ms0);
-                if (!done) return done;
+                if (!done || ms0 == null) return done;
 
                 uint mta1addr;
                 MemorySegment ms1;
                 done = TryGetSegment(1, cmdData[1], out mta1addr, out ms1);
-                if (!done) return done;
+                if (!done || ms1 == null) return done;
 
                 if (Logger.IsDebugEnabled)
                     Logger.Debug(string.Format("Moving 0x{2:X} Bytes from MTA0 {0:x} to MTA1 {1:x}", MemoryPointers[0], MemoryPointers[1], cmd.Size));
@@ -661,12 +661,13 @@ namespace bravelia.Comm.ECUSimulator
                 uint addr;
                 MemorySegment ms;
 
-                if (!TryGetSegment(0, cmdData[1], out addr, out ms))
+                bool done = TryGetSegment(0, cmdData[1], out addr, out ms);
+                if (!done || ms == null)
                 {
-                    return sendResponse(CmdResult.OutOfRange, cmdData[1]);
+                    return done;
                 }
 
-                if (!FitsInSegment(ms, MemoryPointers[0], cmdBuildChksum.Size))
+                if (!FitsInSegment(ms, addr, cmdBuildChksum.Size))
                 {
                     return sendResponse(CmdResult.OutOfRange, cmdData[1]);
                 }
@@ -675,7 +676,7 @@ namespace bravelia.Comm.ECUSimulator
                 byte chksumSize = 0;
                 // The checksum covers Size bytes starting at MTA0's offset within the segment.
                 // chksumSize receives the width of the result.
-                chksum = Checksum.buildChecksum(checksumParam.ChecksumType, ms.Data, (int)(MemoryPointers[0] - ms.Address),
+                chksum = Checksum.buildChecksum(checksumParam.ChecksumType, ms.Data, (int)(addr - ms.Address),
                     (int)cmdBuildChksum.Size, ref chksumSize);
 
                 RespBuildChecksum resp = new RespBuildChecksum(cmdData[1], chksumSize, chksum);
