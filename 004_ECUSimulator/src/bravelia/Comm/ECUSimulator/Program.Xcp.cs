@@ -197,7 +197,7 @@ namespace bravelia.Comm.ECUSimulator
 
             public static bool respConnect(byte[] cmdData, ushort ctr)
             {
-                ResetDaqLists(false, xcpDaq.isDAQDynamic()); // Disconnect - if not done yet
+                ResetDaqLists(false, xcpDaq != null && xcpDaq.isDAQDynamic()); // Disconnect - if not done yet
                 
                 CommModeBasic resource = 0;
                 if ((protocolLayer.CommModesSupported.CommMode & XCP.CommMode.Master_Block_Mode) > 0)
@@ -251,7 +251,7 @@ namespace bravelia.Comm.ECUSimulator
             }
             public static bool respDisconnect(byte[] cmdData, ushort ctr)
             {
-                ResetDaqLists(false, xcpDaq.isDAQDynamic()); // Reset DAQ state to stopped
+                ResetDaqLists(false, xcpDaq != null && xcpDaq.isDAQDynamic()); // Reset DAQ state to stopped
 
                 sendResponse();
 
