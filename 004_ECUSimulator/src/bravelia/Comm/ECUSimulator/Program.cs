@@ -303,7 +303,7 @@ namespace bravelia.Comm.ECUSimulator
                         SendEvent(new EventTimeSync(timestamp));
                         // lastRun == 0 is the marker for "DAQ just started". The time sync event
                         // is sent once per start, before any data.
-                        lastRun = TimeBase.Elapsed.Ticks;
+                        lastRun = TimeBase.ElapsedTicks;
                         continue;
                     }
                     lock (daqLists)
