@@ -416,7 +416,7 @@ namespace bravelia.Comm.ECUSimulator
 					index += size;
 				}
 
-				epkAddressBuffer[0] += (uint)data.Length;
+				epkAddressBuffer[0] += (uint)(data.Length - XCPMasterBase.getPaddingSize(unusedCounter));
 
 				return true;
 			}
@@ -572,7 +572,7 @@ namespace bravelia.Comm.ECUSimulator
 						return sendError(CmdResult.ERR_OUT_OF_RANGE);
 				}
 
-				return SendResponse(XCPFrame.toByteArray(headerLength, frameCounter, new RespGetPageInfo(pageProperties, 0)));
+				return SendResponse(XCPFrame.toByteArray(headerLength, frameCounter++, new RespGetPageInfo(pageProperties, 0)));
 			}
 
 			public static bool respGetSegmentInfo(byte[] cmdData, ushort ctr)
