@@ -9,8 +9,12 @@ using bravelia.Helpers;
 /// </summary>
 internal sealed partial class PrimaryNativeLibrary : DLLWrapper {
   public override void Dispose() {
-    // Clamped at zero so an extra Dispose cannot push the count negative; once at zero, however,
-    // each further Dispose calls shutdown again.
+    if (disposed) {
+      return;
+    }
+    disposed = true;
+    // Clamped at zero so the count cannot go negative; a repeated Dispose of the same instance
+    // returns early and does not touch the count.
     refCount = Math.Max(refCount - 1, 0);
     // Shutdown runs before base.Dispose so the native entry point is still reachable when it is
     // called.
@@ -51,6 +55,7 @@ internal sealed partial class PrimaryNativeLibrary : DLLWrapper {
   /// </summary>
   static private Int32 refCount;
 
+  private bool disposed;
   readonly InitializeCallback initialize;
   readonly ShutdownCallback shutdown;
   internal readonly SetModeCallback SetMode;
@@ -87,7 +92,11 @@ internal sealed partial class PrimaryNativeLibrary : DLLWrapper {
 /// </summary>
 internal sealed class SecondaryNativeLibrary : DLLWrapper {
   public override void Dispose() {
-    // Clamped at zero; a Dispose with no live instances still reaches shutdown.
+    if (disposed) {
+      return;
+    }
+    disposed = true;
+    // Clamped at zero; a repeated Dispose of the same instance returns early above.
     refCount = Math.Max(refCount - 1, 0);
     if (refCount == 0) {
       shutdown();
@@ -118,6 +127,7 @@ internal sealed class SecondaryNativeLibrary : DLLWrapper {
 
   static private Int32 refCount;
 
+  private bool disposed;
   readonly LifecycleCallback initialize;
   readonly LifecycleCallback shutdown;
   internal readonly SetOptionCallback SetOption;
