@@ -49,10 +49,6 @@ enum LinFrameFlags : uint
     PARITY_ERROR = 32,
     SYNCH_ERROR = 64,
     BIT_ERROR = 128,
-    /// <summary>
-    /// The enhanced (LIN 2.0) checksum setting (LIN_ENHANCED_CHECKSUM of linSetupLIN in linlib.h).
-    /// </summary>
-    ENH_CHECKSUM = 1,
 }
 
 /// <summary>

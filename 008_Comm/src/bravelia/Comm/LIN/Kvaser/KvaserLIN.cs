@@ -30,13 +30,24 @@ namespace bravelia.Comm.LIN.Kvaser
                     return false;
                 LinStatus status = mNativeMethods.Reset(mHandle, mConfig.Baudrate);
                 if (status != LinStatus.LIN_OK)
-                    return false;
+                    return ReleaseHandle();
 
                 status = mNativeMethods.Stop(mHandle);
                 // Built from the channel number, offset by one so channel 0 appears as 1.
                 mFWVersion = string.Format(StringPool.LoadString(-487490052), mConfig.Channel + 1);
+                if (status != LinStatus.LIN_OK)
+                    return ReleaseHandle();
                 return mAvailable = status == LinStatus.LIN_OK;
             }
+        }
+
+        private bool ReleaseHandle()
+        {
+            mAvailable = false;
+            mNativeMethods.Pause(mHandle);
+            mNativeMethods.Start(mHandle);
+            mHandle = -1;
+            return false;
         }
 
         public override bool open(LINConfiguration config)
@@ -91,7 +102,7 @@ namespace bravelia.Comm.LIN.Kvaser
                 // failed frame.
                 if (status != LinStatus.LIN_OK || flags >= LinFrameFlags.BAD_CHECKSUM)
                     return -1;
-                frame = new LINFrame(ref mConfig.BusId, (byte)id, data, (byte)DLC, (flags | LinFrameFlags.ENH_CHECKSUM) > 0);
+                frame = new LINFrame(ref mConfig.BusId, (byte)id, data, (byte)DLC, mConfig.ChecksumType == ChecksumType.Enhanced);
                 return 0;
             }
         }
