@@ -176,5 +176,66 @@ namespace Tests
                 }
             }
         }
+
+        /// <summary>
+        /// The DBC simulator sends a signal that starts mid-byte and crosses a byte boundary
+        /// (start bit 4, 8 bits) in a frame long enough for all its bits.
+        /// </summary>
+        [Fact]
+        public void DbcSimulatorSendsASignalThatCrossesAByteBoundaryWhole()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "dbcsim_cross.dbc");
+            File.WriteAllText(path, "VERSION \"\"\nBU_: A B\nBO_ 513 Data: 2 A\n SG_ S : 4|8@1+ (1,0) [0|255] \"\" B\n");
+            var dbc = DBCFile.open(path);
+            var msg = dbc.getMessage(513);
+            UiThread.run(() =>
+            {
+                using (var tool = new SimulatorCAN())
+                using (var node = new SimulatorCAN())
+                {
+                    var got = new ManualResetEvent(false);
+                    CANFrame frame = null;
+                    Assert.True(tool.open(new CANConfiguration { Channel = 40 }));
+                    Assert.True(node.open(new CANConfiguration { Channel = 41 }));
+                    node.registerClient(513u, (sender, e) => { frame = e.Frame; got.Set(); });
+                    var page = new DBCSimulatorTabPage(dbc, new CANProviderConfiguration { Provider = tool });
+                    try
+                    {
+                        invoke(page, "GenerateFrames", 0xABUL, 0UL, new System.Collections.Generic.KeyValuePair<DBCFile.MsgType, System.Collections.Generic.List<DBCFile.SignalType>>(msg, msg.Signals.ToList()));
+                        Assert.True(got.WaitOne(5000));
+                        Assert.Equal(new byte[] { 0xB0, 0x0A }, frame.Data);
+                    }
+                    finally
+                    {
+                        page.Shutdown(null);
+                        page.Dispose();
+                    }
+                }
+            });
+        }
+
+        /// <summary>
+        /// The CAN simulator packs a signal that starts mid-byte and crosses a byte boundary into a
+        /// frame long enough for all its bits, and a big-endian 24-bit field with its bytes in order.
+        /// </summary>
+        [Fact]
+        public void CanSimulatorPacksSignalsWhole()
+        {
+            var cross = new CANSimRoot.CANSimMsg("M1");
+            cross.Signals.Add(new CANSimRoot.CANSimSignal("S", 8) { Start = 4, Active = true, ConstantValue = 0xAB });
+            var bigEndian = new CANSimRoot.CANSimMsg("M2");
+            var field24 = new CANSimRoot.CANSimSignal("B", 24) { DataType = CANSimRoot.DataType.BITFIELD, ByteOrder = bravelia.Helpers.BYTEORDER_TYPE.BIG_ENDIAN, Active = true, ConstantValue = 0xABCDEF };
+            field24.UpdateMask();
+            bigEndian.Signals.Add(field24);
+            Func<CANSimRoot.CANSimMsg, byte[]> pack = m =>
+            {
+                System.Numerics.BigInteger data = 0;
+                int length = 0;
+                Assert.True(m.PackSignals(ref data, ref length));
+                return data.ToByteArray().Concat(new byte[8]).Take(length).ToArray();
+            };
+            Assert.Equal(new byte[] { 0xB0, 0x0A }, pack(cross));
+            Assert.Equal(new byte[] { 0xAB, 0xCD, 0xEF }, pack(bigEndian));
+        }
     }
 }
