@@ -113,5 +113,22 @@ namespace Tests
                 }
             });
         }
+
+        /// <summary>
+        /// Right-clicking the tree while no node is selected (as after opening a file) opens no
+        /// menu.
+        /// </summary>
+        [Fact]
+        public void TreeMenuWithoutSelectedNodeIsNotOpened()
+        {
+            withOpenFile(view =>
+            {
+                var tree = (AppBase.FastTree)typeof(A2LView).GetField("A2LTree", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
+                tree.SelectedNode = null;
+                var e = new System.ComponentModel.CancelEventArgs();
+                typeof(ToolStripDropDown).GetMethod("OnOpening", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tree.ContextMenuStrip, new object[] { e });
+                Assert.True(e.Cancel);
+            });
+        }
     }
 }
