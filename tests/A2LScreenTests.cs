@@ -130,5 +130,25 @@ namespace Tests
                 Assert.True(e.Cancel);
             });
         }
+
+        /// <summary>
+        /// The measurement dialog takes the largest raw value of an unsigned 64-bit measurement.
+        /// </summary>
+        [Fact]
+        public void MeasurementDialogTakesTheLargestUnsigned64BitRawValue()
+        {
+            withOpenFile(view =>
+            {
+                var nEngine = view.GetParser().Project.MeasDict["nEngine"];
+                nEngine.DataType = DATA_TYPE.A_UINT64;
+                using (var dlg = new ASAP2Demo.CreateAndEdit.MeasurementDlg(view, nEngine))
+                {
+                    dlg.Show();
+                    var raw = (NumericUpDown)typeof(ASAP2Demo.CreateAndEdit.MeasurementDlg).GetField("mRawValue", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dlg);
+                    raw.Value = ulong.MaxValue;
+                    Assert.Equal(ulong.MaxValue, raw.Value);
+                }
+            });
+        }
     }
 }
