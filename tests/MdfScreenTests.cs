@@ -6,6 +6,7 @@ using System.Text;
 using System.Windows.Forms;
 using ASAP2Demo;
 using ASAP2Demo.MDF;
+using AppBase;
 using bravelia.ASAP2;
 using bravelia.Comm;
 using bravelia.MDF;
@@ -66,6 +67,38 @@ namespace Tests
                     Assert.StartsWith("MDF 4.10", contents.OfType<LogDockForm>().Single().ald.Items.Cast<ListViewItem>().Single().SubItems[3].Text);
                     Assert.Single(contents.OfType<AnnotationsDockForm>());
                     Assert.Equal(new[] { "speed", "temp" }, contents.OfType<DocSignal>().Single().allEntries.Select(e => e.GetName()));
+                }
+                finally
+                {
+                    viewer.Close();
+                }
+            }
+        }
+
+        /// <summary>
+        /// A recording without records opens without the channel list; its export button and an
+        /// annotation's cursor move do nothing.
+        /// </summary>
+        [Fact]
+        public void RecordingWithoutRecordsOpensAndExportsNothing()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "mdfscreenempty.mf4");
+            using (var w = new MDFWriter("author", "organization", "project", "subject", "comment", MDFType.V4, false))
+            {
+                w.addAnnotation(1.0, "start");
+                Assert.True(w.save(path));
+            }
+            using (var main = new MainView())
+            {
+                main.Show();
+                main.OpenDataFile(path);
+                var viewer = Application.OpenForms.OfType<MdfViewerForm>().Single();
+                try
+                {
+                    Application.DoEvents();
+                    Assert.Empty(viewer.Controls.OfType<DockPanel>().Single().Contents.OfType<DocSignal>());
+                    viewer.getChilds<ExToolStrip>().Single().Items[2].PerformClick();
+                    viewer.SetCursorTime(1.0);
                 }
                 finally
                 {
