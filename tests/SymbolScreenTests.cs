@@ -87,5 +87,49 @@ namespace Tests
                 }
             }
         }
+
+        /// <summary>
+        /// In the DWARF symbols tab an array entry shows its own bytes only, and the entries of an
+        /// array inside an entry of another array show their own addresses.
+        /// </summary>
+        [Fact]
+        public void DwarfSymbolsShowEachEntryAtItsAddress()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "symbolscreen");
+            Directory.CreateDirectory(dir);
+            var elf = SymbolsTests.Build(dir, "-gdwarf-4");
+            ulong arr, segs;
+            using (var file = new bravelia.Symbols.ELF.ELFFile(elf, true))
+            {
+                arr = file.Dwarf.Symbols["g_arr"].Address;
+                segs = file.Dwarf.Symbols["g_segs"].Address;
+            }
+            using (var main = new MainView())
+            {
+                main.Show();
+                main.openSymbolFile(elf);
+                var viewer = Application.OpenForms.OfType<SymbolViewerForm>().Single();
+                try
+                {
+                    var tabs = viewer.Controls.OfType<ExTabControl>().Single();
+                    var tab = tabs.TabPages.OfType<DWARFSymbolsTab>().Single();
+                    tabs.SelectedTab = tab;
+                    var tree = tab.getChilds<FastTree>().Single();
+                    object node(string text) => tree.Nodes.Cast<object>().Single(n => n.ToString().StartsWith(text));
+                    tree.ExpandNode(node("g_arr "));
+                    tree.SelectNode(node("g_arr[1][0]"), true);
+                    Assert.StartsWith(string.Format("{0:X8}  04 00 00 00    ", arr + 12), tab.getChilds<ExRichTextbox>().Single().Text);
+                    tree.ExpandNode(node("g_segs "));
+                    tree.ExpandNode(node("g_segs[1]"));
+                    tree.ExpandNode(node("in "));
+                    tree.ExpandNode(node("v "));
+                    Assert.Contains(string.Format("Addr: 0x{0:X} ", segs + 6), node("v[1]").ToString());
+                }
+                finally
+                {
+                    viewer.Close();
+                }
+            }
+        }
     }
 }

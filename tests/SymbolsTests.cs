@@ -21,6 +21,8 @@ typedef struct point point_t;
 point_t g_point = { 1, 2, 3, 1, 4.0 };
 int g_arr[4][3] = { { 1, 2, 3 }, { 4, 5, 6 } };
 enum color g_color = BLUE;
+struct inner { short v[2]; };
+struct outer { struct inner in; } g_segs[2] = { { { { 1, 2 } } }, { { { 3, 4 } } } };
 int g_bss;
 int main(void) { return g_arr[0][0] + g_color + g_bss; }
 ";
