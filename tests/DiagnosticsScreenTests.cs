@@ -102,5 +102,42 @@ namespace Tests
             Assert.False(before);
             Assert.True(after);
         }
+
+        /// <summary>
+        /// UDS upload: while an upload waits for the ECU, an edit of the length enables Upload
+        /// again, and a second click leaves the running upload alone.
+        /// </summary>
+        [Fact]
+        public void UdsUploadClickedAgainWhileRunningKeepsTheUpload()
+        {
+            decimal saved = ASAP2Demo.Properties.Settings.Default.UDSUploadLen;
+            using (var provider = new Stubs.Bus.SimulatorCAN())
+            {
+                // no ECU on the channel: the upload's session request waits for its timeout
+                provider.open(new CANConfiguration { Channel = 32, Baudrate = CANBaudrate._500kBit });
+                var client = new bravelia.Diagnose.Comm.UDS.UDSClient(provider, 0x700, 0x708, false, 500, 0, true, 0xAA, null);
+                UiThread.run(() =>
+                {
+                    using (var dlg = new UdsUploadDialog(client))
+                    {
+                        dlg.Show();
+                        object field(string name) => typeof(UdsUploadDialog).GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(dlg);
+                        var length = (NumericUpDown)field("neLen");
+                        var upload = (Button)field("btUpload");
+                        length.Value = 16;
+                        upload.PerformClick();
+                        var task = (System.Threading.Tasks.Task)field("downloadTask");
+                        length.Value = 32;
+                        Assert.True(upload.Enabled);
+                        upload.PerformClick();
+                        Assert.Same(task, field("downloadTask"));
+                        while (!task.IsCompleted)
+                            Application.DoEvents();
+                    }
+                });
+                client.Dispose();
+            }
+            ASAP2Demo.Properties.Settings.Default.UDSUploadLen = saved;
+        }
     }
 }
