@@ -177,6 +177,16 @@ namespace Tests
         }
 
         /// <summary>
+        /// A segment's usage counts each byte once, also where a wide range holds two smaller ones.
+        /// </summary>
+        [Fact]
+        public void SegmentUsageCountsNestedRangesOnce()
+        {
+            var ranges = new MemoryRangeList { new MemoryRange(0x1000, 0x1040), new MemoryRange(0x1008, 0x100C), new MemoryRange(0x1020, 0x1028) };
+            Assert.Equal(100.0, new MemorySegment(0x1000, 0x40, MEMORYPRG_TYPE.DATA).getUsageInPercent(ranges));
+        }
+
+        /// <summary>
         /// A CURVE's axis and values are read after its point count and alignment fill, a curve on
         /// a common axis takes the points of its AXIS_PTS; a MAP
         /// stored row by row is read [x, y]; changed values land on the right bytes.
