@@ -134,6 +134,41 @@ namespace Tests
         public void XcpOnTcp_MasterConnectsReadsWritesChecksAndMeasures() => xcpOnEthernet<A2LXCP_ON_TCP_IP>("TCP:15555");
 
         /// <summary>
+        /// An A2L whose XCP interface has no DAQ section: the simulator answers CONNECT and
+        /// DISCONNECT, and then takes the next master.
+        /// </summary>
+        [Fact]
+        public void XcpOnUdp_WithoutDaqSection_MasterConnectsAndDisconnects()
+        {
+            string a2l = Path.Combine(Path.GetTempPath(), "sim_nodaq_" + Guid.NewGuid().ToString("N") + ".a2l");
+            File.WriteAllText(a2l, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(dataPath("sim.a2l")),
+                @"/begin DAQ .*?/end DAQ\s", "", System.Text.RegularExpressions.RegexOptions.Singleline));
+            try
+            {
+                using (new Simulator("UDP:15556", a2l, dataPath("sim.hex")))
+                using (var parser = new A2LParser())
+                {
+                    Assert.True(parser.parse(a2l, false));
+                    var eth = parser.Project.getNode<A2LMODULE>(false).getXCPInterfaces().OfType<A2LXCP_ON_UDP_IP>().First();
+                    eth.getSettings(out var pl, out _, out _, out var daq, out _);
+                    Assert.Null(daq);
+                    for (int i = 0; i < 2; i++)
+                        using (var m = new XCPMaster(ConnectBehaviourType.Active, eth, pl, daq, null, null, null, null))
+                        {
+                            Assert.Equal(CmdResult.OK, retry(() => m.Connect(ConnectMode.Normal, out _), r => r == CmdResult.OK, i == 0 ? 10000 : 3000));
+                            Assert.True(m.upload(0, 0x80010000, 2, out byte[] gain));
+                            Assert.Equal(new byte[] { 0x34, 0x12 }, gain);
+                            m.Disconnect(-1);
+                        }
+                }
+            }
+            finally
+            {
+                File.Delete(a2l);
+            }
+        }
+
+        /// <summary>
         /// The bus stand-in, opened on channel (its partner channel is channel ^ 1).
         /// </summary>
         static Stubs.Bus.SimulatorCAN openBus(int channel)
