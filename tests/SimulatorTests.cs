@@ -218,6 +218,42 @@ namespace Tests
         }
 
         /// <summary>
+        /// CCP calibration of the working page: a download lands there, BUILD_CHKSUM sums it, and
+        /// the reference page keeps the hex file's data.
+        /// </summary>
+        [Fact]
+        public void CcpOnCan_DownloadChangesTheWorkingPageAndItsChecksumOnly()
+        {
+            string a2l = Path.Combine(Path.GetTempPath(), "sim_ccp_" + Guid.NewGuid().ToString("N") + ".a2l");
+            File.WriteAllText(a2l, File.ReadAllText(dataPath("sim.a2l")).Replace("0x7E0 0x7E1 0x1234 1",
+                "0x7E0 0x7E1 0x1234 1 OPTIONAL_CMD 0x0E OPTIONAL_CMD 0x11 CHECKSUM_PARAM 0xC001 0xFFFFFFFF"));
+            try
+            {
+                using (new Simulator("CCP:simulator:41", a2l, dataPath("sim.hex")))
+                using (var parser = new A2LParser())
+                using (var bus = openBus(40))
+                {
+                    Assert.True(parser.parse(a2l, false));
+                    using (var m = new bravelia.Comm.CCP.CCPMaster(bus, parser.Project.getNode<A2LMODULE>(false).getCCPInterface()))
+                    {
+                        Assert.Equal(bravelia.Comm.CCP.CmdResult.Acknowledge, retry(() => m.Connect(), r => r == bravelia.Comm.CCP.CmdResult.Acknowledge));
+                        Assert.True(m.download(0, 0x18000, new byte[] { 0x78, 0x56 }));
+                        uint checksum = 0;
+                        Assert.True(m.getChecksum(0, 0x18000, 2, ref checksum));
+                        Assert.Equal(0x78u + 0x56u, checksum);
+                        Assert.True(m.setPage(ECUPage.FLASH));
+                        Assert.True(m.upload(0, 0x80010000, 2, out byte[] gain));
+                        Assert.Equal(new byte[] { 0x34, 0x12 }, gain);
+                    }
+                }
+            }
+            finally
+            {
+                File.Delete(a2l);
+            }
+        }
+
+        /// <summary>
         /// A UDS tester on the simulator's ECU from the ODX file: extended session, the DTCs the
         /// file lists, its identifier and security access (the simulator takes any key).
         /// </summary>
