@@ -113,5 +113,42 @@ namespace Tests
                 }
             });
         }
+
+        /// <summary>
+        /// Right-clicking the tree while no node is selected (as after opening a file) opens no
+        /// menu.
+        /// </summary>
+        [Fact]
+        public void TreeMenuWithoutSelectedNodeIsNotOpened()
+        {
+            withOpenFile(view =>
+            {
+                var tree = (AppBase.FastTree)typeof(A2LView).GetField("A2LTree", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
+                tree.SelectedNode = null;
+                var e = new System.ComponentModel.CancelEventArgs();
+                typeof(ToolStripDropDown).GetMethod("OnOpening", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tree.ContextMenuStrip, new object[] { e });
+                Assert.True(e.Cancel);
+            });
+        }
+
+        /// <summary>
+        /// The measurement dialog takes the largest raw value of an unsigned 64-bit measurement.
+        /// </summary>
+        [Fact]
+        public void MeasurementDialogTakesTheLargestUnsigned64BitRawValue()
+        {
+            withOpenFile(view =>
+            {
+                var nEngine = view.GetParser().Project.MeasDict["nEngine"];
+                nEngine.DataType = DATA_TYPE.A_UINT64;
+                using (var dlg = new ASAP2Demo.CreateAndEdit.MeasurementDlg(view, nEngine))
+                {
+                    dlg.Show();
+                    var raw = (NumericUpDown)typeof(ASAP2Demo.CreateAndEdit.MeasurementDlg).GetField("mRawValue", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dlg);
+                    raw.Value = ulong.MaxValue;
+                    Assert.Equal(ulong.MaxValue, raw.Value);
+                }
+            });
+        }
     }
 }

@@ -134,6 +134,41 @@ namespace Tests
         public void XcpOnTcp_MasterConnectsReadsWritesChecksAndMeasures() => xcpOnEthernet<A2LXCP_ON_TCP_IP>("TCP:15555");
 
         /// <summary>
+        /// An A2L whose XCP interface has no DAQ section: the simulator answers CONNECT and
+        /// DISCONNECT, and then takes the next master.
+        /// </summary>
+        [Fact]
+        public void XcpOnUdp_WithoutDaqSection_MasterConnectsAndDisconnects()
+        {
+            string a2l = Path.Combine(Path.GetTempPath(), "sim_nodaq_" + Guid.NewGuid().ToString("N") + ".a2l");
+            File.WriteAllText(a2l, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(dataPath("sim.a2l")),
+                @"/begin DAQ .*?/end DAQ\s", "", System.Text.RegularExpressions.RegexOptions.Singleline));
+            try
+            {
+                using (new Simulator("UDP:15556", a2l, dataPath("sim.hex")))
+                using (var parser = new A2LParser())
+                {
+                    Assert.True(parser.parse(a2l, false));
+                    var eth = parser.Project.getNode<A2LMODULE>(false).getXCPInterfaces().OfType<A2LXCP_ON_UDP_IP>().First();
+                    eth.getSettings(out var pl, out _, out _, out var daq, out _);
+                    Assert.Null(daq);
+                    for (int i = 0; i < 2; i++)
+                        using (var m = new XCPMaster(ConnectBehaviourType.Active, eth, pl, daq, null, null, null, null))
+                        {
+                            Assert.Equal(CmdResult.OK, retry(() => m.Connect(ConnectMode.Normal, out _), r => r == CmdResult.OK, i == 0 ? 10000 : 3000));
+                            Assert.True(m.upload(0, 0x80010000, 2, out byte[] gain));
+                            Assert.Equal(new byte[] { 0x34, 0x12 }, gain);
+                            m.Disconnect(-1);
+                        }
+                }
+            }
+            finally
+            {
+                File.Delete(a2l);
+            }
+        }
+
+        /// <summary>
         /// The bus stand-in, opened on channel (its partner channel is channel ^ 1).
         /// </summary>
         static Stubs.Bus.SimulatorCAN openBus(int channel)
@@ -179,6 +214,42 @@ namespace Tests
                         Assert.True(samples.Select(e => BitConverter.ToString(e.Data)).Distinct().Count() > 1);
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// CCP calibration of the working page: a download lands there, BUILD_CHKSUM sums it, and
+        /// the reference page keeps the hex file's data.
+        /// </summary>
+        [Fact]
+        public void CcpOnCan_DownloadChangesTheWorkingPageAndItsChecksumOnly()
+        {
+            string a2l = Path.Combine(Path.GetTempPath(), "sim_ccp_" + Guid.NewGuid().ToString("N") + ".a2l");
+            File.WriteAllText(a2l, File.ReadAllText(dataPath("sim.a2l")).Replace("0x7E0 0x7E1 0x1234 1",
+                "0x7E0 0x7E1 0x1234 1 OPTIONAL_CMD 0x0E OPTIONAL_CMD 0x11 CHECKSUM_PARAM 0xC001 0xFFFFFFFF"));
+            try
+            {
+                using (new Simulator("CCP:simulator:41", a2l, dataPath("sim.hex")))
+                using (var parser = new A2LParser())
+                using (var bus = openBus(40))
+                {
+                    Assert.True(parser.parse(a2l, false));
+                    using (var m = new bravelia.Comm.CCP.CCPMaster(bus, parser.Project.getNode<A2LMODULE>(false).getCCPInterface()))
+                    {
+                        Assert.Equal(bravelia.Comm.CCP.CmdResult.Acknowledge, retry(() => m.Connect(), r => r == bravelia.Comm.CCP.CmdResult.Acknowledge));
+                        Assert.True(m.download(0, 0x18000, new byte[] { 0x78, 0x56 }));
+                        uint checksum = 0;
+                        Assert.True(m.getChecksum(0, 0x18000, 2, ref checksum));
+                        Assert.Equal(0x78u + 0x56u, checksum);
+                        Assert.True(m.setPage(ECUPage.FLASH));
+                        Assert.True(m.upload(0, 0x80010000, 2, out byte[] gain));
+                        Assert.Equal(new byte[] { 0x34, 0x12 }, gain);
+                    }
+                }
+            }
+            finally
+            {
+                File.Delete(a2l);
             }
         }
 
