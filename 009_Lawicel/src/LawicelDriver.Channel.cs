@@ -60,9 +60,9 @@ internal sealed partial class LawicelDriver
 	/// Opens the first adapter at the configured bit rate (kbit/s, e.g. "500"), letting every
 	/// frame through, and has received frames queued by the receive callback.
 	/// </summary>
-	internal bool ao(CANConfiguration cfg)
+	internal bool open(CANConfiguration cfg)
 	{
-		this.ao();
+		this.close();
 		this.config = cfg;
 		uint h = this.openFunc(IntPtr.Zero, ((int)cfg.Baudrate / 1000).ToString(), BitTiming.AcceptAll, BitTiming.MaskAll, NativeOpenOptions.Timestamp);
 		if ((int)h <= 0)
@@ -75,7 +75,7 @@ internal sealed partial class LawicelDriver
 	/// <summary>
 	/// Closes the adapter if open and drops the frames not read.
 	/// </summary>
-	internal void ao()
+	internal void close()
 	{
 		if (this.handle == uint.MaxValue)
 			return;
@@ -88,7 +88,7 @@ internal sealed partial class LawicelDriver
 	/// <summary>
 	/// Sends a frame; returns the data length sent, 0 on failure.
 	/// </summary>
-	internal int ao(uint id, byte[] data)
+	internal int send(uint id, byte[] data)
 	{
 		if (this.handle == uint.MaxValue)
 			return 0;
@@ -99,7 +99,7 @@ internal sealed partial class LawicelDriver
 	/// <summary>
 	/// Takes the oldest received frame.
 	/// </summary>
-	internal bool ao(out CANFrame frame)
+	internal bool receive(out CANFrame frame)
 	{
 		lock (this.rxQueue)
 			frame = this.rxQueue.Count > 0 ? this.rxQueue.Dequeue() : null;
@@ -110,7 +110,7 @@ internal sealed partial class LawicelDriver
 	/// The library's receive callback: queues the frame (an extended ID gets bit 31) and signals
 	/// the provider.
 	/// </summary>
-	private void ao(ref NativeFrame msg)
+	private void onReceive(ref NativeFrame msg)
 	{
 		byte[] data = BitConverter.GetBytes(msg.data).Take(Math.Min((int)msg.length, 8)).ToArray();
 		uint id = (msg.flags & FrameFlags.Extended) != 0 ? msg.id | 0x80000000u : msg.id;

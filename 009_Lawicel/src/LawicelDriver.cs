@@ -30,8 +30,7 @@ internal sealed partial class LawicelDriver : DLLWrapper
 		: base((IntPtr.Size == 8) ? StringResolver.az(-383027559) : StringResolver.az(-383027579))
 	{
 		this.rxQueue = new Queue<CANFrame>();
-		// uint.MaxValue marks that no channel is open; the overloads named ao are expected to test
-		// and reset it.
+		// uint.MaxValue marks that no channel is open; open, close and send test and reset it.
 		this.handle = uint.MaxValue;
 		this.rxEvent = receiveEvent;
 		this.openFunc = base.createDelegate<OpenDelegate>(StringResolver.az(-383027537));
@@ -43,7 +42,7 @@ internal sealed partial class LawicelDriver : DLLWrapper
 		this.callbackFunc = base.createDelegate<CallbackDelegate>(StringResolver.az(-383027676));
 		// The callback delegate is held in a field so the garbage collector cannot collect it
 		// while native code may still call it.
-		this.receiveHandler = new ReceiveHandler(this.ao);
+		this.receiveHandler = new ReceiveHandler(this.onReceive);
 	}
 
 	/// <summary>
@@ -52,7 +51,7 @@ internal sealed partial class LawicelDriver : DLLWrapper
 	/// </summary>
 	public override void Dispose()
 	{
-		this.ao();
+		this.close();
 		base.Dispose();
 	}
 

@@ -18,7 +18,7 @@ namespace bravelia.Comm.CAN.Lawicel
 		{
 			// Checking availability also opens the driver with the current configuration and
 			// records whether that worked.
-			this.isOpen = this.driver.ao(base.mConfig);
+			this.isOpen = this.driver.open(base.mConfig);
 			return this.isOpen;
 		}
 
@@ -39,14 +39,14 @@ namespace bravelia.Comm.CAN.Lawicel
 		{
 			base.stop();
 			this.isOpen = false;
-			this.driver.ao();
+			this.driver.close();
 		}
 
 		public override int send(uint canID, byte[] data, FrameType type = FrameType.CAN20B)
 		{
 			// A frame counts as sent only if the driver reports the full data length; otherwise 0
 			// is returned.
-			if (!this.isOpen || (data.Length != this.driver.ao(canID, data)))
+			if (!this.isOpen || (data.Length != this.driver.send(canID, data)))
 			{
 				return 0;
 			}
@@ -63,7 +63,7 @@ namespace bravelia.Comm.CAN.Lawicel
 			frame = null;
 			// Returns -1 when the channel is closed or no frame was read, and 0 when a frame was
 			// read.
-			if (!this.isOpen || !this.driver.ao(out frame))
+			if (!this.isOpen || !this.driver.receive(out frame))
 			{
 				return -1;
 			}
