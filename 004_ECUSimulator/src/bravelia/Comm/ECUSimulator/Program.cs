@@ -329,7 +329,7 @@ namespace bravelia.Comm.ECUSimulator
                         for (int i = 0; i < loop && DaqActive; i++)
                         {
                             AdvanceTimestamp(Settings.Default.DAQFreqInUS);
-                            sender.he();
+                            sender.nextSample();
                             for (int j = 0; j < daqLists.Count && DaqActive; j++)
                             {
                                 DAQListXCP daqList = (DAQListXCP)daqLists[j];
@@ -367,7 +367,7 @@ namespace bravelia.Comm.ECUSimulator
                                     else
                                         lstStim.Add((byte)(daqList.FirstPID + odt.PID));
                                     // insert stimulus data
-                                    sender.he(odt, lstStim);
+                                    sender.appendValues(odt, lstStim);
                                     // create header for XCP
                                     if (xcpType != XCPType.NONE)
                                     {
@@ -533,7 +533,7 @@ namespace bravelia.Comm.ECUSimulator
                             // The segment order is fixed before cloning, so both pages list their
                             // segments in the same order.
                             dataFile.SegmentList.Sort(MemorySegmentList.sortDataSegsToFront);
-                            Randomizer.he(dataFile);
+                            Randomizer.fillDataFile(dataFile);
                             // The clone serves every page other than Working (see
                             // GetActiveDataFile).
                             clonedDataFile = (IDataFile)dataFile.Clone();

@@ -11,7 +11,7 @@ namespace bravelia.Comm.ECUSimulator
     {
         /// <summary>
         /// Makes up the measurement values the simulator sends in its DAQ lists, after the curve
-        /// Settings.DataAlgorithm names. Enabled is set when the master's byte order differs from
+        /// Settings.DataAlgorithm names. SwapBytes is set when the master's byte order differs from
         /// the host's: the values are then swapped.
         /// </summary>
         private sealed partial class Randomizer
@@ -20,11 +20,11 @@ namespace bravelia.Comm.ECUSimulator
 
             private uint Counter;
 
-            private bool Enabled;
+            private bool SwapBytes;
 
-            internal Randomizer(bool enabled)
+            internal Randomizer(bool swapBytes)
             {
-                Enabled = enabled;
+                SwapBytes = swapBytes;
                 Initialize();
             }
 
@@ -53,7 +53,7 @@ namespace bravelia.Comm.ECUSimulator
             /// <summary>
             /// One DAQ period has passed: the next sample is due.
             /// </summary>
-            internal void he()
+            internal void nextSample()
             {
                 Counter++;
             }
@@ -61,7 +61,7 @@ namespace bravelia.Comm.ECUSimulator
             /// <summary>
             /// Appends the bytes of the ODT's entries with the current values.
             /// </summary>
-            internal void he(ODT odt, List<byte> data)
+            internal void appendValues(ODT odt, List<byte> data)
             {
                 int n = 0;
                 foreach (ODTElement element in odt.Elements)
@@ -79,7 +79,7 @@ namespace bravelia.Comm.ECUSimulator
             /// Gives the measurements that lie in the data file a value of the curve, so the memory
             /// the master reads holds values and not what the file held.
             /// </summary>
-            internal static void he(IDataFile dataFile)
+            internal static void fillDataFile(IDataFile dataFile)
             {
                 var randomizer = new Randomizer(swapEndianness);
                 foreach (KeyValuePair<uint, A2LMEASUREMENT> entry in measurementsByAddress)
@@ -111,7 +111,7 @@ namespace bravelia.Comm.ECUSimulator
                     case DATA_TYPE.FLOAT64_IEEE: value = BitConverter.GetBytes(sample); break;
                     default: value = new byte[Math.Max(1, dataType.getSizeInByte())]; break;
                 }
-                if (Enabled)
+                if (SwapBytes)
                     Array.Reverse(value);
                 return value;
             }
