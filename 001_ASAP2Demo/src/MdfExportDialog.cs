@@ -32,8 +32,8 @@ sealed class MdfExportDialog : DialogForm
     internal MdfExportDialog(MDF.ICNBLOCK[] chns)
         : this()
     {
-        // With null or no channels the channel choice is disabled and forced to master channels
-        // only.
+        // With null or no channels the channel choice is disabled and set to export all, as
+        // only that choice has channels to export.
         bool download = chns !=null && chns.Length > 0;
         groupBox2.Enabled = download;
         if (!download)//--> nur master channels
