@@ -11,13 +11,13 @@ using ASAP2Demo;
 /// </summary>
 internal abstract class BackgroundTabPage : TabPage
 {
-    private const FrameType SendFrameType = (FrameType)3;
+    private const FrameType SendFrameType = FrameType.FD | FrameType.BRS;
 
     private protected CANProviderConfiguration providerConfiguration = null;
 
     private Task _TxTask = null;
 
-    private bool _breturn = false;
+    private bool _sending = false;
 
     private protected ManualResetEvent stopSignal = new ManualResetEvent(false);
 
@@ -31,14 +31,14 @@ internal abstract class BackgroundTabPage : TabPage
         _TxTask = Task.Factory.StartNew(new Action(RunWorker));
     }
 
-    internal virtual bool GetStopped()
+    internal virtual bool GetSending()
     {
-        return _breturn;
+        return _sending;
     }
 
-    internal virtual void SetStopped(bool value)
+    internal virtual void SetSending(bool value)
     {
-        _breturn = value;
+        _sending = value;
     }
 
     internal void SetProviderConfiguration(CANProviderConfiguration config)
@@ -59,7 +59,7 @@ internal abstract class BackgroundTabPage : TabPage
 
     internal virtual void Shutdown(FormClosingEventArgs e)
     {
-        SetStopped(false);
+        SetSending(false);
         // Set before Wait so a worker blocked on this event can exit.
         stopSignal?.Set();
 

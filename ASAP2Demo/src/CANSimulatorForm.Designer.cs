@@ -303,15 +303,15 @@ internal sealed class CanSimulatorForm: AppBase.DialogForm
         return;
     }
 
-    var stopped = ! page.GetStopped();
-    page.SetStopped( stopped );
-    this.playToolStripButton.Checked = stopped;
+    var sending = ! page.GetSending();
+    page.SetSending( sending );
+    this.playToolStripButton.Checked = sending;
   }
 
   private void sendTabControl_SelectedIndexChanged( object sender, EventArgs e )
   {
     this.removeToolStripButton.Enabled = sendTabControl.SelectedIndex > 0;
-    this.playToolStripButton.Checked = ((BackgroundTabPage)sendTabControl.SelectedTab).GetStopped();
+    this.playToolStripButton.Checked = ((BackgroundTabPage)sendTabControl.SelectedTab).GetSending();
   }
 
   #endregion

@@ -142,9 +142,9 @@ sealed partial class CanSimulatorView : BackgroundTabPage
     }
 
     #region Overrides
-    internal override void SetStopped(bool stopped)
+    internal override void SetSending(bool sending)
     {
-        base.SetStopped(stopped);
+        base.SetSending(sending);
         updateSimStatus(true);
     }
 
@@ -324,14 +324,14 @@ sealed partial class CanSimulatorView : BackgroundTabPage
             if (lockData)
                 accessLock.ExitReadLock();
         }
-        // Blue only when GetStopped() is true and at least one signal is active.
-        _ctlStatus.ForeColor = GetStopped() && signalCount > 0 ? Color.Blue : Color.Red;
+        // Blue only when GetSending() is true and at least one signal is active.
+        _ctlStatus.ForeColor = GetSending() && signalCount > 0 ? Color.Blue : Color.Red;
         if (signalCount == 0)
         {
             _ctlStatus.Text = StringTable.aho(-1570930423);
             return;
         }
-        _ctlStatus.Text = string.Format(StringTable.aho(-1570930347), GetStopped() ? StringTable.aho(-1570928477) : StringTable.aho(-1570928500), signalCount, msgCount);
+        _ctlStatus.Text = string.Format(StringTable.aho(-1570930347), GetSending() ? StringTable.aho(-1570928477) : StringTable.aho(-1570928500), signalCount, msgCount);
     }
 
     void _ctlAddMessage(object sender, EventArgs e)
@@ -590,7 +590,7 @@ sealed partial class CanSimulatorView : BackgroundTabPage
 
     /// <summary>
     /// This is the send loop. It wakes about every millisecond until stopSignal is set. While
-    /// GetStopped() is false it only resets the timers and clears IsModified. While GetStopped() is
+    /// GetSending() is false it only resets the timers and clears IsModified. While GetSending() is
     /// true it adds the elapsed time to one accumulator per rate and sends each message as many
     /// times as its period has elapsed.
     /// </summary>
@@ -601,7 +601,7 @@ sealed partial class CanSimulatorView : BackgroundTabPage
         int bitCount;
         BigInteger data = default(BigInteger);
         while (!stopSignal.WaitOne(1))
-            if (!GetStopped())
+            if (!GetSending())
             {
                 // Resetting ts here keeps time spent in this state from counting as elapsed once
                 // sending resumes. Clearing IsModified lets "Once" messages go out again on the
@@ -635,7 +635,7 @@ sealed partial class CanSimulatorView : BackgroundTabPage
                     dMs100 += diff;
                     dMs1000 += diff;
                     // send messages
-                    for (int i = 0; i < _simRoot.Messages.Count && GetStopped(); i++)
+                    for (int i = 0; i < _simRoot.Messages.Count && GetSending(); i++)
                     {
                         var msg = _simRoot.Messages[i];
                         int cycles = 0;
@@ -643,7 +643,7 @@ sealed partial class CanSimulatorView : BackgroundTabPage
                         {
                             case SendCycle.Once:
                                 // For Once messages, IsModified means the message was already sent
-                                // in this run. It is cleared only while GetStopped() is false.
+                                // in this run. It is cleared only while GetSending() is false.
                                 if (msg.IsModified) continue;
                                 msg.IsModified = true;
                                 cycles = 1;
@@ -664,7 +664,7 @@ sealed partial class CanSimulatorView : BackgroundTabPage
                                 cycles = (int)dMs1000;
                                 break;
                         }
-                        for (int c = 0; c < cycles && GetStopped(); c++)
+                        for (int c = 0; c < cycles && GetSending(); c++)
                         {
                             bitCount = 0;
                             // data and bitCount are passed by ref and reset for every frame, so

@@ -73,9 +73,9 @@ namespace ASAP2Demo.CAN
             ToolTipText = file.SourceFile;
         }
 
-        internal override void SetStopped(bool value)
+        internal override void SetSending(bool value)
         {
-            base.SetStopped(value);
+            base.SetSending(value);
 
             if (value)
             {
@@ -226,7 +226,7 @@ namespace ASAP2Demo.CAN
         {
             var selectedNodes = selectedFrames.Sum(value => value.Value ? 1 : 0);
             // Blue only when replay is active and at least one frame is selected; otherwise red.
-            stateLabel.ForeColor = GetStopped() && selectedNodes > 0 ? Color.Blue : Color.Red;
+            stateLabel.ForeColor = GetSending() && selectedNodes > 0 ? Color.Blue : Color.Red;
 
             if (selectedNodes == 0)
             {
@@ -235,7 +235,7 @@ namespace ASAP2Demo.CAN
             }
 
             stateLabel.Text = string.Format(Resources.strBLFSimStateFrames,
-                GetStopped() ? "running" : "stopped", selectedNodes);
+                GetSending() ? "running" : "stopped", selectedNodes);
         }
 
         private void OnContextMenuOpening(object sender, CancelEventArgs e)
@@ -257,9 +257,9 @@ namespace ASAP2Demo.CAN
             // Polls every 1 ms while idle; the loop ends once stopSignal is set.
             while (!stopSignal.WaitOne(wait))
             {
-                // Frames are sent only while GetStopped() returns true; UpdateState shows that
+                // Frames are sent only while GetSending() returns true; UpdateState shows that
                 // state as "running".
-                if (!GetStopped() || sendType == SendType.Done)
+                if (!GetSending() || sendType == SendType.Done)
                 {
                     wait = 1;
                     continue;
@@ -291,7 +291,7 @@ namespace ASAP2Demo.CAN
 
                     // Leaves the pass as soon as the state flips, so no further frames are sent
                     // from this pass.
-                    if (!GetStopped())
+                    if (!GetSending())
                     {
                         break;
                     }
@@ -364,7 +364,7 @@ namespace ASAP2Demo.CAN
                 }
 
                 // A single pass is done, including one cut short by the break above. Done makes
-                // the worker idle until SetStopped(true) or a tree or combo change reads the combo
+                // the worker idle until SetSending(true) or a tree or combo change reads the combo
                 // box again.
                 if (sendType == SendType.Once)
                 {

@@ -79,9 +79,9 @@ namespace ASAP2Demo.CAN
             this.ToolTipText = f.SourceFile;
         }
         // override
-        internal override void SetStopped(bool value)
+        internal override void SetSending(bool value)
         {
-            base.SetStopped(value);
+            base.SetSending(value);
             if (value)
                 this.eSendCycle = EnumDescConverter.GetValue<SendCycle>((string)this.cmbCycles.SelectedItem);
             SetInfoText();
@@ -218,11 +218,11 @@ namespace ASAP2Demo.CAN
             int c = sel.Count;
             int i = sel.GetCount();
             if (_locking) accessLock.ExitReadLock();
-            this.lblStatus.ForeColor = GetStopped() && i > 0 ? System.Drawing.Color.Blue : System.Drawing.Color.Red;
+            this.lblStatus.ForeColor = GetSending() && i > 0 ? System.Drawing.Color.Blue : System.Drawing.Color.Red;
             if (i == 0)
                 this.lblStatus.Text = L.strDBCSimStateNoSignals;
             else
-                this.lblStatus.Text = string.Format(L.strDBCSimStateSignals, GetStopped() ? L.strSim : L.strMng, i, c);
+                this.lblStatus.Text = string.Format(L.strDBCSimStateSignals, GetSending() ? L.strSim : L.strMng, i, c);
         }
 
 		// context menu opening, hide for wrong nodes
@@ -351,9 +351,9 @@ namespace ASAP2Demo.CAN
             ulong iCnt_mess = 0;
             while (!stopSignal.WaitOne(1))
             {
-                // Frames are sent only while GetStopped() returns true. Resetting last while idle
+                // Frames are sent only while GetSending() returns true. Resetting last while idle
                 // makes the first round wait one full interval.
-                if (!this.GetStopped() || eSendCycle == SendCycle.Done)
+                if (!this.GetSending() || eSendCycle == SendCycle.Done)
                     last = TimeBase.Elapsed;
                 else
                 {
@@ -374,8 +374,8 @@ namespace ASAP2Demo.CAN
                         {
                             foreach (KeyValuePair<DBCFile.MsgType, List<DBCFile.SignalType>> kvp in this.sel)
                             {
-                                // If GetStopped() turns false, the round ends early.
-                                if (!GetStopped())
+                                // If GetSending() turns false, the round ends early.
+                                if (!GetSending())
                                     break;
                                 GenerateFrames(iCnt, ref iCnt_mess, kvp);                                
                             }
