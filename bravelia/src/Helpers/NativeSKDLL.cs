@@ -30,10 +30,10 @@ namespace bravelia.Helpers
         /// different convention would corrupt the stack on each call.
         /// </summary>
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-        private delegate ResultSk DelGetAvailablePrivileges(ref byte p0);
+        private delegate ResultSk DelGetAvailablePrivileges(ref byte privileges);
 
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-        private delegate ResultSk DelComputeKeyFromSeedEx(byte p0, byte p1, byte[] p2, ref byte p3, IntPtr p4);
+        private delegate ResultSk DelComputeKeyFromSeedEx(byte privilege, byte seedLength, byte[] seed, ref byte keyLength, IntPtr key);
 
         #endregion // Declare sDelegate Functions
 
@@ -250,11 +250,11 @@ namespace bravelia.Helpers
         #region CCP methods
 
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-        private delegate bool DelCcpComputeKeyFromSeed(byte[] p0, ushort p1, byte[] p2, ushort p3, ref ushort p4);
+        private delegate bool DelCcpComputeKeyFromSeed(byte[] seed, ushort seedLength, byte[] key, ushort keyBufferLength, ref ushort keyLength);
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-        private delegate VKeyGenResultEx DelComputeKeyFromSeedExVector(byte[] p0, uint p1, uint p2, byte[] p3, byte[] p4, uint p5, out uint p6);
+        private delegate VKeyGenResultEx DelComputeKeyFromSeedExVector(byte[] seed, uint seedLength, uint securityLevel, byte[] variant, byte[] key, uint keyBufferSize, out uint keySize);
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-        private delegate uint DelCcpComputeKeyFromSeedString(string p0, ref uint p1);
+        private delegate uint DelCcpComputeKeyFromSeedString(string seedText, ref uint key);
 
         /// <summary>
         /// Prefers the string-based export over the byte-array one when both are present.
