@@ -281,7 +281,7 @@ namespace bravelia.Helpers
                 uint resultingKey32 = 0;
 
                 // Call the DLL...
-                this.ccpComputeKeyFromSeedString((string)functionCallString.ToString(), ref resultingKey32);
+                this.ccpComputeKeyFromSeedString(functionCallString.ToString(), ref resultingKey32);
 
                 // Copy to output byte array.
                 resultingKey = BitConverter.GetBytes(resultingKey32);
