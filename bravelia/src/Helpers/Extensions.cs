@@ -657,7 +657,7 @@ namespace bravelia.Helpers
         /// When shiftdown is set, the masked value is shifted right to bit 0. For example, with
         /// mask 0x30, the value 0x3F gives 3.
         /// </summary>
-        public static long setBitmask(long i64Value, DATA_TYPE dt, bool shiftdown, ulong bm = 0xffffffffffffffff)
+        public static long setBitmask(long i64Value, DATA_TYPE dt, bool shiftdown, ulong bm = ulong.MaxValue)
         {
             var bitOp = new BitOperation(ulong.MaxValue)
             {
@@ -789,7 +789,7 @@ namespace bravelia.Helpers
         /// target order differs from the host order. Bitfields are handled the same way as in
         /// getSingleRawValue.
         /// </summary>
-        public static byte[] getSingleRawValueBuffer(double rawValue, DATA_TYPE dt, BYTEORDER_TYPE bo, ulong bm = 0xffffffffffffffff, int bitfieldLen = 1)
+        public static byte[] getSingleRawValueBuffer(double rawValue, DATA_TYPE dt, BYTEORDER_TYPE bo, ulong bm = ulong.MaxValue, int bitfieldLen = 1)
         {
             if (dt == DATA_TYPE.BITFIELD)
             {
