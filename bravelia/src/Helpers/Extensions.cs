@@ -82,7 +82,7 @@ namespace bravelia.Helpers
 
         public static ushort changeEndianess(this ushort value)
         {
-            return (ushort)(((ushort)((byte)(value) << 8)) | ((byte)(value >> 8)));
+            return (ushort)(((byte)(value) << 8) | ((byte)(value >> 8)));
         }
 
         public static float changeEndianess(float value)
@@ -386,8 +386,7 @@ namespace bravelia.Helpers
             if (_isHex(par))
             {
                 int iOffset = 2;
-                long tst = fromHexStr(par, ref iOffset);
-                return tst;
+                return fromHexStr(par, ref iOffset);
             }
             return long.Parse(par, NumberStyles.Integer, CultureInfo.InvariantCulture);
         }
