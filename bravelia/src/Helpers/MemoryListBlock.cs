@@ -128,8 +128,8 @@ namespace bravelia.Helpers
             }
             // After the loop, a is the first range starting above address, so a-1 is the candidate
             // range.
-            int mid = Math.Max(a - 1, 0);
-            return this[mid].Next >= address + size ? mid : -1;
+            int candidate = Math.Max(a - 1, 0);
+            return this[candidate].Next >= address + size ? candidate : -1;
         }
     }
 }
