@@ -40,12 +40,12 @@ namespace bravelia.Helpers
         {
             try
             {
-                IAsyncResult c = BeginConnect(endPoint, null, null);
+                IAsyncResult connectResult = BeginConnect(endPoint, null, null);
                 // Any exception from BeginConnect is swallowed and reported as false; a pending
                 // connect is not cancelled after a timeout.
-                if (!c.AsyncWaitHandle.WaitOne(timeout) || !c.IsCompleted)
+                if (!connectResult.AsyncWaitHandle.WaitOne(timeout) || !connectResult.IsCompleted)
                     return false;
-                EndConnect(c);
+                EndConnect(connectResult);
                 return true;
             }
             catch
