@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
+using bravelia.Diagnose.Comm.UDS;
 using bravelia.Diagnose.ODX.Session;
 
 namespace bravelia.Diagnose.ODX
@@ -90,7 +91,7 @@ namespace bravelia.Diagnose.ODX
         /// </summary>
         public List<DiagService> getSecurityAccessRequests(string variant)
         {
-            return getServices(0x27, variant, true);
+            return getServices((byte)SID.SecurityAccess, variant, true);
         }
 
         /// <summary>
