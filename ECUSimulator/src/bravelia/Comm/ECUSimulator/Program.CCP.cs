@@ -39,13 +39,13 @@ namespace bravelia.Comm.ECUSimulator
                 internal ResourceType RequiredResource;
                 internal bool IsOptional;
 
-                internal CommandEntry(CommandCallback aHandler, ResourceType p, bool requiresExpansion = true)
+                internal CommandEntry(CommandCallback aHandler, ResourceType resource, bool isOptional = true)
                 {
                     Handler = aHandler;
-                    RequiredResource = p;
+                    RequiredResource = resource;
                     // When true, the command is only answered if its code is listed in the
                     // optional commands of the description. This is the default.
-                    IsOptional = requiresExpansion;
+                    IsOptional = isOptional;
                 }
             }
             #endregion //CommandEntry
@@ -894,29 +894,29 @@ namespace bravelia.Comm.ECUSimulator
             #endregion
 
             #region Resource Protection
-            private static bool IsResourceEnabled(ResourceType p)
+            private static bool IsResourceEnabled(ResourceType resource)
             {
                 // Every bit of the required resource must be enabled. A resource of zero is
                 // therefore always enabled.
-                return ((EnabledResources & p) == p);
+                return ((EnabledResources & resource) == resource);
             }
 
-            private static bool IsResourceBusy(ResourceType p)
+            private static bool IsResourceBusy(ResourceType resource)
             {
                 // Any overlapping bit counts as busy. A resource of zero is never busy.
-                return (BusyResources & p) > 0;
+                return (BusyResources & resource) > 0;
             }
 
             /// <summary>
             /// Invokes the specified frame.
             /// </summary>
-            /// <param name="a"></param>
+            /// <param name="frame"></param>
             /// <returns></returns>
-            internal static bool DispatchCommand(CCPFrame a)
+            internal static bool DispatchCommand(CCPFrame frame)
             {
                 try
                 {
-                    var cmdCode = (CommandCode)(a.Data[0]);
+                    var cmdCode = (CommandCode)(frame.Data[0]);
 
                     // Until connected, only CONNECT and TEST are handled. Every other command is
                     // dropped with no reply, and true is returned.
@@ -926,33 +926,33 @@ namespace bravelia.Comm.ECUSimulator
                     }
 
                     bool done = false;
-                    CommandEntry resultHandlerStruct;
-                    if (CommandHandlers.TryGetValue(cmdCode, out resultHandlerStruct))
+                    CommandEntry command;
+                    if (CommandHandlers.TryGetValue(cmdCode, out command))
                     {
                         // The checks run in a fixed order: an optional command missing from the
                         // description, then a locked resource, then a busy resource. The first
                         // that matches decides the error code.
-                        if (resultHandlerStruct.IsOptional && !ccpTpBlob.OptionalCmds.Contains((byte)cmdCode))
+                        if (command.IsOptional && !ccpTpBlob.OptionalCmds.Contains((byte)cmdCode))
                         {
-                            done = sendResponse(CmdResult.FunctionNotAvailable, a.Data[1]);
+                            done = sendResponse(CmdResult.FunctionNotAvailable, frame.Data[1]);
                         }
-                        else if (!IsResourceEnabled(resultHandlerStruct.RequiredResource))
+                        else if (!IsResourceEnabled(command.RequiredResource))
                         {
-                            done = sendResponse(CmdResult.AccessLocked, a.Data[1]);
+                            done = sendResponse(CmdResult.AccessLocked, frame.Data[1]);
                         }
-                        else if (IsResourceBusy(resultHandlerStruct.RequiredResource))
+                        else if (IsResourceBusy(command.RequiredResource))
                         {
-                            done = sendResponse(CmdResult.ResourceTemporaryNotAvailble, a.Data[1]);
+                            done = sendResponse(CmdResult.ResourceTemporaryNotAvailble, frame.Data[1]);
                         }
                         else
                         {
-                            done = resultHandlerStruct.Handler(a.Data);
+                            done = command.Handler(frame.Data);
                         }
                     }
                     else
                     {
                         // A code without a handler is answered with an unknown-command error.
-                        done = sendResponse(CmdResult.CmdUnknown, a.Data[1]);
+                        done = sendResponse(CmdResult.CmdUnknown, frame.Data[1]);
                     }
 
                     return done;
@@ -960,7 +960,7 @@ namespace bravelia.Comm.ECUSimulator
                 catch (FormatException exc)
                 {
                     if (Logger.IsErrorEnabled)
-                        Logger.Error(string.Format("Command Code {0:X} is not supported.", a.Data[0]), exc);
+                        Logger.Error(string.Format("Command Code {0:X} is not supported.", frame.Data[0]), exc);
 
                     return false;
                 }
