@@ -1167,8 +1167,8 @@ namespace bravelia.Comm.ECUSimulator
                     return sendResponse(CCP.CmdResult.CmdSyntax, cmdData[1]);
                 }
 
-                ushort num = System.BitConverter.IsLittleEndian ? cmdTest.StationAddress : bravelia.Helpers.Extensions.changeEndianess(cmdTest.StationAddress);
-                if ((int)num != (int)ccpTpBlob.StationAddress)
+                ushort stationAddress = System.BitConverter.IsLittleEndian ? cmdTest.StationAddress : bravelia.Helpers.Extensions.changeEndianess(cmdTest.StationAddress);
+                if (stationAddress != ccpTpBlob.StationAddress)
                 {
                     return true;
                 }
@@ -1182,8 +1182,8 @@ namespace bravelia.Comm.ECUSimulator
                 {
                     return sendResponse(CCP.CmdResult.CmdSyntax, cmdData[1]);
                 }
-                ushort num = System.BitConverter.IsLittleEndian ? cmdConnect.StationAddress : bravelia.Helpers.Extensions.changeEndianess(cmdConnect.StationAddress);
-                if ((int)num != (int)ccpTpBlob.StationAddress)
+                ushort stationAddress = System.BitConverter.IsLittleEndian ? cmdConnect.StationAddress : bravelia.Helpers.Extensions.changeEndianess(cmdConnect.StationAddress);
+                if (stationAddress != ccpTpBlob.StationAddress)
                 {
                     return true;
                 }
@@ -1200,8 +1200,8 @@ namespace bravelia.Comm.ECUSimulator
                         CCPSim.MemoryPointers[0] = (CCPSim.MemoryPointers[1] = (uint)dataFile.SegmentList[0].Address);
                     }
                 }
-                uint num2;
-                CCPSim.ActiveCalPage = ccpTpBlob.findCALPage(0, CCPSim.MemoryPointers[0], 0, out num2);
+                uint offset;
+                CCPSim.ActiveCalPage = ccpTpBlob.findCALPage(0, CCPSim.MemoryPointers[0], 0, out offset);
                 if (Logger.IsInfoEnabled)
                 {
                     Logger.Info("Master connected " + (ActiveCalPage == null ? "(no calpage segments found)" : ActiveCalPage.ToString()));
