@@ -1070,89 +1070,89 @@ namespace bravelia.Comm.ECUSimulator
             {
                 return -1;
             }
-            int b = 0;
+            int connectionArg = 0;
             if (args[0].Equals("-log", System.StringComparison.OrdinalIgnoreCase))
             {
                 ConfigureLogging();
-                ++b;
+                ++connectionArg;
             }
-            if (args.Length - b < 1)
+            if (args.Length - connectionArg < 1)
             {
                 return -1;
             }
-            string[] array = args[b].ToUpper().Split(new char[]
+            string[] parts = args[connectionArg].ToUpper().Split(new char[]
             {
                 ':'
             });
             try
             {
-                Enum.TryParse<XCPType>(array[0], true, out xcpType);
+                Enum.TryParse<XCPType>(parts[0], true, out xcpType);
                 switch (xcpType)
                 {
                     case XCPType.CAN:
                         canConfiguration = new Comm.CAN.CANConfiguration();
-                        if (array.Length > 2)
+                        if (parts.Length > 2)
                         {
-                            canConfiguration.Channel = int.Parse(array[2]);
+                            canConfiguration.Channel = int.Parse(parts[2]);
                         }
                         simType = SimType.XCP;
-                        if (array.Length < 2)
+                        if (parts.Length < 2)
                         {
                             return -1;
                         }
-                        connectionTarget = array[1];
+                        connectionTarget = parts[1];
                         break;
                     case XCPType.UDP:
                     case XCPType.TCP:
                         simType = SimType.XCP;
                         headerLength = ASAP2.XCP.XCP_HEADER_LEN.HEADER_LEN_CTR_WORD;
-                        if (array.Length < 2)
+                        if (parts.Length < 2)
                         {
                             return -1;
                         }
-                        connectionTarget = array[1];
+                        connectionTarget = parts[1];
                         break;
                     case XCPType.SXI:
                         simType = SimType.XCP;
                         // the port's name keeps its case (device names on Linux)
-                        connectionTarget = args[b].Split(':')[1];
-                        if (array.Length > 2)
+                        connectionTarget = args[connectionArg].Split(':')[1];
+                        if (parts.Length > 2)
                         {
-                            Enum.TryParse<System.IO.Ports.Handshake>(array[2], true, out handshake);
+                            Enum.TryParse<System.IO.Ports.Handshake>(parts[2], true, out handshake);
                         }
-                        if (array.Length > 3)
+                        if (parts.Length > 3)
                         {
-                            handshakeDelay = int.Parse(array[3]);
+                            handshakeDelay = int.Parse(parts[3]);
                         }
                         break;
                     case XCPType.NONE:
-                        if (array.Length < 2)
+                        if (parts.Length < 2)
                         {
                             return -1;
                         }
-                        switch (array[0])
+                        switch (parts[0])
                         {
                             case "CCP":
-                                connectionTarget = array[1];
+                                connectionTarget = parts[1];
                                 simType = SimType.CCP;
                                 canConfiguration = new Comm.CAN.CANConfiguration();
-                                canConfiguration.Channel = ((array.Length > 2) ? int.Parse(array[2]) : 0);
+                                canConfiguration.Channel = ((parts.Length > 2) ? int.Parse(parts[2]) : 0);
                                 break;
                             case "UDS":
-                                if (args[b].ToLower().Contains("doip"))
+                                if (args[connectionArg].ToLower().Contains("doip"))
                                 {
-                                    string[] targets = args[b].Split(new char[]{',', ' '});
+                                    string[] targets = args[connectionArg].Split(new char[]{',', ' '});
                                     simType = SimType.UDS_DOIP;
                                     ipAddress = System.Net.IPAddress.Parse(targets[1]);
                                 }
                                 else
                                 {
-                                    connectionTarget = array[1];
+                                    connectionTarget = parts[1];
                                     simType = SimType.UDS;
                                     canConfiguration = new Comm.CAN.CANConfiguration();
-                                    canConfiguration.Channel = ((array.Length > 2) ? int.Parse(array[2]) : 0);
-                                    physReqCanId = (array.Length > 3) ? uint.Parse(array[3], System.Globalization.NumberStyles.HexNumber) : uint.MaxValue;
-                                    physRespCanId = (array.Length > 4) ? uint.Parse(array[4], System.Globalization.NumberStyles.HexNumber) : uint.MaxValue;
+                                    canConfiguration.Channel = ((parts.Length > 2) ? int.Parse(parts[2]) : 0);
+                                    physReqCanId = (parts.Length > 3) ? uint.Parse(parts[3], System.Globalization.NumberStyles.HexNumber) : uint.MaxValue;
+                                    physRespCanId = (parts.Length > 4) ? uint.Parse(parts[4], System.Globalization.NumberStyles.HexNumber) : uint.MaxValue;
                                 }
                                 break;
                             default:
@@ -1165,15 +1165,15 @@ namespace bravelia.Comm.ECUSimulator
             {
                 return -1;
             }
-            if (args.Length - b > 1)
+            if (args.Length - connectionArg > 1)
             {
-                a2lFilePath = args[1 + b];
+                a2lFilePath = args[1 + connectionArg];
             }
-            if (args.Length - b > 2)
+            if (args.Length - connectionArg > 2)
             {
-                calibrationFilePath = args[2 + b];
+                calibrationFilePath = args[2 + connectionArg];
             }
-            return b;
+            return connectionArg;
         }
 
         private static void ConfigureLogging()
