@@ -884,8 +884,8 @@ namespace bravelia.Comm.ECUSimulator
                     }
 
                     XCPFrame xf = new XCPFrame(XCPType.CAN, string.Empty, e.Frame.Data, false, headerLength);
-                    bool flag = e.Frame.ID == (xcpOnCan.CANIDBroadcast & 0x9FFFFFFF);
-                    if (((e.Frame.ID == (xcpOnCan.CANIDCmd & 0x9FFFFFFF)) || flag) && (!XCPSim.DispatchCommand(xf, flag)))
+                    bool isBroadcast = e.Frame.ID == (xcpOnCan.CANIDBroadcast & 0x9FFFFFFF);
+                    if (((e.Frame.ID == (xcpOnCan.CANIDCmd & 0x9FFFFFFF)) || isBroadcast) && (!XCPSim.DispatchCommand(xf, isBroadcast)))
                     {
                         ResetDaqLists(false, false);
                         connected = false;
@@ -924,16 +924,16 @@ namespace bravelia.Comm.ECUSimulator
 
         private static uint MapAddress(uint address, bool reverse)
         {
-            uint num = address;
+            uint original = address;
             bravelia.ASAP2.A2LMODULE a2lmodule = asap2Parser.Project.getNode<bravelia.ASAP2.A2LMODULE>(false);
             bravelia.ASAP2.A2LMOD_PAR a2lmod_PAR = a2lmodule != null ? a2lmodule.RefModPar : null;
             if (a2lmod_PAR != null)
             {
                 address = a2lmod_PAR.mapAddress(address, reverse, true);
             }
-            if (num != address && log.IsDebugEnabled)
+            if (original != address && log.IsDebugEnabled)
             {
-                log.Debug(string.Format(global::ECUSimulator.Properties.Resources.addrMapping, num, address));
+                log.Debug(string.Format(global::ECUSimulator.Properties.Resources.addrMapping, original, address));
             }
             return address;
         }
