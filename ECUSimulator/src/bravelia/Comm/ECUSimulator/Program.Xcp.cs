@@ -216,7 +216,7 @@ namespace bravelia.Comm.ECUSimulator
 
                 if (swapEndianness) respMsg.changeEndianness();
 
-                unusedCounter = (protocolLayer.CommModeBasic & CommModeBasic.BlockSize) > 0 ?
+                addressGranularity = (protocolLayer.CommModeBasic & CommModeBasic.BlockSize) > 0 ?
                                 4 : (protocolLayer.CommModeBasic & CommModeBasic.AddressGranularity1) > 0 ?
                                     2 :
                                     1;

@@ -83,7 +83,7 @@ namespace bravelia.Comm.ECUSimulator
         static ECUPage activePage;
         static ushort nextSequence = 1;
         static bool swapEndianness;
-        static int unusedCounter;
+        static int addressGranularity;
         static volatile bool connected;
         static volatile bool running;
         static ManualResetEvent exitEvent = new ManualResetEvent(false);

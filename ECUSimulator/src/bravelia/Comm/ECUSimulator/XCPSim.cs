@@ -146,9 +146,9 @@ namespace bravelia.Comm.ECUSimulator
 					return sendError(CmdResult.ERR_SEGMENT_NOT_VALID);
 				}
 
-				var typeSize = download.NumberOfElements / unusedCounter;
+				var typeSize = download.NumberOfElements / addressGranularity;
 
-				var maxData = (protocolLayer.MaxCTO - 2) / unusedCounter;
+				var maxData = (protocolLayer.MaxCTO - 2) / addressGranularity;
 				// In master block mode one DOWNLOAD may be followed by up to MaxBS frames, with
 				// MaxBS clamped to 1..255.
 				if ( ((int)protocolLayer.CommModesSupported.CommMode & (int)XCP.CommMode.Master_Block_Mode) > 0 )
@@ -161,15 +161,15 @@ namespace bravelia.Comm.ECUSimulator
 				}
 
 
-				int padCnt = XCPMasterBase.getPaddingSize(unusedCounter);
+				int padCnt = XCPMasterBase.getPaddingSize(addressGranularity);
 				// Any padding wider than one byte is treated as 2 bytes that sit between the
 				// header and the data.
 				padCnt = padCnt > 1 ? 2 : 0;
 
-				// Only what this frame carries is written. Example with unusedCounter 1,
+				// Only what this frame carries is written. Example with addressGranularity 1,
 				// NumberOfElements 10, an 8-byte frame, a 2-byte header and no padding: 6 bytes
 				// are written and pendingBytes becomes 4.
-				int numOfBytes = Math.Min(download.NumberOfElements * unusedCounter, cmdData.Length - downloadHeaderLength) - padCnt;
+				int numOfBytes = Math.Min(download.NumberOfElements * addressGranularity, cmdData.Length - downloadHeaderLength) - padCnt;
 				if ( numOfBytes < 0 )
 				{
 					return sendError(CmdResult.ERR_OUT_OF_RANGE);
@@ -231,7 +231,7 @@ namespace bravelia.Comm.ECUSimulator
 					return sendError(CmdResult.ERR_SEGMENT_NOT_VALID);
 				}
 
-				int padCnt = XCPMasterBase.getPaddingSize(unusedCounter);
+				int padCnt = XCPMasterBase.getPaddingSize(addressGranularity);
 				padCnt = padCnt > 1 ? 2 : 0;
 
 				int numOfBytes = cmdData.Length - commandBaseSize - padCnt;
@@ -272,7 +272,7 @@ namespace bravelia.Comm.ECUSimulator
 
 				var data = new byte[shortDownload.NumberOfElements];
 
-				int padCnt = XCPMasterBase.getPaddingSize(unusedCounter);
+				int padCnt = XCPMasterBase.getPaddingSize(addressGranularity);
 				padCnt = padCnt > 1 ? 2 : 0;
 
 				// Checked before the copy so a short frame gets an error instead of a copy past
@@ -341,7 +341,7 @@ namespace bravelia.Comm.ECUSimulator
 			/// <summary>
 			/// Returns true with data left null when numOfElements is 0, so callers can use it just
 			/// to test that an address exists. Otherwise data is the padding-size prefix, left
-			/// zero, followed by numOfElements * unusedCounter bytes. Calibration segments are
+			/// zero, followed by numOfElements * addressGranularity bytes. Calibration segments are
 			/// searched first, then measurement memory.
 			/// </summary>
 			internal static bool TryGetData(UInt32 addr, int numOfElements, out byte[] data)
@@ -349,8 +349,8 @@ namespace bravelia.Comm.ECUSimulator
 				data = null;
 
 				bool found = false;
-				int offset = XCPMasterBase.getPaddingSize(unusedCounter);
-				int specLen = numOfElements * unusedCounter;
+				int offset = XCPMasterBase.getPaddingSize(addressGranularity);
+				int specLen = numOfElements * addressGranularity;
 
 				var seg = GetActiveDataFile()?.findMemSeg(addr);
 				if ( seg != null )
@@ -392,7 +392,7 @@ namespace bravelia.Comm.ECUSimulator
 			public static bool respUpload(byte[] cmdData, ushort ctr)
 			{
 				cmdData.convertToReference(out CmdUpload upload);
-				var maxData = (protocolLayer.MaxCTO - 1) / unusedCounter;
+				var maxData = (protocolLayer.MaxCTO - 1) / addressGranularity;
 
 				if ( ((int)protocolLayer.CommModesSupported.CommMode & (int)XCP.CommMode.Slave_Block_Mode) == 0 && (upload.NumberOfElements > maxData) )
 				{
@@ -416,7 +416,7 @@ namespace bravelia.Comm.ECUSimulator
 					index += size;
 				}
 
-				epkAddressBuffer[0] += (uint)(data.Length - XCPMasterBase.getPaddingSize(unusedCounter));
+				epkAddressBuffer[0] += (uint)(data.Length - XCPMasterBase.getPaddingSize(addressGranularity));
 
 				return true;
 			}
@@ -1122,7 +1122,7 @@ namespace bravelia.Comm.ECUSimulator
 					cmdData.convertToReference<CmdBase>(out var cmd);
 					// Padding is reduced to either 2 or 0 bytes. With a 2-byte base, a 40-byte command
 					// and padding 2 give 36 data bytes.
-					int padding = XCPMasterBase.getPaddingSize(unusedCounter);   // same as in master!
+					int padding = XCPMasterBase.getPaddingSize(addressGranularity);   // same as in master!
 					padding = padding > 1 ? 2 : 0;
 					int size = cmdData.Length - commandBaseSize - padding;
 					if (log.IsDebugEnabled)
