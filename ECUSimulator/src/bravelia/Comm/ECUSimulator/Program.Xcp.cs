@@ -340,7 +340,7 @@ namespace bravelia.Comm.ECUSimulator
                 if (protocolLayer.MaxDTO - getIdOverhead < respData.Length)
                 {// will not fit
                     respMsg = new RespGetID(GetIDRespType.ID_TRANSFER_MODE, (uint)data.Length);
-                    epkAddressBuffer[0] = modPar?.EPKAddress ?? 0;
+                    mta[0] = modPar?.EPKAddress ?? 0;
                     data = null;
                 }
                 else

@@ -65,7 +65,7 @@ namespace bravelia.Comm.ECUSimulator
             /// <summary>
             /// Always holds two entries.
             /// </summary>
-            private static uint[] epkAddressBuffer = new uint[2];
+            private static uint[] mta = new uint[2];
 
             /// <summary>
             /// Keyed by XCP event channel number, so each number maps to at most one event.
@@ -80,7 +80,7 @@ namespace bravelia.Comm.ECUSimulator
 			#region Standard handlers (XMSG)
 
 			/// <summary>
-			/// Stores the address in epkAddressBuffer[0], the MTA that Upload, Download,
+			/// Stores the address in mta[0], the MTA that Upload, Download,
 			/// DownloadMax, BuildChecksum and ModifyBits read and advance.
 			/// </summary>
 			public static bool respSetMTA(byte[] cmdData, ushort ctr)
@@ -96,8 +96,8 @@ namespace bravelia.Comm.ECUSimulator
 					return sendError(CmdResult.ERR_SEGMENT_NOT_VALID);
 				}
 
-				epkAddressBuffer[0] = addr;
-				if ( log.IsDebugEnabled ) log.Debug(string.Format(Strings.ct(249447661), epkAddressBuffer[0]));
+				mta[0] = addr;
+				if ( log.IsDebugEnabled ) log.Debug(string.Format(Strings.ct(249447661), mta[0]));
 
 				return sendResponse();
 			}
@@ -112,26 +112,26 @@ namespace bravelia.Comm.ECUSimulator
 
 				// SetMTA accepts measurement addresses too, but a checksum needs a calibration
 				// segment, so such an MTA fails at the findMemSeg check below.
-				if ( !TryGetData(epkAddressBuffer[0], 0, out var data) )
+				if ( !TryGetData(mta[0], 0, out var data) )
 					return sendError(CmdResult.ERR_SEGMENT_NOT_VALID);
 
-				var ms = GetActiveDataFile()?.findMemSeg(epkAddressBuffer[0]);
+				var ms = GetActiveDataFile()?.findMemSeg(mta[0]);
 				if ( ms == null )
 					return sendError(CmdResult.ERR_SEGMENT_NOT_VALID);
 
-				if ( !IsInSegment(ms.Data, (long)epkAddressBuffer[0] - (long)ms.Address, (long)cmd.BlockSize) )
+				if ( !IsInSegment(ms.Data, (long)mta[0] - (long)ms.Address, (long)cmd.BlockSize) )
 					return sendError(CmdResult.ERR_OUT_OF_RANGE);
 
 				// Starts at 0 on every call, so each checksum covers only this block.
 				byte checksumState = 0;
-				var checksum = Checksum.buildChecksum(xcpChecksum.CheckSum, ms.Data, (Int32)(epkAddressBuffer[0] - ms.Address), (Int32)cmd.BlockSize, ref checksumState);
+				var checksum = Checksum.buildChecksum(xcpChecksum.CheckSum, ms.Data, (Int32)(mta[0] - ms.Address), (Int32)cmd.BlockSize, ref checksumState);
 
 				var respData = new RespBuildChecksum(xcpChecksum.CheckSum, checksum);
 				if ( swapEndianness ) { respData.changeEndianness(); }
 
 				// Advances the MTA past the checked block, so consecutive BuildChecksum commands
 				// cover adjacent blocks.
-				epkAddressBuffer[0] += cmd.BlockSize;
+				mta[0] += cmd.BlockSize;
 
 				return SendResponse(XCPFrame.toByteArray(headerLength, frameCounter++, respData));
 			}
@@ -140,7 +140,7 @@ namespace bravelia.Comm.ECUSimulator
 			{
 				cmdData.convertToReference(out CmdDownload download);
 
-				var ms = GetActiveDataFile()?.findMemSeg(epkAddressBuffer[0]);
+				var ms = GetActiveDataFile()?.findMemSeg(mta[0]);
 				if ( ms == null )
 				{
 					return sendError(CmdResult.ERR_SEGMENT_NOT_VALID);
@@ -174,17 +174,17 @@ namespace bravelia.Comm.ECUSimulator
 				{
 					return sendError(CmdResult.ERR_OUT_OF_RANGE);
 				}
-				if ( !IsInSegment(ms.Data, (long)epkAddressBuffer[0] - (long)ms.Address, numOfBytes) )
+				if ( !IsInSegment(ms.Data, (long)mta[0] - (long)ms.Address, numOfBytes) )
 				{
 					return sendError(CmdResult.ERR_MEMORY_OVERFLOW);
 				}
 				var data = new byte[numOfBytes];
 				Buffer.BlockCopy(cmdData, downloadHeaderLength + padCnt, data, 0, numOfBytes);
 
-				ms.setDataBytes(data, epkAddressBuffer[0]);
-				if ( log.IsDebugEnabled ) log.Debug(string.Format(Strings.ct(249447639), numOfBytes, epkAddressBuffer[0]));
+				ms.setDataBytes(data, mta[0]);
+				if ( log.IsDebugEnabled ) log.Debug(string.Format(Strings.ct(249447639), numOfBytes, mta[0]));
 
-				epkAddressBuffer[0] += (uint)numOfBytes;
+				mta[0] += (uint)numOfBytes;
 
 				// The first frame sets the remaining count. Each NEXT frame must announce exactly
 				// that count, otherwise ERR_SEQUENCE returns the remaining count cut to its low
@@ -225,7 +225,7 @@ namespace bravelia.Comm.ECUSimulator
 			{
 				cmdData.convertToReference(out CmdBase downloadMax);
 
-				var ms = GetActiveDataFile()?.findMemSeg(epkAddressBuffer[0]);
+				var ms = GetActiveDataFile()?.findMemSeg(mta[0]);
 				if ( ms == null )
 				{
 					return sendError(CmdResult.ERR_SEGMENT_NOT_VALID);
@@ -239,17 +239,17 @@ namespace bravelia.Comm.ECUSimulator
 				{
 					return sendError(CmdResult.ERR_OUT_OF_RANGE);
 				}
-				if ( !IsInSegment(ms.Data, (long)epkAddressBuffer[0] - (long)ms.Address, numOfBytes) )
+				if ( !IsInSegment(ms.Data, (long)mta[0] - (long)ms.Address, numOfBytes) )
 				{
 					return sendError(CmdResult.ERR_MEMORY_OVERFLOW);
 				}
 				var data = new byte[numOfBytes];
 				Buffer.BlockCopy(cmdData, commandBaseSize + padCnt, data, 0, numOfBytes);
 
-				ms.setDataBytes(data, epkAddressBuffer[0]);
-				if ( log.IsDebugEnabled ) log.Debug(string.Format(Strings.ct(249447433), numOfBytes, epkAddressBuffer[0]));
+				ms.setDataBytes(data, mta[0]);
+				if ( log.IsDebugEnabled ) log.Debug(string.Format(Strings.ct(249447433), numOfBytes, mta[0]));
 
-				epkAddressBuffer[0] += (uint)numOfBytes;
+				mta[0] += (uint)numOfBytes;
 
 				return sendResponse();
 			}
@@ -299,7 +299,7 @@ namespace bravelia.Comm.ECUSimulator
 				cmdData.convertToReference(out CmdModifyBits modBits);
 				if ( swapEndianness ) { modBits.changeEndianness(); }
 
-				var addr = epkAddressBuffer[0];
+				var addr = mta[0];
 
 				var ms = GetActiveDataFile()?.findMemSeg(addr);
 				if ( ms == null )
@@ -399,7 +399,7 @@ namespace bravelia.Comm.ECUSimulator
 					return sendError(CmdResult.ERR_MEMORY_OVERFLOW);
 				}
 
-				if ( !TryGetData(epkAddressBuffer[0], upload.NumberOfElements, out var data) )
+				if ( !TryGetData(mta[0], upload.NumberOfElements, out var data) )
 				{
 					return sendError(CmdResult.ERR_SEGMENT_NOT_VALID);
 				}
@@ -416,7 +416,7 @@ namespace bravelia.Comm.ECUSimulator
 					index += size;
 				}
 
-				epkAddressBuffer[0] += (uint)(data.Length - XCPMasterBase.getPaddingSize(addressGranularity));
+				mta[0] += (uint)(data.Length - XCPMasterBase.getPaddingSize(addressGranularity));
 
 				return true;
 			}
@@ -1126,10 +1126,10 @@ namespace bravelia.Comm.ECUSimulator
 					padding = padding > 1 ? 2 : 0;
 					int size = cmdData.Length - commandBaseSize - padding;
 					if (log.IsDebugEnabled)
-						log.DebugFormat(global::ECUSimulator.Properties.Resources.I2129, size, epkAddressBuffer[0]);
+						log.DebugFormat(global::ECUSimulator.Properties.Resources.I2129, size, mta[0]);
 					// The address is advanced so the next PROGRAM_MAX continues right after this
 					// block.
-					epkAddressBuffer[0] += (uint)size;
+					mta[0] += (uint)size;
 					return sendResponse();
 				}
 				return sendError(CmdResult.ERR_CMD_UNKNOWN);
