@@ -207,7 +207,7 @@ namespace bravelia.Comm.ECUSimulator
                 }
 
                 int offset = 0;
-                FrameType frameType = (FrameType)(byte)(frame.Data[offset] & 0xF0);
+                FrameType frameType = (FrameType)(frame.Data[offset] & 0xF0);
                 switch (frameType)
                 {
                     case FrameType.SingleFrame:
@@ -230,7 +230,7 @@ namespace bravelia.Comm.ECUSimulator
                         expectedLength = ((frame.Data[offset++] & 0xF) << 8) + frame.Data[offset++];
                         if (expectedLength == 0)
                         {
-                            expectedLength = (int)((IList<byte>)frame.Data).arrayToNum(ref offset, 4);
+                            expectedLength = (int)frame.Data.arrayToNum(ref offset, 4);
                         }
                         responseBuffer.AddRange(frame.Data.Skip(offset).Take(frame.Data.Length - offset));
                         // The tester waits for this flow control before it sends any consecutive
@@ -434,7 +434,7 @@ namespace bravelia.Comm.ECUSimulator
                     int offset = 1;
                     // A DTC is cleared only if all its bits lie within the mask. For example, mask
                     // 0xFFFFFF clears every DTC, and mask 0x00FFFF keeps key 0x123456.
-                    int groupMask = (int)((IList<byte>)request).arrayToNum(ref offset, 3);
+                    int groupMask = (int)request.arrayToNum(ref offset, 3);
                     // The keys are copied first because removing from a dictionary while
                     // enumerating it throws.
                     using (List<int>.Enumerator enumerator = new List<int>(activeDtcs.Keys).GetEnumerator())
@@ -530,15 +530,15 @@ namespace bravelia.Comm.ECUSimulator
                 {
                     int offset = 1;
                     RoutineControlType ct = (RoutineControlType)request[offset++];
-                    long routineId = ((IList<byte>)request).arrayToNum(ref offset, 2);
+                    long routineId = request.arrayToNum(ref offset, 2);
                     List<byte> list = new List<byte>();
                     list.AddRange(((long)(ushort)routineId).numToArray(2));
                     // Only starting routine 0xFF00 reads two 4-byte parameters and can delay the
                     // answer.
                     if (ct == RoutineControlType.Start && (ushort)routineId == 65280)
                     {
-                        ((IList<byte>)request).arrayToNum(ref offset, 4);
-                        ((IList<byte>)request).arrayToNum(ref offset, 4);
+                        request.arrayToNum(ref offset, 4);
+                        request.arrayToNum(ref offset, 4);
                         // Each pending response follows a wait of UDSRoutineControlRspTime
                         // milliseconds. This blocks the receive thread, so no other request is
                         // handled meanwhile.
