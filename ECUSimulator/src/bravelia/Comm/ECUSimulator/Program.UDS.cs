@@ -397,9 +397,9 @@ namespace bravelia.Comm.ECUSimulator
                 }
                 // Without ODX, every identifier reads as its two ID bytes followed by 8 zero
                 // bytes.
-                List<byte> list2 = new List<byte>(((long)identifier).numToArray(2));
-                list2.AddRange(new byte[8]);
-                sendPosResponse(service, list2.ToArray());
+                List<byte> response = new List<byte>(((long)identifier).numToArray(2));
+                response.AddRange(new byte[8]);
+                sendPosResponse(service, response.ToArray());
                 return NegRespCode.PositiveResponse;
             }
 
@@ -417,8 +417,8 @@ namespace bravelia.Comm.ECUSimulator
                     sendPosResponse(service, list.ToArray());
                     return NegRespCode.PositiveResponse;
                 }
-                List<byte> list2 = new List<byte>(((long)identifier).numToArray(2));
-                sendPosResponse(service, list2.ToArray());
+                List<byte> response = new List<byte>(((long)identifier).numToArray(2));
+                sendPosResponse(service, response.ToArray());
                 return NegRespCode.PositiveResponse;
             }
 
@@ -457,10 +457,10 @@ namespace bravelia.Comm.ECUSimulator
 
             private static NegRespCode ControlDtcSetting(SID service, List<byte> request)
             {
-                DTCSettingType dTCSettingType = (DTCSettingType)request[1];
+                DTCSettingType settingType = (DTCSettingType)request[1];
                 // The unsigned subtraction accepts only types 1 and 2. Type 0 wraps to 0xFFFFFFFF
                 // and is rejected.
-                if ((uint)(dTCSettingType - 1) <= 1u)
+                if ((uint)(settingType - 1) <= 1u)
                 {
                     SendResponseFrame(service, request[1], null);
                     return NegRespCode.PositiveResponse;
@@ -483,28 +483,28 @@ namespace bravelia.Comm.ECUSimulator
 
             private static NegRespCode ReadDtcInformation(SID service, List<byte> request)
             {
-                byte dTCType = request[1];
+                byte reportType = request[1];
                 List<byte> list = new List<byte>();
-                switch ((ReportDTCType)dTCType)
+                switch ((ReportDTCType)reportType)
                 {
                     default:
                         // Unknown report types answer ServiceNotSupported, not
                         // SubFunctionNotSupported.
                         return NegRespCode.ServiceNotSupported;
                     case ReportDTCType.reportNumberOfDTCByStatusMask:
-                        SendResponseFrame(service, dTCType, new byte[0]);
+                        SendResponseFrame(service, reportType, new byte[0]);
                         break;
                     case ReportDTCType.reportSupportedDTC:
                         {
                             list.Add(byte.MaxValue);
                             // Lists every known DTC, whether active or not. Each entry is three
                             // code bytes followed by status 8.
-                            foreach (KeyValuePair<int, Dtc> item in dtcs)
+                            foreach (KeyValuePair<int, Dtc> dtc in dtcs)
                             {
-                                list.AddRange(((long)item.Key).numToArray(3));
+                                list.AddRange(((long)dtc.Key).numToArray(3));
                                 list.Add(8);
                             }
-                            SendResponseFrame(service, dTCType, list.ToArray());
+                            SendResponseFrame(service, reportType, list.ToArray());
                             break;
                         }
                     case ReportDTCType.reportDTCByStatusMask:
@@ -512,12 +512,12 @@ namespace bravelia.Comm.ECUSimulator
                             // The requested status mask is echoed but does not filter the active
                             // DTCs.
                             list.Add(request[2]);
-                            foreach (KeyValuePair<int, Dtc> item2 in activeDtcs)
+                            foreach (KeyValuePair<int, Dtc> dtc in activeDtcs)
                             {
-                                list.AddRange(((long)item2.Key).numToArray(3));
+                                list.AddRange(((long)dtc.Key).numToArray(3));
                                 list.Add(8);
                             }
-                            SendResponseFrame(service, dTCType, list.ToArray());
+                            SendResponseFrame(service, reportType, list.ToArray());
                             break;
                         }
                 }
@@ -602,10 +602,10 @@ namespace bravelia.Comm.ECUSimulator
                     // 4093 data bytes plus the SID and sequence byte make 4095, the largest
                     // message SendResponseFrame allows. Data is all zeros.
                     long chunk = Math.Min(4093L, activeSession.TotalSize - activeSession.BytesTransferred);
-                    byte[] array = new byte[chunk + 1];
-                    array[0] = request[1];
+                    byte[] response = new byte[chunk + 1];
+                    response[0] = request[1];
                     activeSession.BytesTransferred += chunk;
-                    SendResponseFrame(service, byte.MaxValue, array);
+                    SendResponseFrame(service, byte.MaxValue, response);
                 }
                 else if (activeSession.Service == SID.RequestDownload)
                 {
