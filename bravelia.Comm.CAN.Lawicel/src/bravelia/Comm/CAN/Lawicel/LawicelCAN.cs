@@ -27,12 +27,12 @@ namespace bravelia.Comm.CAN.Lawicel
 			// The base class stores the configuration first, because isAvailable reads it from
 			// there.
 			base.open(config);
-			bool flag1 = this.isAvailable();
-			if (flag1)
+			bool available = this.isAvailable();
+			if (available)
 			{
 				base.start();
 			}
-			return flag1;
+			return available;
 		}
 
 		public override void close()
