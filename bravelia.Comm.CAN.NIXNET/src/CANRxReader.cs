@@ -153,7 +153,7 @@ internal sealed class CANRxReader : DLLWrapper {
                 Thread.Sleep(POLL_MS);
                 continue;
             }
-            int num = 0;
+            int received = 0;
             for(int pos = 0; pos + FRAME_HEADER <= length;) {
                 UInt32 id = BitConverter.ToUInt32(buffer, pos + 8);
                 Byte frameType = buffer[pos + 12];
@@ -169,9 +169,9 @@ internal sealed class CANRxReader : DLLWrapper {
                 Buffer.BlockCopy(buffer, payload, data, 0, Math.Min(len, buffer.Length - payload));
                 lock(rxQueue)
                     rxQueue.Enqueue(new CANFrame(ref config.BusId, id, data, false, type));
-                num++;
+                received++;
             }
-            if(num > 0)
+            if(received > 0)
                 rxEvent.Set();
         }
     }

@@ -97,7 +97,7 @@ internal sealed partial class CanDriver
         int count = 0, errors = 0;
         if (statusFn(handle, ref channelStates[0], ref count, ref errors) == 0)
             return;
-        int num = 0;
+        int received = 0;
         for (int i = 0; i < count; i++)
         {
             ChannelState msg = channelStates[i];
@@ -114,9 +114,9 @@ internal sealed partial class CanDriver
             uint id = (msg.Header & ChannelHeader.XTD_FRAME) != 0 ? msg.Timestamp | EXT_BIT : msg.Timestamp;
             lock (rxQueue)
                 rxQueue.Enqueue(new CANFrame(ref config.BusId, id, data, false, type));
-            num++;
+            received++;
         }
-        if (num > 0)
+        if (received > 0)
             rxEvent.Set();
     }
 }

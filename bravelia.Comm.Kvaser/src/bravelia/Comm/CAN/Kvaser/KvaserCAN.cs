@@ -175,7 +175,7 @@ namespace bravelia.Comm.CAN.Kvaser
             {
                 if (mNativeMethods.Probe(mHandle, READ_TIMEOUT) == CanStatus.OK)
                 {
-                    int num = 0;
+                    int received = 0;
                     // This drains every message already pending after one successful Probe, and
                     // stops at the first non-OK read, for example an empty queue.
                     while (true)
@@ -201,7 +201,7 @@ namespace bravelia.Comm.CAN.Kvaser
                                 type |= FrameType.FD;
                             if ((flags & BlockInfo.BRS) > 0)
                                 type |= FrameType.BRS;
-                            num++;
+                            received++;
                             lock (mRxQueue)
                             {
                                 mRxQueue.Enqueue(new CANFrame(ref mConfig.BusId, id, data, (byte)length, false, type));
@@ -210,7 +210,7 @@ namespace bravelia.Comm.CAN.Kvaser
                     }
                     // The event is signalled once per drained batch, not once per frame, and never
                     // when the batch held no data frames.
-                    if (num > 0)
+                    if (received > 0)
                         mRxEvent.Set();
                 }
             }
