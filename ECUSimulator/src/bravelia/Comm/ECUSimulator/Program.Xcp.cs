@@ -266,7 +266,7 @@ namespace bravelia.Comm.ECUSimulator
             {
                 var respMsg = new RespGetStatus(DaqActive ? SessionState.Connected : SessionState.Nothing,
                                                       lockedResources,
-                                                      nextSequence);
+                                                      sessionConfigurationId);
 
                 if (swapEndianness) respMsg.changeEndianness();
 

@@ -81,7 +81,7 @@ namespace bravelia.Comm.ECUSimulator
         static Comm.XCP.ResourceType resources;
         static Comm.XCP.ResourceType lockedResources;
         static ECUPage activePage;
-        static ushort nextSequence = 1;
+        static ushort sessionConfigurationId = 1;
         static bool swapEndianness;
         static int addressGranularity;
         static volatile bool connected;

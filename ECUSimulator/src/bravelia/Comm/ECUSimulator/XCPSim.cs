@@ -472,8 +472,8 @@ namespace bravelia.Comm.ECUSimulator
 					}
 				}
 
-				// The session id is kept in nextSequence whatever the mode bits are.
-				nextSequence = cmd.SessionId;
+				// The session id is kept in sessionConfigurationId whatever the mode bits are.
+				sessionConfigurationId = cmd.SessionId;
 
 				return sendResponse();
 			}
