@@ -37,7 +37,7 @@ namespace bravelia.Comm.ECUSimulator
         /// needs this marker.
         /// </summary>
         static uint physReqCanId = uint.MaxValue, physRespCanId;
-        static Randomizer sender;
+        static Randomizer randomizer;
         static A2LParser asap2Parser;
         static ODXFile odxFile;
         static string connectionTarget;
@@ -329,7 +329,7 @@ namespace bravelia.Comm.ECUSimulator
                         for (int i = 0; i < loop && DaqActive; i++)
                         {
                             AdvanceTimestamp(Settings.Default.DAQFreqInUS);
-                            sender.nextSample();
+                            randomizer.nextSample();
                             for (int j = 0; j < daqLists.Count && DaqActive; j++)
                             {
                                 DAQListXCP daqList = (DAQListXCP)daqLists[j];
@@ -367,7 +367,7 @@ namespace bravelia.Comm.ECUSimulator
                                     else
                                         lstStim.Add((byte)(daqList.FirstPID + odt.PID));
                                     // insert stimulus data
-                                    sender.appendValues(odt, lstStim);
+                                    randomizer.appendValues(odt, lstStim);
                                     // create header for XCP
                                     if (xcpType != XCPType.NONE)
                                     {
@@ -546,7 +546,7 @@ namespace bravelia.Comm.ECUSimulator
                             if (log.IsWarnEnabled)
                                 log.Warn(Strings.ct(249448016));
                         }
-                        sender = new Randomizer(swapEndianness);
+                        randomizer = new Randomizer(swapEndianness);
                         // The DAQ thread starts before the transport exists. It idles until a list
                         // is started.
                         Task.Factory.StartNew(RunDaqLoop); // start send thread
