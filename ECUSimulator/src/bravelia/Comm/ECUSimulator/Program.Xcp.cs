@@ -216,7 +216,7 @@ namespace bravelia.Comm.ECUSimulator
 
                 if (swapEndianness) respMsg.changeEndianness();
 
-                unusedCounter = (protocolLayer.CommModeBasic & CommModeBasic.BlockSize) > 0 ?
+                addressGranularity = (protocolLayer.CommModeBasic & CommModeBasic.BlockSize) > 0 ?
                                 4 : (protocolLayer.CommModeBasic & CommModeBasic.AddressGranularity1) > 0 ?
                                     2 :
                                     1;
@@ -266,7 +266,7 @@ namespace bravelia.Comm.ECUSimulator
             {
                 var respMsg = new RespGetStatus(DaqActive ? SessionState.Connected : SessionState.Nothing,
                                                       lockedResources,
-                                                      nextSequence);
+                                                      sessionConfigurationId);
 
                 if (swapEndianness) respMsg.changeEndianness();
 
@@ -340,7 +340,7 @@ namespace bravelia.Comm.ECUSimulator
                 if (protocolLayer.MaxDTO - getIdOverhead < respData.Length)
                 {// will not fit
                     respMsg = new RespGetID(GetIDRespType.ID_TRANSFER_MODE, (uint)data.Length);
-                    epkAddressBuffer[0] = modPar?.EPKAddress ?? 0;
+                    mta[0] = modPar?.EPKAddress ?? 0;
                     data = null;
                 }
                 else

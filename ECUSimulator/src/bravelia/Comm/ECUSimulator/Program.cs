@@ -37,7 +37,7 @@ namespace bravelia.Comm.ECUSimulator
         /// needs this marker.
         /// </summary>
         static uint physReqCanId = uint.MaxValue, physRespCanId;
-        static Randomizer sender;
+        static Randomizer randomizer;
         static A2LParser asap2Parser;
         static ODXFile odxFile;
         static string connectionTarget;
@@ -81,9 +81,9 @@ namespace bravelia.Comm.ECUSimulator
         static Comm.XCP.ResourceType resources;
         static Comm.XCP.ResourceType lockedResources;
         static ECUPage activePage;
-        static ushort nextSequence = 1;
+        static ushort sessionConfigurationId = 1;
         static bool swapEndianness;
-        static int unusedCounter;
+        static int addressGranularity;
         static volatile bool connected;
         static volatile bool running;
         static ManualResetEvent exitEvent = new ManualResetEvent(false);
@@ -329,7 +329,7 @@ namespace bravelia.Comm.ECUSimulator
                         for (int i = 0; i < loop && DaqActive; i++)
                         {
                             AdvanceTimestamp(Settings.Default.DAQFreqInUS);
-                            sender.nextSample();
+                            randomizer.nextSample();
                             for (int j = 0; j < daqLists.Count && DaqActive; j++)
                             {
                                 DAQListXCP daqList = (DAQListXCP)daqLists[j];
@@ -367,7 +367,7 @@ namespace bravelia.Comm.ECUSimulator
                                     else
                                         lstStim.Add((byte)(daqList.FirstPID + odt.PID));
                                     // insert stimulus data
-                                    sender.appendValues(odt, lstStim);
+                                    randomizer.appendValues(odt, lstStim);
                                     // create header for XCP
                                     if (xcpType != XCPType.NONE)
                                     {
@@ -546,7 +546,7 @@ namespace bravelia.Comm.ECUSimulator
                             if (log.IsWarnEnabled)
                                 log.Warn(Strings.ct(249448016));
                         }
-                        sender = new Randomizer(swapEndianness);
+                        randomizer = new Randomizer(swapEndianness);
                         // The DAQ thread starts before the transport exists. It idles until a list
                         // is started.
                         Task.Factory.StartNew(RunDaqLoop); // start send thread
@@ -884,8 +884,8 @@ namespace bravelia.Comm.ECUSimulator
                     }
 
                     XCPFrame xf = new XCPFrame(XCPType.CAN, string.Empty, e.Frame.Data, false, headerLength);
-                    bool flag = e.Frame.ID == (xcpOnCan.CANIDBroadcast & 0x9FFFFFFF);
-                    if (((e.Frame.ID == (xcpOnCan.CANIDCmd & 0x9FFFFFFF)) || flag) && (!XCPSim.DispatchCommand(xf, flag)))
+                    bool isBroadcast = e.Frame.ID == (xcpOnCan.CANIDBroadcast & 0x9FFFFFFF);
+                    if (((e.Frame.ID == (xcpOnCan.CANIDCmd & 0x9FFFFFFF)) || isBroadcast) && (!XCPSim.DispatchCommand(xf, isBroadcast)))
                     {
                         ResetDaqLists(false, false);
                         connected = false;
@@ -924,16 +924,16 @@ namespace bravelia.Comm.ECUSimulator
 
         private static uint MapAddress(uint address, bool reverse)
         {
-            uint num = address;
+            uint original = address;
             bravelia.ASAP2.A2LMODULE a2lmodule = asap2Parser.Project.getNode<bravelia.ASAP2.A2LMODULE>(false);
             bravelia.ASAP2.A2LMOD_PAR a2lmod_PAR = a2lmodule != null ? a2lmodule.RefModPar : null;
             if (a2lmod_PAR != null)
             {
                 address = a2lmod_PAR.mapAddress(address, reverse, true);
             }
-            if (num != address && log.IsDebugEnabled)
+            if (original != address && log.IsDebugEnabled)
             {
-                log.Debug(string.Format(global::ECUSimulator.Properties.Resources.addrMapping, num, address));
+                log.Debug(string.Format(global::ECUSimulator.Properties.Resources.addrMapping, original, address));
             }
             return address;
         }
@@ -1070,89 +1070,89 @@ namespace bravelia.Comm.ECUSimulator
             {
                 return -1;
             }
-            int b = 0;
+            int connectionArg = 0;
             if (args[0].Equals("-log", System.StringComparison.OrdinalIgnoreCase))
             {
                 ConfigureLogging();
-                ++b;
+                ++connectionArg;
             }
-            if (args.Length - b < 1)
+            if (args.Length - connectionArg < 1)
             {
                 return -1;
             }
-            string[] array = args[b].ToUpper().Split(new char[]
+            string[] parts = args[connectionArg].ToUpper().Split(new char[]
             {
                 ':'
             });
             try
             {
-                Enum.TryParse<XCPType>(array[0], true, out xcpType);
+                Enum.TryParse<XCPType>(parts[0], true, out xcpType);
                 switch (xcpType)
                 {
                     case XCPType.CAN:
                         canConfiguration = new Comm.CAN.CANConfiguration();
-                        if (array.Length > 2)
+                        if (parts.Length > 2)
                         {
-                            canConfiguration.Channel = int.Parse(array[2]);
+                            canConfiguration.Channel = int.Parse(parts[2]);
                         }
                         simType = SimType.XCP;
-                        if (array.Length < 2)
+                        if (parts.Length < 2)
                         {
                             return -1;
                         }
-                        connectionTarget = array[1];
+                        connectionTarget = parts[1];
                         break;
                     case XCPType.UDP:
                     case XCPType.TCP:
                         simType = SimType.XCP;
                         headerLength = ASAP2.XCP.XCP_HEADER_LEN.HEADER_LEN_CTR_WORD;
-                        if (array.Length < 2)
+                        if (parts.Length < 2)
                         {
                             return -1;
                         }
-                        connectionTarget = array[1];
+                        connectionTarget = parts[1];
                         break;
                     case XCPType.SXI:
                         simType = SimType.XCP;
                         // the port's name keeps its case (device names on Linux)
-                        connectionTarget = args[b].Split(':')[1];
-                        if (array.Length > 2)
+                        connectionTarget = args[connectionArg].Split(':')[1];
+                        if (parts.Length > 2)
                         {
-                            Enum.TryParse<System.IO.Ports.Handshake>(array[2], true, out handshake);
+                            Enum.TryParse<System.IO.Ports.Handshake>(parts[2], true, out handshake);
                         }
-                        if (array.Length > 3)
+                        if (parts.Length > 3)
                         {
-                            handshakeDelay = int.Parse(array[3]);
+                            handshakeDelay = int.Parse(parts[3]);
                         }
                         break;
                     case XCPType.NONE:
-                        if (array.Length < 2)
+                        if (parts.Length < 2)
                         {
                             return -1;
                         }
-                        switch (array[0])
+                        switch (parts[0])
                         {
                             case "CCP":
-                                connectionTarget = array[1];
+                                connectionTarget = parts[1];
                                 simType = SimType.CCP;
                                 canConfiguration = new Comm.CAN.CANConfiguration();
-                                canConfiguration.Channel = ((array.Length > 2) ? int.Parse(array[2]) : 0);
+                                canConfiguration.Channel = ((parts.Length > 2) ? int.Parse(parts[2]) : 0);
                                 break;
                             case "UDS":
-                                if (args[b].ToLower().Contains("doip"))
+                                if (args[connectionArg].ToLower().Contains("doip"))
                                 {
-                                    string[] targets = args[b].Split(new char[]{',', ' '});
+                                    string[] targets = args[connectionArg].Split(new char[]{',', ' '});
                                     simType = SimType.UDS_DOIP;
                                     ipAddress = System.Net.IPAddress.Parse(targets[1]);
                                 }
                                 else
                                 {
-                                    connectionTarget = array[1];
+                                    connectionTarget = parts[1];
                                     simType = SimType.UDS;
                                     canConfiguration = new Comm.CAN.CANConfiguration();
-                                    canConfiguration.Channel = ((array.Length > 2) ? int.Parse(array[2]) : 0);
-                                    physReqCanId = (array.Length > 3) ? uint.Parse(array[3], System.Globalization.NumberStyles.HexNumber) : uint.MaxValue;
-                                    physRespCanId = (array.Length > 4) ? uint.Parse(array[4], System.Globalization.NumberStyles.HexNumber) : uint.MaxValue;
+                                    canConfiguration.Channel = ((parts.Length > 2) ? int.Parse(parts[2]) : 0);
+                                    physReqCanId = (parts.Length > 3) ? uint.Parse(parts[3], System.Globalization.NumberStyles.HexNumber) : uint.MaxValue;
+                                    physRespCanId = (parts.Length > 4) ? uint.Parse(parts[4], System.Globalization.NumberStyles.HexNumber) : uint.MaxValue;
                                 }
                                 break;
                             default:
@@ -1165,15 +1165,15 @@ namespace bravelia.Comm.ECUSimulator
             {
                 return -1;
             }
-            if (args.Length - b > 1)
+            if (args.Length - connectionArg > 1)
             {
-                a2lFilePath = args[1 + b];
+                a2lFilePath = args[1 + connectionArg];
             }
-            if (args.Length - b > 2)
+            if (args.Length - connectionArg > 2)
             {
-                calibrationFilePath = args[2 + b];
+                calibrationFilePath = args[2 + connectionArg];
             }
-            return b;
+            return connectionArg;
         }
 
         private static void ConfigureLogging()

@@ -65,7 +65,7 @@ namespace bravelia.Comm.ECUSimulator
             /// <summary>
             /// Always holds two entries.
             /// </summary>
-            private static uint[] epkAddressBuffer = new uint[2];
+            private static uint[] mta = new uint[2];
 
             /// <summary>
             /// Keyed by XCP event channel number, so each number maps to at most one event.
@@ -80,7 +80,7 @@ namespace bravelia.Comm.ECUSimulator
 			#region Standard handlers (XMSG)
 
 			/// <summary>
-			/// Stores the address in epkAddressBuffer[0], the MTA that Upload, Download,
+			/// Stores the address in mta[0], the MTA that Upload, Download,
 			/// DownloadMax, BuildChecksum and ModifyBits read and advance.
 			/// </summary>
 			public static bool respSetMTA(byte[] cmdData, ushort ctr)
@@ -96,8 +96,8 @@ namespace bravelia.Comm.ECUSimulator
 					return sendError(CmdResult.ERR_SEGMENT_NOT_VALID);
 				}
 
-				epkAddressBuffer[0] = addr;
-				if ( log.IsDebugEnabled ) log.Debug(string.Format(Strings.ct(249447661), epkAddressBuffer[0]));
+				mta[0] = addr;
+				if ( log.IsDebugEnabled ) log.Debug(string.Format(Strings.ct(249447661), mta[0]));
 
 				return sendResponse();
 			}
@@ -112,26 +112,26 @@ namespace bravelia.Comm.ECUSimulator
 
 				// SetMTA accepts measurement addresses too, but a checksum needs a calibration
 				// segment, so such an MTA fails at the findMemSeg check below.
-				if ( !TryGetData(epkAddressBuffer[0], 0, out var data) )
+				if ( !TryGetData(mta[0], 0, out var data) )
 					return sendError(CmdResult.ERR_SEGMENT_NOT_VALID);
 
-				var ms = GetActiveDataFile()?.findMemSeg(epkAddressBuffer[0]);
+				var ms = GetActiveDataFile()?.findMemSeg(mta[0]);
 				if ( ms == null )
 					return sendError(CmdResult.ERR_SEGMENT_NOT_VALID);
 
-				if ( !IsInSegment(ms.Data, (long)epkAddressBuffer[0] - (long)ms.Address, (long)cmd.BlockSize) )
+				if ( !IsInSegment(ms.Data, (long)mta[0] - (long)ms.Address, (long)cmd.BlockSize) )
 					return sendError(CmdResult.ERR_OUT_OF_RANGE);
 
 				// Starts at 0 on every call, so each checksum covers only this block.
 				byte checksumState = 0;
-				var checksum = Checksum.buildChecksum(xcpChecksum.CheckSum, ms.Data, (Int32)(epkAddressBuffer[0] - ms.Address), (Int32)cmd.BlockSize, ref checksumState);
+				var checksum = Checksum.buildChecksum(xcpChecksum.CheckSum, ms.Data, (Int32)(mta[0] - ms.Address), (Int32)cmd.BlockSize, ref checksumState);
 
 				var respData = new RespBuildChecksum(xcpChecksum.CheckSum, checksum);
 				if ( swapEndianness ) { respData.changeEndianness(); }
 
 				// Advances the MTA past the checked block, so consecutive BuildChecksum commands
 				// cover adjacent blocks.
-				epkAddressBuffer[0] += cmd.BlockSize;
+				mta[0] += cmd.BlockSize;
 
 				return SendResponse(XCPFrame.toByteArray(headerLength, frameCounter++, respData));
 			}
@@ -140,15 +140,15 @@ namespace bravelia.Comm.ECUSimulator
 			{
 				cmdData.convertToReference(out CmdDownload download);
 
-				var ms = GetActiveDataFile()?.findMemSeg(epkAddressBuffer[0]);
+				var ms = GetActiveDataFile()?.findMemSeg(mta[0]);
 				if ( ms == null )
 				{
 					return sendError(CmdResult.ERR_SEGMENT_NOT_VALID);
 				}
 
-				var typeSize = download.NumberOfElements / unusedCounter;
+				var typeSize = download.NumberOfElements / addressGranularity;
 
-				var maxData = (protocolLayer.MaxCTO - 2) / unusedCounter;
+				var maxData = (protocolLayer.MaxCTO - 2) / addressGranularity;
 				// In master block mode one DOWNLOAD may be followed by up to MaxBS frames, with
 				// MaxBS clamped to 1..255.
 				if ( ((int)protocolLayer.CommModesSupported.CommMode & (int)XCP.CommMode.Master_Block_Mode) > 0 )
@@ -161,30 +161,30 @@ namespace bravelia.Comm.ECUSimulator
 				}
 
 
-				int padCnt = XCPMasterBase.getPaddingSize(unusedCounter);
+				int padCnt = XCPMasterBase.getPaddingSize(addressGranularity);
 				// Any padding wider than one byte is treated as 2 bytes that sit between the
 				// header and the data.
 				padCnt = padCnt > 1 ? 2 : 0;
 
-				// Only what this frame carries is written. Example with unusedCounter 1,
+				// Only what this frame carries is written. Example with addressGranularity 1,
 				// NumberOfElements 10, an 8-byte frame, a 2-byte header and no padding: 6 bytes
 				// are written and pendingBytes becomes 4.
-				int numOfBytes = Math.Min(download.NumberOfElements * unusedCounter, cmdData.Length - downloadHeaderLength) - padCnt;
+				int numOfBytes = Math.Min(download.NumberOfElements * addressGranularity, cmdData.Length - downloadHeaderLength) - padCnt;
 				if ( numOfBytes < 0 )
 				{
 					return sendError(CmdResult.ERR_OUT_OF_RANGE);
 				}
-				if ( !IsInSegment(ms.Data, (long)epkAddressBuffer[0] - (long)ms.Address, numOfBytes) )
+				if ( !IsInSegment(ms.Data, (long)mta[0] - (long)ms.Address, numOfBytes) )
 				{
 					return sendError(CmdResult.ERR_MEMORY_OVERFLOW);
 				}
 				var data = new byte[numOfBytes];
 				Buffer.BlockCopy(cmdData, downloadHeaderLength + padCnt, data, 0, numOfBytes);
 
-				ms.setDataBytes(data, epkAddressBuffer[0]);
-				if ( log.IsDebugEnabled ) log.Debug(string.Format(Strings.ct(249447639), numOfBytes, epkAddressBuffer[0]));
+				ms.setDataBytes(data, mta[0]);
+				if ( log.IsDebugEnabled ) log.Debug(string.Format(Strings.ct(249447639), numOfBytes, mta[0]));
 
-				epkAddressBuffer[0] += (uint)numOfBytes;
+				mta[0] += (uint)numOfBytes;
 
 				// The first frame sets the remaining count. Each NEXT frame must announce exactly
 				// that count, otherwise ERR_SEQUENCE returns the remaining count cut to its low
@@ -225,13 +225,13 @@ namespace bravelia.Comm.ECUSimulator
 			{
 				cmdData.convertToReference(out CmdBase downloadMax);
 
-				var ms = GetActiveDataFile()?.findMemSeg(epkAddressBuffer[0]);
+				var ms = GetActiveDataFile()?.findMemSeg(mta[0]);
 				if ( ms == null )
 				{
 					return sendError(CmdResult.ERR_SEGMENT_NOT_VALID);
 				}
 
-				int padCnt = XCPMasterBase.getPaddingSize(unusedCounter);
+				int padCnt = XCPMasterBase.getPaddingSize(addressGranularity);
 				padCnt = padCnt > 1 ? 2 : 0;
 
 				int numOfBytes = cmdData.Length - commandBaseSize - padCnt;
@@ -239,17 +239,17 @@ namespace bravelia.Comm.ECUSimulator
 				{
 					return sendError(CmdResult.ERR_OUT_OF_RANGE);
 				}
-				if ( !IsInSegment(ms.Data, (long)epkAddressBuffer[0] - (long)ms.Address, numOfBytes) )
+				if ( !IsInSegment(ms.Data, (long)mta[0] - (long)ms.Address, numOfBytes) )
 				{
 					return sendError(CmdResult.ERR_MEMORY_OVERFLOW);
 				}
 				var data = new byte[numOfBytes];
 				Buffer.BlockCopy(cmdData, commandBaseSize + padCnt, data, 0, numOfBytes);
 
-				ms.setDataBytes(data, epkAddressBuffer[0]);
-				if ( log.IsDebugEnabled ) log.Debug(string.Format(Strings.ct(249447433), numOfBytes, epkAddressBuffer[0]));
+				ms.setDataBytes(data, mta[0]);
+				if ( log.IsDebugEnabled ) log.Debug(string.Format(Strings.ct(249447433), numOfBytes, mta[0]));
 
-				epkAddressBuffer[0] += (uint)numOfBytes;
+				mta[0] += (uint)numOfBytes;
 
 				return sendResponse();
 			}
@@ -272,7 +272,7 @@ namespace bravelia.Comm.ECUSimulator
 
 				var data = new byte[shortDownload.NumberOfElements];
 
-				int padCnt = XCPMasterBase.getPaddingSize(unusedCounter);
+				int padCnt = XCPMasterBase.getPaddingSize(addressGranularity);
 				padCnt = padCnt > 1 ? 2 : 0;
 
 				// Checked before the copy so a short frame gets an error instead of a copy past
@@ -299,7 +299,7 @@ namespace bravelia.Comm.ECUSimulator
 				cmdData.convertToReference(out CmdModifyBits modBits);
 				if ( swapEndianness ) { modBits.changeEndianness(); }
 
-				var addr = epkAddressBuffer[0];
+				var addr = mta[0];
 
 				var ms = GetActiveDataFile()?.findMemSeg(addr);
 				if ( ms == null )
@@ -341,7 +341,7 @@ namespace bravelia.Comm.ECUSimulator
 			/// <summary>
 			/// Returns true with data left null when numOfElements is 0, so callers can use it just
 			/// to test that an address exists. Otherwise data is the padding-size prefix, left
-			/// zero, followed by numOfElements * unusedCounter bytes. Calibration segments are
+			/// zero, followed by numOfElements * addressGranularity bytes. Calibration segments are
 			/// searched first, then measurement memory.
 			/// </summary>
 			internal static bool TryGetData(UInt32 addr, int numOfElements, out byte[] data)
@@ -349,8 +349,8 @@ namespace bravelia.Comm.ECUSimulator
 				data = null;
 
 				bool found = false;
-				int offset = XCPMasterBase.getPaddingSize(unusedCounter);
-				int specLen = numOfElements * unusedCounter;
+				int offset = XCPMasterBase.getPaddingSize(addressGranularity);
+				int specLen = numOfElements * addressGranularity;
 
 				var seg = GetActiveDataFile()?.findMemSeg(addr);
 				if ( seg != null )
@@ -392,14 +392,14 @@ namespace bravelia.Comm.ECUSimulator
 			public static bool respUpload(byte[] cmdData, ushort ctr)
 			{
 				cmdData.convertToReference(out CmdUpload upload);
-				var maxData = (protocolLayer.MaxCTO - 1) / unusedCounter;
+				var maxData = (protocolLayer.MaxCTO - 1) / addressGranularity;
 
 				if ( ((int)protocolLayer.CommModesSupported.CommMode & (int)XCP.CommMode.Slave_Block_Mode) == 0 && (upload.NumberOfElements > maxData) )
 				{
 					return sendError(CmdResult.ERR_MEMORY_OVERFLOW);
 				}
 
-				if ( !TryGetData(epkAddressBuffer[0], upload.NumberOfElements, out var data) )
+				if ( !TryGetData(mta[0], upload.NumberOfElements, out var data) )
 				{
 					return sendError(CmdResult.ERR_SEGMENT_NOT_VALID);
 				}
@@ -416,7 +416,7 @@ namespace bravelia.Comm.ECUSimulator
 					index += size;
 				}
 
-				epkAddressBuffer[0] += (uint)(data.Length - XCPMasterBase.getPaddingSize(unusedCounter));
+				mta[0] += (uint)(data.Length - XCPMasterBase.getPaddingSize(addressGranularity));
 
 				return true;
 			}
@@ -472,8 +472,8 @@ namespace bravelia.Comm.ECUSimulator
 					}
 				}
 
-				// The session id is kept in nextSequence whatever the mode bits are.
-				nextSequence = cmd.SessionId;
+				// The session id is kept in sessionConfigurationId whatever the mode bits are.
+				sessionConfigurationId = cmd.SessionId;
 
 				return sendResponse();
 			}
@@ -1122,14 +1122,14 @@ namespace bravelia.Comm.ECUSimulator
 					cmdData.convertToReference<CmdBase>(out var cmd);
 					// Padding is reduced to either 2 or 0 bytes. With a 2-byte base, a 40-byte command
 					// and padding 2 give 36 data bytes.
-					int padding = XCPMasterBase.getPaddingSize(unusedCounter);   // same as in master!
+					int padding = XCPMasterBase.getPaddingSize(addressGranularity);   // same as in master!
 					padding = padding > 1 ? 2 : 0;
 					int size = cmdData.Length - commandBaseSize - padding;
 					if (log.IsDebugEnabled)
-						log.DebugFormat(global::ECUSimulator.Properties.Resources.I2129, size, epkAddressBuffer[0]);
+						log.DebugFormat(global::ECUSimulator.Properties.Resources.I2129, size, mta[0]);
 					// The address is advanced so the next PROGRAM_MAX continues right after this
 					// block.
-					epkAddressBuffer[0] += (uint)size;
+					mta[0] += (uint)size;
 					return sendResponse();
 				}
 				return sendError(CmdResult.ERR_CMD_UNKNOWN);
