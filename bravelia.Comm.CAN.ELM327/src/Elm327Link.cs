@@ -1,242 +1,168 @@
 using System;
-using System.Globalization;
-using System.IO.Ports;
-using System.Linq;
-using System.Text;
+using System.Collections.Generic;
 using System.Threading;
-using System.Threading.Tasks;
 
 using bravelia.Comm.CAN;
 using bravelia.Comm.CAN.ELM327;
 
 /// <summary>
-/// Serial port communication state of an <see cref="Elm327Link"/>.
+/// Access to ELM327 OBD2 interface chips (and lookalikes).<br></br>
+/// A typical output of the interface looks like this:<br></br>
+/// atsp0<br></br>OK<br></br>atecho0<br></br>OK<br></br>atds0<br></br>OK<br></br>
+/// atsh8000f19db016<br></br>OK<br></br>atfff1<br></br>OK<br></br>atma<br></br>...<br></br>
+/// [ 745 ms]  8000F1 15 63 00 16 00 A2<br></br>[   1 ms]  8000F1 15 61 1A 07 28<br></br>
+/// [ 184 ms]  8000F1 15 61 1A 08 50<br></br>[ 537 ms]  8000F1 15 61 1A 07 28<br></br>
+/// [ 173 ms]  8000F1 15 61 1A 08 50
 /// </summary>
-internal enum ElmState
+internal sealed partial class Elm327Link : IDisposable
 {
-    Closed,
-    /// <summary>The adapter answers commands, each answer ending with the prompt '&gt;'.</summary>
-    Command,
-    /// <summary>The adapter prints the bus traffic (AT MA) until any character is sent.</summary>
-    Monitor,
-}
+    #region Fields
 
-/// <summary>
-/// The serial side of the link: connect with the init commands, commands with their answers, CAN
-/// frames sent by header (AT SH) plus data, and every frame line the adapter prints queued for
-/// the provider.
-/// </summary>
-internal sealed partial class Elm327Link
-{
     /// <summary>
-    /// Opens the port (baud rate from the first field of COMPortConfig, else 38400), sends the init
-    /// commands and the protocol, reads voltage, version and name and starts monitoring if
-    /// configured. False if the port fails or the adapter does not answer.
+    /// Kept from the last connect and reused when reconnecting.
     /// </summary>
-    internal bool Connect(CANConfiguration cfg)
+    private CANConfiguration configuration;
+
+    /// <summary>
+    /// This is the provider's event, not owned here, so Dispose does not release it.
+    /// </summary>
+    private readonly AutoResetEvent dataReady;
+
+    #endregion Fields
+
+    #region Constructors
+
+    /// <summary>
+    /// Constructor of a new ELM327 object.
+    /// </summary>
+    /// <param name="rx"></param>
+    internal Elm327Link(AutoResetEvent rx)
     {
+        // Dispose releases only the events and lock created in this class.
+        this.dataReady = rx;
+    }
+
+    #endregion Constructors
+
+    #region Methods
+
+    #region BACKGROUND PROCESSOR
+
+    private readonly System.Threading.ManualResetEvent stopEvent = new System.Threading.ManualResetEvent(false);
+    /// <summary>
+    /// Guarded by queueLock, because the reader task fills it while callers take frames out.
+    /// </summary>
+    private readonly System.Collections.Generic.Queue<CANFrame> frameQueue = new System.Collections.Generic.Queue<CANFrame>();
+
+    private System.Threading.Tasks.Task readerTask;
+
+    #endregion
+
+    #region SERIAL PORT
+
+    private System.IO.Ports.SerialPort port;
+
+    #endregion
+
+    /// <summary>
+    /// ELM327 configuration.
+    /// </summary>
+    private ELM327Protocols protocol = ELM327Protocols.AUTO;
+
+    /// <summary>
+    /// Tracks whether the port is open, so closing an already closed link can be detected.
+    /// </summary>
+    private bool isOpen;
+
+    /// <summary>
+    /// Serial port communication state.
+    /// </summary>
+    private volatile ElmState state;
+
+    private System.Int32 retryCount;
+
+    private uint frameCounter;
+
+    private string voltage;
+
+    private string version;
+
+    private string elmName;
+
+    // mutex
+    private readonly System.Threading.ReaderWriterLockSlim queueLock = new System.Threading.ReaderWriterLockSlim(System.Threading.LockRecursionPolicy.SupportsRecursion);
+
+    // waitEvent
+    private readonly System.Threading.ManualResetEvent responseEvent = new System.Threading.ManualResetEvent(false);
+    /// <summary>
+    /// Holds the lines of one command response; it is filled while responseEvent is used to wait
+    /// for the reply.
+    /// </summary>
+    private readonly System.Collections.Generic.IList<String> lines = new System.Collections.Generic.List<String>();
+    /// <summary>
+    /// Gathers raw serial input until complete carriage-return lines can be split off.
+    /// </summary>
+    private readonly System.Text.StringBuilder responseBuilder = new System.Text.StringBuilder();
+    private readonly System.Text.StringBuilder commandBuilder = new System.Text.StringBuilder();
+
+    /// <summary>
+    /// Sent in array order during connect; the order matters because each command changes adapter
+    /// state for the commands that follow it.
+    /// </summary>
+    private static readonly string[] initCommands = new string[]
+    {
+        StringTable.Get(-1205219157), StringTable.Get(-1205219168), StringTable.Get(-1205219147),
+        StringTable.Get(-1205219189), StringTable.Get(-1205219200), StringTable.Get(-1205219179),
+        StringTable.Get(-1205219094), StringTable.Get(-1205219073), StringTable.Get(-1205219084),
+        StringTable.Get(-1205219129), StringTable.Get(-1205219108)
+    };
+
+    /// <summary>
+    /// Releases all managed and unmanaged resources.
+    /// </summary>
+    public void Dispose()
+    {
+        // Close runs before the events and lock are disposed, because shutting down may still wait
+        // on or signal them.
         Close();
-        configuration = cfg;
-        protocol = (ELM327Protocols)cfg.ELM327Protocol;
-        int baud;
-        if (!int.TryParse(cfg.COMPortConfig?.Split(',')[0], out baud))
-            baud = 38400;
-        try
-        {
-            port = new SerialPort(cfg.COMPort, baud, Parity.None, 8, StopBits.One) { ReadTimeout = 100, WriteTimeout = Math.Max(cfg.ELM327CmdTimeout, 100) };
-            port.Open();
-        }
-        catch (Exception)
-        {
-            port = null;
-            return false;
-        }
-        isOpen = true;
-        state = ElmState.Command;
-        stopEvent.Reset();
-        readerTask = Task.Factory.StartNew(ReadLoop, TaskCreationOptions.LongRunning);
-        // The adapter may still be printing its power-on text, so the first command is retried.
-        for (retryCount = 0; retryCount < 3 && SendElmCommand(initCommands[0], false) == null; retryCount++) ;
-        if (retryCount == 3 || initCommands.Skip(1).Any(cmd => SendElmCommand(cmd, false) == null)
-            || SendElmCommand("ATSP" + ((int)Math.Max(0, (int)protocol)).ToString("X"), false) == null)
-        {
-            Close();
-            return false;
-        }
-        voltage = SendElmCommand("ATRV", false);
-        version = SendElmCommand("ATI", false);
-        elmName = SendElmCommand("AT@1", false);
-        if (cfg.ELM327Monitor)
-            StartMonitor();
-        return true;
-    }
-
-    internal void Close()
-    {
-        if (!isOpen)
-            return;
-        isOpen = false;
-        stopEvent.Set();
-        readerTask?.Wait(1000);
-        port.Close();
-        port = null;
-        state = ElmState.Closed;
-    }
-
-    internal string GetVoltage() { return voltage; }
-
-    internal string GetVersion() { return version; }
-
-    internal string GetName() { return elmName; }
-
-    internal ELM327Protocols GetInitProtocol() { return protocol; }
-
-    internal void FlushInputStream()
-    {
-        if (!isOpen)
-            return;
-        port.DiscardInBuffer();
-        lock (responseBuilder)
-            responseBuilder.Clear();
+        queueLock.Dispose();
+        responseEvent.Dispose();
+        stopEvent.Dispose();
     }
 
     /// <summary>
-    /// Sends a command and waits up to ELM327CmdTimeout for the prompt; monitoring is stopped
-    /// before and started again after. Returns the answer lines without the echo (all of them
-    /// when allLines, else the last one), or null without an answer.
+    /// Reads ELM327 output lines terminated by a carriage return.
     /// </summary>
-    internal string SendElmCommand(string cmd, bool allLines)
+    /// <returns>Returns each complete line; the consumed characters are removed from the source.</returns>
+    private static System.Collections.Generic.IEnumerable<System.String> EnumerateLines(System.Text.StringBuilder source, System.Text.StringBuilder lineBuilder)
     {
-        if (!isOpen)
-            return null;
-        bool monitor = state == ElmState.Monitor;
-        if (monitor)
-            Exchange(string.Empty);
-        var answer = Exchange(cmd);
-        if (monitor)
-            StartMonitor();
-        if (answer == null)
-            return null;
-        return allLines ? string.Join(Environment.NewLine, answer) : answer.LastOrDefault() ?? string.Empty;
-    }
-
-    /// <summary>
-    /// Sends a frame: the header (3 hex digits, or 8 for an extended ID with bit 31 set), then the
-    /// data bytes. Returns the data length, 0 if the adapter did not answer.
-    /// </summary>
-    internal int SendMessage(uint id, byte[] data)
-    {
-        string header = (id & 0x80000000) != 0 ? (id & 0x1FFFFFFF).ToString("X8") : id.ToString("X3");
-        if (SendElmCommand("ATSH" + header, false) == null)
-            return 0;
-        return SendElmCommand(string.Concat(data.Select(b => b.ToString("X2"))), false) == null ? 0 : data.Length;
-    }
-
-    internal bool ReadMessage(out CANFrame frame)
-    {
-        queueLock.EnterWriteLock();
-        try
+        // Only the text after the last carriage return is kept in the builder; it is the start of
+        // a line that has not arrived yet.
+        lineBuilder.Clear();
+        int position = 0;
+        // Stays -1 when no carriage return is seen, so the partial line in source is left
+        // untouched.
+        int consumed = -1;
+        while (position < source.Length)
         {
-            frame = frameQueue.Count > 0 ? frameQueue.Dequeue() : null;
-            return frame != null;
-        }
-        finally
-        {
-            queueLock.ExitWriteLock();
-        }
-    }
-
-    private void StartMonitor()
-    {
-        port.Write("ATMA\r");
-        state = ElmState.Monitor;
-    }
-
-    private string[] Exchange(string cmd)
-    {
-        lock (lines)
-            lines.Clear();
-        responseEvent.Reset();
-        try
-        {
-            port.Write(cmd + "\r");
-        }
-        catch (Exception)
-        {
-            return null;
-        }
-        if (!responseEvent.WaitOne(Math.Max(configuration.ELM327CmdTimeout, 10)))
-            return null;
-        state = ElmState.Command;
-        lock (lines)
-            return lines.Where(l => l.Length > 0 && l != cmd).ToArray();
-    }
-
-    private void ReadLoop()
-    {
-        var buffer = new byte[256];
-        while (!stopEvent.WaitOne(0))
-        {
-            int n;
-            try
+            char c = source[position++];
+            if (c == '\r')
             {
-                n = port.Read(buffer, 0, buffer.Length);
-            }
-            catch (TimeoutException)
-            {
+                // Points just past the carriage return. For "OK\r>" this is 3, so only "OK\r" is
+                // removed and ">" remains.
+                consumed = position;
+                // The method is lazy. Source is trimmed only after the caller has read every line;
+                // stopping early leaves all lines in source to be read again.
+                yield return lineBuilder.ToString();
+                // Two carriage returns in a row produce an empty string, so callers must expect
+                // blank lines.
+                lineBuilder.Clear();
                 continue;
             }
-            catch (Exception)
-            {
-                return;
-            }
-            lock (responseBuilder)
-            {
-                responseBuilder.Append(Encoding.ASCII.GetString(buffer, 0, n));
-                foreach (var line in EnumerateLines(responseBuilder, commandBuilder))
-                {
-                    lock (lines)
-                        lines.Add(line.Trim());
-                    QueueFrame(line);
-                }
-                // The prompt ends an answer.
-                int prompt = responseBuilder.ToString().IndexOf('>');
-                if (prompt >= 0)
-                {
-                    responseBuilder.Remove(0, prompt + 1);
-                    responseEvent.Set();
-                }
-            }
+            lineBuilder.Append(c);
         }
+        if (consumed >= 0)
+            source.Remove(0, consumed);
     }
-
-    /// <summary>
-    /// A frame line is hex fields only, after an optional "[ n ms]" time: the ID (3 digits for
-    /// 11 bit, more for 29 bit) and up to 8 data bytes.
-    /// </summary>
-    private void QueueFrame(string line)
-    {
-        int time = line.IndexOf(']');
-        var fields = line.Substring(time + 1).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-        uint id;
-        if (fields.Length < 2 || fields.Length > 9 || fields[0].Length < 3 || fields[0].Length > 8
-            || !uint.TryParse(fields[0], NumberStyles.HexNumber, CultureInfo.InvariantCulture, out id)
-            || fields.Skip(1).Any(f => f.Length != 2 || !byte.TryParse(f, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out _)))
-            return;
-        if (fields[0].Length > 3)
-            id |= 0x80000000;
-        var data = fields.Skip(1).Select(f => byte.Parse(f, NumberStyles.HexNumber, CultureInfo.InvariantCulture)).ToArray();
-        var frame = new CANFrame(ref configuration.BusId, id, data, false, FrameType.CAN20B);
-        queueLock.EnterWriteLock();
-        try
-        {
-            frameQueue.Enqueue(frame);
-            frameCounter++;
-        }
-        finally
-        {
-            queueLock.ExitWriteLock();
-        }
-        dataReady.Set();
-    }
+    #endregion Methods
 }
