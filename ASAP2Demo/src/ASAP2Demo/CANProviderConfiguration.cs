@@ -138,33 +138,33 @@ namespace ASAP2Demo
 		/// </summary>
 		public bool isInstalled()
 		{
-			bool item = false;
+			bool installed = false;
 			string lower = this.AssemblyName.ToLower();
 			if (lower == "peakcan.dll" || lower == "simulator")
 			{
-				item = true;
+				installed = true;
 			}
 			else if (lower == "vxlapi_net.dll")
 			{
-				item = File.Exists(ETASCAN.BasePath);
+				installed = File.Exists(ETASCAN.BasePath);
 			}
 			else if (lower == Strings.strDllIMEActia)
 			{
-				item = File.Exists(IMEActiaCAN.BasePath);
+				installed = File.Exists(IMEActiaCAN.BasePath);
 			}
 			else if (lower == "bravelia.comm.can.elm327")
 			{
-				item = Extensions.getAvailableCOMPorts(false).Count > 0;
+				installed = Extensions.getAvailableCOMPorts(false).Count > 0;
 			}
 			else if (Environment.SystemDirectory.Length > 0)
 			{
 				// For example, NativeDLL "canlib32" looks for canlib32.dll.
 				string[] files = Directory.GetFiles(Environment.SystemDirectory, 
 					this.NativeDLL + ".dll", SearchOption.TopDirectoryOnly);
-				item |= files.Length > 0;
+				installed |= files.Length > 0;
 			}
-			mLogger.Info(this.UserName + " (" + this.TypeName + ") " + (item ? string.Empty : " not") + " available");
-			return item;
+			mLogger.Info(this.UserName + " (" + this.TypeName + ") " + (installed ? string.Empty : " not") + " available");
+			return installed;
 		}
 
 		/// <summary>
@@ -246,9 +246,9 @@ namespace ASAP2Demo
 			{
 				this.stop();
 			}
-			bool flag = this.start(wnd);
-			this.State = flag ? ProviderState.Activated : ProviderState.Configured;
-			return flag;
+			bool started = this.start(wnd);
+			this.State = started ? ProviderState.Activated : ProviderState.Configured;
+			return started;
 		}
 
 		/// <summary>
