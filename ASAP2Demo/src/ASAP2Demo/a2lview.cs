@@ -312,7 +312,7 @@ namespace ASAP2Demo
             // collapse both panels, so collapsing one can expand the other. If the tree was
             // already hidden, the whole left half (mainHSplitContainer.Panel1) is collapsed
             // instead.
-            bool b1 = !this.splitContainer1.Panel1Collapsed;
+            bool treeVisible = !this.splitContainer1.Panel1Collapsed;
             this.splitContainer1.Panel2Collapsed = !value;
 
             if (value && this.mainHSplitContainer.Panel1Collapsed)
@@ -323,7 +323,7 @@ namespace ASAP2Demo
                 this.splitContainer1.Panel1Collapsed = !Properties.Settings.Default.ViewA2LTree;
             }
 
-            if (!value && !b1)
+            if (!value && !treeVisible)
                 this.mainHSplitContainer.Panel1Collapsed = true;
         }
 
@@ -331,7 +331,7 @@ namespace ASAP2Demo
         {
             // Mirror of SetPropertyGridVisible with the panels swapped. Read the grid state first,
             // because collapsing Panel1 may change Panel2Collapsed.
-            bool b1 = !this.splitContainer1.Panel2Collapsed;
+            bool gridVisible = !this.splitContainer1.Panel2Collapsed;
             this.splitContainer1.Panel1Collapsed = !value;
 
             if (value && this.mainHSplitContainer.Panel1Collapsed)
@@ -340,7 +340,7 @@ namespace ASAP2Demo
                 this.splitContainer1.Panel2Collapsed = !Properties.Settings.Default.ViewPropertyGrid;
             }
 
-            if (!value && !b1)
+            if (!value && !gridVisible)
                 this.mainHSplitContainer.Panel1Collapsed = true;
         }
 
