@@ -323,12 +323,12 @@ namespace ASAP2Demo.Symbols
       // String.Contains has no comparison overload here, so a case-insensitive contains search
       // lowers both strings, while StartsWith takes the comparison directly. An empty filter
       // matches every symbol.
-      var flag = ASAP2Demo.Properties.Settings.Default.SearchModeContainsOnly && stringComparison == StringComparison.OrdinalIgnoreCase;
-      var filter = flag ? filterCtrl.Filtertext.ToLower() : filterCtrl.Filtertext;
+      var compareLowered = ASAP2Demo.Properties.Settings.Default.SearchModeContainsOnly && stringComparison == StringComparison.OrdinalIgnoreCase;
+      var filter = compareLowered ? filterCtrl.Filtertext.ToLower() : filterCtrl.Filtertext;
       foreach (var symbol in this.allSymbols)
       {
-        var str = flag ? symbol.symbolValue.Name.ToLower() : symbol.symbolValue.Name;
-        if (ASAP2Demo.Properties.Settings.Default.SearchModeContainsOnly ? str.Contains(filter) : str.StartsWith(filter, stringComparison))
+        var name = compareLowered ? symbol.symbolValue.Name.ToLower() : symbol.symbolValue.Name;
+        if (ASAP2Demo.Properties.Settings.Default.SearchModeContainsOnly ? name.Contains(filter) : name.StartsWith(filter, stringComparison))
         {
           this.filteredSymbols.Add(symbol);
         }
