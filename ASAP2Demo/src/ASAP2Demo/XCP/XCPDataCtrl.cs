@@ -258,9 +258,9 @@ namespace ASAP2Demo.XCP
                 case A2LXCP_ON_CAN can:
                     // The CAN provider arrives through the media Tag. It is cleared after being
                     // read so it is handed to a master only once.
-                    var obj = (ICANProvider)mMaster.Tag;
+                    var canProvider = (ICANProvider)mMaster.Tag;
                     mMaster.Tag = null;
-                    GetProjectTag().createXCPMaster(can, mProtocolLayer, mDAQ, obj, onStateChanged, onEvent, onServiceRequest, onError);
+                    GetProjectTag().createXCPMaster(can, mProtocolLayer, mDAQ, canProvider, onStateChanged, onEvent, onServiceRequest, onError);
                     break;
                 case A2LXCP_ON_SxI sxi:
                     // Same one-time hand-over of the SxI provider through the Tag.
