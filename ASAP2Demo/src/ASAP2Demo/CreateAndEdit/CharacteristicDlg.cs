@@ -375,25 +375,25 @@ namespace ASAP2Demo.CreateAndEdit
             lModified |= mChar.Unit != lUnit;
             mChar.Unit = lUnit;
             //
-            Double lNum2;
-            mtxtMin.parseToNumeric(out lNum2);
-            lModified |= mChar.LowerLimit != lNum2;
-            mChar.LowerLimit = lNum2;
-            mtxtMax.parseToNumeric(out lNum2);
-            lModified |= mChar.UpperLimit != lNum2;
-            mChar.UpperLimit = lNum2;
-            mtxtPhyLowerLimit.parseToNumeric(out lNum2);
+            Double lLimit;
+            mtxtMin.parseToNumeric(out lLimit);
+            lModified |= mChar.LowerLimit != lLimit;
+            mChar.LowerLimit = lLimit;
+            mtxtMax.parseToNumeric(out lLimit);
+            lModified |= mChar.UpperLimit != lLimit;
+            mChar.UpperLimit = lLimit;
+            mtxtPhyLowerLimit.parseToNumeric(out lLimit);
             //
-            if (lNum2 != mChar.LowerLimitEx)
+            if (lLimit != mChar.LowerLimitEx)
             {
-              lModified |= mChar.LowerLimitEx != lNum2;
-              mChar.LowerLimitEx = lNum2;
+              lModified |= mChar.LowerLimitEx != lLimit;
+              mChar.LowerLimitEx = lLimit;
             }
-            mtxtPhyUpperLimit.parseToNumeric(out lNum2);
-            if (lNum2 != mChar.UpperLimitEx)
+            mtxtPhyUpperLimit.parseToNumeric(out lLimit);
+            if (lLimit != mChar.UpperLimitEx)
             {
-              lModified |= mChar.UpperLimitEx != lNum2;
-              mChar.UpperLimitEx = lNum2;
+              lModified |= mChar.UpperLimitEx != lLimit;
+              mChar.UpperLimitEx = lLimit;
             }
             lModified |= mChar.Conversion != mcbRefCompuMethod.Text;
             mChar.Conversion = mcbRefCompuMethod.Text == StringTable.Get(-1570924518) ? StringTable.Get(-1570924518) : mcbRefCompuMethod.Text;
