@@ -59,17 +59,17 @@ namespace ASAP2Demo.CreateAndEdit
             isNewNode    = (anc.Parent == null) ;
             Text      = isNewNode ? string.Format (Resources.strCreateNode, anc.Type):string.Format (Resources.strEditNode, anc.Name) ;
 
-            var button_2    = getButton (ButtonsType.Copy) ;
+            var copyButton    = getButton (ButtonsType.Copy) ;
 
             if ( anc.Parent == null )
             {
-				button_2.Text    = Resources.strEditCopyFrom ;
-				toolTip.SetToolTip (button_2, Resources.strTTEditCopyFrom) ;
-                button_2.Visible = true ;
+				copyButton.Text    = Resources.strEditCopyFrom ;
+				toolTip.SetToolTip (copyButton, Resources.strTTEditCopyFrom) ;
+                copyButton.Visible = true ;
             }
             else
             {
-                button_2.Visible = false ;
+                copyButton.Visible = false ;
             }
             
             projectView = view ;
