@@ -2030,28 +2030,23 @@ namespace ASAP2Demo
 
                 List<object> objList = new List<object>();
                 A2LA2ML ia2ml = nmodule.getNode<A2LA2ML>();
-                A2LNODE node2 = ia2ml;
                 if (ia2ml != null)
-                    objList.Add(node2);
+                    objList.Add(ia2ml);
                 A2LMOD_PAR iRefModPar = nmodule.RefModPar;
-                node2 = iRefModPar;
                 if (iRefModPar != null)
-                    objList.Add(node2);
+                    objList.Add(iRefModPar);
                 A2LMOD_COMMON iRefModCommon = nmodule.RefModCommon;
-                node2 = iRefModCommon;
                 if (iRefModCommon != null)
-                    objList.Add(node2);
+                    objList.Add(iRefModCommon);
                     
 
                 A2LVARIANT_CODING iRefVariantCoding = nmodule.RefVariantCoding;
-                node2 = iRefVariantCoding;
                 if (iRefVariantCoding != null)
-                    objList.Add(node2);
+                    objList.Add(iRefVariantCoding);
 
                 A2LCANAPE_ADDRESS_UPDATE canapeAddressUpdate = nmodule.getNode<A2LCANAPE_ADDRESS_UPDATE>();
-                node2 = canapeAddressUpdate;
                 if (canapeAddressUpdate != null)
-                    objList.Add(node2);
+                    objList.Add(canapeAddressUpdate);
 
                 objList.Add(CreateNodeContent("IfData", nmodule));
                 objList.Add(CreateNodeContent(FUNCTIONS, nmodule));
