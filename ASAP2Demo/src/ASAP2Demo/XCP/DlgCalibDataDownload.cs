@@ -131,7 +131,7 @@ namespace ASAP2Demo.XCP
         /// <summary>
         /// Runs on the UI thread because the download tasks call it.
         /// </summary>
-        void act(bool enabled)
+        void setControlsEnabled(bool enabled)
         {
             BeginInvoke(new Action(() =>
             {
@@ -143,7 +143,7 @@ namespace ASAP2Demo.XCP
             if (downloadTask != null) downloadTask.Dispose();
             downloadTask = Task.Factory.StartNew(() =>
             {
-                act(false);
+                setControlsEnabled(false);
                 try
                 {
                     commMaster.DownloadData(items, persist);
@@ -162,7 +162,7 @@ namespace ASAP2Demo.XCP
                     SetError(Resources.strDataDownloadFailed, Resources.strDataDownloadFailedDesc);
                 }
                 // Controls are enabled again after a failure, so the user can retry.
-                act(true);
+                setControlsEnabled(true);
             });
         }
         void startPrgDataDataThread(XCPPrgParams pP)
@@ -170,7 +170,7 @@ namespace ASAP2Demo.XCP
             if (downloadTask != null) downloadTask.Dispose();
             downloadTask = Task.Factory.StartNew(() =>
             {
-                act(false);
+                setControlsEnabled(false);
                 try
                 {
                     commMaster.PrgData(pP);
@@ -186,7 +186,7 @@ namespace ASAP2Demo.XCP
                     aLog.LogException(ex);
                     SetError(Resources.strDataDownloadFailed, Resources.strDataDownloadFailedDesc);
                 }
-                act(true);
+                setControlsEnabled(true);
             });
         }
         void DlgCalibDataDownload_ButtonClicked(object sender, EventArgs e)
@@ -207,7 +207,7 @@ namespace ASAP2Demo.XCP
                         return;
                     }
                     // Controls are disabled here, before the task starts, so a second click cannot
-                    // start another download before act(false) runs.
+                    // start another download before setControlsEnabled(false) runs.
                     b.Enabled = chkPersist.Enabled = cbDataFile.Enabled = false;
                     commMaster.resetLastError();
                     // Persisting is requested only when the checkbox is shown.
