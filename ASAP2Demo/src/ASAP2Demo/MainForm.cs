@@ -258,14 +258,14 @@ namespace ASAP2Demo
         // Image index of a block by its kind: ID, HD, DG, CG, SI, CN, CC, CE, CD; -1 for others.
         private static readonly Type[] BlockKinds = { typeof(IDBLOCK), typeof(IHDBLOCK), typeof(IDGBLOCK), typeof(ICGBLOCK), typeof(SIBLOCKV4), typeof(ICNBLOCK), typeof(ICCBLOCK), typeof(CEBLOCK), typeof(CDBLOCK) };
 
-        private static int ana(object block) => Array.FindIndex(BlockKinds, t => t.IsInstanceOfType(block));
+        private static int GetImageIndex(object block) => Array.FindIndex(BlockKinds, t => t.IsInstanceOfType(block));
 
         private sealed class MdfTreeNode : AppBase.FastTree.BaseNode
         {
             /// <summary>
             /// Callers pass the block's name as leafstr.
             /// </summary>
-            public MdfTreeNode(object obj, string leafstr = null, string strTag = null) : base(obj, ana(obj), leafstr, strTag) { }
+            public MdfTreeNode(object obj, string leafstr = null, string strTag = null) : base(obj, GetImageIndex(obj), leafstr, strTag) { }
         }
     }
 
