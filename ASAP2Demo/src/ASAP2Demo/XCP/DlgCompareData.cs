@@ -191,7 +191,7 @@ namespace ASAP2Demo.XCP
             // Any earlier task handle is disposed before it is replaced with the task that reads
             // the ECU checksums.
             activate?.Dispose();
-            activate = Task.Factory.StartNew(task);
+            activate = Task.Factory.StartNew(readEcuChecksums);
         }
 
         // update checksum
@@ -236,7 +236,7 @@ namespace ASAP2Demo.XCP
         }
 
         // compute the checksums of the calibration pages on the ECU
-        void task()
+        void readEcuChecksums()
         {
             // The page active before the reads is saved so the finally block can switch the
             // connection back to it after the loop has changed pages.
