@@ -246,7 +246,7 @@ namespace ASAP2Demo.CreateAndEdit
             ctrl.BeginUpdate () ;
             ctrl.Items.Clear () ;
 
-            var l_refs = ((A2LREFERENCE) ((A2LNODE) anc).getNode<T>(false))?.ReferencedNodes.ToArray() ;
+            var l_refs = anc.getNode<T>(false)?.ReferencedNodes.ToArray() ;
 
             if ( l_refs != null )
             {
@@ -347,7 +347,7 @@ namespace ASAP2Demo.CreateAndEdit
 
             if ( l_changeType != A2LChangedType.None )
             {
-                ((A2LNODE) tmp).ChangedType = l_changeType ;
+                tmp.ChangedType = l_changeType ;
             }
 
             return l_isNew ;
@@ -359,7 +359,7 @@ namespace ASAP2Demo.CreateAndEdit
 		/// </summary>
 		private protected static T CreateNodeFrom<T> ( A2LNAMEDNODE anc ) where T : A2LNODE
 		{
-            return (T) Activator.CreateInstance (anc.GetType(), anc, ((A2LNODE)anc).Parent) ;
+            return (T) Activator.CreateInstance (anc.GetType(), anc, anc.Parent) ;
 		}
 
         /// <summary>
