@@ -53,7 +53,7 @@ namespace ASAP2Demo.XCP
             {
                 gridTable.SuspendLayout();
                 // add memory segments
-                List<IDataFile> dlist = ((ProjectTag)((A2LNODE)n).Parent.Tag).DataFiles;
+                List<IDataFile> dlist = ((ProjectTag)n.Parent.Tag).DataFiles;
                 for (i = 0; i < dlist.Count; i++)
                 {
                     IDataFile df = dlist[i];
