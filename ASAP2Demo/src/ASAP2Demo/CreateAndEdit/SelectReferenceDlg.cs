@@ -202,13 +202,13 @@ namespace ASAP2Demo.CreateAndEdit {
 						checkedListBox.SetItemChecked(i, true);
 				checkedListBox.EndUpdate();
 			} else {
-				var obj = listBox.SelectedItem;
+				var selectedItem = listBox.SelectedItem;
 				listBox.BeginUpdate();
 				listBox.Items.Clear();
 				listBox.Items.AddRange(lst.ToArray());
 				// Keeps the selection across a rebuild. If the item was filtered out, nothing
 				// stays selected.
-				if(obj != null) listBox.SelectedItem = obj;
+				if(selectedItem != null) listBox.SelectedItem = selectedItem;
 				listBox.EndUpdate();
 			}
 			Cursor.Current = Cursors.Default;
