@@ -22,7 +22,7 @@ namespace ASAP2Demo.MDF
 		private System.Windows.Forms.ToolStripButton containsOnly;
 		private System.Windows.Forms.ContextMenuStrip signalContextMenu;
 		private System.Windows.Forms.ToolStripMenuItem filterSignalsToolStripMenuItem;
-		private System.Windows.Forms.ToolStripMenuItem getAllopenChannelsToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem removeAllOpenChannelsToolStripMenuItem;
 		private System.Windows.Forms.ToolStripButton PresentFilter;
 		#region " constructors "
 			private DocSignal() {
@@ -48,7 +48,7 @@ namespace ASAP2Demo.MDF
 				containsOnly.Text = bravelia.VaMEditor.Properties.Resources.strTTContainsOnly;
 				PresentFilter.Image = Properties.Resources.SelectFilter;
 				filterSignalsToolStripMenuItem.Image = AppBase.Properties.Resources.Refresh;
-				getAllopenChannelsToolStripMenuItem.Image = AppBase.Properties.Resources.DeleteHS;
+				removeAllOpenChannelsToolStripMenuItem.Image = AppBase.Properties.Resources.DeleteHS;
 				base.Icon = Properties.Resources.doc;
 				
 				// prepare data / list 
@@ -392,7 +392,7 @@ namespace ASAP2Demo.MDF
 		}
 
 		// unchecks all signals and removes them from the oscilloscope
-		private void getAllopenChannels(object sender, System.EventArgs e) {
+		private void removeAllOpenChannels(object sender, System.EventArgs e) {
 			var tmp = new System.Collections.Generic.List<bravelia.MDF.ICNBLOCK>();
 			// All entries are scanned, including those hidden by the filter, and removed from the
 			// oscilloscope in one call.
@@ -441,7 +441,7 @@ namespace ASAP2Demo.MDF
 			this.osciProgress = new System.Windows.Forms.HScrollBar();
 			this.signalContextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
 			this.filterSignalsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-			this.getAllopenChannelsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.removeAllOpenChannelsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			System.Windows.Forms.ToolStripSeparator toolStripMenuItem1 = new System.Windows.Forms.ToolStripSeparator();
 			#region " UI construction "
 			((System.ComponentModel.ISupportInitialize)(this.osciContainer)).BeginInit();
@@ -568,7 +568,7 @@ namespace ASAP2Demo.MDF
 				this.signalContextMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
 				                                      this.filterSignalsToolStripMenuItem,
 				                                      toolStripMenuItem1,
-				                                      this.getAllopenChannelsToolStripMenuItem});
+				                                      this.removeAllOpenChannelsToolStripMenuItem});
 				this.signalContextMenu.Name = "signalContextMenu";
 				this.signalContextMenu.Size = new System.Drawing.Size(196, 54);
 				this.signalContextMenu.Opening += new System.ComponentModel.CancelEventHandler(this.contextMenuStrip1_Opening);
@@ -581,12 +581,12 @@ namespace ASAP2Demo.MDF
 				this.filterSignalsToolStripMenuItem.Text = bravelia.VaMEditor.Properties.Resources.strPresentInSource;
 				this.filterSignalsToolStripMenuItem.Click += new System.EventHandler(this.filterSignalsToolStripMenuItem_Click);
 				// 
-				// getAllopenChannelsToolStripMenuItem
+				// removeAllOpenChannelsToolStripMenuItem
 				// 
-				this.getAllopenChannelsToolStripMenuItem.Name = "getAllopenChannelsToolStripMenuItem";
-				this.getAllopenChannelsToolStripMenuItem.Size = new System.Drawing.Size(195, 22);
-				this.getAllopenChannelsToolStripMenuItem.Text = bravelia.VaMEditor.Properties.Resources.strOpenChannels;
-				this.getAllopenChannelsToolStripMenuItem.Click += new System.EventHandler(this.getAllopenChannels);
+				this.removeAllOpenChannelsToolStripMenuItem.Name = "removeAllOpenChannelsToolStripMenuItem";
+				this.removeAllOpenChannelsToolStripMenuItem.Size = new System.Drawing.Size(195, 22);
+				this.removeAllOpenChannelsToolStripMenuItem.Text = bravelia.VaMEditor.Properties.Resources.strOpenChannels;
+				this.removeAllOpenChannelsToolStripMenuItem.Click += new System.EventHandler(this.removeAllOpenChannels);
 			#endregion
 			#endregion
 			#region " form properties "
