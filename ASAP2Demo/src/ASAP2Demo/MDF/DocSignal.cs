@@ -393,16 +393,16 @@ namespace ASAP2Demo.MDF
 
 		// unchecks all signals and removes them from the oscilloscope
 		private void removeAllOpenChannels(object sender, System.EventArgs e) {
-			var tmp = new System.Collections.Generic.List<bravelia.MDF.ICNBLOCK>();
+			var blocks = new System.Collections.Generic.List<bravelia.MDF.ICNBLOCK>();
 			// All entries are scanned, including those hidden by the filter, and removed from the
 			// oscilloscope in one call.
 			foreach (var o in allEntries) {
 				if (o.IsChecked) {
-					tmp.Add(o.GetBlock());
+					blocks.Add(o.GetBlock());
 					o.SetChecked(false);
 				}
 			}
-			this.osci.@remove(tmp.ToArray());
+			this.osci.@remove(blocks.ToArray());
 			this.SignalGrid.Invalidate();
 		}
 
