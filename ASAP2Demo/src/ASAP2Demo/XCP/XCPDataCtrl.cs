@@ -196,9 +196,9 @@ namespace ASAP2Demo.XCP
             // This section resizes column 0 to 'content'
             DataGridViewColumn col = this.mColName;
             // The name column is at least as wide as the sequence number label.
-            int val = TextRenderer.MeasureText(Resources.strMsgSequenceNumber, this.mDataGridViewStatus.Font, Size.Empty).Width;
-            col.Width = val;
-            col.MinimumWidth = val;
+            int width = TextRenderer.MeasureText(Resources.strMsgSequenceNumber, this.mDataGridViewStatus.Font, Size.Empty).Width;
+            col.Width = width;
+            col.MinimumWidth = width;
 
             // add rows of the status view
             this.mDataGridViewStatus.RowCount = 34;
