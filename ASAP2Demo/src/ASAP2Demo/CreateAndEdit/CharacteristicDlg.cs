@@ -120,7 +120,7 @@ namespace ASAP2Demo.CreateAndEdit
       FillUnitCombo(mcbUnit);
       mtxtAddress.Text = mChar.Address.ToString(StringTable.Get(-1570952398));
       // The value is clamped to match the Maximum of 0xff set in the constructor.
-      mtxtAddressExt.Value = Math.Min(mChar.AddressExtension, (byte)255);
+      mtxtAddressExt.Value = Math.Min(mChar.AddressExtension, byte.MaxValue);
       mtxtBitmask.Text = mChar.Bitmask.ToString(StringTable.Get(-1570952398));
       mcbCharType.SelectedItem = EnumDescConverter.GetDescription(mChar.CharType);
       // Index 1 means MOTOROLA and anything else INTEL. The OK handler relies on the same mapping.

@@ -103,7 +103,7 @@ namespace ASAP2Demo.CreateAndEdit
             this.FillUnitCombo(mUnitChooser);
             // Hex without a prefix, e.g. 0x1A2B shows as "1A2B". parseToHexValue reads it back.
             mVarAddr.Text = mMeasurement.Address.ToString("X");
-            mVarAddrMask.Value = Math.Min(mMeasurement.AddressExtension, (byte)255);
+            mVarAddrMask.Value = Math.Min(mMeasurement.AddressExtension, byte.MaxValue);
             mBitMask.Text = mMeasurement.BitMask.ToString("X");
             mErrorMask.Text = mMeasurement.ErrorMask.ToString("X");
             mDataTypeChooser.SelectedItem = AppBase.EnumDescConverter.GetDescription(mMeasurement.DataType);

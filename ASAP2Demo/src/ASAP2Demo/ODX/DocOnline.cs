@@ -86,7 +86,7 @@ namespace ASAP2Demo.ODX
             couDUDSP2Timeout.Maximum = couDUDSP3Timeout.Maximum = coudUDSReqId.Maximum = coudUDSRespId.Maximum =
             coudUDSFuncId.Maximum = coudUDSFuncRespId.Maximum = uint.MaxValue;
             // Capped at 255 so the Convert.ToByte in onConfigChanged cannot overflow.
-            coudFillByte.Maximum = 255;
+            coudFillByte.Maximum = byte.MaxValue;
         }
 
         /// <summary>
