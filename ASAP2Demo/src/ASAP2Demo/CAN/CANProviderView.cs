@@ -44,10 +44,10 @@ namespace ASAP2Demo.CAN
                 Resources.strGetStartLink + Resources.strCANUsageLink,
                 StringComparison.OrdinalIgnoreCase
             );
-            // Only providers with State above zero are listed, in the same order
+            // Only providers with State above Unavailable are listed, in the same order
             // updateBusLoadTexts uses.
             lstBoxProviders.Items.AddRange(
-                Settings.Default.CANProviders.Where(m => m.State > 0).ToArray()
+                Settings.Default.CANProviders.Where(m => m.State > ProviderState.Unavailable).ToArray()
             );
             if (lstBoxProviders.Items.Count > 0)
                 lstBoxProviders.SelectedIndex = 0;
@@ -228,7 +228,7 @@ namespace ASAP2Demo.CAN
                 m_buslouads.Clear();
             int i = 0;
             foreach (CANProviderConfiguration item in Settings.Default.CANProviders)
-                if (item.State > 0)
+                if (item.State > ProviderState.Unavailable)
                 {
                     string text = String.Empty;
                     if (item.State == ProviderState.Activated && item.Provider != null)
