@@ -121,7 +121,7 @@ namespace ASAP2Demo {
         btnEditPrm.Enabled = !string.IsNullOrEmpty(tbcPrmFolder.Text);
         // Start needs a CAN entry ("None" counts), a loaded script with Mode above zero, and a
         // data file. A null _Prm makes the lifted comparison false.
-        btnFlash.Enabled = cmbCAN.SelectedItem!=null&&_Prm?.Mode>0&&!string.IsNullOrEmpty(tbcDataFolder.Text);
+        btnFlash.Enabled = cmbCAN.SelectedItem!=null&&_Prm?.Mode>Mode.None&&!string.IsNullOrEmpty(tbcDataFolder.Text);
         // Byte order is only offered for MCD scripts.
         cmbByte.Enabled = _Prm?.Mode==Mode.MCD;
         // "None" is a string, so the cast yields null and falls to default, which disables the
