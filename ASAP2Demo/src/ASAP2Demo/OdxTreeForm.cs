@@ -302,11 +302,11 @@ namespace ASAP2Demo
                 if(ecu.DiagDataDictionarySpec.Structures.Count > 0)
                 {
                     var structs = dDDSpec.AddChild(new DiagNode(ecu.DiagDataDictionarySpec.Structures, AppBase.Properties.Resources.Strings.PkgInf_Structures, null));
-                    foreach(var str in ecu.DiagDataDictionarySpec.Structures)
+                    foreach(var structure in ecu.DiagDataDictionarySpec.Structures)
                     {
                         // Structures marked not visible stay listed but are drawn gray, so hidden
                         // entries can still be inspected.
-                        structs.AddChild(new DiagNode(str, null, null) {ForeColor = str.IS_VISIBLE ? SystemColors.WindowText : Color.Gray});
+                        structs.AddChild(new DiagNode(structure, null, null) {ForeColor = structure.IS_VISIBLE ? SystemColors.WindowText : Color.Gray});
                     }
                 }
                 if(ecu.DiagDataDictionarySpec.StaticFields.Count > 0)
@@ -321,9 +321,9 @@ namespace ASAP2Demo
                 if(ecu.DiagDataDictionarySpec.Tables.Count > 0)
                 {
                     var tables = dDDSpec.AddChild(new DiagNode(ecu.DiagDataDictionarySpec.Tables, AppBase.Properties.Resources.Strings.PkgInf_Tables, null));
-                    foreach(var str in ecu.DiagDataDictionarySpec.Tables)
+                    foreach(var table in ecu.DiagDataDictionarySpec.Tables)
                     {
-                        tables.AddChild(new DiagNode(str, null, null));
+                        tables.AddChild(new DiagNode(table, null, null));
                     }
                 }
                 // Units;
