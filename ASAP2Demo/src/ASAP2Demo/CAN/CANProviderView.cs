@@ -85,19 +85,19 @@ namespace ASAP2Demo.CAN
             r.Width -= r.Height;
             r.Offset(r.Height, 0);
             Color color = SystemColors.WindowText;
-            String str;
+            String bitRateText;
             // A non-zero ELM327 protocol takes precedence over any bit rate. After that, an FD
             // timing config wins over a plain FD baud rate.
             if (item.Configuration.ELM327Protocol > 0)
             {
-                str = ((bravelia.Comm.CAN.ELM327.ELM327Protocols)item.Configuration.ELM327Protocol).GetDescription();
+                bitRateText = ((bravelia.Comm.CAN.ELM327.ELM327Protocols)item.Configuration.ELM327Protocol).GetDescription();
             }
             else
             {
                 var bitrateFd = item.Configuration.FDBitRateConfig;
                 if (bitrateFd != null)
                 {
-                    str = String.Format(
+                    bitRateText = String.Format(
                         "{0}Mbit/s / {1}Mbit/s",
                         bitrateFd.Nominal.Brp / 1e6,
                         bitrateFd.Data.Brp / 1e6
@@ -105,20 +105,20 @@ namespace ASAP2Demo.CAN
                 }
                 else if (item.Configuration.BaudrateFD != 0)
                 {
-                    str = String.Format(
+                    bitRateText = String.Format(
                         "{0}Mbit/s / {1}Mbit/s",
                         (uint)item.Configuration.Baudrate / 1e6,
                         (uint)item.Configuration.BaudrateFD / 1e6
                     );
                 }
                 else
-                    str = item.Configuration.Baudrate.GetDescription();
+                    bitRateText = item.Configuration.Baudrate.GetDescription();
             }
-            String text;
-            // With no entry, text stays null and adds nothing to the drawn string.
-            m_buslouads.TryGetValue(e.Index, out text);
+            String busLoadText;
+            // With no entry, busLoadText stays null and adds nothing to the drawn string.
+            m_buslouads.TryGetValue(e.Index, out busLoadText);
             TextRenderer.DrawText(e.Graphics, item.Configuration.BusId + " " +
-                str + " " + text,
+                bitRateText + " " + busLoadText,
                 lstBoxProviders.Font,
                 r, color, TextFormatFlags.EndEllipsis | TextFormatFlags.VerticalCenter
             );
