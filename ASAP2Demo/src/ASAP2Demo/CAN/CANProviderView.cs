@@ -23,7 +23,7 @@ namespace ASAP2Demo.CAN
         private Button btnNew;
         private TableLayoutPanel tableLayoutPanel1;
         private ExLinkLabel llblText;
-        private readonly IDictionary<int, string> m_buslouads = new Dictionary<int, string>();
+        private readonly IDictionary<int, string> m_busLoads = new Dictionary<int, string>();
         private Button btnDelete;
         private Timer timer1;
         private ToolTip toolTip1;
@@ -116,7 +116,7 @@ namespace ASAP2Demo.CAN
             }
             String busLoadText;
             // With no entry, busLoadText stays null and adds nothing to the drawn string.
-            m_buslouads.TryGetValue(e.Index, out busLoadText);
+            m_busLoads.TryGetValue(e.Index, out busLoadText);
             TextRenderer.DrawText(e.Graphics, item.Configuration.BusId + " " +
                 bitRateText + " " + busLoadText,
                 lstBoxProviders.Font,
@@ -225,7 +225,7 @@ namespace ASAP2Demo.CAN
         private void updateBusLoadTexts(bool clear)
         {
             if (clear)
-                m_buslouads.Clear();
+                m_busLoads.Clear();
             int i = 0;
             foreach (CANProviderConfiguration item in Settings.Default.CANProviders)
                 if (item.State > ProviderState.Unavailable)
@@ -245,7 +245,7 @@ namespace ASAP2Demo.CAN
                     // Keys are positions among providers with State above zero, in settings order.
                     // That matches how the list box is filled, so each key is also the list box
                     // index that lbxBusses_DrawItem looks up.
-                    m_buslouads[i++] = text;
+                    m_busLoads[i++] = text;
                 }
         }
         private void timer1_Tick(object sender, EventArgs e)
