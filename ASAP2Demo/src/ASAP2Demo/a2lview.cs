@@ -79,8 +79,8 @@ namespace ASAP2Demo
         private ToolStripMenuItem btnImport;
         private ToolStripSeparator toolStripSeparator2;
         private ToolStripSeparator toolStripSeparator3;
-        private ToolStripMenuItem toolStripMenuItem4;
-        private ToolStripMenuItem toolStripMenuItem5;
+        private ToolStripMenuItem referencesToolStripMenuItem;
+        private ToolStripMenuItem referencedByToolStripMenuItem;
         private ToolStripSeparator toolStripSeparator1;
         private FastTree A2LTree;
         private ToolStripMenuItem findHistoryToolStripMenuItem;
@@ -123,7 +123,7 @@ namespace ASAP2Demo
             this.editToolStripMenuItem.Image = bravelia.VaMEditor.Properties.Resources.Edit;
             this.deleteToolStripMenuItem.Image = AppBase.Properties.Resources.DeleteHS;
             this.copyToolStripMenuItem.Image = AppBase.Properties.Resources.Copy;
-            this.toolStripMenuItem5.Image = this.toolStripMenuItem4.Image = Properties.Resources.reference;
+            this.referencedByToolStripMenuItem.Image = this.referencesToolStripMenuItem.Image = Properties.Resources.reference;
             this.propertyGrid.PropertySort = Properties.Settings.Default.PgSortMode;
             this.propertyGrid.ViewForeColor = Color.Blue;
             SetPropertyGridVisible(Properties.Settings.Default.ViewPropertyGrid);
@@ -2268,7 +2268,7 @@ namespace ASAP2Demo
                     e.Cancel = this.addToolStripMenuItem1.Image == null;
                     this.addToolStripMenuItem1.Visible = !e.Cancel;
 
-                    this.toolStripSeparator6.Visible = this.editToolStripMenuItem.Visible = this.deleteToolStripMenuItem.Visible = this.copyToolStripMenuItem.Visible = toolStripMenuItem4.Visible = toolStripMenuItem5.Visible = false;
+                    this.toolStripSeparator6.Visible = this.editToolStripMenuItem.Visible = this.deleteToolStripMenuItem.Visible = this.copyToolStripMenuItem.Visible = referencesToolStripMenuItem.Visible = referencedByToolStripMenuItem.Visible = false;
                     return;
                 }
                 comp = selectedNode is IA2LDescription;
@@ -2277,9 +2277,9 @@ namespace ASAP2Demo
                 xrefComp = false;
                 Cursor.Current = Cursors.WaitCursor;
 
-                this.copyToolStripMenuItem.Visible = this.toolStripMenuItem4.Visible = this.toolStripMenuItem5.Visible = true;
-                this.toolStripMenuItem4.DropDownItems.Clear();
-                this.toolStripMenuItem5.DropDownItems.Clear();
+                this.copyToolStripMenuItem.Visible = this.referencesToolStripMenuItem.Visible = this.referencedByToolStripMenuItem.Visible = true;
+                this.referencesToolStripMenuItem.DropDownItems.Clear();
+                this.referencedByToolStripMenuItem.DropDownItems.Clear();
 
                 if (selectedNode != null)
                 {
@@ -2299,7 +2299,7 @@ namespace ASAP2Demo
                             lstRefs.Add(toolTipItem);
                         }
                         lstRefs.Sort((ToolStripItem eax, ToolStripItem oth) => eax.Text.CompareTo(oth.Text));
-                        toolStripMenuItem4.DropDownItems.AddRange(lstRefs.ToArray());
+                        referencesToolStripMenuItem.DropDownItems.AddRange(lstRefs.ToArray());
                     }
                     IEnumerable<A2LREFBASE> enFunc = selectedNode.getRefFunctions();
                     if (enFunc.Any())
@@ -2315,7 +2315,7 @@ namespace ASAP2Demo
                             lstRefs.Add(toolTipItem);
                         }
                         lstRefs.Sort((ToolStripItem eax, ToolStripItem oth) => eax.Text.CompareTo(oth.Text));
-                        toolStripMenuItem5.DropDownItems.AddRange(lstRefs.ToArray());
+                        referencedByToolStripMenuItem.DropDownItems.AddRange(lstRefs.ToArray());
                     }
                 }
                 this.addToolStripMenuItem1.Visible = false;
@@ -2327,8 +2327,8 @@ namespace ASAP2Demo
                     || selectedNode is A2LCOMPU_TAB || selectedNode is A2LCOMPU_VTAB || selectedNode is A2LCOMPU_VTAB_RANGE
                     || selectedNode is A2LCOMPU_METHOD || selectedNode is A2LRECORD_LAYOUT || selectedNode is A2LMEMORY_SEGMENT;
                 this.copyToolStripMenuItem.Enabled = comp;
-                this.toolStripMenuItem4.Visible = refComp;
-                this.toolStripMenuItem5.Visible = xrefComp;
+                this.referencesToolStripMenuItem.Visible = refComp;
+                this.referencedByToolStripMenuItem.Visible = xrefComp;
 
                 // The menu opens whenever a node is selected, even if every entry is hidden.
                 if (!comp && !refComp && !xrefComp && (selectedNode == null))
@@ -2371,8 +2371,8 @@ namespace ASAP2Demo
             this.editToolStripMenuItem = new ToolStripMenuItem();
             this.deleteToolStripMenuItem = new ToolStripMenuItem();
             this.copyToolStripMenuItem = new ToolStripMenuItem();
-            this.toolStripMenuItem4 = new ToolStripMenuItem();
-            this.toolStripMenuItem5 = new ToolStripMenuItem();
+            this.referencesToolStripMenuItem = new ToolStripMenuItem();
+            this.referencedByToolStripMenuItem = new ToolStripMenuItem();
             this.propertyGrid = new ExPropertyGrid();
             this.closeToolStripMenuItem = new ToolStripMenuItem();
             this.reloadToolStripMenuItem = new ToolStripMenuItem();
@@ -2524,8 +2524,8 @@ namespace ASAP2Demo
                 this.deleteToolStripMenuItem,
                 this.toolStripSeparator6,
                 this.copyToolStripMenuItem,
-                this.toolStripMenuItem4,
-                this.toolStripMenuItem5});
+                this.referencesToolStripMenuItem,
+                this.referencedByToolStripMenuItem});
             this.contextMenuStripA2L.Name = "contextMenuStripA2L";
             this.contextMenuStripA2L.Size = new Size(100, 158);
             this.contextMenuStripA2L.Opening += new CancelEventHandler(this.mainContextMenu_Opening);
@@ -2559,17 +2559,17 @@ namespace ASAP2Demo
             this.copyToolStripMenuItem.Text = "Copy";
             this.copyToolStripMenuItem.Click += new EventHandler(this.copyToolStripMenuItem_Click);
             // 
-            // toolStripMenuItem4
+            // referencesToolStripMenuItem
             // 
-            this.toolStripMenuItem4.Name = "toolStripMenuItem4";
-            this.toolStripMenuItem4.Size = new Size(199, 22);
-            this.toolStripMenuItem4.Text = "References";
+            this.referencesToolStripMenuItem.Name = "referencesToolStripMenuItem";
+            this.referencesToolStripMenuItem.Size = new Size(199, 22);
+            this.referencesToolStripMenuItem.Text = "References";
             // 
-            // toolStripMenuItem5
+            // referencedByToolStripMenuItem
             // 
-            this.toolStripMenuItem5.Name = "toolStripMenuItem5";
-            this.toolStripMenuItem5.Size = new Size(199, 22);
-            this.toolStripMenuItem5.Text = "Referenced by";
+            this.referencedByToolStripMenuItem.Name = "referencedByToolStripMenuItem";
+            this.referencedByToolStripMenuItem.Size = new Size(199, 22);
+            this.referencedByToolStripMenuItem.Text = "Referenced by";
             // 
             // propertyGrid
             // 
