@@ -65,7 +65,7 @@ namespace ASAP2Demo
         private ToolStripMenuItem copyNodeTextToolStripMenuItem;
         private FileSystemWatcher fileSystemWatcher;
         private ExContextMenuStrip contextMenuStripA2L;
-        private ToolStripMenuItem addToolStripMenuItem1;
+        private ToolStripMenuItem newNodeToolStripMenuItem;
         private ToolStripMenuItem editToolStripMenuItem;
         private ToolStripMenuItem deleteToolStripMenuItem;
         private ToolStripMenuItem copyToolStripMenuItem;
@@ -2233,40 +2233,40 @@ namespace ASAP2Demo
                     switch (A2LTree.SelectedNode?.ToString())
                     {
                         case "Functions":
-                            this.addToolStripMenuItem1.Image = Properties.Resources.FunctionFolder;
+                            this.newNodeToolStripMenuItem.Image = Properties.Resources.FunctionFolder;
                             break;
                         case "Groups":
-                            this.addToolStripMenuItem1.Image = Properties.Resources.group;
+                            this.newNodeToolStripMenuItem.Image = Properties.Resources.group;
                             break;
                         case "Measurements":
-                            this.addToolStripMenuItem1.Image = bravelia.VaMEditor.Properties.Resources.Measurement;
+                            this.newNodeToolStripMenuItem.Image = bravelia.VaMEditor.Properties.Resources.Measurement;
                             break;
                         case "CompuMethods":
-                            this.addToolStripMenuItem1.Image = Properties.Resources.CompuMethod;
+                            this.newNodeToolStripMenuItem.Image = Properties.Resources.CompuMethod;
                             break;
                         case "CompuTabs":
-                            this.addToolStripMenuItem1.Image = Properties.Resources.CompuVTAB;
+                            this.newNodeToolStripMenuItem.Image = Properties.Resources.CompuVTAB;
                             break;
                         case "CompuVTabs":
-                            this.addToolStripMenuItem1.Image = Properties.Resources.Verbal;
+                            this.newNodeToolStripMenuItem.Image = Properties.Resources.Verbal;
                             break;
                         case "Characteristics":
-                            this.addToolStripMenuItem1.Image = bravelia.VaMEditor.Properties.Resources.CharValue;
+                            this.newNodeToolStripMenuItem.Image = bravelia.VaMEditor.Properties.Resources.CharValue;
                             break;
                         case "RecordLayouts":
-                            this.addToolStripMenuItem1.Image = Properties.Resources.RecordLayout;
+                            this.newNodeToolStripMenuItem.Image = Properties.Resources.RecordLayout;
                             break;
                         case "MEMORY_SEGMENT":
-                            this.addToolStripMenuItem1.Image = Properties.Resources.ram;
+                            this.newNodeToolStripMenuItem.Image = Properties.Resources.ram;
                             break;
                         default:
-                            this.addToolStripMenuItem1.Image = null;
+                            this.newNodeToolStripMenuItem.Image = null;
                             break;
                     }
                     // On group nodes, "New..." is shown only for groups mapped to an image above.
                     // Any other group cancels the menu.
-                    e.Cancel = this.addToolStripMenuItem1.Image == null;
-                    this.addToolStripMenuItem1.Visible = !e.Cancel;
+                    e.Cancel = this.newNodeToolStripMenuItem.Image == null;
+                    this.newNodeToolStripMenuItem.Visible = !e.Cancel;
 
                     this.toolStripSeparator6.Visible = this.editToolStripMenuItem.Visible = this.deleteToolStripMenuItem.Visible = this.copyToolStripMenuItem.Visible = referencesToolStripMenuItem.Visible = referencedByToolStripMenuItem.Visible = false;
                     return;
@@ -2318,7 +2318,7 @@ namespace ASAP2Demo
                         referencedByToolStripMenuItem.DropDownItems.AddRange(lstRefs.ToArray());
                     }
                 }
-                this.addToolStripMenuItem1.Visible = false;
+                this.newNodeToolStripMenuItem.Visible = false;
                 // Edit and Delete appear for editable kinds only. Characteristics qualify when
                 // their CharType is ordered below ASCII in the enum.
                 this.deleteToolStripMenuItem.Visible = this.editToolStripMenuItem.Visible = this.toolStripSeparator6.Visible =
@@ -2367,7 +2367,7 @@ namespace ASAP2Demo
             this.splitContainer1 = new SplitContainer();
             this.A2LTree = new FastTree();
             this.contextMenuStripA2L = new ExContextMenuStrip(this.components);
-            this.addToolStripMenuItem1 = new ToolStripMenuItem();
+            this.newNodeToolStripMenuItem = new ToolStripMenuItem();
             this.editToolStripMenuItem = new ToolStripMenuItem();
             this.deleteToolStripMenuItem = new ToolStripMenuItem();
             this.copyToolStripMenuItem = new ToolStripMenuItem();
@@ -2519,7 +2519,7 @@ namespace ASAP2Demo
             // contextMenuStripA2L
             // 
             this.contextMenuStripA2L.Items.AddRange(new ToolStripItem[] {
-                this.addToolStripMenuItem1,
+                this.newNodeToolStripMenuItem,
                 this.editToolStripMenuItem,
                 this.deleteToolStripMenuItem,
                 this.toolStripSeparator6,
@@ -2530,12 +2530,12 @@ namespace ASAP2Demo
             this.contextMenuStripA2L.Size = new Size(100, 158);
             this.contextMenuStripA2L.Opening += new CancelEventHandler(this.mainContextMenu_Opening);
             // 
-            // addToolStripMenuItem1
+            // newNodeToolStripMenuItem
             // 
-            this.addToolStripMenuItem1.Name = "addToolStripMenuItem1";
-            this.addToolStripMenuItem1.Size = new Size(99, 22);
-            this.addToolStripMenuItem1.Text = "New...";
-            this.addToolStripMenuItem1.Click += new EventHandler(this.docNewToolStripMenuItem_Click);
+            this.newNodeToolStripMenuItem.Name = "newNodeToolStripMenuItem";
+            this.newNodeToolStripMenuItem.Size = new Size(99, 22);
+            this.newNodeToolStripMenuItem.Text = "New...";
+            this.newNodeToolStripMenuItem.Click += new EventHandler(this.docNewToolStripMenuItem_Click);
             // 
             // editToolStripMenuItem
             // 
