@@ -121,10 +121,10 @@ namespace ASAP2Demo.MDF
 				ApplyFilter(false);
 				
 				// Subscribed last, once SignalGrid exists, because the handler uses it.
-				bravelia.VaMEditor.Properties.Settings.Default.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(ExtendView1_PropertyChanged);
+				bravelia.VaMEditor.Properties.Settings.Default.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(VaMEditorSettings_PropertyChanged);
 			}
 
-			private void ExtendView1_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e) {
+			private void VaMEditorSettings_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e) {
 				switch(e.PropertyName) {
 					case "_3DDarkBackground":
 						SignalGrid.Invalidate();
@@ -416,7 +416,7 @@ namespace ASAP2Demo.MDF
 			// The settings object outlives this panel. Without this removal its event would keep
 			// the panel alive and call into a disposed grid. A new delegate for the same method
 			// and target removes the one added in ExtendView.
-			bravelia.VaMEditor.Properties.Settings.Default.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(ExtendView1_PropertyChanged);
+			bravelia.VaMEditor.Properties.Settings.Default.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(VaMEditorSettings_PropertyChanged);
 			myFile = null;
 			if (disposing && (components != null))
 				components.Dispose();
