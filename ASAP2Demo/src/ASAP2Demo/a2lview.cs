@@ -65,7 +65,7 @@ namespace ASAP2Demo
         private ToolStripMenuItem copyNodeTextToolStripMenuItem;
         private FileSystemWatcher fileSystemWatcher;
         private ExContextMenuStrip contextMenuStripA2L;
-        private ToolStripMenuItem addToolStripMenuItem1;
+        private ToolStripMenuItem newNodeToolStripMenuItem;
         private ToolStripMenuItem editToolStripMenuItem;
         private ToolStripMenuItem deleteToolStripMenuItem;
         private ToolStripMenuItem copyToolStripMenuItem;
@@ -79,8 +79,8 @@ namespace ASAP2Demo
         private ToolStripMenuItem btnImport;
         private ToolStripSeparator toolStripSeparator2;
         private ToolStripSeparator toolStripSeparator3;
-        private ToolStripMenuItem toolStripMenuItem4;
-        private ToolStripMenuItem toolStripMenuItem5;
+        private ToolStripMenuItem referencesToolStripMenuItem;
+        private ToolStripMenuItem referencedByToolStripMenuItem;
         private ToolStripSeparator toolStripSeparator1;
         private FastTree A2LTree;
         private ToolStripMenuItem findHistoryToolStripMenuItem;
@@ -123,7 +123,7 @@ namespace ASAP2Demo
             this.editToolStripMenuItem.Image = bravelia.VaMEditor.Properties.Resources.Edit;
             this.deleteToolStripMenuItem.Image = AppBase.Properties.Resources.DeleteHS;
             this.copyToolStripMenuItem.Image = AppBase.Properties.Resources.Copy;
-            this.toolStripMenuItem5.Image = this.toolStripMenuItem4.Image = Properties.Resources.reference;
+            this.referencedByToolStripMenuItem.Image = this.referencesToolStripMenuItem.Image = Properties.Resources.reference;
             this.propertyGrid.PropertySort = Properties.Settings.Default.PgSortMode;
             this.propertyGrid.ViewForeColor = Color.Blue;
             SetPropertyGridVisible(Properties.Settings.Default.ViewPropertyGrid);
@@ -312,7 +312,7 @@ namespace ASAP2Demo
             // collapse both panels, so collapsing one can expand the other. If the tree was
             // already hidden, the whole left half (mainHSplitContainer.Panel1) is collapsed
             // instead.
-            bool b1 = !this.splitContainer1.Panel1Collapsed;
+            bool treeVisible = !this.splitContainer1.Panel1Collapsed;
             this.splitContainer1.Panel2Collapsed = !value;
 
             if (value && this.mainHSplitContainer.Panel1Collapsed)
@@ -323,7 +323,7 @@ namespace ASAP2Demo
                 this.splitContainer1.Panel1Collapsed = !Properties.Settings.Default.ViewA2LTree;
             }
 
-            if (!value && !b1)
+            if (!value && !treeVisible)
                 this.mainHSplitContainer.Panel1Collapsed = true;
         }
 
@@ -331,7 +331,7 @@ namespace ASAP2Demo
         {
             // Mirror of SetPropertyGridVisible with the panels swapped. Read the grid state first,
             // because collapsing Panel1 may change Panel2Collapsed.
-            bool b1 = !this.splitContainer1.Panel2Collapsed;
+            bool gridVisible = !this.splitContainer1.Panel2Collapsed;
             this.splitContainer1.Panel1Collapsed = !value;
 
             if (value && this.mainHSplitContainer.Panel1Collapsed)
@@ -340,7 +340,7 @@ namespace ASAP2Demo
                 this.splitContainer1.Panel2Collapsed = !Properties.Settings.Default.ViewPropertyGrid;
             }
 
-            if (!value && !b1)
+            if (!value && !gridVisible)
                 this.mainHSplitContainer.Panel1Collapsed = true;
         }
 
@@ -2030,28 +2030,23 @@ namespace ASAP2Demo
 
                 List<object> objList = new List<object>();
                 A2LA2ML ia2ml = nmodule.getNode<A2LA2ML>();
-                A2LNODE node2 = ia2ml;
                 if (ia2ml != null)
-                    objList.Add(node2);
+                    objList.Add(ia2ml);
                 A2LMOD_PAR iRefModPar = nmodule.RefModPar;
-                node2 = iRefModPar;
                 if (iRefModPar != null)
-                    objList.Add(node2);
+                    objList.Add(iRefModPar);
                 A2LMOD_COMMON iRefModCommon = nmodule.RefModCommon;
-                node2 = iRefModCommon;
                 if (iRefModCommon != null)
-                    objList.Add(node2);
+                    objList.Add(iRefModCommon);
                     
 
                 A2LVARIANT_CODING iRefVariantCoding = nmodule.RefVariantCoding;
-                node2 = iRefVariantCoding;
                 if (iRefVariantCoding != null)
-                    objList.Add(node2);
+                    objList.Add(iRefVariantCoding);
 
                 A2LCANAPE_ADDRESS_UPDATE canapeAddressUpdate = nmodule.getNode<A2LCANAPE_ADDRESS_UPDATE>();
-                node2 = canapeAddressUpdate;
                 if (canapeAddressUpdate != null)
-                    objList.Add(node2);
+                    objList.Add(canapeAddressUpdate);
 
                 objList.Add(CreateNodeContent("IfData", nmodule));
                 objList.Add(CreateNodeContent(FUNCTIONS, nmodule));
@@ -2238,42 +2233,42 @@ namespace ASAP2Demo
                     switch (A2LTree.SelectedNode?.ToString())
                     {
                         case "Functions":
-                            this.addToolStripMenuItem1.Image = Properties.Resources.FunctionFolder;
+                            this.newNodeToolStripMenuItem.Image = Properties.Resources.FunctionFolder;
                             break;
                         case "Groups":
-                            this.addToolStripMenuItem1.Image = Properties.Resources.group;
+                            this.newNodeToolStripMenuItem.Image = Properties.Resources.group;
                             break;
                         case "Measurements":
-                            this.addToolStripMenuItem1.Image = bravelia.VaMEditor.Properties.Resources.Measurement;
+                            this.newNodeToolStripMenuItem.Image = bravelia.VaMEditor.Properties.Resources.Measurement;
                             break;
                         case "CompuMethods":
-                            this.addToolStripMenuItem1.Image = Properties.Resources.CompuMethod;
+                            this.newNodeToolStripMenuItem.Image = Properties.Resources.CompuMethod;
                             break;
                         case "CompuTabs":
-                            this.addToolStripMenuItem1.Image = Properties.Resources.CompuVTAB;
+                            this.newNodeToolStripMenuItem.Image = Properties.Resources.CompuVTAB;
                             break;
                         case "CompuVTabs":
-                            this.addToolStripMenuItem1.Image = Properties.Resources.Verbal;
+                            this.newNodeToolStripMenuItem.Image = Properties.Resources.Verbal;
                             break;
                         case "Characteristics":
-                            this.addToolStripMenuItem1.Image = bravelia.VaMEditor.Properties.Resources.CharValue;
+                            this.newNodeToolStripMenuItem.Image = bravelia.VaMEditor.Properties.Resources.CharValue;
                             break;
                         case "RecordLayouts":
-                            this.addToolStripMenuItem1.Image = Properties.Resources.RecordLayout;
+                            this.newNodeToolStripMenuItem.Image = Properties.Resources.RecordLayout;
                             break;
                         case "MEMORY_SEGMENT":
-                            this.addToolStripMenuItem1.Image = Properties.Resources.ram;
+                            this.newNodeToolStripMenuItem.Image = Properties.Resources.ram;
                             break;
                         default:
-                            this.addToolStripMenuItem1.Image = null;
+                            this.newNodeToolStripMenuItem.Image = null;
                             break;
                     }
                     // On group nodes, "New..." is shown only for groups mapped to an image above.
                     // Any other group cancels the menu.
-                    e.Cancel = this.addToolStripMenuItem1.Image == null;
-                    this.addToolStripMenuItem1.Visible = !e.Cancel;
+                    e.Cancel = this.newNodeToolStripMenuItem.Image == null;
+                    this.newNodeToolStripMenuItem.Visible = !e.Cancel;
 
-                    this.toolStripSeparator6.Visible = this.editToolStripMenuItem.Visible = this.deleteToolStripMenuItem.Visible = this.copyToolStripMenuItem.Visible = toolStripMenuItem4.Visible = toolStripMenuItem5.Visible = false;
+                    this.toolStripSeparator6.Visible = this.editToolStripMenuItem.Visible = this.deleteToolStripMenuItem.Visible = this.copyToolStripMenuItem.Visible = referencesToolStripMenuItem.Visible = referencedByToolStripMenuItem.Visible = false;
                     return;
                 }
                 comp = selectedNode is IA2LDescription;
@@ -2282,9 +2277,9 @@ namespace ASAP2Demo
                 xrefComp = false;
                 Cursor.Current = Cursors.WaitCursor;
 
-                this.copyToolStripMenuItem.Visible = this.toolStripMenuItem4.Visible = this.toolStripMenuItem5.Visible = true;
-                this.toolStripMenuItem4.DropDownItems.Clear();
-                this.toolStripMenuItem5.DropDownItems.Clear();
+                this.copyToolStripMenuItem.Visible = this.referencesToolStripMenuItem.Visible = this.referencedByToolStripMenuItem.Visible = true;
+                this.referencesToolStripMenuItem.DropDownItems.Clear();
+                this.referencedByToolStripMenuItem.DropDownItems.Clear();
 
                 if (selectedNode != null)
                 {
@@ -2304,7 +2299,7 @@ namespace ASAP2Demo
                             lstRefs.Add(toolTipItem);
                         }
                         lstRefs.Sort((ToolStripItem eax, ToolStripItem oth) => eax.Text.CompareTo(oth.Text));
-                        toolStripMenuItem4.DropDownItems.AddRange(lstRefs.ToArray());
+                        referencesToolStripMenuItem.DropDownItems.AddRange(lstRefs.ToArray());
                     }
                     IEnumerable<A2LREFBASE> enFunc = selectedNode.getRefFunctions();
                     if (enFunc.Any())
@@ -2320,10 +2315,10 @@ namespace ASAP2Demo
                             lstRefs.Add(toolTipItem);
                         }
                         lstRefs.Sort((ToolStripItem eax, ToolStripItem oth) => eax.Text.CompareTo(oth.Text));
-                        toolStripMenuItem5.DropDownItems.AddRange(lstRefs.ToArray());
+                        referencedByToolStripMenuItem.DropDownItems.AddRange(lstRefs.ToArray());
                     }
                 }
-                this.addToolStripMenuItem1.Visible = false;
+                this.newNodeToolStripMenuItem.Visible = false;
                 // Edit and Delete appear for editable kinds only. Characteristics qualify when
                 // their CharType is ordered below ASCII in the enum.
                 this.deleteToolStripMenuItem.Visible = this.editToolStripMenuItem.Visible = this.toolStripSeparator6.Visible =
@@ -2332,8 +2327,8 @@ namespace ASAP2Demo
                     || selectedNode is A2LCOMPU_TAB || selectedNode is A2LCOMPU_VTAB || selectedNode is A2LCOMPU_VTAB_RANGE
                     || selectedNode is A2LCOMPU_METHOD || selectedNode is A2LRECORD_LAYOUT || selectedNode is A2LMEMORY_SEGMENT;
                 this.copyToolStripMenuItem.Enabled = comp;
-                this.toolStripMenuItem4.Visible = refComp;
-                this.toolStripMenuItem5.Visible = xrefComp;
+                this.referencesToolStripMenuItem.Visible = refComp;
+                this.referencedByToolStripMenuItem.Visible = xrefComp;
 
                 // The menu opens whenever a node is selected, even if every entry is hidden.
                 if (!comp && !refComp && !xrefComp && (selectedNode == null))
@@ -2372,12 +2367,12 @@ namespace ASAP2Demo
             this.splitContainer1 = new SplitContainer();
             this.A2LTree = new FastTree();
             this.contextMenuStripA2L = new ExContextMenuStrip(this.components);
-            this.addToolStripMenuItem1 = new ToolStripMenuItem();
+            this.newNodeToolStripMenuItem = new ToolStripMenuItem();
             this.editToolStripMenuItem = new ToolStripMenuItem();
             this.deleteToolStripMenuItem = new ToolStripMenuItem();
             this.copyToolStripMenuItem = new ToolStripMenuItem();
-            this.toolStripMenuItem4 = new ToolStripMenuItem();
-            this.toolStripMenuItem5 = new ToolStripMenuItem();
+            this.referencesToolStripMenuItem = new ToolStripMenuItem();
+            this.referencedByToolStripMenuItem = new ToolStripMenuItem();
             this.propertyGrid = new ExPropertyGrid();
             this.closeToolStripMenuItem = new ToolStripMenuItem();
             this.reloadToolStripMenuItem = new ToolStripMenuItem();
@@ -2524,23 +2519,23 @@ namespace ASAP2Demo
             // contextMenuStripA2L
             // 
             this.contextMenuStripA2L.Items.AddRange(new ToolStripItem[] {
-                this.addToolStripMenuItem1,
+                this.newNodeToolStripMenuItem,
                 this.editToolStripMenuItem,
                 this.deleteToolStripMenuItem,
                 this.toolStripSeparator6,
                 this.copyToolStripMenuItem,
-                this.toolStripMenuItem4,
-                this.toolStripMenuItem5});
+                this.referencesToolStripMenuItem,
+                this.referencedByToolStripMenuItem});
             this.contextMenuStripA2L.Name = "contextMenuStripA2L";
             this.contextMenuStripA2L.Size = new Size(100, 158);
             this.contextMenuStripA2L.Opening += new CancelEventHandler(this.mainContextMenu_Opening);
             // 
-            // addToolStripMenuItem1
+            // newNodeToolStripMenuItem
             // 
-            this.addToolStripMenuItem1.Name = "addToolStripMenuItem1";
-            this.addToolStripMenuItem1.Size = new Size(99, 22);
-            this.addToolStripMenuItem1.Text = "New...";
-            this.addToolStripMenuItem1.Click += new EventHandler(this.docNewToolStripMenuItem_Click);
+            this.newNodeToolStripMenuItem.Name = "newNodeToolStripMenuItem";
+            this.newNodeToolStripMenuItem.Size = new Size(99, 22);
+            this.newNodeToolStripMenuItem.Text = "New...";
+            this.newNodeToolStripMenuItem.Click += new EventHandler(this.docNewToolStripMenuItem_Click);
             // 
             // editToolStripMenuItem
             // 
@@ -2564,17 +2559,17 @@ namespace ASAP2Demo
             this.copyToolStripMenuItem.Text = "Copy";
             this.copyToolStripMenuItem.Click += new EventHandler(this.copyToolStripMenuItem_Click);
             // 
-            // toolStripMenuItem4
+            // referencesToolStripMenuItem
             // 
-            this.toolStripMenuItem4.Name = "toolStripMenuItem4";
-            this.toolStripMenuItem4.Size = new Size(199, 22);
-            this.toolStripMenuItem4.Text = "References";
+            this.referencesToolStripMenuItem.Name = "referencesToolStripMenuItem";
+            this.referencesToolStripMenuItem.Size = new Size(199, 22);
+            this.referencesToolStripMenuItem.Text = "References";
             // 
-            // toolStripMenuItem5
+            // referencedByToolStripMenuItem
             // 
-            this.toolStripMenuItem5.Name = "toolStripMenuItem5";
-            this.toolStripMenuItem5.Size = new Size(199, 22);
-            this.toolStripMenuItem5.Text = "Referenced by";
+            this.referencedByToolStripMenuItem.Name = "referencedByToolStripMenuItem";
+            this.referencedByToolStripMenuItem.Size = new Size(199, 22);
+            this.referencedByToolStripMenuItem.Text = "Referenced by";
             // 
             // propertyGrid
             // 

@@ -23,7 +23,7 @@ namespace ASAP2Demo.CAN
         private Button btnNew;
         private TableLayoutPanel tableLayoutPanel1;
         private ExLinkLabel llblText;
-        private readonly IDictionary<int, string> m_buslouads = new Dictionary<int, string>();
+        private readonly IDictionary<int, string> m_busLoads = new Dictionary<int, string>();
         private Button btnDelete;
         private Timer timer1;
         private ToolTip toolTip1;
@@ -44,10 +44,10 @@ namespace ASAP2Demo.CAN
                 Resources.strGetStartLink + Resources.strCANUsageLink,
                 StringComparison.OrdinalIgnoreCase
             );
-            // Only providers with State above zero are listed, in the same order
+            // Only providers with State above Unavailable are listed, in the same order
             // updateBusLoadTexts uses.
             lstBoxProviders.Items.AddRange(
-                Settings.Default.CANProviders.Where(m => m.State > 0).ToArray()
+                Settings.Default.CANProviders.Where(m => m.State > ProviderState.Unavailable).ToArray()
             );
             if (lstBoxProviders.Items.Count > 0)
                 lstBoxProviders.SelectedIndex = 0;
@@ -85,19 +85,19 @@ namespace ASAP2Demo.CAN
             r.Width -= r.Height;
             r.Offset(r.Height, 0);
             Color color = SystemColors.WindowText;
-            String str;
+            String bitRateText;
             // A non-zero ELM327 protocol takes precedence over any bit rate. After that, an FD
             // timing config wins over a plain FD baud rate.
             if (item.Configuration.ELM327Protocol > 0)
             {
-                str = ((bravelia.Comm.CAN.ELM327.ELM327Protocols)item.Configuration.ELM327Protocol).GetDescription();
+                bitRateText = ((bravelia.Comm.CAN.ELM327.ELM327Protocols)item.Configuration.ELM327Protocol).GetDescription();
             }
             else
             {
                 var bitrateFd = item.Configuration.FDBitRateConfig;
                 if (bitrateFd != null)
                 {
-                    str = String.Format(
+                    bitRateText = String.Format(
                         "{0}Mbit/s / {1}Mbit/s",
                         bitrateFd.Nominal.Brp / 1e6,
                         bitrateFd.Data.Brp / 1e6
@@ -105,20 +105,20 @@ namespace ASAP2Demo.CAN
                 }
                 else if (item.Configuration.BaudrateFD != 0)
                 {
-                    str = String.Format(
+                    bitRateText = String.Format(
                         "{0}Mbit/s / {1}Mbit/s",
                         (uint)item.Configuration.Baudrate / 1e6,
                         (uint)item.Configuration.BaudrateFD / 1e6
                     );
                 }
                 else
-                    str = item.Configuration.Baudrate.GetDescription();
+                    bitRateText = item.Configuration.Baudrate.GetDescription();
             }
-            String text;
-            // With no entry, text stays null and adds nothing to the drawn string.
-            m_buslouads.TryGetValue(e.Index, out text);
+            String busLoadText;
+            // With no entry, busLoadText stays null and adds nothing to the drawn string.
+            m_busLoads.TryGetValue(e.Index, out busLoadText);
             TextRenderer.DrawText(e.Graphics, item.Configuration.BusId + " " +
-                str + " " + text,
+                bitRateText + " " + busLoadText,
                 lstBoxProviders.Font,
                 r, color, TextFormatFlags.EndEllipsis | TextFormatFlags.VerticalCenter
             );
@@ -225,10 +225,10 @@ namespace ASAP2Demo.CAN
         private void updateBusLoadTexts(bool clear)
         {
             if (clear)
-                m_buslouads.Clear();
+                m_busLoads.Clear();
             int i = 0;
             foreach (CANProviderConfiguration item in Settings.Default.CANProviders)
-                if (item.State > 0)
+                if (item.State > ProviderState.Unavailable)
                 {
                     string text = String.Empty;
                     if (item.State == ProviderState.Activated && item.Provider != null)
@@ -245,7 +245,7 @@ namespace ASAP2Demo.CAN
                     // Keys are positions among providers with State above zero, in settings order.
                     // That matches how the list box is filled, so each key is also the list box
                     // index that lbxBusses_DrawItem looks up.
-                    m_buslouads[i++] = text;
+                    m_busLoads[i++] = text;
                 }
         }
         private void timer1_Tick(object sender, EventArgs e)

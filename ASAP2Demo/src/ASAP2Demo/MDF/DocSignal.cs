@@ -22,7 +22,7 @@ namespace ASAP2Demo.MDF
 		private System.Windows.Forms.ToolStripButton containsOnly;
 		private System.Windows.Forms.ContextMenuStrip signalContextMenu;
 		private System.Windows.Forms.ToolStripMenuItem filterSignalsToolStripMenuItem;
-		private System.Windows.Forms.ToolStripMenuItem getAllopenChannelsToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem removeAllOpenChannelsToolStripMenuItem;
 		private System.Windows.Forms.ToolStripButton PresentFilter;
 		#region " constructors "
 			private DocSignal() {
@@ -48,7 +48,7 @@ namespace ASAP2Demo.MDF
 				containsOnly.Text = bravelia.VaMEditor.Properties.Resources.strTTContainsOnly;
 				PresentFilter.Image = Properties.Resources.SelectFilter;
 				filterSignalsToolStripMenuItem.Image = AppBase.Properties.Resources.Refresh;
-				getAllopenChannelsToolStripMenuItem.Image = AppBase.Properties.Resources.DeleteHS;
+				removeAllOpenChannelsToolStripMenuItem.Image = AppBase.Properties.Resources.DeleteHS;
 				base.Icon = Properties.Resources.doc;
 				
 				// prepare data / list 
@@ -121,10 +121,10 @@ namespace ASAP2Demo.MDF
 				ApplyFilter(false);
 				
 				// Subscribed last, once SignalGrid exists, because the handler uses it.
-				bravelia.VaMEditor.Properties.Settings.Default.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(ExtendView1_PropertyChanged);
+				bravelia.VaMEditor.Properties.Settings.Default.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(VaMEditorSettings_PropertyChanged);
 			}
 
-			private void ExtendView1_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e) {
+			private void VaMEditorSettings_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e) {
 				switch(e.PropertyName) {
 					case "_3DDarkBackground":
 						SignalGrid.Invalidate();
@@ -392,17 +392,17 @@ namespace ASAP2Demo.MDF
 		}
 
 		// unchecks all signals and removes them from the oscilloscope
-		private void getAllopenChannels(object sender, System.EventArgs e) {
-			var tmp = new System.Collections.Generic.List<bravelia.MDF.ICNBLOCK>();
+		private void removeAllOpenChannels(object sender, System.EventArgs e) {
+			var blocks = new System.Collections.Generic.List<bravelia.MDF.ICNBLOCK>();
 			// All entries are scanned, including those hidden by the filter, and removed from the
 			// oscilloscope in one call.
 			foreach (var o in allEntries) {
 				if (o.IsChecked) {
-					tmp.Add(o.GetBlock());
+					blocks.Add(o.GetBlock());
 					o.SetChecked(false);
 				}
 			}
-			this.osci.@remove(tmp.ToArray());
+			this.osci.@remove(blocks.ToArray());
 			this.SignalGrid.Invalidate();
 		}
 
@@ -416,7 +416,7 @@ namespace ASAP2Demo.MDF
 			// The settings object outlives this panel. Without this removal its event would keep
 			// the panel alive and call into a disposed grid. A new delegate for the same method
 			// and target removes the one added in ExtendView.
-			bravelia.VaMEditor.Properties.Settings.Default.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(ExtendView1_PropertyChanged);
+			bravelia.VaMEditor.Properties.Settings.Default.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(VaMEditorSettings_PropertyChanged);
 			myFile = null;
 			if (disposing && (components != null))
 				components.Dispose();
@@ -441,7 +441,7 @@ namespace ASAP2Demo.MDF
 			this.osciProgress = new System.Windows.Forms.HScrollBar();
 			this.signalContextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
 			this.filterSignalsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-			this.getAllopenChannelsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.removeAllOpenChannelsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			System.Windows.Forms.ToolStripSeparator toolStripMenuItem1 = new System.Windows.Forms.ToolStripSeparator();
 			#region " UI construction "
 			((System.ComponentModel.ISupportInitialize)(this.osciContainer)).BeginInit();
@@ -568,7 +568,7 @@ namespace ASAP2Demo.MDF
 				this.signalContextMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
 				                                      this.filterSignalsToolStripMenuItem,
 				                                      toolStripMenuItem1,
-				                                      this.getAllopenChannelsToolStripMenuItem});
+				                                      this.removeAllOpenChannelsToolStripMenuItem});
 				this.signalContextMenu.Name = "signalContextMenu";
 				this.signalContextMenu.Size = new System.Drawing.Size(196, 54);
 				this.signalContextMenu.Opening += new System.ComponentModel.CancelEventHandler(this.contextMenuStrip1_Opening);
@@ -581,12 +581,12 @@ namespace ASAP2Demo.MDF
 				this.filterSignalsToolStripMenuItem.Text = bravelia.VaMEditor.Properties.Resources.strPresentInSource;
 				this.filterSignalsToolStripMenuItem.Click += new System.EventHandler(this.filterSignalsToolStripMenuItem_Click);
 				// 
-				// getAllopenChannelsToolStripMenuItem
+				// removeAllOpenChannelsToolStripMenuItem
 				// 
-				this.getAllopenChannelsToolStripMenuItem.Name = "getAllopenChannelsToolStripMenuItem";
-				this.getAllopenChannelsToolStripMenuItem.Size = new System.Drawing.Size(195, 22);
-				this.getAllopenChannelsToolStripMenuItem.Text = bravelia.VaMEditor.Properties.Resources.strOpenChannels;
-				this.getAllopenChannelsToolStripMenuItem.Click += new System.EventHandler(this.getAllopenChannels);
+				this.removeAllOpenChannelsToolStripMenuItem.Name = "removeAllOpenChannelsToolStripMenuItem";
+				this.removeAllOpenChannelsToolStripMenuItem.Size = new System.Drawing.Size(195, 22);
+				this.removeAllOpenChannelsToolStripMenuItem.Text = bravelia.VaMEditor.Properties.Resources.strOpenChannels;
+				this.removeAllOpenChannelsToolStripMenuItem.Click += new System.EventHandler(this.removeAllOpenChannels);
 			#endregion
 			#endregion
 			#region " form properties "
