@@ -17,7 +17,7 @@ using bravelia.VaMEditor;
 internal sealed partial class MemoryChecksumDialog : DiagnoseDialogBase
 {
   private AppBase.VirtualDataGridViewOwnerDraw<MemoryChecksumDialog.SegmentRow> dataGridView;
-  private readonly List<MemoryChecksumDialog.SegmentRow> compareCellDatas = new List<MemoryChecksumDialog.SegmentRow>();
+  private readonly List<MemoryChecksumDialog.SegmentRow> segmentRows = new List<MemoryChecksumDialog.SegmentRow>();
   private readonly A2LCCP_TP_BLOB blobTransferer;
   private IContainer components;
   private Panel panelLogTab;
@@ -53,7 +53,7 @@ internal sealed partial class MemoryChecksumDialog : DiagnoseDialogBase
     this.setupDataGridView();
     this.createData(module, checksumEDCType);
     // In virtual mode the row count is set only after the list is complete.
-    this.dataGridView.RowCount = this.compareCellDatas.Count;
+    this.dataGridView.RowCount = this.segmentRows.Count;
     this.dataGridView.AutoResizeColumns();
   }
 
@@ -65,37 +65,35 @@ internal sealed partial class MemoryChecksumDialog : DiagnoseDialogBase
       this.dataGridView.SuspendLayout();
       List<A2LMEMORY_SEGMENT> nodeList = ((A2LNODE) module.RefModPar).getNodeList<A2LMEMORY_SEGMENT>(false);
       List<IDataFile> dataFiles = ((ProjectTag) (object) ((A2LNODE) module).Parent.Tag).DataFiles;
-      for (int index1 = 0; index1 < dataFiles.Count; ++index1)
+      for (int fileIndex = 0; fileIndex < dataFiles.Count; ++fileIndex)
       {
-        IDataFile dataFile = dataFiles[index1];
+        IDataFile dataFile = dataFiles[fileIndex];
         // The file name is prefixed only when several files are loaded, e.g. "a.hex - SEG1"; with
         // one file the name is just "SEG1".
-        string empty = dataFiles.Count > 1 ? Path.GetFileName(dataFile.SourceFilename) : string.Empty;
+        string fileLabel = dataFiles.Count > 1 ? Path.GetFileName(dataFile.SourceFilename) : string.Empty;
         foreach (MemorySegment segment in (List<MemorySegment>) dataFile.SegmentList)
         {
           // Empty and non-data segments get no row at all.
           if (segment.Size != 0 && segment.IsDataSegment)
           {
-            string str1 = empty;
-            A2LMEMORY_SEGMENT a2LmemorySegment1 = nodeList.FirstOrDefault<A2LMEMORY_SEGMENT>(n => segment.checkNode((A2LNODE) n));
-            if (a2LmemorySegment1 != null)
+            string rowName = fileLabel;
+            A2LMEMORY_SEGMENT a2lSegment = nodeList.FirstOrDefault<A2LMEMORY_SEGMENT>(n => segment.checkNode((A2LNODE) n));
+            if (a2lSegment != null)
             {
-              string str2;
-              if (str1.Length <= 0)
-                str2 = ((A2LNODE) a2LmemorySegment1).Name;
+              if (rowName.Length <= 0)
+                rowName = ((A2LNODE) a2lSegment).Name;
               else
-                str2 = str1 + " - " + ((A2LNODE) a2LmemorySegment1).Name;
-              str1 = str2;
+                rowName = rowName + " - " + ((A2LNODE) a2lSegment).Name;
             }
             // Device rows come only from the first data file, two per segment (RAM, then Flash),
             // each placed just before that file's own row. Later files add only their file rows.
-            if (index1 == 0)
+            if (fileIndex == 0)
             {
-              for (int index2 = 0; index2 < 2; ++index2)
-                this.compareCellDatas.Add(new MemoryChecksumDialog.SegmentRow(str1, string.Empty, checksumEDCType, (byte) 0, (uint) segment.Address, (uint) segment.Size, uint.MaxValue, index2 == 0 ? ECUPage.RAM : ECUPage.FLASH));
+              for (int pageRow = 0; pageRow < 2; ++pageRow)
+                this.segmentRows.Add(new MemoryChecksumDialog.SegmentRow(rowName, string.Empty, checksumEDCType, (byte) 0, (uint) segment.Address, (uint) segment.Size, uint.MaxValue, pageRow == 0 ? ECUPage.RAM : ECUPage.FLASH));
             }
-            uint ecuValue = Checksum.buildChecksum(checksumEDCType, segment.Data, 0, segment.Size, ref checksumError);
-            this.compareCellDatas.Add(new MemoryChecksumDialog.SegmentRow(str1, EnumDescConverter.GetDescription<MEMORYPRG_TYPE>(segment.PrgType), checksumEDCType, (byte) 0, (uint) segment.Address, (uint) segment.Size, ecuValue, ECUPage.NotSet));
+            uint fileChecksum = Checksum.buildChecksum(checksumEDCType, segment.Data, 0, segment.Size, ref checksumError);
+            this.segmentRows.Add(new MemoryChecksumDialog.SegmentRow(rowName, EnumDescConverter.GetDescription<MEMORYPRG_TYPE>(segment.PrgType), checksumEDCType, (byte) 0, (uint) segment.Address, (uint) segment.Size, fileChecksum, ECUPage.NotSet));
           }
         }
       }
@@ -108,14 +106,14 @@ internal sealed partial class MemoryChecksumDialog : DiagnoseDialogBase
 
   private void setupDataGridView()
   {
-    DataGridViewTextBoxColumn addTextBox1 = MemoryChecksumDialog.CreateTextColumn(Resources.strName);
-    DataGridViewTextBoxColumn addTextBox2 = MemoryChecksumDialog.CreateTextColumn(Resources.strType);
-    DataGridViewTextBoxColumn addTextBox3 = MemoryChecksumDialog.CreateTextColumn(Resources.strTypeToCompare);
-    DataGridViewTextBoxColumn addTextBox4 = MemoryChecksumDialog.CreateTextColumn(Resources.strAddress);
-    DataGridViewTextBoxColumn addTextBox5 = MemoryChecksumDialog.CreateTextColumn(Resources.strSize);
-    DataGridViewTextBoxColumn addTextBox6 = MemoryChecksumDialog.CreateTextColumn(bravelia.VaMEditor.Properties.Resources.strValue);
-    DataGridViewTextBoxColumn addTextBox7 = MemoryChecksumDialog.CreateTextColumn(Resources.strValueToCompare);
-    this.dataGridView = new AppBase.VirtualDataGridViewOwnerDraw<MemoryChecksumDialog.SegmentRow>(this.compareCellDatas);
+    DataGridViewTextBoxColumn nameColumn = MemoryChecksumDialog.CreateTextColumn(Resources.strName);
+    DataGridViewTextBoxColumn typeColumn = MemoryChecksumDialog.CreateTextColumn(Resources.strType);
+    DataGridViewTextBoxColumn typeToCompareColumn = MemoryChecksumDialog.CreateTextColumn(Resources.strTypeToCompare);
+    DataGridViewTextBoxColumn addressColumn = MemoryChecksumDialog.CreateTextColumn(Resources.strAddress);
+    DataGridViewTextBoxColumn sizeColumn = MemoryChecksumDialog.CreateTextColumn(Resources.strSize);
+    DataGridViewTextBoxColumn valueColumn = MemoryChecksumDialog.CreateTextColumn(bravelia.VaMEditor.Properties.Resources.strValue);
+    DataGridViewTextBoxColumn valueToCompareColumn = MemoryChecksumDialog.CreateTextColumn(Resources.strValueToCompare);
+    this.dataGridView = new AppBase.VirtualDataGridViewOwnerDraw<MemoryChecksumDialog.SegmentRow>(this.segmentRows);
     this.dataGridView.AllowUserToOrderColumns = true;
     this.dataGridView.BackgroundColor = SystemColors.Window;
     this.dataGridView.BorderStyle = BorderStyle.None;
@@ -125,7 +123,7 @@ internal sealed partial class MemoryChecksumDialog : DiagnoseDialogBase
       WrapMode = DataGridViewTriState.False
     };
     this.dataGridView.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
-    this.dataGridView.Columns.AddRange(addTextBox1, addTextBox2, addTextBox3, addTextBox4, addTextBox5, addTextBox6, addTextBox7);
+    this.dataGridView.Columns.AddRange(nameColumn, typeColumn, typeToCompareColumn, addressColumn, sizeColumn, valueColumn, valueToCompareColumn);
     this.dataGridView.Dock = DockStyle.Fill;
     this.dataGridView.ReadOnly = true;
     this.dataGridView.RowHeadersVisible = this.dataGridView.AllowUserToAddRows = this.dataGridView.AllowUserToDeleteRows = this.dataGridView.AllowUserToResizeColumns = this.dataGridView.AllowUserToResizeRows = this.dataGridView.MultiSelect = this.dataGridView.ShowCellErrors = this.dataGridView.ShowCellToolTips = this.dataGridView.ShowEditingIcon = this.dataGridView.ShowRowErrors = false;
@@ -142,12 +140,11 @@ internal sealed partial class MemoryChecksumDialog : DiagnoseDialogBase
     {
       foreach (DataGridViewColumn column in this.dataGridView.Columns)
       {
-        DataGridViewColumn dataGridViewColumn = column;
         // Both widths come from the unscaled minimum times AutoScaleFactor. For example, 32 at a
         // factor of 1.5 gives 48.
-        int val1 = (int) Math.Round((double) (dataGridViewColumn.MinimumWidth * this.AutoScaleFactor.Width));
-        dataGridViewColumn.Width = val1;
-        column.MinimumWidth = val1;
+        int scaledWidth = (int) Math.Round((double) (column.MinimumWidth * this.AutoScaleFactor.Width));
+        column.Width = scaledWidth;
+        column.MinimumWidth = scaledWidth;
       }
       this.dataGridView.AutoResizeColumns(DataGridViewAutoSizeColumnsMode.AllCells);
     }
@@ -202,23 +199,23 @@ internal sealed partial class MemoryChecksumDialog : DiagnoseDialogBase
   private void workerTaskAction()
   {
     // Saved before any setPage call so the finally block can switch back.
-    ECUPage pageIndex = this.commMaster.ActivePage;
+    ECUPage savedPage = this.commMaster.ActivePage;
     try
     {
-      foreach (MemoryChecksumDialog.SegmentRow compareCellData in this.compareCellDatas)
+      foreach (MemoryChecksumDialog.SegmentRow row in this.segmentRows)
       {
         // Only device rows still holding the uint.MaxValue sentinel are read. When setPage fails
         // the row is skipped and keeps the sentinel, so it is drawn as offline.
-        if (compareCellData.Page != ECUPage.NotSet && compareCellData.Checksum == uint.MaxValue && this.commMaster.setPage(compareCellData.Page))
+        if (row.Page != ECUPage.NotSet && row.Checksum == uint.MaxValue && this.commMaster.setPage(row.Page))
         {
-          uint address = compareCellData.Address;
+          uint address = row.Address;
           // The address is translated per page only when a BLOB transferer was given and the CCP
           // translation setting is on; otherwise the file address is used as is.
           if (this.blobTransferer != null && bravelia.ASAP2.Properties.Settings.Default.CCPAddressTranslation)
-            address = this.blobTransferer.computeAddress(compareCellData.AddressExtension, compareCellData.Address, compareCellData.Page);
-          this.commMaster.getChecksum(compareCellData.AddressExtension, address, compareCellData.Size, ref compareCellData.Checksum);
-          if (compareCellData.Page == 0)
-            compareCellData.IsOnline = true;
+            address = this.blobTransferer.computeAddress(row.AddressExtension, row.Address, row.Page);
+          this.commMaster.getChecksum(row.AddressExtension, address, row.Size, ref row.Checksum);
+          if (row.Page == 0)
+            row.IsOnline = true;
           // This is called after every row that is read, and once more at the end. Comparison,
           // repaint and enabling Close therefore happen after each read.
           this.workerTaskActionFinished();
@@ -233,22 +230,21 @@ internal sealed partial class MemoryChecksumDialog : DiagnoseDialogBase
       this.workerTaskActionFinished();
       // Restores the page that was active before the reads, but only when the link is still up and
       // the page actually changed.
-      if (this.commMaster != null && this.commMaster.Connected && pageIndex != this.commMaster.ActivePage)
-        this.commMaster.setPage(pageIndex);
+      if (this.commMaster != null && this.commMaster.Connected && savedPage != this.commMaster.ActivePage)
+        this.commMaster.setPage(savedPage);
     }
   }
 
   private void setControlsFinished()
   {
     this.DescriptionText = Resources.strAnalysisComplete;
-    foreach (MemoryChecksumDialog.SegmentRow compareCellData1 in this.compareCellDatas)
+    foreach (MemoryChecksumDialog.SegmentRow check in this.segmentRows)
     {
-      MemoryChecksumDialog.SegmentRow check = compareCellData1;
       // Finds the first row that checkSegment accepts for this row. When that is the row itself,
       // IsOnline keeps its earlier value; otherwise it becomes whether both checksums are equal.
-      MemoryChecksumDialog.SegmentRow compareCellData2 = this.compareCellDatas.FirstOrDefault<MemoryChecksumDialog.SegmentRow>(n => n.checkSegment(check));
-      if (compareCellData2 != null && compareCellData2 != check)
-        check.IsOnline = compareCellData2.Checksum == check.Checksum;
+      MemoryChecksumDialog.SegmentRow firstMatch = this.segmentRows.FirstOrDefault<MemoryChecksumDialog.SegmentRow>(n => n.checkSegment(check));
+      if (firstMatch != null && firstMatch != check)
+        check.IsOnline = firstMatch.Checksum == check.Checksum;
     }
     this.dataGridView.Invalidate();
     this.dataGridView.AutoResizeColumns(DataGridViewAutoSizeColumnsMode.AllCells);
@@ -273,21 +269,21 @@ internal sealed partial class MemoryChecksumDialog : DiagnoseDialogBase
 
     public SegmentRow(
       string name,
-      string type,
+      string pageLabel,
       ChecksumType checksumEDCType,
       byte addressExtension,
       uint address,
       uint size,
-      uint ecuValue,
+      uint checksum,
       ECUPage page = ECUPage.NotSet)
     {
       this.Name = name;
-      this.PageLabel = type;
+      this.PageLabel = pageLabel;
       this.ChecksumMethod = checksumEDCType;
       this.AddressExtension = addressExtension;
       this.Address = address;
       this.Size = size;
-      this.Checksum = ecuValue;
+      this.Checksum = checksum;
       this.Page = page;
     }
 
