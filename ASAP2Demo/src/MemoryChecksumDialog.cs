@@ -29,7 +29,7 @@ internal sealed partial class MemoryChecksumDialog : DiagnoseDialogBase
   {
     HeaderText = headerText,
     AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill,
-    MinimumWidth = 32 /*0x20*/
+    MinimumWidth = 32
   };
 
   private MemoryChecksumDialog()
@@ -63,37 +63,37 @@ internal sealed partial class MemoryChecksumDialog : DiagnoseDialogBase
     try
     {
       this.dataGridView.SuspendLayout();
-      List<A2LMEMORY_SEGMENT> nodeList = ((A2LNODE) module.RefModPar).getNodeList<A2LMEMORY_SEGMENT>(false);
-      List<IDataFile> dataFiles = ((ProjectTag) (object) ((A2LNODE) module).Parent.Tag).DataFiles;
+      List<A2LMEMORY_SEGMENT> nodeList = module.RefModPar.getNodeList<A2LMEMORY_SEGMENT>(false);
+      List<IDataFile> dataFiles = ((ProjectTag) module.Parent.Tag).DataFiles;
       for (int fileIndex = 0; fileIndex < dataFiles.Count; ++fileIndex)
       {
         IDataFile dataFile = dataFiles[fileIndex];
         // The file name is prefixed only when several files are loaded, e.g. "a.hex - SEG1"; with
         // one file the name is just "SEG1".
         string fileLabel = dataFiles.Count > 1 ? Path.GetFileName(dataFile.SourceFilename) : string.Empty;
-        foreach (MemorySegment segment in (List<MemorySegment>) dataFile.SegmentList)
+        foreach (MemorySegment segment in dataFile.SegmentList)
         {
           // Empty and non-data segments get no row at all.
           if (segment.Size != 0 && segment.IsDataSegment)
           {
             string rowName = fileLabel;
-            A2LMEMORY_SEGMENT a2lSegment = nodeList.FirstOrDefault<A2LMEMORY_SEGMENT>(n => segment.checkNode((A2LNODE) n));
+            A2LMEMORY_SEGMENT a2lSegment = nodeList.FirstOrDefault<A2LMEMORY_SEGMENT>(n => segment.checkNode(n));
             if (a2lSegment != null)
             {
               if (rowName.Length <= 0)
-                rowName = ((A2LNODE) a2lSegment).Name;
+                rowName = a2lSegment.Name;
               else
-                rowName = rowName + " - " + ((A2LNODE) a2lSegment).Name;
+                rowName = rowName + " - " + a2lSegment.Name;
             }
             // Device rows come only from the first data file, two per segment (RAM, then Flash),
             // each placed just before that file's own row. Later files add only their file rows.
             if (fileIndex == 0)
             {
               for (int pageRow = 0; pageRow < 2; ++pageRow)
-                this.segmentRows.Add(new MemoryChecksumDialog.SegmentRow(rowName, string.Empty, checksumEDCType, (byte) 0, (uint) segment.Address, (uint) segment.Size, uint.MaxValue, pageRow == 0 ? ECUPage.RAM : ECUPage.FLASH));
+                this.segmentRows.Add(new MemoryChecksumDialog.SegmentRow(rowName, string.Empty, checksumEDCType, (byte) 0, segment.Address, (uint) segment.Size, uint.MaxValue, pageRow == 0 ? ECUPage.RAM : ECUPage.FLASH));
             }
             uint fileChecksum = Checksum.buildChecksum(checksumEDCType, segment.Data, 0, segment.Size, ref checksumError);
-            this.segmentRows.Add(new MemoryChecksumDialog.SegmentRow(rowName, EnumDescConverter.GetDescription<MEMORYPRG_TYPE>(segment.PrgType), checksumEDCType, (byte) 0, (uint) segment.Address, (uint) segment.Size, fileChecksum, ECUPage.NotSet));
+            this.segmentRows.Add(new MemoryChecksumDialog.SegmentRow(rowName, EnumDescConverter.GetDescription<MEMORYPRG_TYPE>(segment.PrgType), checksumEDCType, (byte) 0, segment.Address, (uint) segment.Size, fileChecksum, ECUPage.NotSet));
           }
         }
       }
@@ -182,7 +182,7 @@ internal sealed partial class MemoryChecksumDialog : DiagnoseDialogBase
     this.SuspendLayout();
     this.panelLogTab.BackColor = SystemColors.Window;
     this.panelLogTab.Dock = DockStyle.Fill;
-    this.panelLogTab.Location = new Point(0, 48 /*0x30*/);
+    this.panelLogTab.Location = new Point(0, 48);
     this.panelLogTab.Name = "panelLogTab";
     this.panelLogTab.Padding = new Padding(10);
     this.panelLogTab.Size = new Size(784, 290);
@@ -214,7 +214,7 @@ internal sealed partial class MemoryChecksumDialog : DiagnoseDialogBase
           if (this.blobTransferer != null && bravelia.ASAP2.Properties.Settings.Default.CCPAddressTranslation)
             address = this.blobTransferer.computeAddress(row.AddressExtension, row.Address, row.Page);
           this.commMaster.getChecksum(row.AddressExtension, address, row.Size, ref row.Checksum);
-          if (row.Page == 0)
+          if (row.Page == ECUPage.FLASH)
             row.IsOnline = true;
           // This is called after every row that is read, and once more at the end. Comparison,
           // repaint and enabling Close therefore happen after each read.
@@ -327,14 +327,14 @@ internal sealed partial class MemoryChecksumDialog : DiagnoseDialogBase
           rText = EnumDescConverter.GetDescription<ChecksumType>(this.ChecksumMethod);
           break;
         case 3:
-          rText = string.Format("0x{0:X08}", (object) this.Address);
+          rText = string.Format("0x{0:X08}", this.Address);
           break;
         case 4:
           // For example, 2048 gives "2048 byte (2.00 Kb)".
-          rText = string.Format("{0} byte ({1:0.00} Kb)", (object) this.Size, (object) (this.Size / 1024.0));
+          rText = string.Format("{0} byte ({1:0.00} Kb)", this.Size, this.Size / 1024.0);
           break;
         case 5:
-          rText = this.Checksum != uint.MaxValue ? string.Format("0x{0:X08}", (object) this.Checksum) : Resources.strCompareHasNotBeenPerformed;
+          rText = this.Checksum != uint.MaxValue ? string.Format("0x{0:X08}", this.Checksum) : Resources.strCompareHasNotBeenPerformed;
           break;
         case 6:
           // This column shows only the status image.
