@@ -146,7 +146,7 @@ static class ConnectionHelper
     // Drops the trailing '|'. The length check above guarantees at least one character.
     sb.Remove(sb.Length - 1, 1);
     string s = sb.ToString();
-    int i_ = CommonTaskDialog.ShowRadioBox(owner, Properties.Resources.strConnectDlgTitle, 
+    int selected = CommonTaskDialog.ShowRadioBox(owner, Properties.Resources.strConnectDlgTitle, 
       string.Format(Properties.Resources.strConnectDlgMain, strECUName), 
       availableConnections.Count > 1 ? Properties.Resources.strConnectDlgDesc : string.Empty, 
       string.Empty, bAllowECUSimCon ? Properties.Resources.strConnectDlgFooter : string.Empty, 
@@ -154,23 +154,23 @@ static class ConnectionHelper
     // Stored even when the dialog is cancelled.
     Properties.Settings.Default.AskToConnectToECU = !CommonTaskDialog.VerificationChecked;
 
-    if (-1 == i_)
+    if (-1 == selected)
       return null;
 
-    A2LNODE a2lN = i_ < availableConnections.Count ? (A2LNODE)availableConnections[i_] : a2lCCP_TP_BLOB;
+    A2LNODE a2lN = selected < availableConnections.Count ? (A2LNODE)availableConnections[selected] : a2lCCP_TP_BLOB;
     // Relies on no option text containing '|', so split indices match radio indices.
-    bool bSPConSim = s.Split('|')[i_].EndsWith("[sim]");
+    bool bSPConSim = s.Split('|')[selected].EndsWith("[sim]");
 
-    CANProviderConfiguration canPrider;
-    // Every CAN or CCP index has an entry, so canPrider is set for those. Otherwise it stays null.
-    if (canProvider.TryGetValue(i_, out canPrider))
+    CANProviderConfiguration chosenProvider;
+    // Every CAN or CCP index has an entry, so chosenProvider is set for those. Otherwise it stays null.
+    if (canProvider.TryGetValue(selected, out chosenProvider))
     {
-      a2lN.Tag = canPrider.Provider;
+      a2lN.Tag = chosenProvider.Provider;
 
       uint br = a2lN is A2LXCP_ON_CAN ? (a2lN as A2LXCP_ON_CAN).Baudrate : (a2lN as A2LCCP_TP_BLOB).Baudrate;
 
       // A baud rate of 0 in the node means none is required, so no warning is shown.
-      if (br > 0 && (uint)canPrider.Configuration.Baudrate != br)
+      if (br > 0 && (uint)chosenProvider.Configuration.Baudrate != br)
         MessageBox.Show(owner, string.Format(Properties.Resources.strChgBr, br), Application.ProductName,
           MessageBoxButtons.OK, MessageBoxIcon.Warning);
     }
@@ -178,7 +178,7 @@ static class ConnectionHelper
     // The simulator's port is queried first, and queryComPort removes it, so the master cannot
     // pick the same port.
     if (bAllowECUSimCon && bSPConSim)
-      if ((pECUSim = simulateECU(owner, a2lN, strProjectFile, strECUSimFile, canPrider, COMPorts)) == null)
+      if ((pECUSim = simulateECU(owner, a2lN, strProjectFile, strECUSimFile, chosenProvider, COMPorts)) == null)
         return null;
 
     if (a2lN is A2LXCP_ON_SxI)
@@ -198,13 +198,13 @@ static class ConnectionHelper
     }
     else if (a2lN is A2LXCP_ON_CAN xcpOnCAN && UsesBroadcastId(xcpOnCAN))
     {
-      using (XcpCanScanDialog qsc = new XcpCanScanDialog(xcpOnCAN, canPrider.Provider))
+      using (XcpCanScanDialog qsc = new XcpCanScanDialog(xcpOnCAN, chosenProvider.Provider))
       {
         if (DialogResult.OK != qsc.ShowDialog(owner))
           return null;
 
         a2lN = qsc.GetSelectedCanSettings();
-        a2lN.Tag = canPrider.Provider;
+        a2lN.Tag = chosenProvider.Provider;
       }
     }
 
@@ -239,7 +239,7 @@ static class ConnectionHelper
   /// For the "vector" and "itedo080lite" assemblies (any case) this returns the configured Channel.
   /// Every other provider gets 1.
   /// </summary>
-  static int getBaudrateForProvider(CANProviderConfiguration prvd)
+  static int getChannelForProvider(CANProviderConfiguration prvd)
   {
     string name = prvd.AssemblyName.ToLower();
     if (name == "vector" || name == "itedo080lite")
@@ -265,7 +265,7 @@ static class ConnectionHelper
     {
       _log.Info(strCon + ": using prospective config of: " + strProjectFile + " [" + strECUSimFile + "]");
       s = string.Format(strFmt, strCon, string.Format("{0}:{1}", 
-        prvd.AssemblyName, getBaudrateForProvider(prvd)), strProjectFile, strECUSimFile);
+        prvd.AssemblyName, getChannelForProvider(prvd)), strProjectFile, strECUSimFile);
     }
     else if (a2lConnection is A2LXCP_ON_ETHERNET xcpOnETH)
     {
