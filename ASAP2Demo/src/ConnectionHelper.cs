@@ -87,7 +87,7 @@ static class ConnectionHelper
         case A2LXCP_ON_CAN xcpOnCAN:
           // CAN is offered only if command and response IDs differ or a broadcast ID is
           // configured.
-          if (xcpOnCAN.CANIDCmd != xcpOnCAN.CANIDResp || xcpOnCAN.CANIDBroadcast != 0xFFFFFFFF)
+          if (xcpOnCAN.CANIDCmd != xcpOnCAN.CANIDResp || xcpOnCAN.CANIDBroadcast != uint.MaxValue)
           {
             foreach (CANProviderConfiguration can in Properties.Settings.Default.CANProviders)
               if (can.State == ProviderState.Activated)
@@ -296,7 +296,7 @@ static class ConnectionHelper
   {
     // && binds tighter than ||: true if IDs are always requested by broadcast, or if a broadcast
     // ID is set and the setting enables its use.
-    return xcpOnCAN.RequestIDsByBroadcast || xcpOnCAN.CANIDBroadcast != 0xFFFFFFFF && Properties.Settings.Default.XCPUseBroadcastID;
+    return xcpOnCAN.RequestIDsByBroadcast || xcpOnCAN.CANIDBroadcast != uint.MaxValue && Properties.Settings.Default.XCPUseBroadcastID;
   }
   #endregion
 }
