@@ -68,7 +68,7 @@ sealed class ProviderConfigDialog : AppBase.DialogForm {
                     this.cbHT.Items.AddRange(descs.ToArray());
                     // Only the low byte of the stored type is used, e.g. 0x105 selects HWType 5;
                     // Peak below keeps the low 16 bits.
-                    this.cbHT.SelectedItem = AppBase.EnumDescConverter.GetDescription((HWType)(int)(byte)cfg.Configuration.HardwareType);
+                    this.cbHT.SelectedItem = AppBase.EnumDescConverter.GetDescription((HWType)(byte)cfg.Configuration.HardwareType);
                 }
                 break;
             case "ifpeak":
@@ -77,7 +77,7 @@ sealed class ProviderConfigDialog : AppBase.DialogForm {
                     var descs = new System.Collections.Generic.List<string>(AppBase.EnumDescConverter.GetDescriptions<bravelia.Comm.LIN.Peak.HardwareType>());
                     descs.RemoveAt(0);
                     this.cbHT.Items.AddRange(descs.ToArray());
-                    this.cbHT.SelectedItem = AppBase.EnumDescConverter.GetDescription((bravelia.Comm.LIN.Peak.HardwareType)(int)(ushort)cfg.Configuration.HardwareType);
+                    this.cbHT.SelectedItem = AppBase.EnumDescConverter.GetDescription((bravelia.Comm.LIN.Peak.HardwareType)(ushort)cfg.Configuration.HardwareType);
                 }
                 break;
             case "ifeltima":
