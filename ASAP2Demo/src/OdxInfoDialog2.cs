@@ -37,39 +37,37 @@ internal sealed class OdxInfoDialog2 : global::AppBase.DialogForm
 		base.Icon = global::System.Drawing.Icon.FromHandle(global::AppBase.Properties.Resources.saveHS.GetHicon());
 		mODXFile = odxFile;
 		mPath.Text = odxFile.SourceFile;
-		bravelia.Diagnose.ODX.DiagLayerContainer dIAG_LAYER_CONTAINER = mODXFile.ODX.DIAG_LAYER_CONTAINER;
+		bravelia.Diagnose.ODX.DiagLayerContainer layerContainer = mODXFile.ODX.DIAG_LAYER_CONTAINER;
 		// With no layer container, the revision and team member lists are left unfilled.
-		mDocumentGroup.Enabled = dIAG_LAYER_CONTAINER != null;
-		if (!(dIAG_LAYER_CONTAINER != null))
+		mDocumentGroup.Enabled = layerContainer != null;
+		if (!(layerContainer != null))
 		{
 			return;
 		}
-		mREVISION_LABEL.Enabled = dIAG_LAYER_CONTAINER.ADMIN_DATA != null && dIAG_LAYER_CONTAINER.ADMIN_DATA.DOC_REVISIONS != null;
+		mREVISION_LABEL.Enabled = layerContainer.ADMIN_DATA != null && layerContainer.ADMIN_DATA.DOC_REVISIONS != null;
 		if (mREVISION_LABEL.Enabled)
 		{
-			System.Windows.Forms.ComboBox.ObjectCollection items = mREVISION_LABEL.Items;
-			object[] items2 = dIAG_LAYER_CONTAINER.ADMIN_DATA.DOC_REVISIONS.ToArray();
-			items.AddRange(items2);
+			mREVISION_LABEL.Items.AddRange(layerContainer.ADMIN_DATA.DOC_REVISIONS.ToArray());
 			if (mREVISION_LABEL.Items.Count > 0)
 			{
 				// Preselects the last entry in DOC_REVISIONS order.
 				mREVISION_LABEL.SelectedIndex = mREVISION_LABEL.Items.Count - 1;
 			}
 		}
-		mTeamMember.Enabled = dIAG_LAYER_CONTAINER.COMPANY_DATAS != null;
+		mTeamMember.Enabled = layerContainer.COMPANY_DATAS != null;
 		if (!mTeamMember.Enabled)
 		{
 			return;
 		}
-		foreach (bravelia.Diagnose.ODX.CompanyData cOMPANY_DATA in dIAG_LAYER_CONTAINER.COMPANY_DATAS)
+		foreach (bravelia.Diagnose.ODX.CompanyData companyData in layerContainer.COMPANY_DATAS)
 		{
-			if (cOMPANY_DATA.TEAM_MEMBERS == null)
+			if (companyData.TEAM_MEMBERS == null)
 			{
 				continue;
 			}
-			foreach (bravelia.Diagnose.ODX.TeamMember tEAM_MEMBER in cOMPANY_DATA.TEAM_MEMBERS)
+			foreach (bravelia.Diagnose.ODX.TeamMember teamMember in companyData.TEAM_MEMBERS)
 			{
-				mTeamMember.Items.Add(tEAM_MEMBER);
+				mTeamMember.Items.Add(teamMember);
 			}
 		}
 		// A stored index is used only if it is in range; otherwise the last member is chosen. For
@@ -105,16 +103,16 @@ internal sealed class OdxInfoDialog2 : global::AppBase.DialogForm
 		{
 			return mCompanyData;
 		}
-		foreach (bravelia.Diagnose.ODX.CompanyData cOMPANY_DATA in mODXFile.ODX.DIAG_LAYER_CONTAINER.COMPANY_DATAS)
+		foreach (bravelia.Diagnose.ODX.CompanyData companyData in mODXFile.ODX.DIAG_LAYER_CONTAINER.COMPANY_DATAS)
 		{
-			if (cOMPANY_DATA.TEAM_MEMBERS != null)
+			if (companyData.TEAM_MEMBERS != null)
 			{
-				foreach (bravelia.Diagnose.ODX.TeamMember tEAM_MEMBER in cOMPANY_DATA.TEAM_MEMBERS)
+				foreach (bravelia.Diagnose.ODX.TeamMember teamMember in companyData.TEAM_MEMBERS)
 				{
 					// Matches by reference, because SelectedItem is typed as object.
-					if (mTeamMember.SelectedItem == tEAM_MEMBER)
+					if (mTeamMember.SelectedItem == teamMember)
 					{
-						return cOMPANY_DATA;
+						return companyData;
 					}
 				}
 			}
