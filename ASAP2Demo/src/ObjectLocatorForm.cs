@@ -324,12 +324,12 @@ internal sealed class ObjectLocatorForm : DockContent {
             ASAP2Demo.Properties.Settings.Default.SearchModeCaseSensitive ? 0 : RegexOptions.IgnoreCase);
       }
 
-      A2lBlockType filter1 = ASAP2Demo.Properties.Settings.Default.A2LObjectFilter;
+      A2lBlockType firstType = ASAP2Demo.Properties.Settings.Default.A2LObjectFilter;
       // The type check compares A2lBlockType values with A2LType values as integers, so both enums
       // must keep matching numbers. Typedef accepts its own value and the four values after it
       // (for example 10 to 14 if Typedef were 10); every other filter accepts exactly one type
       // value.
-      A2lBlockType filter2 = ASAP2Demo.Properties.Settings.Default.A2LObjectFilter == A2lBlockType.Typedef ? filter1 + 4 : filter1;
+      A2lBlockType lastType = ASAP2Demo.Properties.Settings.Default.A2LObjectFilter == A2lBlockType.Typedef ? firstType + 4 : firstType;
 
       DataKindFlags icFilter = ASAP2Demo.Properties.Settings.Default.A2LCharacteristicsFilter;
       bool ignoreCase = !ASAP2Demo.Properties.Settings.Default.SearchModeCaseSensitive;
@@ -337,8 +337,8 @@ internal sealed class ObjectLocatorForm : DockContent {
         A2LNODE node = mainNodes[i];
 
         // Type filter
-        if (filter1 != 0) {
-          if ((int)node.Type < (int)filter1 || (int)node.Type > (int)filter2)
+        if (firstType != A2lBlockType.All) {
+          if ((int)node.Type < (int)firstType || (int)node.Type > (int)lastType)
             continue;
           if (node.Type == A2LType.CHARACTERISTIC) {
             A2LCHARACTERISTIC characteristic = (A2LCHARACTERISTIC)node;
