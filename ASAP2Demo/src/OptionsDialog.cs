@@ -62,44 +62,44 @@ internal sealed class OptionsDialog : OptionsForm
         this.treeView.BeginUpdate();
         // The root is General. The Online node holds the CCP, XCP, recording, logging and
         // FTP/Telnet pages, and the numbers are image-list indices.
-        TreeNode tn1 = new TreeNode(ASAP2Demo.Properties.Resources.strOptGeneral, 0, 0);
-        TreeNode tn2 = new TreeNode(ASAP2Demo.Properties.Resources.strOptA2LParser, 10, 10);
-        tn1.Nodes.Add(tn2);
-        tn2 = new TreeNode(ASAP2Demo.Properties.Resources.strOptWriter, 4, 4);
-        tn1.Nodes.Add(tn2);
-        tn2 = new TreeNode(ASAP2Demo.Properties.Resources.strOptA2LCreate, 12, 12);
-        tn1.Nodes.Add(tn2);
-        tn2 = new TreeNode(ASAP2Demo.Properties.Resources.strOptData, 1, 1);
-        tn1.Nodes.Add(tn2);
-        tn2 = new TreeNode(ASAP2Demo.Properties.Resources.strOptELFReader, 11, 11);
-        tn1.Nodes.Add(tn2);
-        TreeNode tn3 = new TreeNode(ASAP2Demo.Properties.Resources.strOptOnline, 2, 2);
-        tn1.Nodes.Add(tn3);
-        tn2 = new TreeNode(ASAP2Demo.Properties.Resources.strOptCCPConf, 6, 6);
-        tn3.Nodes.Add(tn2);
-        tn2 = new TreeNode(ASAP2Demo.Properties.Resources.strOptXCPConf, 7, 7);
-        tn3.Nodes.Add(tn2);
-        tn2 = new TreeNode(ASAP2Demo.Properties.Resources.strOptLINConf, 5, 5);
-        tn3.Nodes.Add(tn2);
-        tn2 = new TreeNode(ASAP2Demo.Properties.Resources.strOptRecConf, 8, 8);
-        tn3.Nodes.Add(tn2);
-        tn2 = new TreeNode(ASAP2Demo.Properties.Resources.strOptLogConf, 13, 13);
-        tn3.Nodes.Add(tn2);
-        tn2 = new TreeNode(ASAP2Demo.Properties.Resources.strOptFTPTelnet, 2, 2);
-        tn3.Nodes.Add(tn2);
-        tn2 = new TreeNode(ASAP2Demo.Properties.Resources.strOptVisualization, 3, 3);
-        tn1.Nodes.Add(tn2);
-        tn2 = new TreeNode(ASAP2Demo.Properties.Resources.strOptLicense, 9, 9);
-        tn1.Nodes.Add(tn2);
+        TreeNode generalNode = new TreeNode(ASAP2Demo.Properties.Resources.strOptGeneral, 0, 0);
+        TreeNode pageNode = new TreeNode(ASAP2Demo.Properties.Resources.strOptA2LParser, 10, 10);
+        generalNode.Nodes.Add(pageNode);
+        pageNode = new TreeNode(ASAP2Demo.Properties.Resources.strOptWriter, 4, 4);
+        generalNode.Nodes.Add(pageNode);
+        pageNode = new TreeNode(ASAP2Demo.Properties.Resources.strOptA2LCreate, 12, 12);
+        generalNode.Nodes.Add(pageNode);
+        pageNode = new TreeNode(ASAP2Demo.Properties.Resources.strOptData, 1, 1);
+        generalNode.Nodes.Add(pageNode);
+        pageNode = new TreeNode(ASAP2Demo.Properties.Resources.strOptELFReader, 11, 11);
+        generalNode.Nodes.Add(pageNode);
+        TreeNode onlineNode = new TreeNode(ASAP2Demo.Properties.Resources.strOptOnline, 2, 2);
+        generalNode.Nodes.Add(onlineNode);
+        pageNode = new TreeNode(ASAP2Demo.Properties.Resources.strOptCCPConf, 6, 6);
+        onlineNode.Nodes.Add(pageNode);
+        pageNode = new TreeNode(ASAP2Demo.Properties.Resources.strOptXCPConf, 7, 7);
+        onlineNode.Nodes.Add(pageNode);
+        pageNode = new TreeNode(ASAP2Demo.Properties.Resources.strOptLINConf, 5, 5);
+        onlineNode.Nodes.Add(pageNode);
+        pageNode = new TreeNode(ASAP2Demo.Properties.Resources.strOptRecConf, 8, 8);
+        onlineNode.Nodes.Add(pageNode);
+        pageNode = new TreeNode(ASAP2Demo.Properties.Resources.strOptLogConf, 13, 13);
+        onlineNode.Nodes.Add(pageNode);
+        pageNode = new TreeNode(ASAP2Demo.Properties.Resources.strOptFTPTelnet, 2, 2);
+        onlineNode.Nodes.Add(pageNode);
+        pageNode = new TreeNode(ASAP2Demo.Properties.Resources.strOptVisualization, 3, 3);
+        generalNode.Nodes.Add(pageNode);
+        pageNode = new TreeNode(ASAP2Demo.Properties.Resources.strOptLicense, 9, 9);
+        generalNode.Nodes.Add(pageNode);
         
-        this.treeView.Nodes.Add(tn1);
+        this.treeView.Nodes.Add(generalNode);
 
         // This restores the last active page by node name with an ordinal comparison. Setting
         // SelectedNode raises AfterSelect even inside BeginUpdate.
         if (!string.IsNullOrEmpty(AppBase.Properties.Settings.Default.OptionsActiveNode))
-            this.treeView.SelectedNode = this.treeView.getNodeFromName(tn1, (string)AppBase.Properties.Settings.Default.OptionsActiveNode, StringComparison.Ordinal);
+            this.treeView.SelectedNode = this.treeView.getNodeFromName(generalNode, AppBase.Properties.Settings.Default.OptionsActiveNode, StringComparison.Ordinal);
         else
-            this.treeView.SelectedNode = tn1;
+            this.treeView.SelectedNode = generalNode;
         // The tree is expanded after selecting, so every page stays visible whichever node was
         // restored.
         this.treeView.ExpandAll();
