@@ -77,20 +77,20 @@ internal sealed class AttributeDefinitionDialog : AppBase.DialogForm
     /// </summary>
     private void OnChange(object sender, EventArgs e)
     {
-        bool enalbeOk = false;
+        bool enableOk = false;
         try
         {
             // An ApplicationException from the check counts as an invalid name, and OK stays
             // disabled.
             if (DBCFile.checkIdentifier(_dBCFile, null, _object_name_textbox.Text))
             {
-                enalbeOk = true;
+                enableOk = true;
             }
         }
         catch (ApplicationException)
         {
         }
-        getButton(ButtonsType.OK).Enabled = enalbeOk;
+        getButton(ButtonsType.OK).Enabled = enableOk;
     }
 
     protected override void Dispose(bool disposing)
