@@ -140,8 +140,8 @@ sealed class UdsDownloadForm : DiagnoseDialogBase
 
                 // A segment is written only after its download request gets a positive response;
                 // otherwise that row shows the response code and no later segment is tried.
-                var dvd = udsClient.NRC(udsClient.requestDownload(seg, false));
-                if (dvd == NegRespCode.PositiveResponse)
+                var requestNrc = udsClient.NRC(udsClient.requestDownload(seg, false));
+                if (requestNrc == NegRespCode.PositiveResponse)
                 {
                     var nrc = udsClient.NRC(udsClient.download(seg, blocksize, wrmb, udsClient_ReceiveResponse));
                     BeginInvoke((Action)delegate
@@ -157,7 +157,7 @@ sealed class UdsDownloadForm : DiagnoseDialogBase
                 {
                     BeginInvoke((Action)delegate
                     {
-                        row.Cells[resultColumn.Index].Value = dvd;
+                        row.Cells[resultColumn.Index].Value = requestNrc;
                     });
                     break;
                 }
