@@ -102,12 +102,12 @@ sealed partial class CanSimulatorView : BackgroundTabPage
         var descs = EnumDescConverter.GetDescriptions<CANSimRoot.SignalType>();
         _ctlSignalType.Items.AddRange(descs);
 
-        var descs2 = EnumDescConverter.GetDescriptions<BYTEORDER_TYPE>();
+        var byteOrderDescs = EnumDescConverter.GetDescriptions<BYTEORDER_TYPE>();
         // Only two byte orders are offered. showMeasurementGroup and signalParam_ValueChanged map
         // between them and the enum with a fixed offset of 1, so reordering these items changes
         // what gets stored.
-        _ctlEndianess.Items.Add(new ImageItem(descs2[1], Resources.Intel)); // Intel
-        _ctlEndianess.Items.Add(new ImageItem(descs2[3], Resources.Motorola)); // Motorola
+        _ctlEndianess.Items.Add(new ImageItem(byteOrderDescs[1], Resources.Intel)); // Intel
+        _ctlEndianess.Items.Add(new ImageItem(byteOrderDescs[3], Resources.Motorola)); // Motorola
 
         // This is the largest 29-bit extended identifier.
         _ctlMsgSelectID.Maximum = 0x1FFFFFFF;
