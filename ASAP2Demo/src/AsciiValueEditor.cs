@@ -68,6 +68,6 @@ sealed partial class AsciiValueEditor : UserControl
             if (Settings.Default.WriteValuesDirectToRAMPage && master != null && master.CanWrite)
                 master.writeCharacteristic(dataFile, (A2LRECORD_LAYOUT_REF)characteristic, true, null);
         }
-        view.SelectNode((A2LNODE)value.Characteristic);
+        view.SelectNode(value.Characteristic);
     }
 }

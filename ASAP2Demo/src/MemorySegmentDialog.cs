@@ -86,7 +86,7 @@ internal sealed class MemorySegmentDialog : CreateAndEditBaseDlg
                 Segment.Size = (uint)size;
                 // A new segment belongs to the module's MOD_PAR.
                 if (isNewNode)
-                    ((A2LNODE)GetProject().getNode<A2LMODULE>(false).RefModPar).addChild(Segment, true);
+                    GetProject().getNode<A2LMODULE>(false).RefModPar.addChild(Segment, true);
                 if (!SaveNode(Segment, false))
                     return;
                 if (!isNewNode && changed)
