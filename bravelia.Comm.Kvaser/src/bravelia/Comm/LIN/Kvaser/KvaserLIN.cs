@@ -41,6 +41,9 @@ namespace bravelia.Comm.LIN.Kvaser
             }
         }
 
+        /// <summary>
+        /// Clears mAvailable and releases the handle; returns false for a failed isAvailable to pass on.
+        /// </summary>
         private bool ReleaseHandle()
         {
             mAvailable = false;
@@ -70,11 +73,7 @@ namespace bravelia.Comm.LIN.Kvaser
             if (mHandle < 0)
                 return;
             lock (this)
-            {
-                mNativeMethods.Pause(mHandle);
-                mNativeMethods.Start(mHandle);
-                mHandle = -1;
-            }
+                ReleaseHandle();
         }
 
         public override int send(byte id, byte[] data)
