@@ -115,6 +115,29 @@ namespace Tests
         }
 
         /// <summary>
+        /// The range table dialog opens on a table whose text stands for two ranges, listing each
+        /// range.
+        /// </summary>
+        [Fact]
+        public void RangeTableDialogListsEachRangeOfAText()
+        {
+            withOpenFile(view =>
+            {
+                var range = view.GetParser().Project.CompVTabRangeDict["VTABR_Level"];
+                range.Verbs = new Dictionary<string, List<sRange>>
+                {
+                    ["low"] = new List<sRange> { new sRange { Min = 0, Max = 4 }, new sRange { Min = 6, Max = 9 } },
+                    ["high"] = new List<sRange> { new sRange { Min = 10, Max = 255 } },
+                };
+                using (var dlg = new CompuVtabRangeDlg(view, range, null))
+                {
+                    var list = (ListBox)typeof(CompuVtabRangeDlg).GetField("xListRanges", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dlg);
+                    Assert.Equal(new[] { "10 - 255  =>  high", "0 - 4  =>  low", "6 - 9  =>  low" }, list.Items.Cast<string>());
+                }
+            });
+        }
+
+        /// <summary>
         /// Right-clicking the tree while no node is selected (as after opening a file) opens no
         /// menu.
         /// </summary>

@@ -14,7 +14,10 @@ internal sealed partial class CompuVtabRangeDlg : CreateAndEditBaseDlg
     internal A2LCOMPU_VTAB_RANGE VtabRange;
     bool modified = false;
 
-    private readonly SortedList<string, sRange> ranges = new SortedList<string, sRange>();
+    /// <summary>
+    /// One entry per range, in text order; a text may hold several ranges.
+    /// </summary>
+    private readonly List<KeyValuePair<string, sRange>> ranges = new List<KeyValuePair<string, sRange>>();
 
     public CompuVtabRangeDlg(A2LView a2lView, A2LCOMPU_VTAB_RANGE element, HashSet<string> invalidNames = null)
         : base(a2lView, element, invalidNames)
@@ -44,13 +47,11 @@ internal sealed partial class CompuVtabRangeDlg : CreateAndEditBaseDlg
         ((Control)xBoxDescription).Text = VtabRange.Description;
         ((Control)xBoxDefaultValue).Text = VtabRange.DefaultValue;
         ranges.Clear();
-        foreach (var valueRanges in VtabRange.Verbs)
+        foreach (var valueRanges in VtabRange.Verbs.OrderBy(v => v.Key))
         {
             foreach (var r in valueRanges.Value)
             {
-                // Add throws if a text key repeats. Each text can hold only one range in this
-                // list.
-                ranges.Add(valueRanges.Key, r);
+                ranges.Add(new KeyValuePair<string, sRange>(valueRanges.Key, r));
             }
         }
         // Validation is re-enabled before crRanges so that it runs once against the loaded ranges.
@@ -96,16 +97,12 @@ internal sealed partial class CompuVtabRangeDlg : CreateAndEditBaseDlg
                     elementChanged |= !string.IsNullOrEmpty(VtabRange.DefaultValue);
                     VtabRange.DefaultValue = null;
                 }
-                // Verbs is rebuilt only after ranges were added or deleted. Each text key becomes
-                // a one-element range list.
+                // Verbs is rebuilt only after ranges were added or deleted. Each text gets the
+                // list of its ranges.
                 if (modified)
                 {
                     elementChanged |= changed;
-                    VtabRange.Verbs.Clear();
-                    foreach (var s in ranges)
-                    {
-                        VtabRange.Verbs[s.Key] = new List<sRange>() { s.Value };
-                    }
+                    VtabRange.Verbs = ranges.GroupBy(s => s.Key).ToDictionary(g => g.Key, g => g.Select(s => s.Value).ToList());
                 }
                 if (!SaveNode(VtabRange, isNewNode))
                     return;
@@ -157,16 +154,19 @@ internal sealed partial class CompuVtabRangeDlg : CreateAndEditBaseDlg
         if (xBoxValueRangeMin.parseToNumeric(out double rangeMinimum) && xBoxValueRangeMax.parseToNumeric(out double rangeMaximum))
         {
             modified = true;
-            // The indexer replaces any range already stored under the same text, so re-adding
-            // "Low" overwrites its old bounds.
-            ranges[(((Control)textBoxValueText)).Text] = new sRange() { Min = rangeMinimum, Max = rangeMaximum };
+            // Any range already stored under the same text is replaced, so re-adding "Low"
+            // overwrites its old bounds; the new entry keeps the text order.
+            var text = ((Control)textBoxValueText).Text;
+            ranges.RemoveAll(r => r.Key == text);
+            var index = ranges.FindIndex(r => string.Compare(r.Key, text) > 0);
+            ranges.Insert(index < 0 ? ranges.Count : index, new KeyValuePair<string, sRange>(text, new sRange() { Min = rangeMinimum, Max = rangeMaximum }));
             crRanges();
             TextBox_Name_TextChanged((TextBox)xBoxLongIdentifier);
         }
     }
 
     /// <summary>
-    /// List items follow the SortedList order, so list index i is ranges index i. Delete and
+    /// List items follow the order of ranges, so list index i is ranges index i. Delete and
     /// selection rely on this.
     /// </summary>
     void crRanges()
@@ -198,10 +198,10 @@ internal sealed partial class CompuVtabRangeDlg : CreateAndEditBaseDlg
     {
         if (xListRanges.SelectedIndex < 0)
             return;
-        var states = ranges.Values[xListRanges.SelectedIndex];
+        var states = ranges[xListRanges.SelectedIndex].Value;
         ((Control)xBoxValueRangeMin).Text = states.Min.ToString();
         ((Control)xBoxValueRangeMax).Text = states.Max.ToString();
-        ((Control)textBoxValueText).Text = ranges.Keys[xListRanges.SelectedIndex];
+        ((Control)textBoxValueText).Text = ranges[xListRanges.SelectedIndex].Key;
     }
 
     void updateBtnSate(object sender, EventArgs e)
