@@ -133,9 +133,13 @@ sealed class UdsDownloadForm : DiagnoseDialogBase
             int count = 0;
             foreach (DataGridViewRow row in dgvSegments.Rows)
             {
-                // The selected row is where the progress callback writes the sent byte count.
-                row.Selected = true;
-                row.Cells[resultColumn.Index].Value = Results.Unknown;
+                // The selected row is where the progress callback writes the sent byte count. The
+                // grid is changed on the UI thread, before the segment is sent.
+                Invoke((Action)delegate
+                {
+                    row.Selected = true;
+                    row.Cells[resultColumn.Index].Value = Results.Unknown;
+                });
                 var seg = dataFile.SegmentList[count++];
 
                 // A segment is written only after its download request gets a positive response;
