@@ -68,7 +68,8 @@ namespace Tests
         /// An ELM327 interface as the user makes it (the provider ELM327 and the adapter's port in
         /// the CAN configuration dialog, OK, activated as the CAN interfaces view does) on the
         /// adapter stand-in behind a pseudo-terminal (socat): an XCP CONNECT it sends reaches the
-        /// ECU simulator over the bus stand-in, and the answer comes back through the adapter.
+        /// ECU simulator over the bus stand-in, and the answer comes back through the adapter; the
+        /// commands the edit dialog offers are answered by the adapter.
         /// Under Mono the port opens with stubs/Serial/ptymodem.so preloaded (.ci/run does so).
         /// </summary>
         [Fact]
@@ -107,6 +108,19 @@ namespace Tests
                             Assert.Equal(2, cp.Provider.send(0x600, new byte[] { 0xFF, 0x00 }, FrameType.CAN20B));
                         Assert.True(got.WaitOne(1000));
                         Assert.Equal(0xFF, answer.Data[0]);
+                        // The edit dialog's command list holds commands the adapter knows.
+                        using (var dlg = new CANConfDlg(cp))
+                        {
+                            var commands = field<ComboBox>(dlg, "cbELM327Cmd");
+                            Assert.NotEmpty(commands.Items);
+                            foreach (string cmd in commands.Items.Cast<string>().ToArray())
+                            {
+                                commands.Text = cmd;
+                                invoke(dlg, "OnSendELM327Cmd", null, EventArgs.Empty);
+                                string reply = field<TextBox>(dlg, "tbELM327InitResult").Text;
+                                Assert.False(reply == "" || reply.EndsWith("?"), cmd);
+                            }
+                        }
                         cp.reConfigure(false, null);
                         cp.Provider.Dispose();
                     });

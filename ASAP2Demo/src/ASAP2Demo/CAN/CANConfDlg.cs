@@ -23,7 +23,7 @@ namespace ASAP2Demo.CAN
     /// </summary>
     internal sealed class CANConfDlg : DialogForm
     {
-        static readonly object[] ELM327Commands = { Res.strKvaser, Res.strPEAK, Res.strVector, Res.strETAS, Res.strSimulator, Res.strLAWICEL, Res.strELM327 };
+        static readonly object[] ELM327Commands = { "ATZ", "ATI", "AT@1", "ATRV" };
         ILog log = LogManager.GetLogger(typeof(CANConfDlg));
         BitRateConfig brconf;
         bool edit;

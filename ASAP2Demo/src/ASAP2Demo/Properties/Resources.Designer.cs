@@ -3578,41 +3578,6 @@ namespace ASAP2Demo.Properties {
                 return ResourceManager.GetString("strYes", resourceCulture);
             }
         }
-        public static string strKvaser {
-            get {
-                return ResourceManager.GetString("strKvaser", resourceCulture);
-            }
-        }
-        public static string strPEAK {
-            get {
-                return ResourceManager.GetString("strPEAK", resourceCulture);
-            }
-        }
-        public static string strVector {
-            get {
-                return ResourceManager.GetString("strVector", resourceCulture);
-            }
-        }
-        public static string strETAS {
-            get {
-                return ResourceManager.GetString("strETAS", resourceCulture);
-            }
-        }
-        public static string strSimulator {
-            get {
-                return ResourceManager.GetString("strSimulator", resourceCulture);
-            }
-        }
-        public static string strLAWICEL {
-            get {
-                return ResourceManager.GetString("strLAWICEL", resourceCulture);
-            }
-        }
-        public static string strELM327 {
-            get {
-                return ResourceManager.GetString("strELM327", resourceCulture);
-            }
-        }
         public static string strCANMsgTN06120 {
             get {
                 return ResourceManager.GetString("strCANMsgTN06120", resourceCulture);
