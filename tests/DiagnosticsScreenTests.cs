@@ -104,6 +104,95 @@ namespace Tests
         }
 
         /// <summary>
+        /// PRM Flash: a script run without a CAN interface ("None") leaves its messages in the
+        /// result box once Start is given back.
+        /// </summary>
+        [Fact]
+        public void PrmFlashRunKeepsTheScriptsMessages()
+        {
+            string path = Path.GetTempFileName(), result = null;
+            File.WriteAllText(path, "INIT_FLASH_PROGRAMMING(0x10, 1, \"BAUDRATE=500000\")\nDISPLAY_MESSAGE(\"hello\", 0)\n");
+            var settings = ASAP2Demo.Properties.Settings.Default;
+            var saved = Tuple.Create(settings.PRMPath, settings.PRMDataPath, settings.CANProviders);
+            settings.PRMPath = path;
+            settings.PRMDataPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Simulator", "sim.hex");
+            // an activated interface, so that no warning comes up on opening
+            settings.CANProviders = new CANProviderConfigurationList { new CANProviderConfiguration(CANProviderConfigurationList.Defaults.Single(c => c.AssemblyName == "Simulator")) { State = ProviderState.Activated } };
+            try
+            {
+                UiThread.run(() =>
+                {
+                    using (var dlg = new PrmFlashDlg())
+                    {
+                        dlg.Show();
+                        object field(string name) => typeof(PrmFlashDlg).GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(dlg);
+                        ((ComboBox)field("cmbCAN")).SelectedIndex = 0;
+                        var start = (Button)field("btnFlash");
+                        start.PerformClick();
+                        var until = DateTime.Now.AddSeconds(20);
+                        while (!start.Enabled && DateTime.Now < until)
+                            Application.DoEvents();
+                        result = ((RichTextBox)field("rtbResult")).Text;
+                    }
+                });
+            }
+            finally
+            {
+                settings.PRMPath = saved.Item1;
+                settings.PRMDataPath = saved.Item2;
+                settings.CANProviders = saved.Item3;
+                File.Delete(path);
+            }
+            Assert.Contains("hello", result);
+        }
+
+        /// <summary>
+        /// UDS download: the data file's segments are written to the ECU simulator one after
+        /// another, each row ends Ok and the dialog reports success; the grid is changed on its
+        /// own thread only (Windows Forms' cross-thread check is on).
+        /// </summary>
+        [Fact]
+        public void UdsDownloadWritesEachSegmentToTheSimulator()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            using (new SimulatorTests.Simulator("UDS:simulator:51:700:708"))
+            using (var provider = new Stubs.Bus.SimulatorCAN())
+            {
+                provider.open(new CANConfiguration { Channel = 50, Baudrate = CANBaudrate._500kBit });
+                var client = new bravelia.Diagnose.Comm.UDS.UDSClient(provider, 0x700, 0x708, false, 500, 0, true, 0xAA, null);
+                Thread.Sleep(3000);
+                Control.CheckForIllegalCrossThreadCalls = true;
+                try
+                {
+                    UiThread.run(() =>
+                    {
+                        using (var dlg = new UdsDownloadForm(client))
+                        {
+                            dlg.Show();
+                            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+                            typeof(UdsDownloadForm).GetMethod("SetDataFile", flags).Invoke(dlg, new object[] { bravelia.ASAP2.Values.DataFile.open(Path.Combine(dir, "Simulator", "sim.hex"), null, 0, null) });
+                            object field(string name) => typeof(UdsDownloadForm).GetField(name, flags).GetValue(dlg);
+                            var download = (Button)field("btnDownload");
+                            var grid = (DataGridView)field("dgvSegments");
+                            download.PerformClick();
+                            var until = DateTime.Now.AddSeconds(20);
+                            while (!download.Enabled && DateTime.Now < until)
+                                Application.DoEvents();
+                            Assert.True(download.Enabled);
+                            Assert.All(grid.Rows.Cast<DataGridViewRow>(), r => Assert.Equal(bravelia.Diagnose.Comm.Dump.Results.Ok, r.Cells[4].Value));
+                            Assert.All(grid.Rows.Cast<DataGridViewRow>(), r => Assert.Equal(r.Cells[2].Value, r.Cells[3].Value));
+                        }
+                    });
+                }
+                finally
+                {
+                    Control.CheckForIllegalCrossThreadCalls = false;
+                    client.Dispose();
+                }
+            }
+        }
+
+        /// <summary>
         /// UDS upload: while an upload waits for the ECU, an edit of the length enables Upload
         /// again, and a second click leaves the running upload alone.
         /// </summary>

@@ -49,6 +49,8 @@ namespace ASAP2Demo {
 
         rtbResult.Padding = new Padding(6);
         rtbResult.Font = AppBase.Extensions.getMonospcedFont(8);
+        // Set here and at each start only, so a run's messages stay after initGUI.
+        rtbResult.Text = StringTable.aho(-1570959349);
         btnEditPrm.Image = AppBase.Properties.Resources.Edit;
         btnEditPrm.ImageAlign = ContentAlignment.MiddleCenter;
         btnCancel.Visible = false;
@@ -117,7 +119,6 @@ namespace ASAP2Demo {
     /// Initializes the gui.
     /// </summary>
     private void initGUI() {
-        rtbResult.Text = StringTable.aho(-1570959349);
         btnEditPrm.Enabled = !string.IsNullOrEmpty(tbcPrmFolder.Text);
         // Start needs a CAN entry ("None" counts), a loaded script with Mode above zero, and a
         // data file. A null _Prm makes the lifted comparison false.
